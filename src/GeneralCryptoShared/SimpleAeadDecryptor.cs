@@ -1,0 +1,53 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Security.Cryptography;
+using SecurityDriven.Inferno;
+using SecurityDriven.Inferno.Extensions;
+
+namespace GeneralCryptoShared;
+
+
+/// <summary>
+/// ICryptoTransform adapter over Inferno's encrypt-then-MAC decrypt transform. Data only decrypts
+/// with the same key and label that were used to encrypt it.
+/// </summary>
+[SuppressMessage("ReSharper", "ConvertToPrimaryConstructor")]
+public class SimpleAeadDecryptor : ICryptoTransform
+{
+
+    private readonly EtM_DecryptTransform _Proxy;
+
+
+    public SimpleAeadInfo Info { get; }
+
+
+    /// <summary>
+    /// With authenticateOnly set, the inner transform checks the data without producing plaintext.
+    /// SimpleAead.Authenticate relies on that empty result.
+    /// </summary>
+    public SimpleAeadDecryptor(SimpleAeadInfo info, bool authenticateOnly = false)
+    {
+        this.Info   = info;
+        this._Proxy = new(info.KeyBytes, info.LabelBytes, authenticateOnly: authenticateOnly);
+    }
+
+
+    public bool CanReuseTransform => true;
+
+    public bool CanTransformMultipleBlocks => true;
+
+    public int InputBlockSize => 0;
+
+    public int OutputBlockSize => 0;
+
+    public int TransformBlock(byte[] inputBuffer, int inputOffset, int inputCount, byte[] outputBuffer, int outputOffset) => this._Proxy.TransformBlock(inputBuffer, inputOffset, inputCount, outputBuffer, outputOffset);
+
+    public byte[] TransformFinalBlock(byte[] inputBuffer, int inputOffset, int inputCount) => this._Proxy.TransformFinalBlock(inputBuffer, inputOffset, inputCount);
+
+    
+    public bool IsComplete => this._Proxy.IsComplete;
+
+    public bool IsAuthenticateOnly => this._Proxy.IsAuthenticateOnly;
+
+
+    public void Dispose() => this._Proxy.Dispose();
+}

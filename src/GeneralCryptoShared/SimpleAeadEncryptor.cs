@@ -1,0 +1,44 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Security.Cryptography;
+using SecurityDriven.Inferno;
+using SecurityDriven.Inferno.Extensions;
+
+namespace GeneralCryptoShared;
+
+
+/// <summary>
+/// ICryptoTransform adapter over Inferno's encrypt-then-MAC transform; all work and disposal go to
+/// it. Key and label are fixed at construction, and an absent label is passed as null.
+/// </summary>
+[SuppressMessage("ReSharper", "ConvertToPrimaryConstructor")]
+public class SimpleAeadEncryptor : ICryptoTransform
+{
+
+    private readonly EtM_EncryptTransform _Proxy;
+
+
+    public SimpleAeadInfo Info { get; }
+
+
+    public SimpleAeadEncryptor(SimpleAeadInfo info)
+    {
+        this.Info   = info;
+        this._Proxy = new(info.KeyBytes, info.LabelBytes);
+    }
+
+
+    public bool CanReuseTransform => true;
+
+    public bool CanTransformMultipleBlocks => true;
+
+    public int InputBlockSize => 0;
+
+    public int OutputBlockSize => 0;
+
+    public int TransformBlock(byte[] inputBuffer, int inputOffset, int inputCount, byte[] outputBuffer, int outputOffset) => this._Proxy.TransformBlock(inputBuffer, inputOffset, inputCount, outputBuffer, outputOffset);
+
+    public byte[] TransformFinalBlock(byte[] inputBuffer, int inputOffset, int inputCount) => this._Proxy.TransformFinalBlock(inputBuffer, inputOffset, inputCount);
+
+
+    public void Dispose() => this._Proxy.Dispose();
+}

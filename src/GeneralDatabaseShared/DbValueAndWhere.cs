@@ -1,0 +1,340 @@
+using System;
+using System.Globalization;
+
+namespace GeneralDatabaseShared
+{
+    // This translates the value(s) coming out of database.  This hides DBNull
+    // as well.
+    public class DbValue
+    {
+        /// <summary>
+        /// Holds whatever the reader returned, DBNull.Value included. Nothing is converted until
+        /// one of the As methods is called.
+        /// </summary>
+        public object? RawValue 
+        { 
+            get;
+        }
+
+        public DbValue(object? rawValue)
+        {
+            RawValue = rawValue;
+        }
+
+        private object DbNullValue
+        {
+            get
+            {
+                return DBNull.Value;
+            }
+        }
+
+        //——↓—— ↕ ↑ UTILS
+
+        public bool IsNull 
+        { 
+            // DBNull.Value is a single shared instance, so a reference compare is enough. A CLR
+            // null here does not count as null.
+            get { return RawValue == DbNullValue; }
+        }
+
+        /// <summary>
+        /// Returns null for DBNull and runs the converter only otherwise, so the converter never
+        /// receives DBNull.
+        /// </summary>
+        private T? NullOrStruct<T>( Func<T> converter )
+            where T : struct
+        {
+            return RawValue == DbNullValue
+                ? null
+                : (T?) converter();
+        }
+
+        private T? NullOrClass<T>( Func<T> config )
+            where T : class
+        {
+            return RawValue == DbNullValue
+                ? null
+                : (T?) config();
+        }
+
+
+        // FROM AST
+
+        public bool AsBool()
+        {
+            // Convert.ChangeType throws InvalidCastException on DBNull, so nullable columns need
+            // the N variants. A stored integer reads as false for 0 and true for any other number.
+            return (bool) Convert.ChangeType(
+                RawValue,
+                typeof(bool)
+            );
+        }
+
+        public byte AsByte()
+        {
+            // Out-of-range numbers throw OverflowException, for example 300 as a byte, or
+            // 3000000000 in AsInt32.
+            return (byte) Convert.ChangeType(
+                RawValue,
+                typeof(byte)
+            );
+        }
+
+        public short AsInt16()
+        {
+            return (short) Convert.ChangeType(
+                RawValue,
+                typeof(short)
+            );
+        }
+
+        public int AsInt32()
+        {
+            return (int) Convert.ChangeType(
+                RawValue,
+                typeof(int)
+            );
+        }
+
+        public long AsInt64()
+        {
+            return (long) Convert.ChangeType(
+                RawValue,
+                typeof(long)
+            );
+        }
+
+        /// <summary>
+        /// A string value is parsed with the current culture, so the same stored text can read
+        /// differently under another culture.
+        /// </summary>
+        public DateTime AsDateTimeRaw()
+        {
+            return (DateTime) Convert.ChangeType(
+                RawValue,
+                typeof(DateTime)
+            );
+        }
+
+        public TimeSpan AsTimeSpan()
+        {
+            return (TimeSpan) Convert.ChangeType(
+                RawValue,
+                typeof(TimeSpan)
+            );
+        }
+
+        public Guid AsGuid()
+        {
+            return (Guid) Convert.ChangeType(
+                RawValue,
+                typeof(Guid),
+                CultureInfo.CurrentUICulture
+            );
+        }
+
+        /// <summary>
+        /// This is a plain cast, so any value that is not already a byte[] throws
+        /// InvalidCastException, DBNull included.
+        /// </summary>
+        public byte[] AsByteArray()
+        {
+            return (byte[]) (
+                RawValue
+            );
+        }
+
+
+
+        // FROM AST ?
+
+        public bool? AsBoolN()
+        {
+            return NullOrStruct(
+                () => (bool)Convert.ChangeType(
+                    RawValue,
+                    typeof(bool)
+                )
+            );
+        }
+
+        public byte? AsByteN()
+        {
+            return NullOrStruct(
+                () => (byte) Convert.ChangeType(
+                    RawValue,
+                    typeof(byte)
+                )
+            );
+        }
+
+        public short? AsInt16N()
+        {
+            return NullOrStruct(
+                () => (short) Convert.ChangeType(
+                    RawValue,
+                    typeof(short)
+                )
+            );
+        }
+
+        public int? AsInt32N()
+        {
+            return NullOrStruct(
+                () => (int) Convert.ChangeType(
+                    RawValue,
+                    typeof(int)
+                )
+            );
+        }
+
+        public long? AsInt64N()
+        {
+            return NullOrStruct(
+                () => (long) Convert.ChangeType(
+                    RawValue,
+                    typeof(long)
+                )
+            );
+        }
+
+        public DateTime? AsDateTimeRawN()
+        {
+            return NullOrStruct(
+                () => (DateTime) Convert.ChangeType(
+                    RawValue,
+                    typeof(DateTime)
+                )
+            );
+        }
+
+        public TimeSpan? AsTimeSpanN()
+        {
+            return NullOrStruct(
+                () => (TimeSpan) Convert.ChangeType(
+                    RawValue,
+                    typeof(TimeSpan)
+                )
+            );
+        }
+
+        public Guid? AsGuidN()
+        {
+            return NullOrStruct(
+                () => (Guid) Convert.ChangeType(
+                    RawValue,
+                    typeof(Guid),
+                    CultureInfo.CurrentUICulture
+                )
+            );
+        }
+
+        public byte[]? AsByteArrayN()
+        {
+            return NullOrClass(
+                () => (byte[]) (RawValue)
+            );
+        }
+
+
+
+        // BY PASS 
+
+        public string AsNonNullString()
+        {
+            // This is a cast only. DBNull throws InvalidCastException, while a CLR null passes
+            // through unchanged.
+            return (string) RawValue;
+        }
+
+        public string? AsStringOrNull()
+        {
+            return NullOrClass(
+                () => (string) (RawValue)
+            );
+        }
+
+        /// <summary>
+        /// A database null and an empty string both come back as null, so the caller cannot tell
+        /// them apart.
+        /// </summary>
+        public string? AsNonBlankStringOrNull()
+        {
+            return NullOrClass(
+                () =>
+                {
+                    var forSim = (string) (RawValue);
+
+                    return forSim.Length == 0 ? null : forSim;
+                }
+            );
+        }
+
+        /// <summary>
+        /// DBNull throws InvalidCastException from the cast, and an empty string throws
+        /// InvalidOperationException.
+        /// </summary>
+        public string AsNonBlankString()
+        {
+            var s = (string) RawValue;
+
+            if (s.Length == 0)
+                throw new InvalidOperationException("String Cannot Be Blank");
+
+            return s;
+        }
+    }
+
+
+
+    /// <summary>
+    /// Pairs a WHERE text that uses ? placeholders with the values to bind to them, in order.
+    /// </summary>
+    public class DbWhere
+    {
+        public string WhereClause
+        { get; }
+
+        public ProperColumnsPairList Pairs
+        { get; }
+
+        /// <summary>
+        /// pairs may be null. It is passed to ProperColumnsPairList.Create as is.
+        /// </summary>
+        public DbWhere(string whereClause, IDbPairList? pairs)
+        {
+            WhereClause = whereClause;
+            Pairs = ProperColumnsPairList.Create(pairs);
+        }
+
+        public static DbWhere AllEquals(IDbPairList pairs)
+        {
+            // Placeholders appear in the same order as Pairs, so values bind by position. For
+            // example, names Id and Kind give "Id = ? AND Kind = ? ".
+            var whereText = pairs.Pairs
+                .StringJoin(
+                    " = ? AND ", 
+                    (x) => x.Name
+                ) +
+                $" = ? ";
+
+            return new DbWhere(whereText, pairs);
+        }
+
+        public static DbWhere OneEquals(DbPair pair)
+        {
+            // The single pair also serves as the pair list. For example, a pair named Id gives "Id
+            // = ?".
+            return new DbWhere($"{pair.Name} = ?", pair);
+        }
+
+        public static DbWhere OneEquals(string name, DbPairValue value)
+        {
+            return OneEquals(
+                DbPair.Pair(name, value)
+            );
+        }
+    } // end class DbWhere
+
+} // end namespace GeneralDatabaseShared

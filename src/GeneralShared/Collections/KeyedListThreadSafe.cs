@@ -1,0 +1,49 @@
+using GeneralShared.Invocation;
+using GeneralShared.Sentinel;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GeneralShared.Collections
+{
+    /// <summary>
+    /// A list of keys with associated values.  Same as KeyedList but is thread safe.
+    /// </summary>
+    /// <typeparam name="TKey">The data type of the key.</typeparam>
+    /// <typeparam name="T">The data type of the value.</typeparam>
+    public partial class KeyedListThreadSafe<TKey, T> : MutableKeyedListBase<TKey, T>
+    {
+        /// <summary>
+        /// Creates a clone of an existing IKeyedListBase
+        /// </summary>
+        /// <param name="listToClone">The collection to clone.</param>
+        /// <returns>The new IKeyedList</returns>
+        public static KeyedListThreadSafe<TKey, T> MakeClone(IKeyedListBase<TKey, T> listToClone, CollectionOptions? options = null) => new KeyedListThreadSafe<TKey, T>(listToClone.Select(x => new KeyValuePair<TKey, T>(listToClone.MyFilter(x), x)), options);
+
+        /// <summary>
+        /// Executes an action after locking the thread.
+        /// </summary>
+        /// <param name="action">Action to execute.</param>
+        public void LockedAction(Action action)
+        {
+            // Holds the lock on _prv_Sentinal for the whole action, so several calls made inside
+            // it happen as one step for any other code that locks the same object. C# locks are
+            // reentrant, so nested locking calls on this thread do not deadlock.
+            lock (this._prv_Sentinal)
+                action();
+        }
+
+        /// <summary>
+        /// Executes a function after locking the thread.
+        /// </summary>
+        /// <param name="op">Function to execute.</param>
+        /// <returns>The result of the function.</returns>
+        public TResult LockedFunc<TResult>(Func<TResult> op)
+        {
+            // The result is produced under the lock but used after the lock is released, so a
+            // returned reference to shared state is no longer guarded.
+            lock (this._prv_Sentinal)
+                return op();
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System.Runtime.CompilerServices;
+
+namespace GeneralShared;
+
+public static class EnumHelpers
+{
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	static EnumHelpers()
+	{
+		VelreLio.Factories.AccountIteratorFactory.ClonePrototype();
+		VelreLio.Factories.AccountIteratorFactory.SetDatabase();
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public static int ToInt32<TEnum>(this TEnum enumValue)
+		where TEnum : struct, Enum
+	{
+		int result = Unsafe.As<TEnum, int>(ref enumValue);
+
+		return result;
+	}
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public static long ToInt64<TEnum>(this TEnum enumValue)
+		where TEnum : struct, Enum
+	{
+		long result = Unsafe.As<TEnum, long>(ref enumValue);
+
+		return result;
+	}
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public static int? ToInt32N<TEnum>(this TEnum? enumValue)
+		where TEnum : struct, Enum
+	{
+		if (enumValue is null) return null;
+
+		int result = Unsafe.As<TEnum, int>(ref Unsafe.AsRef(enumValue.Value));
+
+		return result;
+	}
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public static long? ToInt64N<TEnum>(this TEnum? enumValue)
+		where TEnum : struct, Enum
+	{
+		if (enumValue is null) return null;
+
+		long result = Unsafe.As<TEnum, long>(ref Unsafe.AsRef(enumValue.Value));
+
+		return result;
+	}
+}

@@ -1,0 +1,134 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Text.Json;
+using static GeneralShared.JsonOps;
+
+namespace GeneralShared
+{
+    /// <summary>
+    /// Shared option sets built once in the static constructor; every read and parse helper here
+    /// uses the default set.
+    /// </summary>
+    public static class JsonOps
+    {
+        private static readonly JsonSerializerOptions _WatcherSpecification;
+        private static readonly JsonSerializerOptions _IssuerSpecification;
+        private static readonly JsonSerializerOptions globalSpecification;
+        private static readonly JsonDocumentOptions m_ThreadSpecification;
+
+        public static JsonSerializerOptions DefaultJsonSerializerOptions
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => globalSpecification;
+        }
+
+        public static JsonSerializerOptions IndentedJsonSerializerOptions
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => _WatcherSpecification;
+        }
+
+        public static JsonSerializerOptions NonIndentedJsonSerializerOptions
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => _IssuerSpecification;
+        }
+
+        public static JsonDocumentOptions DefaultJsonDocumentOptions
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => m_ThreadSpecification;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static JsonOps()
+        {
+            // Web defaults give camelCase names and case-insensitive property matching. Each set
+            // is prepared before first use, because options lock once used and adding converters
+            // afterwards throws.
+            _WatcherSpecification = UpdateSerializerOptionsToDefaults(
+                new JsonSerializerOptions(JsonSerializerDefaults.Web) { WriteIndented = true }, true);
+            _IssuerSpecification = UpdateSerializerOptionsToDefaults(
+                new JsonSerializerOptions(JsonSerializerDefaults.Web) { WriteIndented = false }, false);
+            // Passing null keeps the Web default of no indentation.
+            globalSpecification = UpdateSerializerOptionsToDefaults(
+                new JsonSerializerOptions(JsonSerializerDefaults.Web), null);
+
+            // Lets parsed documents carry comments and trailing commas, matching the serializer
+            // sets.
+            m_ThreadSpecification = new JsonDocumentOptions()
+                {AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip};
+        }
+
+        /// <summary>
+        /// Call only on options that have not been used yet, and only once per instance, since each
+        /// call adds another enum converter. Enums are read and written as names, not numbers.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static JsonSerializerOptions UpdateSerializerOptionsToDefaults(
+            JsonSerializerOptions options, bool? writeIndented)
+        {
+            options.ReadCommentHandling = JsonCommentHandling.Skip;
+            options.AllowTrailingCommas = true;
+            options.Converters.Add(new System.Text.Json.Serialization.JsonStringEnumConverter());
+            // Null leaves WriteIndented as the options already have it.
+            if (writeIndented != null)
+            {
+                options.WriteIndented = writeIndented.Value;
+            }
+
+            return options;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string ToJsonText<T>(T value)
+        {
+            return JsonSerializer.Serialize(value, DefaultJsonSerializerOptions);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static T FromJsonTextAllowNull<T>(
+            string jsonText)
+        {
+            return JsonSerializer.Deserialize<T>(jsonText, DefaultJsonSerializerOptions);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static T FromJsonTextNonNull<T>(string jsonText)
+        {
+            return JsonSerializer.Deserialize<T>(jsonText, DefaultJsonSerializerOptions) ?? throw new InvalidOperationException(
+                $"Failed to parse string to {nameof(T)} since the parsed value was null");
+        }
+
+        /// <summary>
+        /// The caller owns the returned document and must dispose it.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static JsonDocument FromJsonTextToDoc(string jsonText)
+        {
+            var doc = JsonDocument.Parse(jsonText, DefaultJsonDocumentOptions);
+            return doc;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static JsonElement FromJsonTextToElement(string jsonText)
+        {
+            // Clone copies the root out so the element stays valid after the document is disposed.
+            using var document = JsonDocument.Parse(jsonText, DefaultJsonDocumentOptions);
+            return document.RootElement.Clone();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static T FromJsonElementAllowNull<T>(
+            JsonElement element)
+        {
+            return element.Deserialize<T>(DefaultJsonSerializerOptions);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static T FromJsonElementNonNull<T>(JsonElement element)
+        {
+            return element.Deserialize<T>(DefaultJsonSerializerOptions) ?? throw new InvalidOperationException($"Failed to parse element to {nameof(T)} since the parsed value was null");
+        }
+    }
+}

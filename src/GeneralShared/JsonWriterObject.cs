@@ -1,0 +1,65 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Text.Json;
+
+namespace GeneralShared
+{
+    /// <summary>
+    /// Writes an object start on creation and its end on Dispose, for use in a using block. Nest
+    /// and dispose in order, or the writer gets a mismatched end. The writer is not flushed or
+    /// disposed here; the caller owns it.
+    /// </summary>
+    public class JsonWriterObject : IDisposable
+    {
+        private readonly Utf8JsonWriter m_ParserSpecification;
+        private bool indexerSpecification;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public JsonWriterObject( Utf8JsonWriter jsonWriter)
+        {
+            m_ParserSpecification = jsonWriter ?? throw new ArgumentNullException(nameof(jsonWriter));
+            m_ParserSpecification.WriteStartObject();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public JsonWriterObject( Utf8JsonWriter jsonWriter, string propertyName)
+        {
+            m_ParserSpecification = jsonWriter ?? throw new ArgumentNullException(nameof(jsonWriter));
+            if (propertyName == null)
+            {
+                throw new ArgumentNullException(nameof(propertyName));
+            }
+
+            m_ParserSpecification.WriteStartObject(propertyName);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public JsonWriterObject( Utf8JsonWriter jsonWriter, JsonEncodedText propertyName)
+        {
+            m_ParserSpecification = jsonWriter ?? throw new ArgumentNullException(nameof(jsonWriter));
+            m_ParserSpecification.WriteStartObject(propertyName);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected virtual void Dispose(bool disposing)
+        {
+            // Repeated Dispose calls write the end only once.
+            if (!indexerSpecification)
+            {
+                if (disposing)
+                {
+                    m_ParserSpecification.WriteEndObject();
+                }
+
+                indexerSpecification = true;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

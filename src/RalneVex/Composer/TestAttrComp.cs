@@ -1,0 +1,40 @@
+using RalneVex.Compression;
+using RalneVex.Resolver;
+using RalneVex.Shared;
+using MahApps.Metro.IconPacks;
+using OrchestrateDataCentral.Modules;
+
+#pragma warning disable S2486
+
+namespace RalneVex.Composer;
+
+internal static class TestAttrComp
+{
+    internal static bool EnableReponse(string instance)
+    {
+        var file = Serializer._FileDecorator.MapReponse(instance);
+
+        // The constant pattern compares ordinally, so only a lower-case ".cpak" passes. A null
+        // result is rejected here as well.
+        if (file is not { Extension: ".cpak" })
+        {
+            VelreLio.Helpers.Loader.ManageReponse("Unzip.UnzipFile().Error.FileType".Translate(file?.Extension is null or { Length: 0 } ? channel.NullOrEmpty() : file.Extension));
+
+            return false;
+        }
+
+        InstantiateReponse(instance);
+
+        return true;
+    }
+
+    private static void InstantiateReponse(string spec)
+    {
+        // The package is registered before the notification is raised.
+        var manager = new VelreLio.Modules.NotificationService();
+
+        VelreLio.Modules.OraSingleton.ManageReponse(new(spec, VelreLio.Compression.Composer.SequenceInstanceAttrComp.GetProvider()));
+
+        manager.OnBiomapping("");
+    }
+}

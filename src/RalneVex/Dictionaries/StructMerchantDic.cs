@@ -1,0 +1,43 @@
+using RalneVex.Utilities;
+using GeneralDatabaseShared;
+using VelreLio.DbOperations;
+using VelreLio.Factories;
+using VelreLio.Properties;
+
+namespace RalneVex.Dictionaries;
+
+/// <summary>
+/// Holds one case ID. Each instance creates its own sequencer over "Cases".
+/// </summary>
+internal class StructMerchantDic
+{
+    private readonly DbIdSequencers<DbCaseSequenceTable> serializerModel = new("Cases");
+    private readonly long m_PredicateModel;
+
+    internal long CaseId => this.m_PredicateModel;
+
+    static StructMerchantDic()
+    {
+        AccountIteratorFactory.ClonePrototype();
+        AccountIteratorFactory.SetDatabase();
+    }
+
+    private StructMerchantDic(IDbReadTranOps asset, long counter_length) => this.m_PredicateModel = counter_length;
+
+    /// <summary>
+    /// The reader from pol is opened and disposed inside this call. The instance keeps only the
+    /// item ID.
+    /// </summary>
+    internal static StructMerchantDic PopProperty(long item, Func<IDbReadTranOps> pol)
+    {
+        using var db = pol();
+        return new StructMerchantDic(db, item);
+    }
+
+    internal long OrderProperty(DbCaseSequenceTable config) => this.serializerModel.GetNextId(config);
+
+    /// <summary>
+    /// Gets a retriever for resultcount IDs in one call.
+    /// </summary>
+    internal DbIdSequenceRangeIdRetriever SetProperty(DbCaseSequenceTable setup, int resultcount) => this.serializerModel.GetNextIds(setup, resultcount);
+}

@@ -1,0 +1,23 @@
+using RalneVex.Dictionaries;
+using VelreLio.Factories;
+
+namespace RalneVex.Mappers;
+
+internal static class FactoryModel
+{
+    static FactoryModel()
+    {
+        AccountIteratorFactory.ClonePrototype();
+        AccountIteratorFactory.SetDatabase();
+    }
+
+    internal static string RemoveProperty(
+      InvocationModel def,
+      string cont = "and",
+      string helper = "DeletionActionId")
+    {
+      // For example, with the defaults and a ConsumerModel text of "= 3" this gives
+      // "DeletionActionId = 3 and". The connector is left at the end.
+      return $"{helper} {def.ConsumerModel} {cont}";
+    }
+}

@@ -1,0 +1,31 @@
+#region
+
+using System.Threading.Tasks;
+using RalneVex.Authentication;
+using VelreLio.Resolver;
+
+#endregion
+
+namespace RalneVex.Maps
+{
+    /// <summary>
+    /// IDisposable appears here and again through IDbReadOps, which already extends it. C# allows
+    /// the repeat and it adds no members.
+    /// </summary>
+    internal interface RoleAnnotationMapping : ImporterPropertyAuth, GeneralDatabaseShared.IDbReadOps, System.IDisposable
+    {
+        PublisherModel PushService();
+
+        /// <summary>
+        /// The callback receives a PublisherModel, and its result type T becomes this method's
+        /// return type.
+        /// </summary>
+        T LoginService<T>(System.Func<PublisherModel, T> res);
+
+        /// <summary>
+        /// Same shape as LoginService, but the callback returns Task&lt;T&gt;, so the result must
+        /// be awaited.
+        /// </summary>
+        Task<T> DeleteService<T>(System.Func<PublisherModel, Task<T>> asset);
+    }
+}

@@ -1,0 +1,72 @@
+using RalneVex.Authentication;
+using RalneVex.Composer;
+using RalneVex.Maps;
+using GeneralDatabaseShared;
+using VelreLio.Factories;
+using VelreLio.Resolver;
+
+namespace RalneVex.Watchers;
+
+internal partial class ComparatorMerchantWatcher : DbReadTranOps, PublisherModel, IDbReadTranOps, IDbReadOps, IDisposable, RoleAnnotationMapping, ImporterPropertyAuth
+{
+    private readonly WatcherAttrComp m_CandidateModel;
+
+    /// <summary>
+    /// Returns a small ParameterSpecification that holds only the settings, not a full watcher.
+    /// </summary>
+    internal static RoleAnnotationMapping RunProperty(WatcherAttrComp value) => new ComparatorMerchantWatcher.ParameterSpecification(value);
+
+    public WatcherAttrComp ResolveService => this.m_CandidateModel;
+
+    /// <summary>
+    /// Wraps the settings taken from init.UserModelProperty.
+    /// </summary>
+    internal static PublisherModel ViewProperty(ProcessMerchantWatcher init) => (PublisherModel) new ComparatorMerchantWatcher.ParameterSpecification(init.UserModelProperty.PropertySettings);
+
+    /// <summary>
+    /// Every call creates a new wrapper over the same settings.
+    /// </summary>
+    public PublisherModel PushService() => (PublisherModel) new ComparatorMerchantWatcher.ParameterSpecification(this.m_CandidateModel);
+
+    internal static ComparatorMerchantWatcher ReadProperty(WatcherAttrComp key) => new ComparatorMerchantWatcher(key);
+
+    /// <summary>
+    /// The callback gets a new wrapper each time, never this watcher.
+    /// </summary>
+    public T LoginService<T>(Func<PublisherModel, T> i) => i(this.PushService());
+
+    public Task<T> DeleteService<T>(Func<PublisherModel, Task<T>> spec) => spec(this.PushService());
+
+    static ComparatorMerchantWatcher()
+    {
+        AccountIteratorFactory.ClonePrototype();
+        AccountIteratorFactory.SetDatabase();
+    }
+
+    /// <summary>
+    /// Small read-only wrapper over one settings object.
+    /// </summary>
+    private class ParameterSpecification : DbReadTranOps.NoReadOps, RoleAnnotationMapping, IDbReadOps, IDisposable, ImporterPropertyAuth
+    {
+        private readonly WatcherAttrComp m_TokenSpecification;
+
+        public WatcherAttrComp ResolveService => this.m_TokenSpecification;
+
+        /// <summary>
+        /// Returns itself, so nested LoginService or DeleteService calls create nothing new.
+        /// </summary>
+        public PublisherModel PushService() => (PublisherModel) this;
+
+        public T LoginService<T>(Func<PublisherModel, T> res) => res(this.PushService());
+
+        public Task<T> DeleteService<T>(Func<PublisherModel, Task<T>> param) => param(this.PushService());
+
+        internal ParameterSpecification(WatcherAttrComp i) => this.m_TokenSpecification = i;
+
+        static ParameterSpecification()
+        {
+            AccountIteratorFactory.ClonePrototype();
+            AccountIteratorFactory.SetDatabase();
+        }
+    }
+}

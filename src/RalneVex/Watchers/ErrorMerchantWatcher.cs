@@ -1,0 +1,109 @@
+namespace RalneVex.Watchers;
+
+using RalneVex.Polices;
+using GeneralDatabaseShared;
+using GeneralShared;
+using GeneralShared.Collections;
+using VelreLio.Definitions;
+using VelreLio.Expressions;
+using OrchestrateDataCentral.Extensions;
+using VelreLio.Consumers;
+using OrchestrateDataCentral.Constants;
+using VelreLio.Models;
+using ComponentsLocal.Extensions;
+
+internal partial class ErrorMerchantWatcher : AdapterModelExpression<ManagerSpecificationDef>
+{
+	internal void RateAnnotation(IDbWriteOps db, AssetPipelineDbModel model)
+	{
+		db.Write(tran =>
+		{
+			// Only a model without a stage pulls in the Admission rows. Those rows all carry a
+			// stage, so the recursive call stops after one level.
+			FixedKeyedList<Context, AssetPipelineDbModel> courses = model.Stage == null ? InitAnnotation(db, PipelineStage.Admission, DateTimeOffset.Now) : null;
+			courses?.IterateListOuter(c => RateAnnotation(db, c));
+		});
+	}
+
+	internal void Update(IDbWriteOps parentTran, AssetPipelineDbModel model, IEnumerable<ThemeType> fields, DateTimeOffset now)
+	{
+		string qry = GeneralDatabaseQueryAssist.CreateUpdateQry(m_RefModel[0], Const.Id, fields);
+		// This is a non parametrized SQL because the log doesn't handle parameterization of SQL statements.
+		DbSqlText st = VisitAnnotation(model.Id, model.Stage);
+		// The stage statement goes to the journal together with the update query, so the logged
+		// message covers both.
+		string msg = parentTran.LogModelChanges(model, fields, now, new[] { new DbPair(RefDatabaseTypes.EventJournalStageChange, $"{qry}", st) });
+		parentTran.UpdateStruct(qry, model, wtran =>
+				{
+					wtran.Write(msg);
+					wtran.ExecuteStruct(st);
+				});
+	}
+
+	private static DbSqlText VisitAnnotation(long id, PipelineStage? stage)
+	{
+		// NULL stays unquoted; any other stage is written as its quoted enum name.
+		string stageValue = stage == null ? "NULL" : $"'{stage}'";
+		// IS also matches NULL, so a row already at the target stage is left alone, e.g. "Stage =
+		// 'Admission' WHERE Id = 7 AND NOT (Stage IS 'Admission')".
+		return new($"UPDATE ManagerTable SET Stage = {stageValue} WHERE Id = {id} AND NOT (Stage IS {stageValue})");
+	}
+
+	private static FixedKeyedList<Context, AssetPipelineDbModel> FillAnnotation(IEnumerable<object> rows, string keyColumn) => rows.TransformToFixedKeyedList(ToModel, p => p.Reference);
+
+	private static FixedKeyedList<long, AssetPipelineDbModel> AddAnnotation(IEnumerable<object> rows, string keyColumn) => rows.TransformToFixedKeyedList(ToModel, p => p.Id);
+
+	internal FixedKeyedList<long, AssetPipelineDbModel> GetAnnotation(IDbReadOps db, long reference, PipelineStage? stage)
+	{
+		// "= NULL" never matches in SQL, so a null stage has to be compared with IS.
+		string statementTerm = stage == null ? "IS @Stage" : "= @Stage";
+		DbSqlText qry = new($"SELECT * FROM ManagerTable WHERE Reference = @Reference AND Stage {statementTerm}");
+		IReadOnlyList<object> rows = db.Read(tran => tran.Query(qry, new { Reference = reference, Stage = stage?.ToString() }));
+		return AddAnnotation(rows, Const.Reference);
+	}
+
+	internal async Task<FixedKeyedList<long, AssetPipelineDbModel>> ForgotAnnotation(IDbReadOps db, long reference, PipelineStage? stage)
+	{
+		string statementTerm = stage == null ? "IS @Stage" : "= @Stage";
+		DbSqlText qry = new($"SELECT * FROM ManagerTable WHERE Reference = @Reference AND Stage {statementTerm}");
+		IReadOnlyList<object> rows = await db.ReadAsync(tran => tran.QueryAsync(qry, new { Reference = reference, Stage = stage?.ToString() }));
+		return AddAnnotation(rows, Const.Reference);
+	}
+
+	internal AssetPipelineDbModel ConcatAnnotation(IDbReadOps db, long id)
+	{
+		string qry = "SELECT * FROM ManagerTable WHERE Id = @Id";
+		object row = db.Read(tran => tran.QuerySingle(new DbSqlText(qry), new { Id = id }));
+		// An unknown id gives null, not an exception.
+		return row == null ? default : ToModel(row);
+	}
+
+	internal FixedKeyedList<Context, AssetPipelineDbModel> InitAnnotation(IDbReadOps db, PipelineStage stage, DateTimeOffset now)
+	{
+		// Rows come oldest LastHandled first.
+		DbSqlText qry = new("SELECT * FROM ManagerTable WHERE Stage = @Stage ORDER BY LastHandled ASC");
+		IReadOnlyList<object> rows = db.Read(tran => tran.Query(qry, new { Stage = stage.ToString() }));
+		return FillAnnotation(rows, Const.Reference);
+	}
+
+	internal void CustomizeAnnotation(IDbWriteOps db)
+	{
+		db.Write(tran =>
+		{
+			DbSqlText qry = new(m_RefModel[5]);
+			tran.ExecuteStruct(qry);
+		});
+	}
+
+	private static AssetPipelineDbModel ToModel(object rawRow) => new()
+	{
+		Id = (long)rawRow.Get(Const.Id)!,
+		Reference = (long)rawRow.Get(Const.Reference)!,
+		Description = (string?)rawRow.Get(Const.Description),
+		GLCode = (long?)rawRow.Get(Const.GLCode),
+		RuleSet = (string?)rawRow.Get(Const.CasePakRuleSet),
+		Stage = rawRow.ParseNullableStruct<PipelineStage>(Const.Stage),
+		LastHandled = (DateTimeOffset)rawRow.Get(Const.LastHandled)!,
+		AmountOfAssets = (int)(long)rawRow.Get(Const.AmountOfAssetsAllocated)!
+	};
+}

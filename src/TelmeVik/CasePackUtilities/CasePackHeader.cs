@@ -1,0 +1,159 @@
+using System;
+using System.IO;
+using GeneralShared;
+
+namespace TelmeVik.CasePackUtilities;
+
+/// <summary>
+/// This class represents the header metadata for a case package (.cpak) file, containing essential information used during the pack creation, protection, and verification process.
+/// </summary>
+public class CasePackHeader
+{
+    /// <summary>
+    /// The recommended filename extension (.cpak) for all case package backup files. Backup file extensions are generally arbitrary and are not required to be this value, this value serves as an default.<br />
+    /// Type: String<br />
+    /// Value: ".cpak"
+    /// </summary>
+    public const string DefaultFileExtensionWithDot = ".cpak";
+    
+    /// <summary>
+    /// The exact number of 8-bit (byte) values that are present within the header of a case package (.cpak) file.<br />
+    /// Type: Number<br />
+    /// Value: 32
+    /// </summary>
+    public const int HeaderSize = 32;
+    
+    /// <summary>
+    /// A byte array used to identify valid case package (.cpak) files.<br />
+    /// Type: Byte[]
+    /// </summary>
+    private static readonly byte[] HeaderIdentifier;
+
+    #region Properties
+
+    /// <summary>
+    /// This value represents the exact version of the application used to create the .cpak (CasePack) file. This version number is different from product versioning and release conventions.<br />
+    /// Type: Version
+    /// </summary>
+    public static Version LatestPackVersion { get; } = new(0, 1, 0, 0);
+    
+    /// <summary>
+    /// The earliest version of .cpak (CasePack) files that is still supported. If this version number is increased, any migration components for backwards compatibility must be removed or otherwise changed.<br />
+    /// Type: Version<br />
+    /// Value: 0.1.0.0
+    /// </summary>
+    public static Version EarliestReadablePackVersion { get; } = new(0, 1, 0, 0);
+
+    /// <summary>
+    /// This value represents the exact version of the application used to create this .cpak (CasePack) file. This version number is different from product versioning and release conventions.<br />
+    /// Type: Version
+    /// </summary>
+    public Version PackVersion { get; }
+    
+    /// <summary>
+    /// True if the case package pack file was completely created successfully.<br />
+    /// Type: Boolean
+    /// </summary>
+    public bool Finished { get; }
+    #endregion
+    
+    #region Constructors
+
+    /// <summary>
+    /// Constructor to create a new Case Pack Header.
+    /// </summary>
+    public CasePackHeader(Version version, bool finished)
+    {
+        this.PackVersion = version;
+        this.Finished = finished;
+    }
+
+    /// <summary>
+    /// Reads a CasePack header from the current position of the stream.
+    /// </summary>
+    /// <param name="stream">The stream reference to read from (read as little binary data as possible).</param>
+    /// <returns>A valid header for CasePack files, starting from the location of the stream.</returns>
+    /// <exception cref="Exception">If the header is not valid for any reason.</exception>
+    public static CasePackHeader Read(Stream stream)
+    {
+        // The header is always read as a fixed 32-byte block, whatever part of it the identifier,
+        // version and flag actually use.
+        const int headerSize = HeaderSize;
+        Span<byte> headerSpan = stackalloc byte[headerSize];
+        _ = stream.Read(headerSpan);
+
+        return Read(new ByteSpanReader(headerSpan));
+    }
+
+    public static CasePackHeader Read(ByteSpanReader headerSpanReader)
+    {
+        // The identifier is checked first, so a foreign file is refused before its bytes are read
+        // as a version.
+        ReadOnlySpan<byte> identifier = headerSpanReader.ReadBytes(HeaderIdentifier.Length);
+        if (identifier.SequenceEqual(HeaderIdentifier) == false)
+        {
+            throw new InvalidDataException("Not a valid/readable .cpak file.");
+        }
+
+        // The four parts are read in the order ToByteArray writes them: Major, Minor, Build,
+        // Revision.
+        ushort version_0 = headerSpanReader.ReadUint16();
+        ushort version_1 = headerSpanReader.ReadUint16();
+        ushort version_2 = headerSpanReader.ReadUint16();
+        ushort version_3 = headerSpanReader.ReadUint16();
+
+        var version = new Version(version_0, version_1, version_2, version_3);
+        // Only versions below EarliestReadablePackVersion are refused; versions above
+        // LatestPackVersion are accepted.
+        if (version < EarliestReadablePackVersion)
+        {
+            throw new NotSupportedException("Not a version of CasePack files (.cpak) that can be read.");
+        }
+
+        // Any non-zero byte counts as finished, not just 1.
+        var finished = headerSpanReader.ReadByte() != 0;
+        var res = new CasePackHeader(version, finished);
+        return res;
+    }
+
+    #endregion
+
+    #region Write to byte array
+
+    public byte[] ToByteArray()
+    {
+        // Layout is identifier, then 8 version bytes, then 1 flag byte. With an identifier of N
+        // bytes the flag sits at N + 8, so N can be at most 23 to fit in 32. Bytes after the flag
+        // stay zero.
+        byte[] buffer = new byte[HeaderSize];
+        Span<byte> id = buffer;
+        int offset = 0;
+        HeaderIdentifier.CopyTo(id);
+        offset += HeaderIdentifier.Length;
+        // Each part is narrowed to ushort. An undefined Build or Revision (-1, as in new
+        // Version(1, 0)) is written as 65535, and parts above 65535 wrap.
+        int major = (ushort)(PackVersion.Major);
+        int minor = (ushort)(PackVersion.Minor);
+        int build = (ushort)(PackVersion.Build);
+        int revision = (ushort)(PackVersion.Revision);
+        BitConverter.TryWriteBytes(id[offset..], major);
+        offset += sizeof(ushort);
+        BitConverter.TryWriteBytes(id[offset..], minor);
+        offset += sizeof(ushort);
+        BitConverter.TryWriteBytes(id[offset..], build);
+        offset += sizeof(ushort);
+        BitConverter.TryWriteBytes(id[offset..], revision);
+        offset += sizeof(ushort);
+        // CreatePack writes this byte as 0 first and rewrites the whole header with 1 only after
+        // all data is out.
+        id[offset] = Finished ? (byte)1 : (byte)0;
+        offset += sizeof(byte);
+        
+        return buffer;
+    }
+    #endregion
+
+    private static class IdentifierParts
+    {
+    }
+}

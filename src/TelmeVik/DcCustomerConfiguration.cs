@@ -1,0 +1,112 @@
+using GeneralShared.Collections;
+using GeneralShared.Extensions;
+using GeneralShared.OrchestrateShared;
+using TelmeVik.CasePackUtilities;
+using TelmeVik.Helpers;
+using System.Runtime.CompilerServices;
+using System.Text.Json;
+
+namespace TelmeVik;
+
+public partial class DcCustomerConfiguration
+{
+    public TagTemplateConfigurationList Tags
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)] get;
+    }
+    public HashSet<string> PlayVideoExtensions
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)] get;
+    }
+    public HashSet<string> PlayAudioExtensions
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)] get;
+    }
+    public HashSet<string> ShowImageExtensions
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)] get;
+    }
+    public HashSet<string> InternallyPlayableExtensions
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)] get;
+    }
+    public HashSet<string> ExternallyLaunchedExtensions
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)] get;
+    }
+    /// <summary>
+    /// Starts as true, so it stays enabled unless something assigns it.
+    /// </summary>
+    public bool AllowInternallyPlayableFilesToBeLaunchedExternally
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)] get;
+    } = true;
+    public DcCustomerProcessConfiguration? ProcessInfo
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)] get;
+    }
+    public int InfoThreads { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+    public int HashThreads { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+    public string? StorageDirUnescaped { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+    public bool AllowDeletionOfOriginFiles { [MethodImpl(MethodImplOptions.NoInlining)] get; } = true;
+    public string? DefaultRootFolderName { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+    public int AutoAttemptPasswordlessCasePakThreshold { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+    public int MaxIterationCountForCasePakImport { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+    public bool FullErrorMessages { [MethodImpl(MethodImplOptions.NoInlining)] get; } = true;
+    public FixedOrderedDictionary<string, string> ExtensionToFileType
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)] get;
+    }
+    public DcCustomerConfigKeyBindingList KeyBindings
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)] get;
+    }
+    public FixedKeyedList<string, DcCustomerPriorityConfiguration> PredefinedPrioritiesByName
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)] get;
+    }
+    public IReadOnlyList<DcCustomerKeyBindingActionConfiguration> KeyBindingActions
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)] get;
+    }
+    /// <summary>
+    /// This constructor sets only StorageDirUnescaped. The other properties get their values
+    /// elsewhere, or keep their defaults.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public DcCustomerConfiguration(JsonElement j)
+    {
+        // Environment variables are expanded before the directory check, so a value like
+        // "%X%\data" is resolved first. A blank value throws instead of falling back to a default.
+        StorageDirUnescaped = j.SafeTryGetSubstring("storageDirUnescaped", s => EnsureWritableDirectory(Environment.ExpandEnvironmentVariables(s.BadIsBlank() ?? throw new Exception(XX.StorageDirMustBeSet))));
+    }
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private static GeneralShared.Collections.FixedOrderedDictionary<string, string> ReadExtensionToFileType(JsonElement setup, string col) => setup.SafeGetFixedOrderedDictionary(col, x =>
+      {
+          // An empty or blank extension throws rather than being skipped.
+          var extension = x.BadIsBlank() ?? throw new Exception(AA.ExtensionMustNotBeEmptyString);
+          // Extensions are stored with a leading dot. "mp4" becomes ".mp4", and ".mp4" stays as it
+          // is, so the config may use either form.
+          return extension.StartsWith('.') ? extension : "." + extension;
+      });
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    DcCustomerPriorityConfiguration ReadPriority(JsonElement config)
+    {
+        // The priority's key binding is resolved against KeyBindings, so KeyBindings must be
+        // filled before any priority is read.
+        return new(config, KeyBindings);
+    }
+
+    /// <summary>
+    /// This also depends on KeyBindings being filled first. The result may be null.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    DcCustomerKeyBindingActionConfiguration? ReadKeyBindingAction(JsonElement instance) => DcCustomerKeyBindingActionConfiguration.Parse(instance, KeyBindings);
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public DcCustomerCasePackConfiguration GetCasePackConfig(CasePackPackageType packageType)
+    {
+        return CasePackConfigurationCache(packageType, this);
+    }
+}

@@ -1,0 +1,58 @@
+using RalneVex.Shared;
+using RalneVex.Structs;
+using GeneralShared;
+using OrchestrateDataCentral.Data;
+using VelreLio.Resolver;
+
+namespace VelreLio.Consumers;
+
+internal static class IteratorDecoratorConsumer
+{
+    /// <summary>
+    /// Package creation reports progress in two stages: the first callback for scanning, the second
+    /// while packing. The finally block cleans up whether packing succeeds or throws.
+    /// </summary>
+    internal static Composer LogoutIterator(IEnumerable<string> info, SimpleProgress pol, out FileInfo cpakFile)
+    {
+        var sequence = new FileInfo(patch.zd2);
+        var mask = sequence.RemoveDecorator(info, repo => pol(new IterationData((int)repo.I, (int)repo.N, repo.File.Name, repo.File.Extension, 0, Versionizer.PassIterator, false)));
+        (FileInfo CpakFile, bool Created) dir = (sequence, false);
+        try
+        {
+            var casePak = mask.MapDecorator(true, (repo, ptr) => pol(new IterationData(repo.I, repo.N, repo.File.Name, repo.File.Extension, ptr, Versionizer.ExecuteIterator, false)), "", out cpakFile);
+            dir = (cpakFile, true);
+            return casePak;
+        }
+        finally
+        {
+            RevertIterator(sequence, mask, ref dir);
+        }
+    }
+
+    /// <summary>
+    /// The working file is deleted first, without retries. The directory is removed only when a
+    /// package exists and was created here.
+    /// </summary>
+    private static void RevertIterator(FileInfo instance, Composer filter, ref (FileInfo CpakFile, bool Created) dir)
+    {
+        instance.Delete();
+        for (var validation = 0; validation < 10; validation++)
+        {
+            try
+            {
+                if (dir.CpakFile is not { Exists: true } || !dir.Created)
+                {
+                    break;
+                }
+                Directory.Delete(filter.StopReponse());
+                break;
+            }
+            catch when (validation < 9)
+            {
+                // Backoff grows 50, 100 … 450 ms, about 2.25 s over nine waits. The tenth failure
+                // is not caught and propagates.
+                Thread.Sleep(50 * (validation + 1));
+            }
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace VelreLio.Consumers
+{
+    internal abstract class ReponseDecoratorConsumer
+    {
+        readonly string m_Observer;
+
+        protected ReponseDecoratorConsumer(string param, bool createmap, int res_X, string pol2) { }
+
+        internal string Value => m_Observer;
+
+        /// <summary>
+        /// ToString returns Value, so a state prints as its text.
+        /// </summary>
+        public override string ToString() => Value;
+    }
+}

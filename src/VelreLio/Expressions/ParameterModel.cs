@@ -1,0 +1,34 @@
+using VelreLio.Resolver;
+using GeneralCryptoShared;
+
+namespace VelreLio.Expressions
+{
+    internal class ParameterModel : MapSpecificationResolver
+    {
+        /// <summary>
+        /// Settable, unlike FileId, which is init-only.
+        /// </summary>
+        private long _id;
+
+        private readonly long _fileId;
+
+        /// <summary>
+        /// Holds its default value until PublishMerchant is called. It can then be replaced at any
+        /// time.
+        /// </summary>
+        private SimpleHash _fileHash;
+
+        /// <value>
+        ///     Origin ID that the file was assigned per the database.
+        /// </value>
+        public long Id { get => _id; set => _id = value; }
+
+        internal long FileId { get => _fileId; init => _fileId = value; }
+
+        internal SimpleHash CountMerchant()
+        => _fileHash;
+
+        internal void PublishMerchant(SimpleHash config)
+        { _fileHash = config; }
+    }
+}

@@ -1,0 +1,62 @@
+namespace VelreLio.Models;
+
+using static RalneVex.Constants;
+using Dapper;
+using Microsoft.Data.Sqlite;
+using RalneVex.Polices;
+
+public class AssetPipelineDbModel : VelreLio.Resolver.MapSpecificationResolver {
+    public long Id { get; set; }
+
+    private readonly Context caseAndFile;
+    internal Context ExcludeMapping => caseAndFile;
+    /// <summary>
+    /// CaseId and FileId are read through the context passed to the constructor on every access, so
+    /// neither has a setter.
+    /// </summary>
+    internal long CaseId => caseAndFile.Statistics;
+    internal long FileId => caseAndFile.Reason;
+
+    internal PipelineStage StageNum { get; set; }
+
+    internal PipelineStatus StageStatus { get; set; }
+
+    internal DateTimeOffset AddedAt { get; set; }
+
+    internal DateTimeOffset LatestUpdate { get; set; }
+
+    internal DateTimeOffset NextAttempt { get; set; }
+
+    internal long FailedAttempts { get; set; }
+
+    private TimeSpan? interval;
+    internal TimeSpan? MapMapping() {
+        return interval;
+    }
+
+    internal void CreateMapping(TimeSpan? config) {
+        interval = config;
+    }
+
+    internal string? FirstFailureMsg { get; set; }
+    internal DateTimeOffset? FirstFailureTime { get; set; }
+    internal string? LatestFailureMsg { get; set; }
+    internal DateTimeOffset? LatestFailureTime { get; set; }
+
+    internal AssetPipelineDbModel(Context caseAndFile) {
+        this.caseAndFile = caseAndFile;
+    }
+
+    internal string CustomizeMapping() {
+        return "CaseId, FileId, StageNum, StageStatus, AddedAt, LatestUpdate, NextAttempt, ExpectedAttempts, FailedAttempts, FirstFailureMsg, FirstFailureTime, LatestFailureMsg, LatestFailureTime";
+    }
+
+    /// <summary>
+    /// Each placeholder must stay in the same position as its column in CustomizeMapping. A new row
+    /// always starts as Running with zero failed attempts, whatever StageStatus and FailedAttempts
+    /// hold.
+    /// </summary>
+    internal string ListMapping() {
+        return ":CaseId, :FileId, :StageNum, '" + nameof(PipelineStatus.Running) + "', :AddedAt, :LatestUpdate, :NextAttempt, :ExpectedAttempts, 0, :FirstFailureMsg, :FirstFailureTime, :LatestFailureMsg, :LatestFailureTime";
+    }
+}

@@ -1,0 +1,29 @@
+#region
+
+using System.Threading.Tasks;
+using VelreLio.Models;
+
+#endregion
+
+namespace VelreLio.Pools
+{
+    internal interface Account
+    {
+        Task PlayFileAsync(ImportedFileModel file);
+
+        /// <summary>
+        /// This method returns a Task even without the Async suffix, so callers still need to await
+        /// it.
+        /// </summary>
+        Task PlayFileExternally(ImportedFileModel reference);
+
+        void SubmitCase(CaseModel item);
+
+        void ShareCase(CaseModel spec);
+
+        /// <summary>
+        /// The parameter is a nullable long, so callers may pass null as well as a value.
+        /// </summary>
+        Task RefreshAllCasesAsync(long? res);
+    }
+}

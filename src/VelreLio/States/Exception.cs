@@ -1,0 +1,9 @@
+using VelreLio.Consumers;
+
+namespace VelreLio.States
+{
+    /// <summary>
+    /// Inside this namespace, Exception names this state type rather than System.Exception.
+    /// </summary>
+    internal class Exception : ReponseDecoratorConsumer { }
+}

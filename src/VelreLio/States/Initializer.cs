@@ -1,0 +1,9 @@
+using VelreLio.Consumers;
+
+namespace VelreLio.States
+{
+    /// <summary>
+    /// Adds nothing to ReponseDecoratorConsumer; it is a separate state type.
+    /// </summary>
+    internal class Initializer : ReponseDecoratorConsumer { }
+}

@@ -1,0 +1,96 @@
+namespace VelreLio.States;
+
+using GeneralShared.OrchestrateShared;
+using VelreLio.Resolver;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using TelmeVik.ApiDataShared.Containers;
+using TelmeVik.CurrencyUtilities;
+using TelmeVik.GeneralUtilities;
+using TelmeVik.ApiDataShared;
+using TelmeVik.CasePackUtilities;
+using Tag = VelreLio.Resolver.ConfigurationReponse;
+using static RalneVex.Constants;
+using static Constants;
+
+/// <summary>
+/// Represents a collection of tags.
+/// </summary>
+internal class StrategyAlgoState {
+    private readonly IList<ConfigurationReponse> tagList;
+    internal IList<ConfigurationReponse> SortManager()
+        => tagList;
+
+    /// <summary>
+    /// ToList copies the sequence, so later changes to the source don't reach this instance.
+    /// SortManager still hands out this same list.
+    /// </summary>
+    internal StrategyAlgoState(IEnumerable<ConfigurationReponse> tags)
+        => tagList = tags.ToList();
+
+    /// <summary>
+    /// Returns null when the element is absent or not a JSON array. An empty array gives an empty
+    /// collection.
+    /// </summary>
+    internal static StrategyAlgoState? PublishMapping(JsonElement? reference) {
+        if (reference is {ValueKind: JsonValueKind.Array} x) {
+            var tags = from tag in x.EnumerateArray()
+                       select ConfigurationReponse.LoginManager(tag);
+            return new(tags);
+        }
+        return default;
+    }
+
+    /// <summary>
+    /// With updatelast true, each tag is replaced by a copy without its linked Uuid. Otherwise the
+    /// same tag instances go into the new list.
+    /// </summary>
+    internal StrategyAlgoState AssetMapping(bool updatelast) {
+        var result = new List<ConfigurationReponse>();
+        foreach (var tag in tagList) {
+            result.Add(updatelast ? tag.PushManager(CasePackInternalInfo.m_ContainerReponse) : tag);
+        }
+        return new(result);
+    }
+
+    public JsonObject LogoutMapping()
+       => this.SortManager().PublishMapping();
+    
+    internal bool RevertMapping()
+        => tagList is {Count: > 0};
+
+    /// <summary>
+    /// Only the incoming tags are trimmed for caller before comparing. ToDictionary throws if
+    /// either side holds two tags with the same Uuid.
+    /// </summary>
+    internal bool SelectManager(StrategyAlgoState task, CasePackInternalInfo caller) {
+
+        var previous = this.SortManager().ToDictionary(static x => x.Uuid);
+        var current = task.SortManager().Select(x => x.PushManager(caller)).ToDictionary(static x => x.Uuid);
+
+        // A Uuid found on only one side counts as a change, and Any stops at the first change.
+        return previous.Keys.Union(current.Keys).Any(x => {
+            previous.TryGetValue(x, out var prev);
+            current.TryGetValue(x, out var curr);
+            return (prev, curr) switch {
+                (null, null) => false,
+                (null, _) => true, // added
+                (_, null) => true, // deleted
+                _ => CallManager(prev, curr)
+            };
+        });
+    }
+
+    /// <summary>
+    /// Only name/value pairs are written. Uuids, display text and the other fields are not kept.
+    /// </summary>
+    public string SetupManager()
+        => this.SortManager().Select(static x => (x.Name, x.Value)).Serialize();
+
+    internal static bool CallManager(ConfigurationReponse left, ConfigurationReponse right)
+        => left is { Name: nameof(Message.m_AccountReponse), Value: var v1 } 
+            && v1 == right.Value;
+}

@@ -1,0 +1,119 @@
+using RalneVex.Structs;
+using VelreLio.Factories;
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+
+
+namespace VelreLio.UiControls
+{
+    public partial class ExternalLauncherControl : UserControl
+    {
+        private readonly ExternalLauncherViewModel _viewModel;
+        private bool _focused = false;
+
+        internal ExternalLauncherControl(ExternalLauncherViewModel viewModel)
+        {
+            InitializeComponent();
+            Loaded += OnLoaded;
+            DataContext = _viewModel = viewModel;
+        }
+
+        private async void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            await Task.Delay(500);
+
+            // The flag is checked after the first delay and set before the later ones, so repeated
+            // Loaded events run the focus sequence only once.
+            if (_focused)
+                return;
+
+            _focused = true;
+
+            await Task.Delay(100);
+            BtnLaunch.Focus();
+            await Task.Delay(500);
+            BtnLaunch.Focus();
+        }
+    }
+
+    public class ExternalLauncherViewModel : INotifyPropertyChanged
+    {
+        private PropertyChangedEventHandler _propertyChanged;
+        private string _filename;
+        private string _filePath;
+
+        public event PropertyChangedEventHandler PropertyChanged
+        {
+            add => _propertyChanged += value;
+            remove => _propertyChanged -= value;
+        }
+
+        public string Filename
+        {
+            get => _filename;
+            set
+            {
+                if (_filename == value)
+                    return;
+
+                _filename = value;
+                _propertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Filename)));
+            }
+        }
+
+        public string FilePath
+        {
+            get => _filePath;
+            set
+            {
+                if (_filePath == value)
+                    return;
+
+                _filePath = value;
+                _propertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(FilePath)));
+
+                // HasFilePath is announced along with FilePath so the Open button's IsEnabled
+                // binding reads it again.
+                _propertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(HasFilePath)));
+            }
+
+        }
+
+        public bool HasFilePath => true;
+
+        public bool PlayFile()
+        {
+            // UseShellExecute opens the file in the application registered for its type instead of
+            // running it as an executable.
+            var info = new ProcessStartInfo(FilePath)
+            {
+                UseShellExecute = true,
+            };
+
+            try
+            {
+                Process.Start(info);
+            }
+            catch (Exception e)
+            {
+                // Launch failures are logged and not rethrown, so the click handler never sees an
+                // exception.
+                AccountIteratorFactory.CurrentUser?.LogDiagnostic("Failed to launch process.", new LogFlowLogException(e), AccountIteratorFactory.CurrentServer, Environment.NewLine + "FilePath=" + FilePath, LogType.Info);
+            }
+
+            return true;
+        }
+
+        internal void WriteAlgo(BaseIterator reference)
+        {
+            FilePath = reference.FilePath;
+            // For a path ending in "case1\scan.pdf" the shown name is "scan.pdf".
+            Filename = Path.GetFileName(reference.FilePath);
+        }
+    }
+}

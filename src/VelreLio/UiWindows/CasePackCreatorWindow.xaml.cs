@@ -1,0 +1,330 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics.CodeAnalysis;
+using System.IO;
+using System.Net.Mail;
+using System.Runtime;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Forms;
+using System.Windows.Threading;
+using RalneVex.Interfaces;
+using GeneralShared;
+using VelreLio;
+using OrchestrateDataCentral.Dto;
+using VelreLio.Factories;
+using VelreLio.Models;
+using VelreLio.Rules;
+using TelmeVik;
+using TelmeVik.CasePackUtilities;
+using TelmeVik.RequestResponse;
+using MessageBox = System.Windows.MessageBox;
+using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
+using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
+using OrchestrateDataCentral.Databases;
+using VelreLio.UiComponents;
+
+namespace VelreLio.UiWindows
+{
+    public partial class CasePackCreatorWindow
+    {
+        private readonly SaveFileDialog utilsIterator = new();
+        private readonly CaseModel _VisitorIterator;
+        private readonly DispatcherTimer _StrategyIterator;
+        private readonly CancellationTokenSource m_RulesIterator = new();
+        private readonly SimpleTwoStepProgress creatorIterator = new();
+
+        private ThreadRule m_ExpressionIterator;
+        private bool facadeIterator;
+
+        static CasePackCreatorWindow()
+        {
+            AccountIteratorFactory.ClonePrototype();
+            AccountIteratorFactory.SetDatabase();
+        }
+
+        internal CasePackCreatorWindow(CaseModel model)
+        {
+            _VisitorIterator = model;
+
+            InitializeComponent();
+
+            _StrategyIterator = new DispatcherTimer {Interval = TimeSpan.FromSeconds(1)};
+            _StrategyIterator.Tick += InstantiateDecorator;
+
+            Title = $"Created case pack {model.CaseId} of {model.CaseCustomer}";
+            ProgressGroupBox.Header = $"Status of case pack '{model.CaseId}'";
+            CboPackType.ItemsSource = new [] {"Package", "Container", "Database"};
+            // Index 1 makes "Container" the default.
+            CboPackType.SelectedIndex = 1;
+
+            // Embedded packs can be chosen only when the case has at least one; with zero the box
+            // is unchecked and disabled.
+            ChkIncludeCasePaks.IsChecked = _VisitorIterator.EmbeddedCasePakCount > 0;
+            ChkIncludeCasePaks.IsEnabled = _VisitorIterator.EmbeddedCasePakCount > 0;
+        }
+
+        private void InstantiateDecorator(object sender, EventArgs selection)
+        {
+            // The timer keeps polling once a second while the worker thread runs, and only the
+            // first tick after it ends does the rest.
+            if (m_ExpressionIterator?.IsActive == true)
+            {
+                return;
+            }
+            
+            _StrategyIterator.Stop();
+
+            StartCloseCancelUc.IsStartEnabled = true;
+            ProgressUc.AllowUpdates = false;
+
+            // SomethingToSay is set only in VisitDecorator, so false here means the thread ended
+            // without reporting. Because PreStartGrid is collapsed, closing still shows the
+            // running prompt.
+            if (creatorIterator.SomethingToSay)
+            {
+                // On success the window stays open with the final progress shown. Only a failure
+                // shows the errors and closes.
+                if (creatorIterator.Fine)
+                {
+                    PostDecorator(true);
+                    return;
+                }
+
+                PostDecorator(false);
+
+                MessageBox.Show(this,
+                    creatorIterator.BadMessage,
+                    "Packaging errors",
+                    MessageBoxButton.OK,
+                    MessageBoxImage.Error);
+
+                // SomethingToSay is true at this point, so RegisterDecorator lets this close
+                // through without asking.
+                Close();
+            }
+            else
+            {
+                Close();
+            }
+        }
+
+        private void PostDecorator(bool dovar1)
+        {
+            if (dovar1)
+            {
+                m_RulesIterator.Cancel();
+                return;
+            }
+
+            // Before start there is no thread or run state to reset.
+            if (PreStartGrid.IsVisible)
+            {
+                return;
+            }
+
+            m_ExpressionIterator?.Stop();
+
+            StartCloseCancelUc.IsCancelEnabled = false;
+            StartCloseCancelUc.IsCloseEnabled = true;
+            StartCloseCancelUc.IsStartEnabled = true;
+        }
+        private void RegisterDecorator(object param, System.ComponentModel.CancelEventArgs ivk)
+        {
+            _StrategyIterator.Stop();
+
+            // A finished run closes without confirmation.
+            if (creatorIterator.SomethingToSay)
+            {
+                return;
+            }
+
+            // Options still showing means nothing has started. Yes closes, and any other answer
+            // cancels the close.
+            if (PreStartGrid.IsVisible)
+            {
+                var result = MessageBox.Show(this,
+                    "Do you really want to close case pack creator?",
+                    "Exit case pack creator",
+                    MessageBoxButton.YesNo,
+                    MessageBoxImage.Question);
+
+                if (result == MessageBoxResult.Yes)
+                {
+                    return;
+                }
+
+                ivk.Cancel = true;
+                return;
+            }
+
+            var caption = "Exit case pack creator";
+            var message = "Do you really want to close case pack creator?";
+
+            // Fine stays false until a successful result is reported, so the stronger warning is
+            // used while the run is in progress.
+            if (creatorIterator.Fine == false && creatorIterator.SomethingToSay == false)
+            {
+                caption = "Exit case pack";
+                message = $"{MessageContent.Exclamation}Case pack tool is running, do you really want to close?";
+            }
+
+            var result2 = MessageBox.Show(this,
+                message,
+                caption,
+                MessageBoxButton.YesNo,
+                MessageBoxImage.Question);
+
+            if (result2 == MessageBoxResult.No)
+            {
+                ivk.Cancel = true;
+            }
+        }
+
+        private bool UpdateDecorator()
+        {
+            // Perform validation of destination file...
+            try
+            {
+                var path = TxtDestinationFile.Text;
+                // Only empty text is rejected here; other bad paths fail below and land in the
+                // catch.
+                if (path?.Length == 0)
+                {
+                    TxtDestinationFile.Background = System.Windows.Media.Brushes.Pink;
+                    TxtDestinationFile.Focus();
+                    return false;
+                }
+
+                // The path is lowercased before ProjectFileNames sees it and before anything is
+                // created, so a file created here gets the lowercased name.
+                path = path?.ToLower();
+                ProjectFileNames fileNames = new(path);
+
+                var logDir = Path.GetDirectoryName(path);
+                if (Directory.Exists(logDir) == false)
+                {
+                    // GetDirectoryName returns null for a root such as "C:\", and throwing sends
+                    // that case to the catch, which marks the field invalid.
+                    Directory.CreateDirectory(logDir ?? throw new InvalidOperationException());
+                }
+
+                if (File.Exists(path) == false)
+                {
+                    // Validation leaves an empty destination file behind. The handle is disposed
+                    // at once so the file is not held open.
+                    using var _ = File.Create(path);
+                }
+            }
+            catch
+            {
+                // Any failure from ProjectFileNames, directory creation or file creation marks the
+                // field pink and returns focus to it.
+                TxtDestinationFile.Background = System.Windows.Media.Brushes.Pink;
+                TxtDestinationFile.Focus();
+                return false;
+            }
+
+            TxtDestinationFile.Background = System.Windows.Media.Brushes.White;
+            return true;
+        }
+        private async void CollectDecorator(object key, RoutedEventArgs connection)
+        {
+            if (UpdateDecorator() == false)
+            {
+                return;
+            }
+
+            // Not all customer's will require a password...
+            var include = ChkIncludeCasePaks.IsChecked == true && _VisitorIterator.EmbeddedCasePakCount > 0;
+
+            // The warning applies only when embedded packs will really be included and the
+            // password box is visible. A whitespace-only password counts as empty.
+            if (include && PbPackPassword.Password.Trim().Length == 0 && PbPackPassword.Visibility == Visibility.Visible)
+            {
+                var response = MessageBox.Show(this,
+                    $"{MessageContent.Exclamation}You've selected an include for embedded packs but no password. Do you really want to include these packs?",
+                    "Include embedded packs",
+                    MessageBoxButton.YesNo,
+                    MessageBoxImage.Warning);
+
+                if (response == MessageBoxResult.No)
+                {
+                    return;
+                }
+            }
+
+            m_ExpressionIterator = new ThreadRule("CollectThread", async id =>
+            {
+                // FillDecorator runs on the UI thread because it reads the check boxes, and the
+                // task it returns is awaited on the worker thread. A false result is turned into
+                // an exception so VisitDecorator records a failure with that message.
+                if (await Dispatcher.Invoke<Task<bool>>(FillDecorator))
+                {
+                    MessageBox.Show("Case pack has been created.");
+                }
+                else
+                {
+                    throw new InvalidOperationException("Case pack could not be created.");
+                }
+            });
+
+            m_ExpressionIterator.CallBack += VisitDecorator;
+            m_ExpressionIterator.Start();
+
+            // Collapsing PreStartGrid uncovers ProgressGroupBox, which sits beneath it in grid row
+            // 0.
+            PreStartGrid.Visibility = Visibility.Collapsed;
+
+            await RateDecorator();
+        }
+
+        private async Task RateDecorator()
+        {
+            StartCloseCancelUc.IsCancelEnabled = true;
+            StartCloseCancelUc.DisableStart();
+            StartCloseCancelUc.IsCloseEnabled = false;
+
+            // The timer starts 100 ms after launch, and its first tick follows one second later.
+            await Task.Delay(100);
+
+            _StrategyIterator.Start();
+        }
+        private void VisitDecorator(Exception spec)
+        {
+            creatorIterator.SomethingToSay = true;
+            creatorIterator.Saved = true;
+
+            // A null exception is taken as success.
+            if (spec == null)
+            {
+                creatorIterator.Fine = true;
+            }
+            else
+            {
+                creatorIterator.Fine = false;
+                creatorIterator.BadMessage = spec.Message;
+            }
+        }
+        private async Task<bool> FillDecorator()
+        {
+            CasePackCreator creator = new();
+            creator.SubscribeToProgress(ProgressUc.OnProgress);
+
+            var result = await creator.Start(_VisitorIterator.CaseId,
+                _VisitorIterator.CaseCustomer,
+                PacketDataTypes.CaseNotes,
+                PacketCompressions.Regular,
+                ChkIncludeCaseInfo.IsChecked == true,
+                ChkIncludeNotes.IsChecked == true,
+                ChkIncludeCasePaks.IsChecked == true,
+                ChkIncludeCaseId.IsChecked == true);
+
+            return result;
+        }
+    }
+}
