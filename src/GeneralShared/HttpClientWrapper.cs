@@ -60,10 +60,10 @@ public class HttpClientWrapper
         // is sent with both values. Content headers such as Content-Type are rejected here and
         // must be set on the content.
         if (_defaultHeaders != null)
-            foreach (HttpHeader header in _defaultHeaders)
-                request.Headers.Add(header.Name, header.Value);
+            foreach (HttpHeaderWrapper header in _defaultHeaders)
+                request.Headers.Add(header.NameString, header.Value);
 
-        extraHeaders?.ForEach(para => request.Headers.Add(para.Name, para.Value));
+        extraHeaders?.ForEach(para => request.Headers.Add(para.NameString, para.Value));
 
         return request;
     }

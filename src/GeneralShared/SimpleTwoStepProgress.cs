@@ -1,5 +1,4 @@
 using System;
-using GeneralShared.Resources;
 using System.Threading;
 
 namespace GeneralShared {

@@ -1,5 +1,3 @@
-using GeneralShared.Invocation;
-using GeneralShared.Sentinel;
 using System.Collections.Generic;
 using System.Linq;
 

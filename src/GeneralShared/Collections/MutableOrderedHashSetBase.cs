@@ -1,11 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using GeneralShared.Exceptions;
-using GeneralShared.Extensions;
-using GeneralShared.Utility;
 using System.Linq;
-using GeneralShared.Interfaces;
-using GeneralShared.TypeExtensions;
 using System.Runtime.CompilerServices;
 
 namespace GeneralShared.Collections;

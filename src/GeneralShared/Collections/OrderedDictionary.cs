@@ -1,4 +1,3 @@
-using GeneralShared.Invocation;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

@@ -1,5 +1,3 @@
-using GeneralShared.Invocation;
-using GeneralShared.Sentinel;
 
 namespace GeneralShared.Collections
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using GeneralShared.TypeExtensions;
 
 namespace GeneralShared.Collections;
 

@@ -48,6 +48,9 @@ public interface ITagTemplateProperties
     /// Has the template loaded from the server, or from a configuration file? Sometimes
     /// debugging configuration files could be useful
     /// </summary>
+    /// <remarks>
+    /// Declared alongside the other properties as a plain bool getter.
+    /// </remarks>
     bool FromCfg { get; }
 
     /// <summary>
@@ -55,6 +58,7 @@ public interface ITagTemplateProperties
     /// </summary>
     /// <remarks>
     /// Indeterminate Nullability - Nullable or Not Nullable
+    /// Choices is an array that may be null. EntryType can be Choice.
     /// </remarks>
     string[]? Choices { get; }
 }

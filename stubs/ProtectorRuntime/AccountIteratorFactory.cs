@@ -1,0 +1,18 @@
+// Stand-in for the runtime that a code protector injects into the shipped assembly. It is compiled
+// into the app itself (src/VelreLio.csproj), as the injected runtime was. The set-up calls do
+// nothing, and InterruptDatabase hands back a placeholder made from its number, never the hidden
+// text: no decoder is written.
+namespace VelreLio.Factories;
+
+internal static class AccountIteratorFactory
+{
+    internal static void ClonePrototype()
+    {
+    }
+
+    internal static void SetDatabase()
+    {
+    }
+
+    internal static string InterruptDatabase(int id) => "S" + id;
+}
