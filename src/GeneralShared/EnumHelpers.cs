@@ -23,7 +23,7 @@ public static class EnumHelpers
 	public static long ToInt64<TEnum>(this TEnum enumValue)
 		where TEnum : struct, Enum
 	{
-		long result = Unsafe.As<TEnum, long>(ref enumValue);
+		long result = Convert.ToInt64(enumValue);
 
 		return result;
 	}
@@ -43,7 +43,7 @@ public static class EnumHelpers
 	{
 		if (enumValue is null) return null;
 
-		long result = Unsafe.As<TEnum, long>(ref Unsafe.AsRef(enumValue.Value));
+		long result = Convert.ToInt64(enumValue.Value);
 
 		return result;
 	}

@@ -7,7 +7,7 @@ namespace GeneralShared;
 public static class ExceptionHelpers
 {
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private static bool _showFullError;
+	private static bool _showFullError = true;
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	static ExceptionHelpers()
@@ -17,24 +17,23 @@ public static class ExceptionHelpers
 	}
 
 	/// <summary>
-	/// Indicates whether full error details are included in messages; always true.
+	/// Indicates whether BestMessage gives the messages of the whole exception chain; true unless
+	/// turned off, then BestMessage gives the exception's full text.
 	/// </summary>
 	public static bool ShowFullError
 	{
-		// The setter discards assignments and the getter yields true, so callers cannot turn full
-		// errors off.
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		get => true;
+		get => _showFullError;
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		set
 		{
+			_showFullError = value;
 		}
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static string BestMessage(this Exception originalException, bool singleLine = false)
 	{
-		// ShowFullError always returns true, so this branch is always taken.
 		if (ShowFullError)
 		{
 			StringBuilder output = new();
@@ -46,7 +45,7 @@ public static class ExceptionHelpers
 			{
 				if (index == 0)
 				{
-					output.Append(singleLine ? $"" : $"");
+					output.Append(singleLine ? $"{originalException.Message} with inner exception: {allExceptions[index].Message}" : $"{originalException.Message}{Environment.NewLine}with inner exception: {allExceptions[index].Message}");
 
 					if (index + 1 < allExceptions.Count - 1)
 						output.Append($" with inner exception: ");
@@ -56,14 +55,14 @@ public static class ExceptionHelpers
 					Exception currentInnerException = allExceptions[index];
 					Exception nextInnerException = allExceptions[index + 1];
 
-					output.Append($"");
+					output.Append($"{currentInnerException.Message}{(nextInnerException == originalException ? "" : " with inner exception: ")}");
 				}
-
-				return originalException.ToString();
 			}
 
 			if (allExceptions.Count > 1)
 				output.Append(singleLine ? $". " : $".");
+			else
+				output.Append(originalException.Message);
 
 			return output.ToString();
 		}

@@ -32,8 +32,14 @@ public static class JsonElementHelpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static string AsNonBlankString(this JsonElement element)
     {
-        // Applies the same checks as AsNonNullString.
-        return element.AsNonNullString();
+        // Applies the same checks as AsNonNullString, then refuses empty and whitespace-only text.
+        var res = element.AsNonNullString();
+        if (string.IsNullOrWhiteSpace(res))
+        {
+            throw new BasicException("Found blank where non-blank string expected");
+        }
+
+        return res;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static string GetNonNullString(this JsonElement parent, string key)
@@ -137,6 +143,19 @@ public static class JsonElementHelpers
     {
         return RemoveStruct(parent.GetPropertyIfFound(key), x => x.AsNonBlankString());
     }
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static string ToJsonString(this JsonElement element)
+    {
+        return element.GetRawText();
+    }
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static void ConfirmKinds(this JsonElement element, params JsonValueKind[] expected)
+    {
+        if (Array.IndexOf(expected, element.ValueKind) < 0)
+        {
+            throw new BasicException($"Found {element.ValueKind} where {string.Join(" or ", expected)} expected");
+        }
+    }
     #endregion
 
     #region enums
@@ -233,6 +252,56 @@ public static class JsonElementHelpers
         return element.AsBytesFromBase64();
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
+    public static int AsInt32(this JsonElement element)
+    {
+        element.ConfirmKinds(JsonValueKind.Number);
+        if (element.TryGetInt32(out var res) == false)
+        {
+            throw new BasicException($"Unable to convert to Int32 {element}");
+        }
+
+        return res;
+    }
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static long AsInt64(this JsonElement element)
+    {
+        element.ConfirmKinds(JsonValueKind.Number);
+        if (element.TryGetInt64(out var res) == false)
+        {
+            throw new BasicException($"Unable to convert to Int64 {element}");
+        }
+
+        return res;
+    }
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static bool AsBoolean(this JsonElement element)
+    {
+        element.ConfirmKinds(JsonValueKind.True, JsonValueKind.False);
+        return element.GetBoolean();
+    }
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static Guid AsGuid(this JsonElement element)
+    {
+        element.ConfirmKinds(JsonValueKind.String);
+        if (element.TryGetGuid(out var res) == false)
+        {
+            throw new BasicException($"Unable to convert to Guid {element}");
+        }
+
+        return res;
+    }
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static byte[] AsBytesFromBase64(this JsonElement element)
+    {
+        element.ConfirmKinds(JsonValueKind.String);
+        if (element.TryGetBytesFromBase64(out var res) == false)
+        {
+            throw new BasicException($"Unable to convert from base64 {element}");
+        }
+
+        return res;
+    }
+    [MethodImpl(MethodImplOptions.NoInlining)]
     public static int? GetInt32IfFound(this JsonElement parent, string key)
     {
         return parent.OrderStruct<int>(key, x => x.AsInt32());
@@ -288,7 +357,7 @@ public static class JsonElementHelpers
     #region arrays
     /// <summary>
     /// Applies the empty-collection rule to a finished collection. ConvertToNull turns an empty or
-    /// null collection into null. Keep returns it unchanged, null included. Any other value, Fail
+    /// null collection into null. Allow returns it unchanged, null included. Any other value, Fail
     /// among them, throws on empty or null.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -321,7 +390,7 @@ public static class JsonElementHelpers
                 output = b!;
             }
         }
-        else if (ident == WhenEmptyCollection.Keep)
+        else if (ident == WhenEmptyCollection.Allow)
         {
             output = b;
         }
@@ -350,7 +419,7 @@ public static class JsonElementHelpers
             throw new BasicException("Expected at least one entry");
         }
         var items = element.EnumerateArray();
-        var rets = items.OutputArray(x => converter!(x));
+        var rets = items.OutputArray(ToItem(converter));
         var caller = ReflectStruct(ifEmpty, rets);
         return caller!;
     }
@@ -424,6 +493,12 @@ public static class JsonElementHelpers
         return element.ReflectObject(x => x);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
+    public static T ReflectObject<T>(this JsonElement element, Func<JsonElement, T> ifObject)
+    {
+        element.ConfirmKinds(JsonValueKind.Object);
+        return ifObject(element);
+    }
+    [MethodImpl(MethodImplOptions.NoInlining)]
     public static JsonElement GetJsonObject(this JsonElement parent, string key)
     {
         return parent.GetPropertyOrFail(key).AsJsonObject();
@@ -459,6 +534,38 @@ public static class JsonElementHelpers
         }
 
         return ifFound(res.Value);
+    }
+    /// <summary>
+    /// Without a converter, the value is read by JsonSerializer with its default options.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private static Func<JsonElement, T> ToItem<T>(Func<JsonElement, T>? converter)
+    {
+        return converter ?? (x => x.Deserialize<T>()!);
+    }
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static T AsConverter<T>(this JsonElement element, Func<JsonElement, T>? converter = null)
+    {
+        // Neither a JSON null nor a null from the converter is let through.
+        element.ConfirmKinds(JsonValueKind.Object, JsonValueKind.Array, JsonValueKind.String, JsonValueKind.Number, JsonValueKind.True, JsonValueKind.False);
+        var res = ToItem(converter)(element);
+        if (res is null)
+        {
+            throw new BasicException($"Unable to convert {element}");
+        }
+
+        return res;
+    }
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static T? AsConverterN<T>(this JsonElement element, Func<JsonElement, T?>? converter = null)
+    {
+        var m = element.ValueKind;
+        if (m == JsonValueKind.Null)
+        {
+            return default;
+        }
+
+        return ToItem(converter)(element);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static T GetObject<T>(this JsonElement parent, string key, Func<JsonElement, T>? converter = null) where T : class
@@ -503,7 +610,7 @@ public static class JsonElementHelpers
         IEqualityComparer<string>? comparer = null)
     {
         // The count is taken before any value is converted, so an empty object with Fail throws
-        // without calling the converter. Only Fail is checked here. With Keep or ConvertToNull, an
+        // without calling the converter. Only Fail is checked here. With Allow or ConvertToNull, an
         // empty object gives an empty dictionary, never null. EnumerateObject throws
         // InvalidOperationException when the element is not a JSON object.
         var len = element.EnumerateObject().Count();
@@ -511,7 +618,7 @@ public static class JsonElementHelpers
         {
             throw new BasicException("Expected at least one entry");
         }
-        var toItem = converter!;
+        var toItem = ToItem(converter);
         var pairs = element.EnumerateObject().Select(x => new KeyValuePair<string, T>(x.Name, toItem(x.Value)));
         comparer = IncludeStruct(comparer);
 
@@ -625,7 +732,7 @@ public static class JsonElementHelpers
             throw new BasicException("Expected at least one entry");
         }
         var items = element.EnumerateArray();
-        var rets = items.OutputFixedList(keyRetriever, x => converter!(x), comparer!);
+        var rets = items.OutputFixedList(keyRetriever, ToItem(converter), comparer!, ifExists);
         return rets;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -91,6 +91,15 @@ namespace GeneralShared
             }
         }
 
+        /// <summary>
+        /// Rounds to the nearest multiple of 10, e.g. 44 gives 40 and 45 gives 50.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static double FateTo10(this double value)
+        {
+            return Math.Round(value / 10, MidpointRounding.AwayFromZero) * 10;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void RestartStruct(long def_length, long rowconnection)
         {

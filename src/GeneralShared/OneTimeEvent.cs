@@ -18,7 +18,7 @@ namespace GeneralShared
                 if (t == null)
                 {
                     // THIS function is only ran by 1 thread!
-                    _AlgoMapping.Start();
+                    _AlgoMapping.Reset();
                 }
             }
         }
@@ -26,7 +26,7 @@ namespace GeneralShared
         [MethodImpl(MethodImplOptions.NoInlining)]
         public long? MsSinceLastSet()
         {
-            return _AlgoMapping?.ElapsedMilliseconds;
+            return _AlgoMapping?.MsElapsed;
         }
 
         public bool IsSet

@@ -153,7 +153,7 @@ public static class Ops
             Sleep(checkDelayMs, canceler ?? CancellationToken.None, throwExceptionIfCanceled);
             // Keep polling while not canceled and time remains; a null canceler counts as not
             // canceled.
-            if (canceler?.IsCancellationRequested != true && stopwatch.ElapsedMilliseconds < durationMs) continue;
+            if (canceler?.IsCancellationRequested != true && stopwatch.MsElapsed < durationMs) continue;
 
             // Cancellation seen after Sleep returned, or swallowed by it in quiet mode, throws
             // here only when throwing is enabled.
@@ -206,7 +206,7 @@ public static class Ops
         {
             // As in SleepWhile, the wait can overrun the duration by up to one interval.
             Sleep(checkDelayMs, canceler ?? CancellationToken.None, throwExceptionIfCanceled);
-            if (canceler?.IsCancellationRequested != true && stopwatch.ElapsedMilliseconds < durationMs) continue;
+            if (canceler?.IsCancellationRequested != true && stopwatch.MsElapsed < durationMs) continue;
 
             if (canceler?.IsCancellationRequested == true && throwExceptionIfCanceled)
                 canceler.Value.ThrowIfCancellationRequested();

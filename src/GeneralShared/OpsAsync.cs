@@ -116,7 +116,7 @@ public static class OpsAsync
             // runs back on the UI thread, which stays responsive between checks. As in the sync
             // version, the wait can overrun by up to one interval.
             await Sleep(checkDelayMs, canceler ?? CancellationToken.None, throwExceptionIfCanceled);
-            if (canceler?.IsCancellationRequested != true && stopwatch.ElapsedMilliseconds < durationMs) continue;
+            if (canceler?.IsCancellationRequested != true && stopwatch.MsElapsed < durationMs) continue;
 
             // Throws only if cancellation was seen and throwing is enabled. In quiet mode a
             // canceled Sleep returns and this falls through to the break.

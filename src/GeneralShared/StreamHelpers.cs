@@ -15,20 +15,20 @@ namespace GeneralShared
 	public static class StreamHelpers
 	{
 		/// <summary>
-		/// Differs from ReadBytesOrEof only in ForceExactReadCount. The return value is the count
+		/// Differs from ReadBytesOrEof only in MinBytesToRead. The return value is the count
 		/// CopyTo reports.
 		/// </summary>
 		[MethodImpl( MethodImplOptions.AggressiveInlining )]
 		public static int ReadBytesForce( this Stream stream, byte[] buffer, int offset = 0, int? count = null )
 		{
-			var transferOptions = new StreamTransferOptions { CancellationToken = CancellationToken.None, ForceExactReadCount = true, StartOffset = offset, MaxByteCountToRead = count };
+			var transferOptions = new StreamTransferOptions { CancelToken = CancellationToken.None, MinBytesToRead = count ?? buffer.Length - offset, StartOffset = offset, StopTransferringAfterReadingThisManyBytes = count ?? buffer.Length - offset };
 			return stream.CopyTo( buffer, transferOptions );
 		}
 
 		[MethodImpl( MethodImplOptions.AggressiveInlining )]
 		public static int ReadBytesOrEof( this Stream stream, byte[] buffer, int offset = 0, int? count = null )
 		{
-			var transferOptions = new StreamTransferOptions { CancellationToken = CancellationToken.None, ForceExactReadCount = false, StartOffset = offset, MaxByteCountToRead = count };
+			var transferOptions = new StreamTransferOptions { CancelToken = CancellationToken.None, MinBytesToRead = 0, StartOffset = offset, StopTransferringAfterReadingThisManyBytes = count ?? buffer.Length - offset };
 			return stream.CopyTo( buffer, transferOptions );
 		}
 
@@ -64,14 +64,14 @@ namespace GeneralShared
 		public static ArraySegment<byte> ReadSegmentForce( this Stream stream, byte[] buffer, int offset = 0, int? count = null )
 		{
 			int num = stream.ReadBytesForce( buffer, offset, count );
-			return new ArraySegment<byte>( buffer, 0, num );
+			return new ArraySegment<byte>( buffer, offset, num );
 		}
 
 		[MethodImpl( MethodImplOptions.AggressiveInlining )]
 		public static ArraySegment<byte> ReadSegmentOrEof( this Stream stream, byte[] buffer, int offset = 0, int? count = null )
 		{
 			int num = stream.ReadBytesOrEof( buffer, offset, count );
-			return new ArraySegment<byte>( buffer, 0, num );
+			return new ArraySegment<byte>( buffer, offset, num );
 		}
 		
 		/// <summary>
@@ -112,5 +112,96 @@ namespace GeneralShared
 			hasher?.TransformFinalBlock( Array.Empty<byte>(), 0, 0 );
 			return new StreamTransferWithOptionalRawHashResults( result.BytesRead, hasher?.Hash );
 		}
+
+		/// <summary>
+		/// Reads from the stream's current position into buffer, starting at StartOffset, until
+		/// StopTransferringAfterReadingThisManyBytes bytes (0: the rest of the buffer) are read or the
+		/// stream ends. Fewer than MinBytesToRead throws EndOfStreamException. Returns the count read.
+		/// </summary>
+		public static int CopyTo( this Stream source, byte[] buffer, StreamTransferOptions transferOptions )
+		{
+			int offset = transferOptions.StartOffset;
+			long limit = transferOptions.StopTransferringAfterReadingThisManyBytes;
+			int count = limit > 0 ? (int)limit : buffer.Length - offset;
+			int total = 0;
+			while( total < count )
+			{
+				transferOptions.CancelToken?.ThrowIfCancellationRequested();
+				int read = source.Read( buffer, offset + total, count - total );
+				if( read == 0 )
+					break;
+				total += read;
+			}
+
+			if( total < transferOptions.MinBytesToRead )
+				throw new EndOfStreamException( $"Expected {transferOptions.MinBytesToRead} bytes but the stream ended after {total}." );
+			return total;
+		}
+
+		/// <summary>
+		/// Copies source to destination (which may be null when extraOpsOnData does the work) by
+		/// chunks, handing each chunk to extraOpsOnData, following the options (Default when null).
+		/// Only the byte count is set in the result.
+		/// </summary>
+		public static StreamTransferWithOptionalRawHashResults CopyTo( this Stream source, Stream? destination, StreamTransferOptions? transferOptions, IEnumerable<Action<byte[], int>>? extraOpsOnData )
+		{
+			transferOptions ??= StreamTransferOptions.Default;
+			long originalPosition = source.CanSeek ? source.Position : 0;
+			try
+			{
+				if( source.CanSeek && !transferOptions.SkipSeekToBeginningBeforeStarting )
+					source.Position = 0;
+
+				long limit = transferOptions.StopTransferringAfterReadingThisManyBytes;
+				long? total = source.CanSeek ? source.Length - source.Position : null;
+				if( limit > 0 && total > limit )
+					total = limit;
+
+				byte[] buffer = new byte[transferOptions.BufferSize > 0 ? transferOptions.BufferSize : 81920];
+				long bytesRead = 0;
+				var sinceSnapshot = new SimpleStopwatch();
+				while( limit <= 0 || bytesRead < limit )
+				{
+					transferOptions.CancelToken?.ThrowIfCancellationRequested();
+					int read = source.Read( buffer, 0, limit > 0 ? (int)Math.Min( buffer.Length, limit - bytesRead ) : buffer.Length );
+					if( read == 0 )
+						break;
+
+					bytesRead += read;
+					if( transferOptions.FailIfReadMoreThanThisManyBytes > 0 && bytesRead > transferOptions.FailIfReadMoreThanThisManyBytes )
+						throw new IOException( $"Read more than {transferOptions.FailIfReadMoreThanThisManyBytes} bytes." );
+
+					destination?.Write( buffer, 0, read );
+					if( extraOpsOnData is not null )
+						foreach( var op in extraOpsOnData )
+							op( buffer, read );
+
+					if( transferOptions.SnapshotHandler is not null && sinceSnapshot.MsElapsed >= transferOptions.SnapshotFrequencyMs )
+					{
+						transferOptions.SnapshotHandler( new SimplePercent( bytesRead, bytesRead > total ? null : total ) );
+						sinceSnapshot.Reset();
+					}
+				}
+
+				if( bytesRead < transferOptions.MinBytesToRead )
+					throw new EndOfStreamException( $"Expected {transferOptions.MinBytesToRead} bytes but the stream ended after {bytesRead}." );
+				if( !transferOptions.SkipLengthCheck && total is not null && bytesRead != total )
+					throw new IOException( $"Read {bytesRead} bytes where the stream held {total}." );
+
+				transferOptions.SnapshotHandler?.Invoke( SimplePercent.OneHundred );
+				return new StreamTransferWithOptionalRawHashResults( bytesRead, null );
+			}
+			finally
+			{
+				if( source.CanSeek && !transferOptions.SkipRevertToOriginalPositionAfterFinishing )
+					source.Position = originalPosition;
+			}
+		}
+
+		/// <summary>
+		/// The same result, with the hash required to be set.
+		/// </summary>
+		public static StreamTransferWithRawHashResults ToNonOptional( this StreamTransferWithOptionalRawHashResults results )
+			=> new( results.BytesRead, results.Hash ?? throw new InvalidOperationException( "The transfer has no hash." ) );
 	}
 }

@@ -40,6 +40,15 @@ public class StreamTransferOptions
         get => _cancelToken;
         init => _cancelToken = value;
     }
+    private int _startOffset;
+    /// <summary>
+    /// Where in the destination buffer the first byte read goes, when copying into a byte array.
+    /// </summary>
+    public int StartOffset
+    {
+        get => _startOffset;
+        init => _startOffset = value;
+    }
     private int _bufferSize;
     public int BufferSize
     {

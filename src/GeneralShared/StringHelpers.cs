@@ -67,4 +67,14 @@ public static class StringHelpers
 
         return s;
     }
+
+    /// <summary>
+    /// The text itself, or "(null)" for null, for use inside messages.
+    /// </summary>
+    public static string Qs(this string? value) => value ?? "(null)";
+
+    /// <summary>
+    /// Formats the text with the arguments as <see cref="Safe.Format(string, object[])"/> does.
+    /// </summary>
+    public static string FormatWith(this string format, params object[] args) => Safe.Format(format, args);
 }

@@ -8,12 +8,11 @@ namespace GeneralShared;
 public static class Utf8JsonWriterHelpers
 {
     /// <summary>
-    /// Each helper writes only the start token and returns a wrapper over the same writer. Nothing
-    /// here writes the end token.
+    /// Each helper returns a wrapper over the same writer; the wrapper writes the start token and,
+    /// on Dispose, the end token.
     /// </summary>
     public static JsonWriterObject MakeObject(this Utf8JsonWriter writer)
     {
-        writer.WriteStartObject();
         return new JsonWriterObject(writer);
     }
 
@@ -23,8 +22,7 @@ public static class Utf8JsonWriterHelpers
     /// </summary>
     public static JsonWriterObject MakeObject(this Utf8JsonWriter writer, string propertyName)
     {
-        writer.WriteStartObject(propertyName);
-        return new JsonWriterObject(writer);
+        return new JsonWriterObject(writer, propertyName);
     }
 
     /// <summary>
@@ -32,25 +30,21 @@ public static class Utf8JsonWriterHelpers
     /// </summary>
     public static JsonWriterObject MakeObject(this Utf8JsonWriter writer, JsonEncodedText propertyName)
     {
-        writer.WriteStartObject(propertyName);
-        return new JsonWriterObject(writer);
+        return new JsonWriterObject(writer, propertyName);
     }
 
     public static JsonWriterArray MakeArray(this Utf8JsonWriter writer)
     {
-        writer.WriteStartArray();
         return new JsonWriterArray(writer);
     }
 
     public static JsonWriterArray MakeArray(this Utf8JsonWriter writer, string propertyName)
     {
-        writer.WriteStartArray(propertyName);
-        return new JsonWriterArray(writer);
+        return new JsonWriterArray(writer, propertyName);
     }
 
     public static JsonWriterArray MakeArray(this Utf8JsonWriter writer, JsonEncodedText propertyName)
     {
-        writer.WriteStartArray(propertyName);
-        return new JsonWriterArray(writer);
+        return new JsonWriterArray(writer, propertyName);
     }
 }

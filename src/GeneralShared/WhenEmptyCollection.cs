@@ -6,6 +6,13 @@ namespace GeneralShared
         /// Fail is 0, so an unset value of this enum equals Fail.
         /// </summary>
         Fail,
-        Allow
+        /// <summary>
+        /// An empty collection is given back as it is.
+        /// </summary>
+        Allow,
+        /// <summary>
+        /// An empty collection is given back as null.
+        /// </summary>
+        ConvertToNull
     }
 }
