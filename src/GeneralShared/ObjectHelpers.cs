@@ -1,4 +1,5 @@
 using System.Collections;
+using GeneralShared.Collections;
 
 namespace GeneralShared;
 
@@ -30,6 +31,13 @@ public static class ObjectHelpers
     /// </summary>
     public static T[] OutputArray<TSource, T>(this IEnumerable<TSource> items, Func<TSource, T> converter)
         => items.Select(converter).ToArray();
+
+    /// <summary>
+    /// Converts each item, in order, into a fixed keyed list; a repeated key follows ifExists.
+    /// </summary>
+    public static FixedKeyedList<TKey, T> OutputFixedList<TSource, TKey, T>(this IEnumerable<TSource> items, Func<T, TKey> keyRetriever, Func<TSource, T> converter, IEqualityComparer<TKey>? comparer, ActionIfKeyExists ifExists = ActionIfKeyExists.Fail)
+        where TKey : notnull
+        => new(keyRetriever, items.Select(converter).ToArray(), ifExists, comparer, null);
 
     /// <summary>
     /// Whether the sequence has no item; only the first item is asked for.

@@ -1,0 +1,24 @@
+namespace VelreLio.Tests.GeneralShared;
+
+public class SlipsTests
+{
+    private enum Small { Minus = -2, Plus = 3 }
+
+    [Fact]
+    public void IntEnumReadsAsItsValue()
+    {
+        Assert.Equal(-2L, Small.Minus.ToInt64());
+        Assert.Equal(3L, ((Small?)Small.Plus).ToInt64N());
+        Assert.Equal(-2, Small.Minus.ToInt32());
+    }
+
+    [Fact]
+    public void BestMessageGivesTheMessageChain()
+    {
+        var single = new InvalidOperationException("outer");
+        var chained = new InvalidOperationException("outer", new IOException("middle", new TimeoutException("inner")));
+
+        Assert.Equal("outer", single.BestMessage());
+        Assert.Equal("outer with inner exception: middle with inner exception: inner. ", chained.BestMessage(singleLine: true));
+    }
+}
