@@ -18,35 +18,56 @@ namespace GeneralShared.Collections
         /// <param name="dictionaryToClone">The collection to clone.</param>
         /// <param name="options">The collection options.</param>
         /// <returns>The new IFixedOrderedDictionary</returns>
-        public static FixedOrderedDictionary<TKey, TValue> MakeClone(IOrderedDictionaryBase<TKey, TValue> dictionaryToClone, CollectionOptions? options = null) => new FixedOrderedDictionary<TKey, TValue>(dictionaryToClone.GetList(), options);
+        public static FixedOrderedDictionary<TKey, TValue> MakeClone(IOrderedDictionaryBase<TKey, TValue> dictionaryToClone, CollectionOptions? options = null) => new FixedOrderedDictionary<TKey, TValue>(dictionaryToClone, options);
+
+        /// <summary>
+        /// Creates a dictionary of the given pairs; ifExists decides what a repeated key does.
+        /// </summary>
+        public FixedOrderedDictionary(IEnumerable<KeyValuePair<TKey, TValue>> collection, ActionIfKeyExists ifExists = ActionIfKeyExists.Fail, IEqualityComparer<TKey>? comparer = null, CollectionOptions? options = null) : base(collection, ifExists, comparer, options) { }
+
+        /// <summary>
+        /// Creates a dictionary from any items, taking each key and value through the selectors. A
+        /// repeated key gets the value that onDuplicate makes from the key and the value already stored.
+        /// </summary>
+        public FixedOrderedDictionary(IEnumerable<KeyValuePair<TKey, TValue>> collection, IEqualityComparer<TKey>? comparer, Func<KeyValuePair<TKey, TValue>, TKey> keySelector, Func<KeyValuePair<TKey, TValue>, TValue> valueSelector, Func<TKey, TValue, TValue> onDuplicate, CollectionOptions? options = null)
+            : base(null!, ActionIfKeyExists.Fail, comparer, options)
+        {
+            foreach (var item in collection)
+            {
+                var key = keySelector(item);
+                this.AddUnlocked(new KeyValuePair<TKey, TValue>(key, this.TryByKeyUnlocked(key, out var stored) ? onDuplicate(key, stored) : valueSelector(item)), ActionIfKeyExists.Update);
+            }
+        }
+
+        private FixedOrderedDictionary(IOrderedDictionaryBase<TKey, TValue> dictionaryToClone, CollectionOptions? options) : base(dictionaryToClone, options) { }
 
         /// <summary>
         /// Returns the number of items in the dictionary.
         /// </summary>
-        public int Count => this._prv_Dictionary.Count;
+        public int Count => this.MainList.Count;
 
         /// <summary>
         /// Returns a copy of the pairs in the dictionary.
         /// </summary>
         /// <returns>The copied pairs.</returns>
-        public IReadOnlyList<KeyValuePair<TKey, TValue>> GetList() => this._prv_Dictionary.ToList();
+        public IReadOnlyList<KeyValuePair<TKey, TValue>> GetList() => this.MainList.ToList();
 
         /// <summary>
         /// Returns a copy of all the keys in the dictionary.
         /// </summary>
-        public IReadOnlyList<TKey> Keys => this._prv_Dictionary.Select(x => x.Key).ToList();
+        public IReadOnlyList<TKey> Keys => this.MainList.Select(x => x.Key).ToList();
 
         /// <summary>
         /// Returns a copy of all the values in the dictionary.
         /// </summary>
-        public IReadOnlyList<TValue> Values => this._prv_Dictionary.Select(x => x.Value).ToList();
+        public IReadOnlyList<TValue> Values => this.MainList.Select(x => x.Value).ToList();
 
         /// <summary>
         /// Returns whether an item exists in the dictionary, by its key.
         /// </summary>
         /// <param name="key">The key of the item to search for.</param>
         /// <returns>True if the key exists in the dictionary.</returns>
-        public bool ContainsKey(TKey key) => this._prv_Dictionary.Any(x => x.Key.Equals(key));
+        public bool ContainsKey(TKey key) => this.ContainsKeyUnlocked(key);
 
         /// <summary>
         /// Returns the key/value pair at the given index.
@@ -59,7 +80,7 @@ namespace GeneralShared.Collections
             {
                 // No lock is taken, because this class exposes no member that changes the pairs
                 // after construction.
-                return this._prv_Dictionary[index];
+                return this.MainList[index];
             }
             catch (ArgumentOutOfRangeException e)
             {
@@ -76,17 +97,9 @@ namespace GeneralShared.Collections
         /// <returns>The found key/value pair.</returns>
         public KeyValuePair<TKey, TValue> GetPairByKey(TKey key)
         {
-            try
-            {
-                // Single throws InvalidOperationException for both no match and several matches.
-                // Both cases become KeyNotFoundException.
-                return this._prv_Dictionary.Single(x => x.Key.Equals(key));
-            }
-            catch (InvalidOperationException e)
-            {
-                // A null key is concatenated as an empty string, so the message ends at the colon.
-                throw new KeyNotFoundException("No key/value pair found with key of: " + key, e);
-            }
+            // A missing key throws KeyNotFoundException; a null key is concatenated as an empty
+            // string, so the message ends at the colon.
+            return this.GetPairByKeyUnlocked(key);
         }
 
         /// <summary>
@@ -97,18 +110,9 @@ namespace GeneralShared.Collections
         /// <returns>True if key/value exists.</returns>
         public bool TryGetPairByKey(TKey key, [NotNullWhen(true)] out KeyValuePair<TKey, TValue>? value)
         {
-            // SingleOrDefault yields the default pair on a miss and throws, uncaught, if two pairs
-            // share the key.
-            var found = this._prv_Dictionary.SingleOrDefault(x => x.Key.Equals(key));
-            // A miss is detected as the default pair, so a stored pair whose key and value are
-            // both defaults, e.g. (0, 0), reports false.
-            if (found.Equals(default(KeyValuePair<TKey, TValue>)))
-            {
-                value = null;
-                return false;
-            }
-            value = found;
-            return true;
+            // The key is found through the comparer, so a stored pair holding default values is
+            // found like any other.
+            return this.TryGetPairByKeyUnlocked(key, out value);
         }
 
         /// <summary>
@@ -132,10 +136,8 @@ namespace GeneralShared.Collections
         /// <returns>The index of the pair or null if the key does not exist in the dictionary.</returns>
         public int? GetIndexOfKeyOrDefault(TKey key)
         {
-            // The int? cast makes a miss give Index null instead of 0. A null stored key never
-            // matches. For keys [x, y], key y gives 1 and key z gives null.
-            var position = this._prv_Dictionary.Select((x, i) => (Index: (int?)i, Item: x)).SingleOrDefault(x => x.Item.Key?.Equals(key) == true);
-            return position.Index;
+            // A miss gives null instead of 0. For keys [x, y], key y gives 1 and key z gives null.
+            return this.GetIndexOfKeyOrDefaultUnlocked(key);
         }
 
         /// <summary>
@@ -190,7 +192,7 @@ namespace GeneralShared.Collections
         {
             // Yields straight from the stored list with no snapshot, unlike OrderedDictionary,
             // because the pairs do not change after construction.
-            foreach (var pair in this._prv_Dictionary)
+            foreach (var pair in this.MainList)
                 yield return pair;
         }
     }

@@ -12,19 +12,16 @@ public class FixedOrderedHashSet<T> : OrderedHashSetBase<T>, IFixedOrderedHashSe
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static FixedOrderedHashSet<T> MakeClone(IOrderedHashSetBase<T> listToClone, CollectionOptions? options = null)
     {
-        var result = new FixedOrderedHashSet<T>();
+        // The clone keeps the source's comparer and order; an empty source gives an empty set.
+        return new FixedOrderedHashSet<T>(listToClone.GetList(), ActionIfKeyExists.Fail, listToClone.Comparer, options);
+    }
 
-        // An empty source returns a new empty set.
-        if (listToClone.ItemCount == 0)
-            return result;
-
-        // Only non-null options with LoadByColumns off add self-paired items; null options add
-        // items directly.
-        if (options != null && !options.LoadByColumns)
-            result.AddRange(listToClone.Select(x => new KeyValuePair<T, T>(x, x)));
-        else
-            result.AddRange(listToClone);
-
-        return result;
+    /// <summary>
+    /// Creates a set of the given items; ifExists decides what a repeated item does.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public FixedOrderedHashSet(IEnumerable<T>? collection = null, ActionIfKeyExists ifExists = ActionIfKeyExists.Fail, IEqualityComparer<T>? comparer = null, CollectionOptions? options = null)
+        : base(new OrderedDictionary<T, T>(collection?.Select(x => new KeyValuePair<T, T>(x, x)), ifExists, comparer, options))
+    {
     }
 }

@@ -13,7 +13,7 @@ namespace GeneralShared.Collections
     public class HttpHeaderWrapper
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private static readonly IOrderedDictionary<HttpHeaderName, string?> s_NameStrings;
+        private static readonly IFixedOrderedDictionary<HttpHeaderName, string?> s_NameStrings;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private readonly HttpHeaderName m_Name;
@@ -39,6 +39,9 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         public HttpHeaderWrapper(HttpHeaderName name, string? value)
         {
+            m_Name = name;
+            m_NameString = s_NameStrings.ByKey(name);
+            m_Value = value;
         }
 
         public HttpHeaderName NameEnum
@@ -46,7 +49,7 @@ namespace GeneralShared.Collections
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(HttpHeaderName);
+                return m_Name;
             }
         }
 
@@ -58,7 +61,7 @@ namespace GeneralShared.Collections
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(string);
+                return m_NameString;
             }
         }
 
@@ -67,7 +70,7 @@ namespace GeneralShared.Collections
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(string);
+                return m_Value;
             }
         }
     }

@@ -60,13 +60,13 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IEnumerable<TResult> Select<TResult>(Func<T, TResult> selector)
         {
-            return null!;
+            return System.Linq.Enumerable.Select(this, selector);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IEnumerable<T> Where(Func<T, bool> predicate)
         {
-            return null!;
+            return System.Linq.Enumerable.Where(this, predicate);
         }
     }
 }

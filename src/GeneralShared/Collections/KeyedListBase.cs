@@ -37,7 +37,7 @@ namespace GeneralShared.Collections
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(CollectionOptions);
+                return this.Backing.Options;
             }
         }
 
@@ -46,7 +46,7 @@ namespace GeneralShared.Collections
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(Func<T, TKey>)!;
+                return this.m_KeyRetriever;
             }
         }
 
@@ -55,12 +55,13 @@ namespace GeneralShared.Collections
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(IOrderedDictionary<TKey, T>)!;
+                return this.m_Backing;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
+                this.m_Backing = value;
             }
         }
 
@@ -70,7 +71,7 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected TKey GetKey(T value)
         {
-            return default(TKey)!;
+            return this.m_KeyRetriever(value);
         }
 
         public IEqualityComparer<TKey> Comparer
@@ -78,7 +79,7 @@ namespace GeneralShared.Collections
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(IEqualityComparer<TKey>)!;
+                return this.Backing.Comparer;
             }
         }
 
@@ -87,26 +88,31 @@ namespace GeneralShared.Collections
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(int);
+                return this.Backing.Count;
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public T ByIndex(int index)
         {
-            return default(T)!;
+            return this.Backing.ByIndex(index);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public T ByKey(TKey key)
         {
-            return default(T)!;
+            return this.Backing.ByKey(key);
         }
+
+        /// <summary>
+        /// The item stored under the key; a missing key throws KeyNotFoundException, as ByKey.
+        /// </summary>
+        public T this[TKey key] => this.ByKey(key);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public T ByItem(T item)
         {
-            return default(T)!;
+            return this.ByKey(this.GetKey(item));
         }
 
         /// <summary>
@@ -115,8 +121,7 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool TryByKey(TKey key, [NotNullWhen(true)] out T? value)
         {
-            value = default;
-            return default(bool);
+            return this.Backing.TryByKey(key, out value);
         }
 
         /// <summary>
@@ -126,50 +131,54 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool TryByItem(T item, [NotNullWhen(true)] out T? foundItem)
         {
-            foundItem = default;
-            return default(bool);
+            return this.TryByKey(this.GetKey(item), out foundItem);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IReadOnlyList<T> GetList()
         {
-            return default(IReadOnlyList<T>)!;
+            return this.Backing.Values;
         }
+
+        /// <summary>
+        /// The items with their keys, in order.
+        /// </summary>
+        public IReadOnlyList<KeyValuePair<TKey, T>> Items => this.Backing.GetList();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public T? ByKeyOrDefault(TKey key)
         {
-            return default(T);
+            return this.Backing.ByKeyOrDefault(key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public T? ByItemOrDefault(T item)
         {
-            return default(T);
+            return this.ByKeyOrDefault(this.GetKey(item));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public T? ByKeyOrFallback(TKey key, [NotNullWhen(true)] T? fallback)
         {
-            return default(T);
+            return this.Backing.ByKeyOrFallback(key, fallback);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public T? ByItemOrFallback(T item, [NotNullWhen(true)] T? fallback)
         {
-            return default(T);
+            return this.ByKeyOrFallback(this.GetKey(item), fallback);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ContainsKey(TKey key)
         {
-            return true;
+            return this.Backing.ContainsKey(key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Contains(T value)
         {
-            return true;
+            return this.ContainsKey(this.GetKey(value));
         }
 
         /// <summary>
@@ -179,25 +188,27 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IOrderedDictionaryBase<TKey, T> GetBackingDictionary()
         {
-            return default(IOrderedDictionaryBase<TKey, T>)!;
+            return this.Backing;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IReadOnlyList<TKey> GetKeys()
         {
-            return default(IReadOnlyList<TKey>)!;
+            return this.Backing.Keys;
         }
+
+        public IReadOnlyList<TKey> Keys => this.GetKeys();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IEnumerator<T> GetEnumerator()
         {
-            return default(IEnumerator<T>)!;
+            return this.GetList().GetEnumerator();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return default(IEnumerator)!;
+            return this.GetEnumerator();
         }
     }
 }

@@ -16,7 +16,27 @@ namespace GeneralShared.Collections
         /// </summary>
         /// <param name="listToClone">The collection to clone.</param>
         /// <returns>The new IKeyedList</returns>
-        public static KeyedListThreadSafe<TKey, T> MakeClone(IKeyedListBase<TKey, T> listToClone, CollectionOptions? options = null) => new KeyedListThreadSafe<TKey, T>(listToClone.Select(x => new KeyValuePair<TKey, T>(listToClone.MyFilter(x), x)), options);
+        public static KeyedListThreadSafe<TKey, T> MakeClone(IKeyedListBase<TKey, T> listToClone, CollectionOptions? options = null) => new KeyedListThreadSafe<TKey, T>(listToClone.KeyRetriever, listToClone.Select(x => new KeyValuePair<TKey, T>(listToClone.KeyRetriever(x), x)), listToClone.GetBackingDictionary().Comparer, options);
+
+        /// <summary>
+        /// Creates a list of the given items, each stored under the key that keyRetriever gives it.
+        /// </summary>
+        /// <param name="keyRetriever">Gives the key of an item.</param>
+        /// <param name="collection">The items, in order; none when null.</param>
+        /// <param name="ifExists">What a repeated key does.</param>
+        /// <param name="comparer">Compares the keys; the default comparer when null.</param>
+        /// <param name="options">The collection options.</param>
+        public KeyedListThreadSafe(Func<T, TKey> keyRetriever, IEnumerable<T>? collection = null, ActionIfKeyExists ifExists = ActionIfKeyExists.Fail, IEqualityComparer<TKey>? comparer = null, CollectionOptions? options = null)
+            : this(keyRetriever, collection?.Select(x => new KeyValuePair<TKey, T>(keyRetriever(x), x)), comparer, options, ifExists) { }
+
+        private KeyedListThreadSafe(Func<T, TKey> keyRetriever, IEnumerable<KeyValuePair<TKey, T>>? pairs, IEqualityComparer<TKey>? comparer, CollectionOptions? options, ActionIfKeyExists ifExists = ActionIfKeyExists.Fail)
+            : base(keyRetriever, new OrderedDictionaryThreadSafe<TKey, T>(pairs, ifExists, comparer, options)) { }
+
+        /// <summary>
+        /// The lock of the backing dictionary, which every member of the list goes through, so a
+        /// locked action also holds off all the others.
+        /// </summary>
+        private object _prv_Sentinal => ((OrderedDictionaryThreadSafe<TKey, T>)this.Backing).m_SyncRoot;
 
         /// <summary>
         /// Executes an action after locking the thread.

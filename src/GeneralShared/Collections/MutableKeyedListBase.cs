@@ -13,30 +13,35 @@ namespace GeneralShared.Collections
     public abstract class MutableKeyedListBase<TKey, T> : KeyedListBase<TKey, T>, IKeyedList<TKey, T>
     {
         /// <summary>
-        /// Pairs each item with the key that MyFilter derives from it. The key is taken once, when
+        /// The items are kept in backing, each under the key that keyRetriever gives it.
+        /// </summary>
+        protected MutableKeyedListBase(Func<T, TKey> keyRetriever, IOrderedDictionary<TKey, T> backing) : base(keyRetriever, backing) { }
+
+        /// <summary>
+        /// Pairs each item with the key that GetKey derives from it. The key is taken once, when
         /// the pair is built, not on each lookup.
         /// </summary>
-        private KeyValuePair<TKey, T> ResolveFilter(T setup) => new KeyValuePair<TKey, T>(this.MyFilter(setup), setup);
+        private KeyValuePair<TKey, T> ResolveFilter(T setup) => new KeyValuePair<TKey, T>(this.GetKey(setup), setup);
         /// <summary>
-        /// Applies ResolveFilter to every item in the range, so AddRangeConnection receives
+        /// Applies ResolveFilter to every item in the range, so the backing's AddRange receives
         /// key/value pairs rather than raw items.
         /// </summary>
-        private IEnumerable<KeyValuePair<TKey, T>> ManageFilter(IEnumerable<T> res) => res.Convert(this.ResolveFilter);
+        private IEnumerable<KeyValuePair<TKey, T>> ManageFilter(IEnumerable<T> res) => res.Select(this.ResolveFilter);
 
         /// <summary>
         /// Adds a value to the list, providing expicit details if the key already exists in the list.
         /// </summary>
         /// <param name="value">The value to add.</param>
-        /// <param name="ifExists">What to do if the key already exists. Can Return Added, Updated, ReAdded, KeyExists, or OutOfAddMemory. Never throws an Exception even on OutOfAddMemory.</param>
+        /// <param name="ifExists">What to do if the key already exists. Can Return Added, Skipped, Updated or ReAdded; Fail throws ArgumentException.</param>
         /// <returns>The result of adding to the list.</returns>
-        public ListAddResult Add(T value, ActionIfKeyExists ifExists) => this.AddConnection(this.ResolveFilter(value), ifExists) ? ListAddResult.Added : ListAddResult.KeyExists;
+        public ListAddResult Add(T value, ActionIfKeyExists ifExists) => this.Backing.Add(this.ResolveFilter(value), ifExists);
 
         /// <summary>
-        /// Adds a value to the list.  Throws KeyAlreadyExistException if key already exists in list.
+        /// Adds a value to the list.  Throws ArgumentException if key already exists in list.
         /// </summary>
         /// <param name="value">The value to add.</param>
         /// <returns>The result of adding to the list.</returns>
-        public ListAddResult AddOrFail(T value) => this.Add(value, ActionIfKeyExists.Throw);
+        public ListAddResult AddOrFail(T value) => this.Add(value, ActionIfKeyExists.Fail);
 
         /// <summary>
         /// Adds a value to the list.  Does nothing if key already exists in the list.
@@ -63,16 +68,16 @@ namespace GeneralShared.Collections
         /// Adds a collection of values to the list, providing explicit details if a key already exists in the list.
         /// </summary>
         /// <param name="collection">The collection of items to add.</param>
-        /// <param name="ifExists">What to do if the key already exists. Can Return Added, Updated, ReAdded, KeyExists, or OutOfAddMemory. Never throws an Exception even on OutOfAddMemory.</param>
+        /// <param name="ifExists">What to do if the key already exists. Can Return Added, Skipped, Updated or ReAdded; Fail throws ArgumentException.</param>
         /// <returns>The result of adding to the list.</returns>
-        public void AddRange(IEnumerable<T> collection, ActionIfKeyExists ifExists) => this.AddRangeConnection(this.ManageFilter(collection), ifExists);
+        public void AddRange(IEnumerable<T> collection, ActionIfKeyExists ifExists) => this.Backing.AddRange(this.ManageFilter(collection), ifExists);
 
         /// <summary>
-        /// Adds a collection of values to the list.  Throws KeyAlreadyExistException if any keys already exist in the list.
+        /// Adds a collection of values to the list.  Throws ArgumentException if any keys already exist in the list.
         /// </summary>
         /// <param name="collection">The collection of items to add.</param>
         /// <returns>The result of adding to the list.</returns>
-        public void AddRangeOrFail(IEnumerable<T> collection) => this.AddRange(collection, ActionIfKeyExists.Throw);
+        public void AddRangeOrFail(IEnumerable<T> collection) => this.AddRange(collection, ActionIfKeyExists.Fail);
 
         /// <summary>
         /// Adds a collection of values to the list.  Does nothing if any keys already exist in the list.
@@ -99,25 +104,29 @@ namespace GeneralShared.Collections
         /// Removes a value from the list by it's key.
         /// </summary>
         /// <param name="key">The key of the value to remove.  True if value was removed or false if it did not exist.</param>
-        public bool TryRemoveByKey(TKey key) => this.RemoveConnection((x) => x.Key.Equals(key));
+        public bool TryRemoveByKey(TKey key) => this.Backing.TryRemoveByKey(key);
 
         /// <summary>
         /// Removes a collection of values from the list by their keys.
         /// </summary>
         /// <param name="keys">The collection of keys to remove.</param>
-        public void TryRemoveCollectionByKey(IEnumerable<TKey> keys) => this.RemoveRangeConnection((x) => keys.Contains(x.Key));
+        public void TryRemoveCollectionByKey(IEnumerable<TKey> keys) => this.Backing.TryRemoveCollectionByKey(keys);
 
         /// <summary>
         /// Removes a value from the list.  It must be the same object instance so that GetHashCode and Equals return equal results.
         /// </summary>
         /// <param name="item">The item to remove.  True if the value was removed or false if it did not exist.</param>
-        public bool TryRemoveByItem(T item) => this.RemoveConnection((x) => x.Value.Equals(item));
+        public bool TryRemoveByItem(T item) => this.Backing.TryGetPairByKey(this.GetKey(item), out var pair) && Equals(pair.Value.Value, item) && this.Backing.TryRemoveByKey(pair.Value.Key);
 
         /// <summary>
         /// Removes a collection of values from the list.
         /// </summary>
         /// <param name="items">The collection of items to remove.</param>
-        public void TryRemoveCollectionByItem(IEnumerable<T> items) => this.RemoveRangeConnection((x) => items.Contains(x.Value));
+        public void TryRemoveCollectionByItem(IEnumerable<T> items)
+        {
+            foreach (var item in items)
+                this.TryRemoveByItem(item);
+        }
 
 
         /// <summary>
@@ -136,10 +145,10 @@ namespace GeneralShared.Collections
             else
             {
                 // creator runs only on a miss. The created item must produce the same key through
-                // MyFilter, because the list derives the key from the item, not from the key
+                // GetKey, because the list derives the key from the item, not from the key
                 // argument.
                 item = creator();
-                // Uses ActionIfKeyExists.Throw, so a key that appeared between the check and the
+                // Uses ActionIfKeyExists.Fail, so a key that appeared between the check and the
                 // add is never overwritten.
                 this.AddOrFail(item);
                 return item;
@@ -152,6 +161,6 @@ namespace GeneralShared.Collections
         /// <returns>The new fixed list.</returns>
         public FixedKeyedList<TKey, T> MakeFixedClone() => FixedKeyedList<TKey, T>.MakeClone(this);
 
-        private TKey CloneFilter(T ident) => this.MyFilter(ident);
+        private TKey CloneFilter(T ident) => this.GetKey(ident);
     }
 }

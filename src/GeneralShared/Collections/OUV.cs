@@ -31,14 +31,19 @@ namespace GeneralShared.Collections
         protected readonly Dictionary<TKey, int> KeyToIndexDict;
 
         /// <summary>
+        /// The object the derived dictionaries lock while they read or change the pairs.
+        /// </summary>
+        protected readonly object _prv_Sentinal = new();
+
+        /// <summary>
         /// Each derived class supplies its own enumeration; the non-generic IEnumerable version is
         /// implemented explicitly below.
         /// </summary>
         public abstract IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator();
 
-        public CollectionOptions? Options { [MethodImpl(MethodImplOptions.NoInlining)] get => null; }
+        public CollectionOptions? Options { [MethodImpl(MethodImplOptions.NoInlining)] get => m_Options; }
 
-        public IEqualityComparer<TKey> Comparer { [MethodImpl(MethodImplOptions.NoInlining)] get => null; }
+        public IEqualityComparer<TKey> Comparer { [MethodImpl(MethodImplOptions.NoInlining)] get => m_Comparer; }
 
         /// <summary>
         /// Every member here is marked NoInlining, so each call keeps its own stack frame in traces
@@ -46,6 +51,7 @@ namespace GeneralShared.Collections
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected OrderedDictionaryBase(IOrderedDictionaryBase<TKey, TValue> dictionaryToClone, CollectionOptions? options = null)
+            : this(dictionaryToClone.GetList(), ActionIfKeyExists.Fail, dictionaryToClone.Comparer, options)
         {
         }
         /// <summary>
@@ -55,6 +61,12 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected OrderedDictionaryBase(IEnumerable<KeyValuePair<TKey, TValue>> collection, ActionIfKeyExists ifExists, IEqualityComparer<TKey>? comparer, CollectionOptions? options = null)
         {
+            m_Options = options;
+            m_Comparer = comparer ?? EqualityComparer<TKey>.Default;
+            MainList = new List<KeyValuePair<TKey, TValue>>();
+            KeyToIndexDict = new Dictionary<TKey, int>(m_Comparer);
+            if (collection != null)
+                AddRangeUnlocked(collection, ifExists);
         }
 
         /// <summary>
@@ -64,83 +76,120 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected ListAddResult AddUnlocked(KeyValuePair<TKey, TValue> pair, ActionIfKeyExists ifExists)
         {
-            return default;
+            if (!KeyToIndexDict.TryGetValue(pair.Key, out var index))
+            {
+                KeyToIndexDict.Add(pair.Key, MainList.Count);
+                MainList.Add(pair);
+                return ListAddResult.Added;
+            }
+            switch (ifExists)
+            {
+                case ActionIfKeyExists.Skip:
+                    return ListAddResult.Skipped;
+                case ActionIfKeyExists.Update:
+                    MainList[index] = pair;
+                    return ListAddResult.Updated;
+                case ActionIfKeyExists.ReAdd:
+                    TryRemoveByKeyUnlocked(pair.Key);
+                    KeyToIndexDict.Add(pair.Key, MainList.Count);
+                    MainList.Add(pair);
+                    return ListAddResult.ReAdded;
+                default:
+                    // The message names the list through the options, and shows the key only when
+                    // they ask for it.
+                    var listName = m_Options?.FriendlyListName ?? "the collection";
+                    throw new ArgumentException(m_Options?.ShowKeyOnError == true
+                        ? $"An item with the key {pair.Key} already exists in {listName}."
+                        : $"An item with the same key already exists in {listName}.");
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void AddRangeUnlocked(IEnumerable<KeyValuePair<TKey, TValue>> collection, ActionIfKeyExists ifExists)
         {
+            foreach (var pair in collection)
+                AddUnlocked(pair, ifExists);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected bool TryRemoveByKeyUnlocked(TKey key)
         {
+            if (!KeyToIndexDict.Remove(key, out var index))
+                return false;
+            MainList.RemoveAt(index);
+            // Every pair after the removed one moves up a place.
+            for (var i = index; i < MainList.Count; i++)
+                KeyToIndexDict[MainList[i].Key] = i;
             return true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void TryRemoveCollectionByKeyUnlocked(IEnumerable<TKey> keys)
         {
+            foreach (var key in keys)
+                TryRemoveByKeyUnlocked(key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected int CountUnlocked()
         {
-            return 0;
+            return MainList.Count;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected IReadOnlyList<KeyValuePair<TKey, TValue>> GetListUnlocked()
         {
-            return null;
+            return MainList.ToArray();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected IReadOnlyList<TKey> GetKeysUnlocked()
         {
-            return null;
+            return MainList.ConvertAll(x => x.Key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected IReadOnlyList<TValue> GetValuesUnlocked()
         {
-            return null;
+            return MainList.ConvertAll(x => x.Value);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected bool ContainsKeyUnlocked(TKey key)
         {
-            return true;
+            return KeyToIndexDict.ContainsKey(key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected KeyValuePair<TKey, TValue> GetPairByIndexUnlocked(int index)
         {
-            return default;
+            if ((uint)index >= (uint)MainList.Count)
+                throw new IndexOutOfRangeException("Index was outside the index bounds of the collection.");
+            return MainList[index];
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected KeyValuePair<TKey, TValue> GetPairByKeyUnlocked(TKey key)
         {
-            return default;
+            return MainList[GetIndexOfKeyUnlocked(key)];
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected KeyValuePair<TKey, TValue>? GetPairByKeyOrNullUnlocked(TKey key)
         {
-            return null;
+            return KeyToIndexDict.TryGetValue(key, out var index) ? MainList[index] : null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected int GetIndexOfKeyUnlocked(TKey key)
         {
-            return 0;
+            return GetIndexOfKeyOrDefaultUnlocked(key) ?? throw new KeyNotFoundException("No key/value pair found with key of: " + key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected int? GetIndexOfKeyOrDefaultUnlocked(TKey key)
         {
-            return null;
+            return KeyToIndexDict.TryGetValue(key, out var index) ? index : null;
         }
 
         /// <summary>
@@ -150,6 +199,11 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected bool TryByKeyUnlocked(TKey key, [NotNullWhen(true)] out TValue? value)
         {
+            if (KeyToIndexDict.TryGetValue(key, out var index))
+            {
+                value = MainList[index].Value!;
+                return true;
+            }
             value = default;
             return false;
         }
@@ -162,12 +216,14 @@ namespace GeneralShared.Collections
         [return: MaybeNull]
         protected TValue ByKeyOrFallbackUnlocked([DisallowNull] TKey key, TValue fallback)
         {
-            return fallback;
+            return TryByKeyUnlocked(key, out var value) ? value : fallback;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void ClearUnlocked()
         {
+            MainList.Clear();
+            KeyToIndexDict.Clear();
         }
 
         /// <summary>
@@ -176,14 +232,14 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected bool TryGetPairByKeyUnlocked(TKey key, [NotNullWhen(true)] out KeyValuePair<TKey, TValue>? value)
         {
-            value = default;
-            return false;
+            value = GetPairByKeyOrNullUnlocked(key);
+            return value != null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return null;
+            return GetEnumerator();
         }
     }
 
@@ -198,19 +254,20 @@ namespace GeneralShared.Collections
 
 
 
-        public CollectionOptions? Options { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public CollectionOptions? Options { [MethodImpl(MethodImplOptions.NoInlining)] get => Backing.Options; }
 
-        protected IOrderedDictionary<T, T> Backing { [MethodImpl(MethodImplOptions.NoInlining)] get; [MethodImpl(MethodImplOptions.NoInlining)] private set; } = default!;
+        protected IOrderedDictionary<T, T> Backing { [MethodImpl(MethodImplOptions.NoInlining)] get => m_Backing; [MethodImpl(MethodImplOptions.NoInlining)] private set => m_Backing = value; }
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected OrderedHashSetBase(IOrderedDictionary<T, T> backing)
         {
+            Backing = backing;
         }
 
-        public IEqualityComparer<T> Comparer { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public IEqualityComparer<T> Comparer { [MethodImpl(MethodImplOptions.NoInlining)] get => Backing.Comparer; }
 
-        public int Count { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public int Count { [MethodImpl(MethodImplOptions.NoInlining)] get => Backing.Count; }
 
 
         /// <summary>
@@ -219,7 +276,7 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         public T ByIndex(int index)
         {
-            return default;
+            return Backing.ByIndex(index);
         }
 
         /// <summary>
@@ -229,34 +286,33 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         public T ByItem(T item)
         {
-            return default;
+            return Backing.ByKey(item);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool TryByItem(T item, [NotNullWhen(true)] out T? foundItem)
         {
-            foundItem = default;
-            return false;
+            return Backing.TryByKey(item, out foundItem);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IReadOnlyList<T> GetList()
         {
-            return null;
+            return Backing.Values;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [return: MaybeNull]
         public T ByItemOrDefault(T item)
         {
-            return default;
+            return Backing.ByKeyOrDefault(item);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [return: MaybeNull]
         public T ByItemOrFallback([DisallowNull] T item, T fallback)
         {
-            return fallback;
+            return Backing.ByKeyOrFallback(item, fallback);
         }
 
         /// <summary>
@@ -265,7 +321,7 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Contains([AllowNull] T value)
         {
-            return true;
+            return value is not null && Backing.ContainsKey(value);
         }
 
         /// <summary>
@@ -274,20 +330,20 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IOrderedDictionaryBase<T, T> GetBackingDictionary()
         {
-            return null;
+            return Backing;
         }
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IEnumerator<T> GetEnumerator()
         {
-            return null;
+            return GetList().GetEnumerator();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return null;
+            return GetEnumerator();
         }
     }
 }

@@ -18,13 +18,25 @@ namespace GeneralShared.Collections
         /// </summary>
         /// <param name="dictionaryToClone">The collection to clone.</param>
         /// <returns>The new IOrderedDictionary</returns>
-        public static OrderedDictionary<TKey, TValue> MakeClone(IOrderedDictionaryBase<TKey, TValue> dictionaryToClone, CollectionOptions? options = null) => new OrderedDictionary<TKey, TValue>(dictionaryToClone.GetList(), options);
+        public static OrderedDictionary<TKey, TValue> MakeClone(IOrderedDictionaryBase<TKey, TValue> dictionaryToClone, CollectionOptions? options = null) => new OrderedDictionary<TKey, TValue>(dictionaryToClone, options);
+
+        /// <summary>
+        /// Creates an empty dictionary.
+        /// </summary>
+        public OrderedDictionary(IEqualityComparer<TKey>? comparer = null, CollectionOptions? options = null) : base(null!, ActionIfKeyExists.Fail, comparer, options) { }
+
+        /// <summary>
+        /// Creates a dictionary of the given pairs; ifExists decides what a repeated key does.
+        /// </summary>
+        public OrderedDictionary(IEnumerable<KeyValuePair<TKey, TValue>>? collection, ActionIfKeyExists ifExists, IEqualityComparer<TKey>? comparer = null, CollectionOptions? options = null) : base(collection!, ifExists, comparer, options) { }
+
+        private OrderedDictionary(IOrderedDictionaryBase<TKey, TValue> dictionaryToClone, CollectionOptions? options) : base(dictionaryToClone, options) { }
 
         #region Interface        
         /// <summary>
         /// Returns the number of items in the dictionary.
         /// </summary>
-        public int Count => this._prv_Dictionary.Count;
+        public int Count => this.MainList.Count;
 
         /// <summary>
         /// Returns a copy of the current list.  Prevents changes to the underlying ordered dictionary or the current state of the ordered dictionary.
@@ -35,7 +47,7 @@ namespace GeneralShared.Collections
             // Copies under the lock so the snapshot is consistent. The returned list is detached
             // from later adds and removes.
             lock (this._prv_Sentinal)
-                return this._prv_Dictionary.ToList();
+                return this.MainList.ToList();
         }
 
         /// <summary>
@@ -48,7 +60,7 @@ namespace GeneralShared.Collections
                 // Projects into a new list while locked, so callers can enumerate the keys while
                 // other threads change the dictionary.
                 lock (this._prv_Sentinal)
-                    return this._prv_Dictionary.Select(x => x.Key).ToList();
+                    return this.MainList.Select(x => x.Key).ToList();
             }
         }
 
@@ -62,7 +74,7 @@ namespace GeneralShared.Collections
                 // Same snapshot rule as Keys: the values are copied under the lock, and later
                 // changes are not reflected.
                 lock (this._prv_Sentinal)
-                    return this._prv_Dictionary.Select(x => x.Value).ToList();
+                    return this.MainList.Select(x => x.Value).ToList();
             }
         }
 
@@ -73,9 +85,9 @@ namespace GeneralShared.Collections
         /// <returns>True if the key exists in the dictionary or if the key is null and null is a valid key value in the dictionary.</returns>
         public bool ContainsKey(TKey key)
         {
-            // Linear scan that calls Equals on each stored key, so the cost grows with Count.
+            // Looks the key up through the comparer.
             lock (this._prv_Sentinal)
-                return this._prv_Dictionary.Any(x => x.Key.Equals(key));
+                return this.ContainsKeyUnlocked(key);
         }
 
         /// <summary>
@@ -90,7 +102,7 @@ namespace GeneralShared.Collections
             lock (this._prv_Sentinal)
                 try
                 {
-                    return this._prv_Dictionary[index];
+                    return this.MainList[index];
                 }
                 catch (ArgumentOutOfRangeException e)
                 {
@@ -108,21 +120,10 @@ namespace GeneralShared.Collections
         /// <returns>The found key/value pair.</returns>
         public KeyValuePair<TKey, TValue> GetPairByKey(TKey key)
         {
+            // A missing key throws KeyNotFoundException; the key is concatenated into the message,
+            // so a null key gives a message that ends at the colon.
             lock (this._prv_Sentinal)
-            {
-                try
-                {
-                    // Single throws InvalidOperationException both when no key matches and when
-                    // several do. Both cases surface to the caller as KeyNotFoundException.
-                    return this._prv_Dictionary.Single(x => x.Key.Equals(key));
-                }
-                catch (InvalidOperationException e)
-                {
-                    // The key is concatenated into the message, so a null key gives a message that
-                    // ends at the colon.
-                    throw new KeyNotFoundException("No key/value pair found with key of: " + key, e);
-                }
-            }
+                return this.GetPairByKeyUnlocked(key);
         }
 
         /// <summary>
@@ -133,26 +134,10 @@ namespace GeneralShared.Collections
         /// <returns>True if key/value exists.</returns>
         public bool TryGetPairByKey(TKey key, [NotNullWhen(true)] out KeyValuePair<TKey, TValue>? value)
         {
+            // The key is found through the comparer, so a stored pair holding default values is
+            // found like any other.
             lock (this._prv_Sentinal)
-            {
-                // SingleOrDefault returns the default pair when nothing matches. It throws
-                // InvalidOperationException when more than one pair has the key, and that
-                // exception is not caught here.
-                var res = this._prv_Dictionary.SingleOrDefault(x => x.Key.Equals(key));
-                // A miss is detected by comparing against the default pair. A stored pair whose
-                // key and value are both their defaults, e.g. (0, 0) for int/int, looks the same
-                // as a miss and returns false.
-                if (res.Equals(default(KeyValuePair<TKey, TValue>)))
-                {
-                    value = null;
-                    return false;
-                }
-                else
-                {
-                    value = res;
-                    return true;
-                }
-            }
+                return this.TryGetPairByKeyUnlocked(key, out value);
         }
 
         /// <summary>
@@ -182,7 +167,7 @@ namespace GeneralShared.Collections
         /// <returns>True if key/value exists.</returns>
         public bool TryByKey(TKey key, [NotNullWhen(true)] out TValue value)
         {
-            // Delegates to TryGetPairByKey, so the same lock and the default-pair rule apply here.
+            // Delegates to TryGetPairByKey, so the same lock applies here.
             if (this.TryGetPairByKey(key, out var result))
             {
                 // result is a nullable pair. The first .Value unwraps the Nullable, and the second
@@ -220,7 +205,7 @@ namespace GeneralShared.Collections
         /// Makes a dictionary that has a fixed count.  Makes a clone of the existing data.
         /// </summary>
         /// <returns>The new fixed dictionary.</returns>
-        public FixedOrderedDictionary<TKey, TValue> MakeFixedClone() => new FixedOrderedDictionary<TKey, TValue>(this.GetList(), this.KeyComparer, this.ValueComparer);
+        public FixedOrderedDictionary<TKey, TValue> MakeFixedClone() => new FixedOrderedDictionary<TKey, TValue>(this.GetList(), ActionIfKeyExists.Fail, this.Comparer, this.Options);
 
         /// <summary>
         /// Gets the index of the pair with the given key.
@@ -244,63 +229,75 @@ namespace GeneralShared.Collections
         /// <returns>The index of the pair or null if the key does not exist in the list.</returns>
         public int? GetIndexOfKeyOrDefault(TKey key)
         {
+            // The nullable index keeps position 0 distinct from not found. For keys [a, b, c], key
+            // b gives 1 and key d gives null.
             lock (this._prv_Sentinal)
-            {
-                // Index is cast to int? so that the default tuple SingleOrDefault returns on a
-                // miss has Index null, not 0, which is a valid position. The Key?.Equals(key) ==
-                // true test treats a null stored key as no match. For keys [a, b, c], key b gives
-                // 1 and key d gives null.
-                var index = this._prv_Dictionary.Select((x, i) => (Index: (int?)i, Item: x)).SingleOrDefault(x => x.Item.Key?.Equals(key) == true);
-                if (index.Index is null)
-                    return null;
-                else
-                    return index.Index;
-            }
+                return this.GetIndexOfKeyOrDefaultUnlocked(key);
         }
         #endregion
         #region Operations
         /// <summary>
         /// Adds a key/value pair to the dictionary.
         /// </summary>
-        /// <param name="ifExists">What to do if the key already exists. Can Return Added, Updated, ReAdded, KeyExists, or OutOfAddMemory. Never throws an Exception even on OutOfAddMemory.</param>
+        /// <param name="ifExists">What to do if the key already exists. Can Return Added, Skipped, Updated or ReAdded; Fail throws ArgumentException.</param>
         /// <param name="pair">The key value pair to add.</param>
         /// <returns>The result of adding to the list.</returns>
-        public ListAddResult Add(KeyValuePair<TKey, TValue> pair, ActionIfKeyExists ifExists) => this.AddConnection(pair, ifExists) ? ListAddResult.Added : ListAddResult.KeyExists;
+        public ListAddResult Add(KeyValuePair<TKey, TValue> pair, ActionIfKeyExists ifExists)
+        {
+            lock (this._prv_Sentinal)
+                return this.AddUnlocked(pair, ifExists);
+        }
 
         /// <summary>
         /// Adds a collection of items to the dictionary.
         /// </summary>
         /// <param name="collection">The key value pair collection to add.</param>
-        /// <param name="ifExists">What to do if the key already exists. Can Return Added, Updated, ReAdded, KeyExists, or OutOfAddMemory. Never throws an Exception even on OutOfAddMemory.</param>
+        /// <param name="ifExists">What to do if the key already exists. Can Return Added, Skipped, Updated or ReAdded; Fail throws ArgumentException.</param>
         /// <returns>The result of adding to the list.</returns>
-        public void AddRange(IEnumerable<KeyValuePair<TKey, TValue>> collection, ActionIfKeyExists ifExists) => this.AddRangeConnection(collection, ifExists);
+        public void AddRange(IEnumerable<KeyValuePair<TKey, TValue>> collection, ActionIfKeyExists ifExists)
+        {
+            lock (this._prv_Sentinal)
+                this.AddRangeUnlocked(collection, ifExists);
+        }
 
         /// <summary>
         /// Tries to remove an item from the dictionary if it exists.
         /// </summary>
         /// <param name="key">The key of the item to remove. Allows null if null is a valid key value within the dictionary..</param>
         /// <returns>True if the value was removed or false if it did not exist.</returns>
-        public bool TryRemoveByKey(TKey key) => this.RemoveConnection(x => x.Key.Equals(key));
+        public bool TryRemoveByKey(TKey key)
+        {
+            lock (this._prv_Sentinal)
+                return this.TryRemoveByKeyUnlocked(key);
+        }
 
         /// <summary>
         /// Tries to remove the collection of items from the dictionary if they exist.
         /// </summary>
         /// <param name="keys">The key of the items to remove. Null is allowed within the set if null is a valid key value within the dictionary.</param>
-        public void TryRemoveCollectionByKey(IEnumerable<TKey> keys) => this.RemoveRangeConnection(x => keys.Contains(x.Key));
+        public void TryRemoveCollectionByKey(IEnumerable<TKey> keys)
+        {
+            lock (this._prv_Sentinal)
+                this.TryRemoveCollectionByKeyUnlocked(keys);
+        }
 
         /// <summary>
         /// Removes all items from the dictionary.
         /// </summary>
-        public void Clear() => this.ClearConnection();
+        public void Clear()
+        {
+            lock (this._prv_Sentinal)
+                this.ClearUnlocked();
+        }
         #endregion
         #region Extensions
 
         /// <summary>
-        /// Adds a value to the dictionary.  Throws KeyAlreadyExistException if key already exists.
+        /// Adds a value to the dictionary.  Throws ArgumentException if key already exists.
         /// </summary>
         /// <param name="pair">The key value pair to add.</param>
         /// <returns>The result of adding to the list.</returns>
-        public ListAddResult AddOrFail(KeyValuePair<TKey, TValue> pair) => this.Add(pair, ActionIfKeyExists.Throw);
+        public ListAddResult AddOrFail(KeyValuePair<TKey, TValue> pair) => this.Add(pair, ActionIfKeyExists.Fail);
 
         /// <summary>
         /// Adds a value to the dictionary.  Does nothing if key already exists.
@@ -326,14 +323,14 @@ namespace GeneralShared.Collections
         /// <summary>
         /// Adds a value to the dictionary.  Provides details on what happened by the result.
         /// </summary>
-        /// <param name="ifExists">What to do if the key already exists. Can Return Added, Updated, ReAdded, KeyExists, or OutOfAddMemory. Never throws an Exception even on OutOfAddMemory.</param>
+        /// <param name="ifExists">What to do if the key already exists. Can Return Added, Skipped, Updated or ReAdded; Fail throws ArgumentException.</param>
         /// <param name="key">The key of the item to add. Must be not null or else the method will throw.</param>
         /// <param name="value">The value to add. Allows null if null is a valid value within the dictionary.</param>
         /// <returns>The result of adding to the list.</returns>
         public ListAddResult Add(TKey key, TValue value, ActionIfKeyExists ifExists) => this.Add(new KeyValuePair<TKey, TValue>(key, value), ifExists);
 
         /// <summary>
-        /// Adds a value to the dictionary.  Throws KeyAlreadyExistException if key already exists.
+        /// Adds a value to the dictionary.  Throws ArgumentException if key already exists.
         /// </summary>
         /// <param name="key">The key of the item to add. Must be not null or else the method will throw.</param>
         /// <param name="value">The value to add. Allows null if null is a valid value within the dictionary.</param>
@@ -365,10 +362,10 @@ namespace GeneralShared.Collections
         public ListAddResult AddOrReAdd(TKey key, TValue value) => this.AddOrReAdd(new KeyValuePair<TKey, TValue>(key, value));
 
         /// <summary>
-        /// Adds a collection to the dictionary.  Throws KeyAlreadyExistException if key already exists.
+        /// Adds a collection to the dictionary.  Throws ArgumentException if key already exists.
         /// </summary>
         /// <param name="collection">The item to add. collection and Values can be null if null is valid for either.</param>
-        public void AddRangeOrFail(IEnumerable<KeyValuePair<TKey, TValue>> collection) => this.AddRange(collection, ActionIfKeyExists.Throw);
+        public void AddRangeOrFail(IEnumerable<KeyValuePair<TKey, TValue>> collection) => this.AddRange(collection, ActionIfKeyExists.Fail);
 
         /// <summary>
         /// Adds a collection to the dictionary.  Does nothing if key already exists.

@@ -18,20 +18,26 @@ namespace GeneralShared.Collections
         /// <summary>
         /// Readonly, so the lock object can't change while the instance is in use.
         /// </summary>
-        private readonly object m_SyncRoot = null!;
+        internal readonly object m_SyncRoot = new object();
+
+        /// <summary>
+        /// Holds the pairs; every member reaches it only while holding m_SyncRoot.
+        /// </summary>
+        private readonly OrderedDictionary<TKey, TValue> m_Dictionary;
 
         public CollectionOptions? Options
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(CollectionOptions);
+                return this.m_Dictionary.Options;
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public OrderedDictionaryThreadSafe(IEqualityComparer<TKey>? comparer, CollectionOptions? options = default(CollectionOptions))
         {
+            this.m_Dictionary = new OrderedDictionary<TKey, TValue>(comparer, options);
         }
 
         /// <summary>
@@ -41,6 +47,7 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         public OrderedDictionaryThreadSafe(IEnumerable<KeyValuePair<TKey, TValue>>? collection, ActionIfKeyExists ifExists, IEqualityComparer<TKey>? comparer, CollectionOptions? options = default(CollectionOptions))
         {
+            this.m_Dictionary = new OrderedDictionary<TKey, TValue>(collection, ifExists, comparer, options);
         }
 
         /// <summary>
@@ -49,17 +56,20 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         private OrderedDictionaryThreadSafe(IOrderedDictionaryBase<TKey, TValue> dictionaryToClone, CollectionOptions? options = default(CollectionOptions))
         {
+            this.m_Dictionary = OrderedDictionary<TKey, TValue>.MakeClone(dictionaryToClone, options);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static OrderedDictionaryThreadSafe<TKey, TValue> MakeClone(IOrderedDictionaryBase<TKey, TValue> dictionaryToClone, CollectionOptions? options = default(CollectionOptions))
         {
-            return default(OrderedDictionaryThreadSafe<TKey, TValue>)!;
+            return new OrderedDictionaryThreadSafe<TKey, TValue>(dictionaryToClone, options);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void LockedAction(Action action)
         {
+            lock (this.m_SyncRoot)
+                action();
         }
 
         /// <summary>
@@ -69,7 +79,8 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         public TResult LockedFunc<TResult>(Func<TResult> op)
         {
-            return default(TResult)!;
+            lock (this.m_SyncRoot)
+                return op();
         }
 
         public IEqualityComparer<TKey> Comparer
@@ -77,7 +88,7 @@ namespace GeneralShared.Collections
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(IEqualityComparer<TKey>)!;
+                return this.m_Dictionary.Comparer;
             }
         }
 
@@ -86,14 +97,16 @@ namespace GeneralShared.Collections
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(int);
+                lock (this.m_SyncRoot)
+                    return this.m_Dictionary.Count;
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IReadOnlyList<KeyValuePair<TKey, TValue>> GetList()
         {
-            return default(IReadOnlyList<KeyValuePair<TKey, TValue>>)!;
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.GetList();
         }
 
         public IReadOnlyList<TKey> Keys
@@ -101,7 +114,8 @@ namespace GeneralShared.Collections
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(IReadOnlyList<TKey>)!;
+                lock (this.m_SyncRoot)
+                    return this.m_Dictionary.Keys;
             }
         }
 
@@ -110,26 +124,30 @@ namespace GeneralShared.Collections
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(IReadOnlyList<TValue>)!;
+                lock (this.m_SyncRoot)
+                    return this.m_Dictionary.Values;
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ContainsKey(TKey key)
         {
-            return true;
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.ContainsKey(key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public KeyValuePair<TKey, TValue> GetPairByIndex(int index)
         {
-            return default(KeyValuePair<TKey, TValue>);
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.GetPairByIndex(index);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public KeyValuePair<TKey, TValue> GetPairByKey(TKey key)
         {
-            return default(KeyValuePair<TKey, TValue>);
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.GetPairByKey(key);
         }
 
         /// <summary>
@@ -139,8 +157,8 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool TryGetPairByKey(TKey key, [NotNullWhen(true)] out KeyValuePair<TKey, TValue>? value)
         {
-            value = null;
-            return default(bool);
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.TryGetPairByKey(key, out value);
         }
 
         /// <summary>
@@ -150,50 +168,57 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         public KeyValuePair<TKey, TValue>? GetPairByKeyOrNull(TKey key)
         {
-            return null;
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.GetPairByKeyOrNull(key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public TValue ByIndex(int index)
         {
-            return default(TValue)!;
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.ByIndex(index);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public TValue ByKey(TKey key)
         {
-            return default(TValue)!;
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.ByKey(key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool TryByKey(TKey key, [NotNullWhen(true)] out TValue? value)
         {
-            value = default;
-            return default(bool);
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.TryByKey(key, out value!);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public TValue? ByKeyOrDefault(TKey key)
         {
-            return default(TValue);
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.ByKeyOrDefault(key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public TValue? ByKeyOrFallback(TKey key, TValue? fallback)
         {
-            return fallback;
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.ByKeyOrFallback(key, fallback);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public FixedOrderedDictionary<TKey, TValue> MakeFixedClone()
         {
-            return default(FixedOrderedDictionary<TKey, TValue>)!;
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.MakeFixedClone();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int GetIndexOfKey(TKey key)
         {
-            return default(int);
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.GetIndexOfKey(key);
         }
 
         /// <summary>
@@ -203,7 +228,8 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int? GetIndexOfKeyOrDefault(TKey key)
         {
-            return null;
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.GetIndexOfKeyOrDefault(key);
         }
 
         /// <summary>
@@ -213,34 +239,43 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ListAddResult Add(KeyValuePair<TKey, TValue> pair, ActionIfKeyExists ifExists)
         {
-            return default(ListAddResult);
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.Add(pair, ifExists);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void AddRange(IEnumerable<KeyValuePair<TKey, TValue>> collection, ActionIfKeyExists ifExists)
         {
+            lock (this.m_SyncRoot)
+                this.m_Dictionary.AddRange(collection, ifExists);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool TryRemoveByKey(TKey key)
         {
-            return true;
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.TryRemoveByKey(key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void TryRemoveCollectionByKey(IEnumerable<TKey> keys)
         {
+            lock (this.m_SyncRoot)
+                this.m_Dictionary.TryRemoveCollectionByKey(keys);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Clear()
         {
+            lock (this.m_SyncRoot)
+                this.m_Dictionary.Clear();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public TValue ByKeyOrAdd(TKey key, Func<TValue> creator)
         {
-            return default(TValue)!;
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.ByKeyOrAdd(key, creator);
         }
 
         /// <summary>
@@ -250,55 +285,64 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ListAddResult AddOrFail(KeyValuePair<TKey, TValue> pair)
         {
-            return default(ListAddResult);
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.AddOrFail(pair);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ListAddResult AddOrSkip(KeyValuePair<TKey, TValue> pair)
         {
-            return default(ListAddResult);
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.AddOrSkip(pair);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ListAddResult AddOrUpdate(KeyValuePair<TKey, TValue> pair)
         {
-            return default(ListAddResult);
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.AddOrUpdate(pair);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ListAddResult AddOrReAdd(KeyValuePair<TKey, TValue> pair)
         {
-            return default(ListAddResult);
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.AddOrReAdd(pair);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ListAddResult Add(TKey key, TValue value, ActionIfKeyExists ifExists)
         {
-            return default(ListAddResult);
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.Add(key, value, ifExists);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ListAddResult AddOrFail(TKey key, TValue value)
         {
-            return default(ListAddResult);
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.AddOrFail(key, value);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ListAddResult AddOrSkip(TKey key, TValue value)
         {
-            return default(ListAddResult);
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.AddOrSkip(key, value);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ListAddResult AddOrUpdate(TKey key, TValue value)
         {
-            return default(ListAddResult);
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.AddOrUpdate(key, value);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ListAddResult AddOrReAdd(TKey key, TValue value)
         {
-            return default(ListAddResult);
+            lock (this.m_SyncRoot)
+                return this.m_Dictionary.AddOrReAdd(key, value);
         }
 
         /// <summary>
@@ -307,33 +351,42 @@ namespace GeneralShared.Collections
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void AddRangeOrFail(IEnumerable<KeyValuePair<TKey, TValue>> collection)
         {
+            lock (this.m_SyncRoot)
+                this.m_Dictionary.AddRangeOrFail(collection);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void AddRangeOrSkip(IEnumerable<KeyValuePair<TKey, TValue>> collection)
         {
+            lock (this.m_SyncRoot)
+                this.m_Dictionary.AddRangeOrSkip(collection);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void AddRangeOrUpdate(IEnumerable<KeyValuePair<TKey, TValue>> collection)
         {
+            lock (this.m_SyncRoot)
+                this.m_Dictionary.AddRangeOrUpdate(collection);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void AddRangeOrReAdd(IEnumerable<KeyValuePair<TKey, TValue>> collection)
         {
+            lock (this.m_SyncRoot)
+                this.m_Dictionary.AddRangeOrReAdd(collection);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator()
         {
-            return null!;
+            // Walks a copy taken under the lock, so other threads may change the pairs meanwhile.
+            return this.GetList().GetEnumerator();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return default(IEnumerator)!;
+            return this.GetEnumerator();
         }
     }
 }

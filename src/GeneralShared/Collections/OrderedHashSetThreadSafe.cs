@@ -12,19 +12,16 @@ public class OrderedHashSetThreadSafe<T> : MutableOrderedHashSetBase<T>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static OrderedHashSetThreadSafe<T> MakeClone(IOrderedHashSetBase<T> listToClone, CollectionOptions? options = null)
     {
-        var result = new OrderedHashSetThreadSafe<T>();
+        // The clone keeps the source's comparer and order; an empty source gives an empty set.
+        return new OrderedHashSetThreadSafe<T>(listToClone.GetList(), ActionIfKeyExists.Fail, listToClone.Comparer, options);
+    }
 
-        // An empty source yields a fresh empty set.
-        if (listToClone.ItemCount == 0)
-            return result;
-
-        // Only non-null options with LoadByColumns off pair each item with itself; null options
-        // take the direct path.
-        if (options != null && !options.LoadByColumns)
-            result.AddRange(listToClone.Select(x => new KeyValuePair<T, T>(x, x)));
-        else
-            result.AddRange(listToClone);
-
-        return result;
+    /// <summary>
+    /// Creates a set of the given items; ifExists decides what a repeated item does.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public OrderedHashSetThreadSafe(IEnumerable<T>? collection = null, ActionIfKeyExists ifExists = ActionIfKeyExists.Fail, IEqualityComparer<T>? comparer = null, CollectionOptions? options = null)
+        : base(new OrderedDictionaryThreadSafe<T, T>(collection?.Select(x => new KeyValuePair<T, T>(x, x)), ifExists, comparer, options))
+    {
     }
 }
