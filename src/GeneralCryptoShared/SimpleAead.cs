@@ -4,7 +4,6 @@ using System.Linq;
 using System.Numerics;
 using System.Security.Cryptography;
 using SecurityDriven.Inferno;
-using SecurityDriven.Inferno.Extensions;
 
 namespace GeneralCryptoShared;
 
@@ -35,7 +34,7 @@ public class SimpleAead
     public static SimpleAeadCiphertext Encrypt(SimpleAeadInfo info, SimpleAeadPlaintext plaintext)
     {
         using var encryptor = new SimpleAeadEncryptor(info);
-        return SimpleAeadCiphertext.FromBytes(encryptor.TransformFinalBlock(plaintext.PlaintextBytes.Array!, plaintext.PlaintextBytes.Offset, plaintext.PlaintextBytes.Count));
+        return SimpleAeadCiphertext.FromBytes(encryptor.TransformFinalBlock(plaintext.PlainBytes.Array!, plaintext.PlainBytes.Offset, plaintext.PlainBytes.Count));
     }
 
 
@@ -82,7 +81,7 @@ public class SimpleAeadInfo
     public SimpleAeadLabel? Label { get; }
 
 
-    public byte[] KeyBytes => this.Key.Key.ToArray();
+    public byte[] KeyBytes => this.Key.KeyBytes.ToArray();
 
     public ArraySegment<byte>? LabelBytes => this.Label?.LabelBytes;
 
@@ -100,10 +99,10 @@ public class SimpleAeadInfo
 
 
     /// <summary>
-    /// Uses a random key and a random label of labelLength bytes, or 8 bytes when no length is
+    /// Uses a random key and a random label of labelLength bytes, or 32 bytes when no length is
     /// given.
     /// </summary>
-    public static SimpleAeadInfo AutoGen(int? labelLength = null) => new(GeneratedKeys.Make256Key(), SimpleAeadLabel.FromBytes(RngOps.GetBytes(labelLength ?? 8)));
+    public static SimpleAeadInfo AutoGen(int? labelLength = null) => new(SimpleAead256Key.AutoGen(), SimpleAeadLabel.FromBytes(RngOps.GetBytes(labelLength ?? SimpleAeadLabel.DefaultLabelSizeInBytes)));
 
 }
 
@@ -120,17 +119,18 @@ public class SimpleAeadCiphertext
 
 
     /// <summary>
-    /// Length of the data less the 28 bytes (12 + 16) that FromSegment requires at minimum, so it
-    /// is never negative for an instance made there. Example: 40 bytes gives 12.
+    /// Length of the data less the 48 bytes (16-byte nonce + 32-byte tag) that FromSegment
+    /// requires at minimum, so it is never negative for an instance made there. Example: 60 bytes
+    /// gives 12.
     /// </summary>
-    public int Count => this.CipherBytes.Count - 28;
+    public int Count => this.CipherBytes.Count - 48;
 
 
     public static SimpleAeadCiphertext FromSegment(ArraySegment<byte> cipherBytes)
     {
-        // Rejects a segment with no backing array or shorter than 28 bytes. The transforms read
+        // Rejects a segment with no backing array or shorter than 48 bytes. The transforms read
         // Array directly.
-        if (cipherBytes.Array == null || cipherBytes.Count < 12 + 16) throw new ArgumentException("Ciphertext is too short.", nameof(cipherBytes));
+        if (cipherBytes.Array == null || cipherBytes.Count < 16 + 32) throw new ArgumentException("Ciphertext is too short.", nameof(cipherBytes));
         return new SimpleAeadCiphertext(cipherBytes);
     }
 

@@ -82,7 +82,7 @@
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static SimpleAead256Key AutoGen()
         {
-            return SimpleAeadCipher.GenerateNewKey();
+            return FromBytes(RngOps.GetBytes(Aes256KeyLengthInBytes));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

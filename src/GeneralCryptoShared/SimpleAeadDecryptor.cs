@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Security.Cryptography;
 using SecurityDriven.Inferno;
-using SecurityDriven.Inferno.Extensions;
 
 namespace GeneralCryptoShared;
 
@@ -31,13 +30,13 @@ public class SimpleAeadDecryptor : ICryptoTransform
     }
 
 
-    public bool CanReuseTransform => true;
+    public bool CanReuseTransform => this._Proxy.CanReuseTransform;
 
     public bool CanTransformMultipleBlocks => true;
 
-    public int InputBlockSize => 0;
+    public int InputBlockSize => this._Proxy.InputBlockSize;
 
-    public int OutputBlockSize => 0;
+    public int OutputBlockSize => this._Proxy.OutputBlockSize;
 
     public int TransformBlock(byte[] inputBuffer, int inputOffset, int inputCount, byte[] outputBuffer, int outputOffset) => this._Proxy.TransformBlock(inputBuffer, inputOffset, inputCount, outputBuffer, outputOffset);
 

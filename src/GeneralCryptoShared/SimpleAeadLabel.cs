@@ -94,7 +94,7 @@ namespace GeneralCryptoShared
                     + " has to be greater than 32 bytes!");
 
             // length cannot be null here because of the defaulting above.
-            byte[] nonce = SimpleAeadCipher.FillArrayWithSi(length.Value);
+            byte[] nonce = RngOps.GetBytes(length.Value);
 
             return new SimpleAeadLabel(new ArraySegment<byte>(nonce));
         }

@@ -45,7 +45,7 @@ namespace GeneralCryptoShared
         {
             m_HashBytes = bytes;
             // A null algorithm defaults to SHA-512.
-            m_Algorithm = alg ?? SimpleHashAlgorithms.Sha512;
+            m_Algorithm = alg ?? SimpleHashAlgorithm.Sha512;
         }
 
         #endregion
@@ -55,7 +55,7 @@ namespace GeneralCryptoShared
         {
             // The byte length is not checked against the algorithm, so any length is accepted
             // under any algorithm.
-            alg ??= SimpleHashAlgorithms.Sha512;
+            alg ??= SimpleHashAlgorithm.Sha512;
 
             AS.Assert(alg != null, ">>> Algorithm cannot be NULL in method FromHashBytes");
             AS.Assert(bytes != null, ">>> bytes cannot be NULL in method FromHashBytes");
@@ -110,7 +110,7 @@ namespace GeneralCryptoShared
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static SimpleHash ComputeFromBytes(byte[] bytes, SimpleHashAlgorithm alg)
         {
-            return alg.ComputeHashDirect(bytes);
+            return alg.ComputeFromBytes(bytes);
         }
 
         /// <summary>
@@ -160,7 +160,8 @@ namespace GeneralCryptoShared
             SimpleHashOptions? options = null)
         {
             // Reads from the stream's current position to its end and leaves the stream open.
-            var hashBytes = alg.Algorithm.ComputeHash(stream);
+            using var hasher = alg.CreateHasher();
+            var hashBytes = hasher.ComputeHash(stream);
             // The copy must come before the fill below. Wrapping hashBytes directly would leave
             // the result all zeros.
             var result    = FromHashBytesMakeCopy(hashBytes, alg);
@@ -171,10 +172,10 @@ namespace GeneralCryptoShared
 
         #region Helper Methods
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static string? CachedOrCompute(string? value, Func<string> ivk)
+        private static string CachedOrCompute(ref string? value, Func<string> ivk)
         {
-            // Returns the given string when it is non-null, otherwise computes a fresh one.
-            return value is null ? ivk() : value;
+            // Returns the cached string when it is non-null, otherwise computes and caches it.
+            return value ??= ivk();
         }
         #endregion
 
@@ -227,7 +228,7 @@ namespace GeneralCryptoShared
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsSameHash(SimpleHash? other)
         {
-            return hash_helpers.AreHashValuesEqual(this, other);
+            return other is not null && this.HashType == other.HashType && m_HashBytes.AsSpan().SequenceEqual(other.m_HashBytes);
         }
         
         //OVERRIDE METHODS ////////
@@ -258,7 +259,7 @@ namespace GeneralCryptoShared
         public Boolean Equals(SimpleHash? other)
         {
             // The same instance returns true at once. Otherwise the decision rests on
-            // hash_helpers.
+            // IsSameHash.
             return ReferenceEquals(this, other) || this.IsSameHash(other);
         }
 
@@ -280,7 +281,7 @@ namespace GeneralCryptoShared
         [MethodImpl(MethodImplOptions.NoInlining)]
         private String BuildHexUc()
         {
-            return CachedOrCompute(m_HexUc, () =>
+            return CachedOrCompute(ref m_HexUc, () =>
             Convert.ToHexString(m_HashBytes));
         }
 
@@ -288,7 +289,7 @@ namespace GeneralCryptoShared
         private String BuildHexLc()
         {
             // For example, {0xAB, 0x01} gives "ab01".
-            return CachedOrCompute(m_HexLc, () =>
+            return CachedOrCompute(ref m_HexLc, () =>
             Convert.ToHexString(m_HashBytes).ToLower());
         }
 
@@ -296,7 +297,7 @@ namespace GeneralCryptoShared
         private String BuildBase64()
         {
             // For example, {0xAB, 0x01} gives "qwE=", and 64 bytes give 88 characters.
-            return CachedOrCompute(m_Base64, () =>
+            return CachedOrCompute(ref m_Base64, () =>
             Convert.ToBase64String(m_HashBytes));
         }
 

@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using GeneralShared;
 using GeneralShared.Collections;
-using GeneralShared.Extensions;
 
 namespace GeneralCryptoShared
 {
@@ -80,7 +79,13 @@ namespace GeneralCryptoShared
             Func<byte[], byte[]> hashBytes
             , Func<HashAlgorithm> algorithmCreator)
         {
-
+            _hashType = hashType;
+            _bitLength = bitLength;
+            _byteLength = bitLength / 8;
+            _hashName = algNameInfo.Name!;
+            _algNameInfo = algNameInfo;
+            _hashBytes = hashBytes;
+            _algorithmCreator = algorithmCreator;
         }
 
         // single hasher setup
@@ -89,7 +94,7 @@ namespace GeneralCryptoShared
         {
             // This array feeds all three lookups below. An algorithm must be listed here to be
             // found by type, name or length.
-            SimpleHashAlgorithm[] all = { Md5, Sha1, Sha256, Sha384, Sha512 };
+            SimpleHashAlgorithm[] all = { _md5, _sha1, _sha256, _sha384, _sha512 };
 
             // Lookup keyed by HashType. A duplicate type is set to fail while the type initializer
             // runs, so two entries can never claim the same type.
@@ -99,7 +104,7 @@ namespace GeneralCryptoShared
             // Lookup keyed by HashName, compared with the given string comparer instead of the
             // default one. A duplicate name is set to fail, as with the type lookup.
             _BaseMerchant = new FixedKeyedList<string, SimpleHashAlgorithm>(x => x.HashName, all,
-                ActionIfKeyExists.Fail, (IEqualityComparer<string>)ValMap.DisableSetter(ValMap.OrderMethod), null);
+                ActionIfKeyExists.Fail, StringComparer.OrdinalIgnoreCase, null);
 
             // Lookup keyed by BitLength. This works because the five lengths are distinct: 128,
             // 160, 256, 384 and 512. Any further algorithm whose digest length repeats one of
@@ -111,60 +116,60 @@ namespace GeneralCryptoShared
         public static SimpleHashAlgorithm Md5
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => null;
+            get => _md5;
         }
 
         public static SimpleHashAlgorithm Sha1
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => null;
+            get => _sha1;
         }
 
         public static SimpleHashAlgorithm Sha256
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => null;
+            get => _sha256;
         }
 
         public static SimpleHashAlgorithm Sha384
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => null;
+            get => _sha384;
         }
 
         public static SimpleHashAlgorithm Sha512
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => null;
+            get => _sha512;
         }
 
         public SimpleHashType HashType
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => default;
+            get => _hashType;
         }
 
         public int BitLength
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => default;
+            get => _bitLength;
         }
 
         public int ByteLength
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => default;
+            get => _byteLength;
         }
 
         public string HashName
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => null;
+            get => _hashName;
         }
         public HashAlgorithmName AlgNameInfo
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => default;
+            get => _algNameInfo;
         }
 
         /// <summary>
@@ -172,106 +177,108 @@ namespace GeneralCryptoShared
         /// dispose it.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public HashAlgorithm CreateHasher() => null;
+        public HashAlgorithm CreateHasher() => _algorithmCreator();
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsProperLength(ReadOnlySpan<byte> bytes)
         {
-            return true;
+            return bytes.Length == _byteLength;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void EnsureProperLength(ReadOnlySpan<byte> bytes)
         {
+            if (!IsProperLength(bytes))
+                throw new ArgumentException($"A {_hashName} hash must be {_byteLength} bytes long, not {bytes.Length}.", nameof(bytes));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static SimpleHashAlgorithm? TryFromType(SimpleHashType hashType) => null;
+        public static SimpleHashAlgorithm? TryFromType(SimpleHashType hashType) => _FactoryMerchant.TryByKey(hashType, out var alg) ? alg : null;
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static SimpleHashAlgorithm? TryFromName(string? algorithmName) => null;
+        public static SimpleHashAlgorithm? TryFromName(string? algorithmName) => algorithmName is not null && _BaseMerchant.TryByKey(algorithmName, out var alg) ? alg : null;
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static SimpleHashAlgorithm? TryFromBitLength(int bitLength) => null;
+        public static SimpleHashAlgorithm? TryFromBitLength(int bitLength) => m_PublisherMerchant.TryByKey(bitLength, out var alg) ? alg : null;
 
         /// <summary>
         /// A byte length is the bit length over 8, so 32 bytes corresponds to SHA-256's 256 bits.
         /// Lengths that are not one of 16, 20, 32, 48 or 64 bytes match no listed algorithm.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static SimpleHashAlgorithm? TryFromByteLength(int byteLength) => null;
+        public static SimpleHashAlgorithm? TryFromByteLength(int byteLength) => TryFromBitLength(byteLength * 8);
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static SimpleHashAlgorithm FromType(SimpleHashType hashType)
         {
-            return null;
+            return _FactoryMerchant.ByKey(hashType);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static SimpleHashAlgorithm FromName(string algorithmName) => null;
+        public static SimpleHashAlgorithm FromName(string algorithmName) => _BaseMerchant.ByKey(algorithmName);
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static SimpleHashAlgorithm FromBitLength(int bitLength)
         {
-            return null;
+            return m_PublisherMerchant.ByKey(bitLength);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static SimpleHashAlgorithm FromByteLength(int byteLength)
         {
-            return null;
+            return FromBitLength(byteLength * 8);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public SimpleHash ComputeFromBytes(byte[] bytes)
         {
-            return null;
+            return SimpleHash.FromHashBytes(_hashBytes(bytes), this);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public SimpleHash ComputeFromUtf8Text(string value)
         {
-            return null;
+            return SimpleHash.ComputeFromUtf8Text(value, this);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public SimpleHash ComputeFromFileInfo(FileInfo file, SimpleHashOptions? hashOptions = null)
         {
-            return null;
+            return SimpleHash.ComputeFromFileInfo(file, this, hashOptions);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public SimpleHash ComputeFromFile(string filepath, SimpleHashOptions? hashOptions = null)
         {
-            return null;
+            return SimpleHash.ComputeFromFile(filepath, this, hashOptions);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public SimpleHash ComputeFromStream(Stream stream, SimpleHashOptions? hashOptions = null)
         {
-            return null;
+            return SimpleHash.ComputeFromStream(stream, this, hashOptions);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public bool IsSameAlgorithm(SimpleHashAlgorithm? other) => true;
+        public bool IsSameAlgorithm(SimpleHashAlgorithm? other) => Equals(other);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override string ToString() => null;
+        public override string ToString() => _hashName;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override int GetHashCode() => default;
+        public override int GetHashCode() => (int)_hashType;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override bool Equals(object? obj) => true;
+        public override bool Equals(object? obj) => Equals(obj as SimpleHashAlgorithm);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public bool Equals(SimpleHashAlgorithm? other) => true;
+        public bool Equals(SimpleHashAlgorithm? other) => other is not null && _hashType == other._hashType;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool operator ==(SimpleHashAlgorithm? left, SimpleHashAlgorithm? right) => true;
+        public static bool operator ==(SimpleHashAlgorithm? left, SimpleHashAlgorithm? right) => left is null ? right is null : left.Equals(right);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool operator !=(SimpleHashAlgorithm? left, SimpleHashAlgorithm? right) => true;
+        public static bool operator !=(SimpleHashAlgorithm? left, SimpleHashAlgorithm? right) => !(left == right);
     }
 }

@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Threading;
 using GeneralShared;
-using GeneralShared.Extensions;
 
 namespace GeneralCryptoShared
 {
@@ -51,7 +50,7 @@ namespace GeneralCryptoShared
         public static SimpleHashOptions Default
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => null;
+            get => _default;
         }
 
         /// <summary>
@@ -61,52 +60,52 @@ namespace GeneralCryptoShared
         public bool SkipLengthCheck
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => true;
-            [MethodImpl(MethodImplOptions.NoInlining)] init { }
+            get => _skipLengthCheck;
+            [MethodImpl(MethodImplOptions.NoInlining)] init => _skipLengthCheck = value;
         }
 
         public bool SkipSeekToBeginningBeforeStarting
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => true;
-            [MethodImpl(MethodImplOptions.NoInlining)] init { }
+            get => _skipSeekToBeginning;
+            [MethodImpl(MethodImplOptions.NoInlining)] init => _skipSeekToBeginning = value;
         }
 
         public bool SkipRevertToOriginalPositionAfterFinishing
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => true;
-            [MethodImpl(MethodImplOptions.NoInlining)] init { }
+            get => _skipRevertToOriginalPosition;
+            [MethodImpl(MethodImplOptions.NoInlining)] init => _skipRevertToOriginalPosition = value;
         }
 
         public int BufferSize
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => default;
-            [MethodImpl(MethodImplOptions.NoInlining)] init { }
+            get => _bufferSize;
+            [MethodImpl(MethodImplOptions.NoInlining)] init => _bufferSize = value;
         }
 
         public int SnapshotFrequencyMs
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => default;
-            [MethodImpl(MethodImplOptions.NoInlining)] init { }
+            get => _snapshotFrequencyMs;
+            [MethodImpl(MethodImplOptions.NoInlining)] init => _snapshotFrequencyMs = value;
         }
         
 
         public Action<SimplePercent>? SnapshotHandler
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => null;
-            [MethodImpl(MethodImplOptions.NoInlining)] init { }
+            get => _snapshotHandler;
+            [MethodImpl(MethodImplOptions.NoInlining)] init => _snapshotHandler = value;
         }
         
 
         public CancellationToken? CancelToken
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => null;
-            [MethodImpl(MethodImplOptions.NoInlining)] init { }
+            get => _cancelToken;
+            [MethodImpl(MethodImplOptions.NoInlining)] init => _cancelToken = value;
         }
     }
 }

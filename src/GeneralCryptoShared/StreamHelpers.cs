@@ -1,5 +1,4 @@
 using GeneralShared;
-using GeneralShared.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
@@ -53,7 +52,8 @@ namespace GeneralCryptoShared
             // Each extra action gets the buffer and the count of bytes read on that loop. The
             // buffer may be longer than the count, since the last read is often short, so actions
             // should read only the first count bytes.
-            return null;
+            var result = source.CopyStreamWithOptionalHash(destination, hashAlg, transferOptions, extraOpsOnData);
+            return new StreamTransferWithSimpleHashResults(result.BytesRead, result.Hash!);
         }
 
         /// <summary>
@@ -90,7 +90,8 @@ namespace GeneralCryptoShared
             // Same parameters as CopyStreamWithHash except that hashAlg may be null. Changes to
             // transfer behaviour in one should be mirrored in the other, so that the "works like"
             // promise in its summary stays true.
-            return null;
+            var result = source.CopyStreamWithOptionalRawHash(destination, hashAlg is null ? null : hashAlg.CreateHasher, transferOptions, extraOpsOnData);
+            return new StreamTransferWithOptionalHashResults(result.BytesRead, result.Hash is null ? null : SimpleHash.FromHashBytes(result.Hash, hashAlg));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
