@@ -10,6 +10,11 @@ public class DbConnInfoAndLock
     public DbConnInfo Info { get; }
 
     /// <summary>
+    /// The one open connection that every transaction on this database shares.
+    /// </summary>
+    public SqliteConnection DbConnMember { get; }
+
+    /// <summary>
     /// A plain monitor object, separate from the token lock of WaitForLockToken.
     /// </summary>
     public object DirectConnLock { get; } = new();
@@ -18,14 +23,25 @@ public class DbConnInfoAndLock
     {
         Info = info;
         m_cancelToken = cancelToken;
-        m_lockTokenSource = new GeneralShared.SimpleLockTokenSource(cancelToken);
+        m_lockTokenSource = new GeneralShared.SimpleLockTokenSource();
+        DbConnMember = new SqliteConnection(info.DbConnString);
+        DbConnMember.Open();
     }
 
     /// <summary>
-    /// The token source was built with the constructor's cancel token.
+    /// Waits with the constructor's cancel token.
     /// </summary>
     public GeneralShared.SimpleLockToken WaitForLockToken()
     {
-        return m_lockTokenSource.WaitForToken();
+        return m_lockTokenSource.WaitForToken(m_cancelToken);
+    }
+
+    /// <summary>
+    /// A top-level read transaction; it holds the lock token until it is disposed.
+    /// </summary>
+    public IDbReadTranOps GetReader()
+    {
+        var lockToken = WaitForLockToken();
+        return new DbReadTranOps(DbConnMember.BeginTransaction(deferred: true), DbConnMember, this, false, lockToken);
     }
 }

@@ -3,6 +3,8 @@
 namespace GeneralDatabaseShared;
 
 using System.Runtime.CompilerServices;
+using JetBrains.Annotations;
+using Dapper;
 
 /// <summary>
 /// Read-side operations over a database transaction; besides that, it supplies the shared None
@@ -25,12 +27,25 @@ public class DbReadTranOps : DbTranOpsBase, IDbReadTranOps, IDbReadOps
         get => _None;
     }
 
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public DbReadTranOps(SqliteTransaction directTran, SqliteConnection directConn,
+        DbConnInfoAndLock connectionInitiator, bool tranHasParent, SimpleLockToken lockToken)
+        : base(directTran, directConn, connectionInitiator, tranHasParent, lockToken)
+    {
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public override T ExecuteScalar<T>(DbSqlText sql) =>
+        DirectConn.ExecuteScalar<T>(sql.SqlText, sql.SqlArgsForDbDriver, DirectTran);
+
     /// <summary>
-    /// This class has nothing of its own to release at this level, so the override is empty.
+    /// Ends the read transaction and gives the lock token back, so the next transaction can start.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override void TopLevelDispose()
     {
+        DirectTran.Dispose();
+        LockToken.Dispose();
     }
 
     protected class NoReadOps : IDbReadOps

@@ -1,6 +1,7 @@
 namespace GeneralDatabaseShared;
 
 using System.Runtime.CompilerServices;
+using JetBrains.Annotations;
 
 /// <summary>
 /// One result row read as a column-name-to-value dictionary, with typed readers per column.
@@ -43,78 +44,78 @@ public class DbRow
     [Pure] public bool IsNull(string columnName) => GetValue(columnName).IsNull;
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public bool AsBool(string columnName) => GetValue(columnName).AsBool;
+    [Pure] public bool AsBool(string columnName) => GetValue(columnName).AsBool();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public byte AsByte(string columnName) => GetValue(columnName).AsByte;
+    [Pure] public byte AsByte(string columnName) => GetValue(columnName).AsByte();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public short AsInt16(string columnName) => GetValue(columnName).AsInt16;
+    [Pure] public short AsInt16(string columnName) => GetValue(columnName).AsInt16();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public int AsInt32(string columnName) => GetValue(columnName).AsInt32;
+    [Pure] public int AsInt32(string columnName) => GetValue(columnName).AsInt32();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public long AsInt64(string columnName) => GetValue(columnName).AsInt64;
+    [Pure] public long AsInt64(string columnName) => GetValue(columnName).AsInt64();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public DateTime AsDateTimeRaw(string columnName) => GetValue(columnName).AsDateTimeRaw;
+    [Pure] public DateTime AsDateTimeRaw(string columnName) => GetValue(columnName).AsDateTimeRaw();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public TimeSpan AsTimeSpan(string columnName) => GetValue(columnName).AsTimeSpan;
+    [Pure] public TimeSpan AsTimeSpan(string columnName) => GetValue(columnName).AsTimeSpan();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public Guid AsGuid(string columnName) => GetValue(columnName).AsGuid;
+    [Pure] public Guid AsGuid(string columnName) => GetValue(columnName).AsGuid();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public byte[] AsByteArray(string columnName) => GetValue(columnName).AsByteArray;
+    [Pure] public byte[] AsByteArray(string columnName) => GetValue(columnName).AsByteArray();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     [Pure] public T AsEnum32<T>(string columnName) where T : struct, Enum => GetValue(columnName).AsEnum32<T>();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public bool? AsBoolN(string columnName) => GetValue(columnName).AsBoolN;
+    [Pure] public bool? AsBoolN(string columnName) => GetValue(columnName).AsBoolN();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public byte? AsByteN(string columnName) => GetValue(columnName).AsByteN;
+    [Pure] public byte? AsByteN(string columnName) => GetValue(columnName).AsByteN();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public short? AsInt16N(string columnName) => GetValue(columnName).AsInt16N;
+    [Pure] public short? AsInt16N(string columnName) => GetValue(columnName).AsInt16N();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public int? AsInt32N(string columnName) => GetValue(columnName).AsInt32N;
+    [Pure] public int? AsInt32N(string columnName) => GetValue(columnName).AsInt32N();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public long? AsInt64N(string columnName) => GetValue(columnName).AsInt64N;
+    [Pure] public long? AsInt64N(string columnName) => GetValue(columnName).AsInt64N();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public DateTime? AsDateTimeRawN(string columnName) => GetValue(columnName).AsDateTimeRawN;
+    [Pure] public DateTime? AsDateTimeRawN(string columnName) => GetValue(columnName).AsDateTimeRawN();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public TimeSpan? AsTimeSpanN(string columnName) => GetValue(columnName).AsTimeSpanN;
+    [Pure] public TimeSpan? AsTimeSpanN(string columnName) => GetValue(columnName).AsTimeSpanN();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public Guid? AsGuidN(string columnName) => GetValue(columnName).AsGuidN;
+    [Pure] public Guid? AsGuidN(string columnName) => GetValue(columnName).AsGuidN();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public byte[]? AsByteArrayN(string columnName) => GetValue(columnName).AsByteArrayN;
+    [Pure] public byte[]? AsByteArrayN(string columnName) => GetValue(columnName).AsByteArrayN();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     [Pure] public T? AsEnum32N<T>(string columnName) where T : struct, Enum => GetValue(columnName).AsEnum32N<T>();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public string AsNonNullString(string columnName) => GetValue(columnName).AsNonNullString;
+    [Pure] public string AsNonNullString(string columnName) => GetValue(columnName).AsNonNullString();
 
     // ReSharper disable once AnnotateNotNullParameter
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public string? AsStringOrNull(string columnName) => GetValue(columnName).AsStringOrNull;
+    [Pure] public string? AsStringOrNull(string columnName) => GetValue(columnName).AsStringOrNull();
 
     // ReSharper disable once AnnotateNotNullParameter
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public string? AsNonBlankStringOrNull(string columnName) => GetValue(columnName).AsNonBlankStringOrNull;
+    [Pure] public string? AsNonBlankStringOrNull(string columnName) => GetValue(columnName).AsNonBlankStringOrNull();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    [Pure] public string AsNonBlankString(string columnName) => GetValue(columnName).AsNonBlankString;
+    [Pure] public string AsNonBlankString(string columnName) => GetValue(columnName).AsNonBlankString();
 
     /// <summary>
     /// The DateTimeOffset constructor rejects an offset beyond ±14 hours. It also rejects one that
@@ -122,8 +123,8 @@ public class DbRow
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     [Pure] public DateTimeOffset AsDateTimeOffset(string columnNamePrefix) =>
-        new(GetValue($"{columnNamePrefix}{DateTimeNativeColumnSuffix}").AsDateTimeRaw,
-            TimeSpan.FromMinutes(GetValue($"{columnNamePrefix}{DateTimeUtcColumnSuffix}").AsInt64));
+        new(GetValue($"{columnNamePrefix}{DateTimeNativeColumnSuffix}").AsDateTimeRaw(),
+            TimeSpan.FromMinutes(GetValue($"{columnNamePrefix}{DateTimeUtcColumnSuffix}").AsInt64()));
 
     /// <summary>
     /// Nullness is decided by the Native column alone. The Utc column is read only when Native has

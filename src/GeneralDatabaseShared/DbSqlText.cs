@@ -1,6 +1,7 @@
 namespace GeneralDatabaseShared;
 
 using System.Runtime.CompilerServices;
+using JetBrains.Annotations;
 
 /// <summary>
 /// SQL text paired with the parameter object handed to the query.
@@ -25,6 +26,16 @@ public class DbSqlText
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         [Pure] get => _SqlParams;
+    }
+
+    /// <summary>
+    /// The parameters as the driver takes them: a pair list becomes named parameters, anything
+    /// else goes to Dapper as is.
+    /// </summary>
+    public object? SqlArgsForDbDriver
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        [Pure] get => _SqlParams is IDbPairList pairs ? ProperColumnsPairList.Create(pairs).ToDriverArgs() : _SqlParams;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

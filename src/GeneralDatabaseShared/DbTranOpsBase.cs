@@ -44,6 +44,8 @@ namespace GeneralDatabaseShared
 
         protected abstract void TopLevelDispose();
 
+        public abstract T ExecuteScalar<T>(DbSqlText sql);
+
         /// <summary>
         /// These values are set once here and never change, so an instance stays tied to one
         /// connection, transaction and lock for its whole lifetime.
@@ -72,7 +74,7 @@ namespace GeneralDatabaseShared
         {
             // A new raw text is built from the statement on every call. The driver arguments still
             // come from the original statement, not from this wrapper.
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             // DirectTran must be passed here. Microsoft.Data.Sqlite refuses to run a command on a
             // connection with a pending transaction unless the command names that transaction.
@@ -90,7 +92,7 @@ namespace GeneralDatabaseShared
 
         public IReadOnlyList<dynamic> Query(DbSqlText sql)
         {
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             var iEnumerable =
                 ConnectionInitiator.DbConnMember.Query(
@@ -107,7 +109,7 @@ namespace GeneralDatabaseShared
         /// </summary>
         public T QueryFirst<T>(DbSqlText sql)
         {
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             return ConnectionInitiator.DbConnMember
                 .QueryFirst<T>(
@@ -119,7 +121,7 @@ namespace GeneralDatabaseShared
 
         public dynamic QueryFirst(DbSqlText sql)
         {
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             return ConnectionInitiator.DbConnMember
                 .QueryFirst(
@@ -135,7 +137,7 @@ namespace GeneralDatabaseShared
         /// </summary>
         public T QueryFirstOrDefault<T>(DbSqlText sql)
         {
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             return ConnectionInitiator.DbConnMember
                 .QueryFirstOrDefault<T>(
@@ -147,7 +149,7 @@ namespace GeneralDatabaseShared
 
         public dynamic QueryFirstOrDefault(DbSqlText sql)
         {
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             return ConnectionInitiator.DbConnMember
                 .QueryFirstOrDefault(
@@ -162,7 +164,7 @@ namespace GeneralDatabaseShared
         /// </summary>
         public T QuerySingle<T>(DbSqlText sql)
         {
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             return ConnectionInitiator.DbConnMember
                 .QuerySingle<T>(
@@ -174,7 +176,7 @@ namespace GeneralDatabaseShared
 
         public dynamic QuerySingle(DbSqlText sql)
         {
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             return ConnectionInitiator.DbConnMember
                 .QuerySingle(
@@ -189,7 +191,7 @@ namespace GeneralDatabaseShared
         /// </summary>
         public T QuerySingleOrDefault<T>(DbSqlText sql)
         {
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             return ConnectionInitiator.DbConnMember
                 .QuerySingleOrDefault<T>(
@@ -201,7 +203,7 @@ namespace GeneralDatabaseShared
 
         public dynamic QuerySingleOrDefault(DbSqlText sql)
         {
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             return ConnectionInitiator.DbConnMember
                 .QuerySingleOrDefault(
@@ -216,7 +218,7 @@ namespace GeneralDatabaseShared
         /// </summary>
         public async Task<IReadOnlyList<T>> QueryAsync<T>(DbSqlText sql)
         {
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             var iEnumerable =
                 await ConnectionInitiator.DbConnMember.QueryAsync<T>(
@@ -230,7 +232,7 @@ namespace GeneralDatabaseShared
 
         public async Task<IReadOnlyList<dynamic>> QueryAsync(DbSqlText sql)
         {
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             var iEnumerable =
                 await ConnectionInitiator.DbConnMember.QueryAsync(
@@ -248,7 +250,7 @@ namespace GeneralDatabaseShared
         /// </summary>
         public Task<T> QueryFirstAsync<T>(DbSqlText sql)
         {
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             return ConnectionInitiator.DbConnMember
                 .QueryFirstAsync<T>(
@@ -260,7 +262,7 @@ namespace GeneralDatabaseShared
 
         public Task<dynamic> QueryFirstAsync(DbSqlText sql)
         {
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             return ConnectionInitiator.DbConnMember
                 .QueryFirstAsync(
@@ -272,7 +274,7 @@ namespace GeneralDatabaseShared
 
         public Task<T> QueryFirstOrDefaultAsync<T>(DbSqlText sql)
         {
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             return ConnectionInitiator.DbConnMember
                 .QueryFirstOrDefaultAsync<T>(
@@ -284,7 +286,7 @@ namespace GeneralDatabaseShared
 
         public Task<dynamic> QueryFirstOrDefaultAsync(DbSqlText sql)
         {
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             return ConnectionInitiator.DbConnMember
                 .QueryFirstOrDefaultAsync(
@@ -296,7 +298,7 @@ namespace GeneralDatabaseShared
 
         public Task<T> QuerySingleAsync<T>(DbSqlText sql)
         {
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             return ConnectionInitiator.DbConnMember
                 .QuerySingleAsync<T>(
@@ -308,7 +310,7 @@ namespace GeneralDatabaseShared
 
         public Task<dynamic> QuerySingleAsync(DbSqlText sql)
         {
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             return ConnectionInitiator.DbConnMember
                 .QuerySingleAsync(
@@ -320,7 +322,7 @@ namespace GeneralDatabaseShared
 
         public Task<T> QuerySingleOrDefaultAsync<T>(DbSqlText sql)
         {
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             return ConnectionInitiator.DbConnMember
                 .QuerySingleOrDefaultAsync<T>(
@@ -332,7 +334,7 @@ namespace GeneralDatabaseShared
 
         public Task<dynamic> QuerySingleOrDefaultAsync(DbSqlText sql)
         {
-            var query = new DbRawSqlText(sql.RawSql);
+            var query = new DbRawSqlText(sql.SqlText);
 
             return ConnectionInitiator.DbConnMember
                 .QuerySingleOrDefaultAsync(
@@ -343,15 +345,12 @@ namespace GeneralDatabaseShared
         }
 
         /// <summary>
-        /// The new reader shares this connection and the initiator's lock reference. It is not
-        /// given DirectTran.
+        /// The new reader joins this transaction: it shares DirectTran, the connection and the lock
+        /// token, and its dispose releases nothing.
         /// </summary>
         public IDbReadTranOps AddReadTran()
         {
-            return new DbTranOps(
-                DirectConn,
-                ConnectionInitiator.LockRef
-            );
+            return IDbReadOps.ExportMap(this, true);
         }
 
         public bool IsNone

@@ -16,8 +16,14 @@ namespace GeneralDatabaseShared
             get;
         }
 
-        public DbValue(object? rawValue)
+        public string Column
         {
+            get;
+        }
+
+        public DbValue(string column, object? rawValue)
+        {
+            Column = column;
             RawValue = rawValue;
         }
 
@@ -33,9 +39,9 @@ namespace GeneralDatabaseShared
 
         public bool IsNull 
         { 
-            // DBNull.Value is a single shared instance, so a reference compare is enough. A CLR
-            // null here does not count as null.
-            get { return RawValue == DbNullValue; }
+            // DBNull.Value is a single shared instance, so a reference compare is enough. Dapper's
+            // rows hold a CLR null instead, which counts as null too.
+            get { return RawValue == null || RawValue == DbNullValue; }
         }
 
         /// <summary>
@@ -45,7 +51,7 @@ namespace GeneralDatabaseShared
         private T? NullOrStruct<T>( Func<T> converter )
             where T : struct
         {
-            return RawValue == DbNullValue
+            return IsNull
                 ? null
                 : (T?) converter();
         }
@@ -53,7 +59,7 @@ namespace GeneralDatabaseShared
         private T? NullOrClass<T>( Func<T> config )
             where T : class
         {
-            return RawValue == DbNullValue
+            return IsNull
                 ? null
                 : (T?) config();
         }
@@ -117,21 +123,29 @@ namespace GeneralDatabaseShared
             );
         }
 
+        /// <summary>
+        /// SQLite holds a TimeSpan as text, or as a number of days.
+        /// </summary>
         public TimeSpan AsTimeSpan()
         {
-            return (TimeSpan) Convert.ChangeType(
-                RawValue,
-                typeof(TimeSpan)
-            );
+            return RawValue is string text
+                ? TimeSpan.Parse(text, CultureInfo.InvariantCulture)
+                : TimeSpan.FromDays(Convert.ToDouble(RawValue, CultureInfo.InvariantCulture));
         }
 
+        /// <summary>
+        /// SQLite holds a Guid as text, or as a 16-byte blob.
+        /// </summary>
         public Guid AsGuid()
         {
-            return (Guid) Convert.ChangeType(
-                RawValue,
-                typeof(Guid),
-                CultureInfo.CurrentUICulture
-            );
+            return RawValue is byte[] bytes
+                ? new Guid(bytes)
+                : Guid.Parse((string) RawValue);
+        }
+
+        public T AsEnum32<T>() where T : struct, Enum
+        {
+            return (T) Enum.ToObject(typeof(T), AsInt32());
         }
 
         /// <summary>
@@ -211,23 +225,17 @@ namespace GeneralDatabaseShared
 
         public TimeSpan? AsTimeSpanN()
         {
-            return NullOrStruct(
-                () => (TimeSpan) Convert.ChangeType(
-                    RawValue,
-                    typeof(TimeSpan)
-                )
-            );
+            return NullOrStruct(AsTimeSpan);
         }
 
         public Guid? AsGuidN()
         {
-            return NullOrStruct(
-                () => (Guid) Convert.ChangeType(
-                    RawValue,
-                    typeof(Guid),
-                    CultureInfo.CurrentUICulture
-                )
-            );
+            return NullOrStruct(AsGuid);
+        }
+
+        public T? AsEnum32N<T>() where T : struct, Enum
+        {
+            return NullOrStruct(AsEnum32<T>);
         }
 
         public byte[]? AsByteArrayN()
@@ -289,7 +297,7 @@ namespace GeneralDatabaseShared
 
 
     /// <summary>
-    /// Pairs a WHERE text that uses ? placeholders with the values to bind to them, in order.
+    /// Pairs a WHERE text that uses @Name parameters with the values to bind to them by name.
     /// </summary>
     public class DbWhere
     {
@@ -310,14 +318,12 @@ namespace GeneralDatabaseShared
 
         public static DbWhere AllEquals(IDbPairList pairs)
         {
-            // Placeholders appear in the same order as Pairs, so values bind by position. For
-            // example, names Id and Kind give "Id = ? AND Kind = ? ".
-            var whereText = pairs.Pairs
-                .StringJoin(
-                    " = ? AND ", 
-                    (x) => x.Name
-                ) +
-                $" = ? ";
+            // Microsoft.Data.Sqlite binds parameters by name only, so each column gets its own. For
+            // example, names Id and Kind give "Id = @Id AND Kind = @Kind".
+            var whereText = string.Join(
+                    " AND ",
+                    pairs.Select((x) => $"{x.Name} = @{x.Name}")
+                );
 
             return new DbWhere(whereText, pairs);
         }
@@ -325,8 +331,8 @@ namespace GeneralDatabaseShared
         public static DbWhere OneEquals(DbPair pair)
         {
             // The single pair also serves as the pair list. For example, a pair named Id gives "Id
-            // = ?".
-            return new DbWhere($"{pair.Name} = ?", pair);
+            // = @Id".
+            return new DbWhere($"{pair.Name} = @{pair.Name}", pair);
         }
 
         public static DbWhere OneEquals(string name, DbPairValue value)

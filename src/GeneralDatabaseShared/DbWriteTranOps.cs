@@ -24,54 +24,98 @@ namespace GeneralDatabaseShared
 		bool isCommitted;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public IDbWriteTranOps AddWriteTran() => null;
+		public DbWriteTranOps(SqliteTransaction directTran, SqliteConnection directConn,
+			DbConnInfoAndLock connectionInitiator, bool tranHasParent, SimpleLockToken lockToken)
+			: base(directTran, directConn, connectionInitiator, tranHasParent, lockToken) {
+		}
+
+		/// <summary>
+		/// The nested transaction joins this one: its Commit and dispose leave the outcome to this one.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public IDbWriteTranOps AddWriteTran() => IDbWriteOps.CorrectionMap(this, true);
 		public static IDbWriteOps None =>
-			null;
+			noWriteOps;
 		
+		/// <summary>
+		/// Takes the lock token and begins the top-level transaction on the shared connection.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static DbWriteTranOps FirstLevelTran(DbConnInfoAndLock infoAndLock) => null;
+		public static DbWriteTranOps FirstLevelTran(DbConnInfoAndLock infoAndLock) {
+			var lockToken = infoAndLock.WaitForLockToken();
+			var conn = infoAndLock.DbConnMember;
+			return new DbWriteTranOps(conn.BeginTransaction(), conn, infoAndLock, false, lockToken);
+		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public int Execute(DbSqlText sql) => 0;
+		public int Execute(DbSqlText sql) =>
+			DirectConn.Execute(sql.SqlText, sql.SqlArgsForDbDriver, DirectTran);
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public T ExecuteScalar<T>(DbSqlText sql) => default!;
+		public override T ExecuteScalar<T>(DbSqlText sql) =>
+			DirectConn.ExecuteScalar<T>(sql.SqlText, sql.SqlArgsForDbDriver, DirectTran);
 
+		/// <summary>
+		/// Only the top-level transaction commits; a nested one leaves it to the outer one.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Commit() {
-
+			if (HasParent || isCommitted) return;
+			DirectTran.Commit();
+			isCommitted = true;
 		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void Complete() => Commit();
 
 		/// <inheritdoc />
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void TopLevelDispose() {
+			if (!isCommitted) DirectTran.Rollback();
+			DirectTran.Dispose();
+			LockToken.Dispose();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public int ExecuteInsert(string table, IDbPairList pairs) => 0;
+		public int ExecuteInsert(string table, IDbPairList pairs) => Insert("INSERT", table, pairs);
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public int ExecuteInsertOrReplace(string table, IDbPairList pairs) => 0;
+		public int ExecuteInsertOrReplace(string table, IDbPairList pairs) => Insert("INSERT OR REPLACE", table, pairs);
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public int ExecuteUpdate(string table, IDbPairList toUpdate, DbWhere where) => 0;
+		public int ExecuteUpdate(string table, IDbPairList toUpdate, DbWhere where) {
+			// The new values bind as @set_<name>, so a column can be both set and matched by the where.
+			var set = ProperColumnsPairList.Create(toUpdate);
+			var args = where.Pairs.ToDriverArgs("", set.ToDriverArgs("set_"));
+			return Execute(new DbSqlText(
+				$"UPDATE \"{table}\" SET {string.Join(", ", set.Select(x => $"\"{x.Name}\" = @set_{x.Name}"))} WHERE {where.WhereClause}",
+				args));
+		}
+
+		int Insert(string verb, string table, IDbPairList pairs) {
+			var proper = ProperColumnsPairList.Create(pairs);
+			return Execute(new DbSqlText(
+				$"{verb} INTO \"{table}\" ({string.Join(", ", proper.Select(x => $"\"{x.Name}\""))}) VALUES ({string.Join(", ", proper.Select(x => $"@{x.Name}"))})",
+				proper.ToDriverArgs()));
+		}
 
 		protected class NoWriteOps : IDbWriteOps,IDbReadOps
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			static Exception NoDatabaseError() => null;
+			static Exception NoDatabaseError() =>
+				new InvalidOperationException(@"There is no database behind the None instance.");
 			public SqliteTransaction DirectTran =>
-				null;
+				throw NoDatabaseError();
 			public SqliteConnection DirectConn =>
-				null;
+				throw NoDatabaseError();
 			public DbConnInfoAndLock ConnectionInitiator =>
-				null;
+				throw NoDatabaseError();
 			public SimpleLockToken LockToken =>
-				null;
+				throw NoDatabaseError();
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public IDbReadTranOps AddReadTran() => null;
+			public IDbReadTranOps AddReadTran() => throw NoDatabaseError();
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public IDbWriteTranOps AddWriteTran() => null;
+			public IDbWriteTranOps AddWriteTran() => throw NoDatabaseError();
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 				public void Commit() {

@@ -70,5 +70,15 @@ namespace GeneralDatabaseShared
         SimpleLockToken LockToken { get; }
 
         bool IsNone { get; }
+
+        /// <summary>
+        /// A read transaction over parentTran's transaction, connection and lock token. With
+        /// tranHasParent it joins parentTran and its dispose releases nothing; without, its dispose
+        /// ends them.
+        /// </summary>
+        static IDbReadTranOps ExportMap( IDbReadOps parentTran, bool tranHasParent ) =>
+            new DbReadTranOps(
+                parentTran.DirectTran, parentTran.DirectConn, parentTran.ConnectionInitiator,
+                tranHasParent, parentTran.LockToken );
     }
 }

@@ -33,5 +33,13 @@ namespace GeneralDatabaseShared
         /// Commit has no parameters, so it acts on the state this object already holds.
         /// </summary>
         void Commit();
+
+        /// <summary>
+        /// The write side of IDbReadOps.ExportMap.
+        /// </summary>
+        static IDbWriteTranOps CorrectionMap(IDbWriteOps parentTran, bool tranHasParent) =>
+            new DbWriteTranOps(
+                parentTran.DirectTran, parentTran.DirectConn, parentTran.ConnectionInitiator,
+                tranHasParent, parentTran.LockToken);
     }
 }
