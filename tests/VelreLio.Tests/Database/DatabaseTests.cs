@@ -107,7 +107,7 @@ public class DatabaseTests : IDisposable
     }
 
     [Fact]
-    public void ReadTransaction_SeesCommittedRows_AndReleasesTheLock()
+    public async Task ReadTransaction_SeesCommittedRows_AndReleasesTheLock()
     {
         var db = OpenWithItems();
         Write(db, t => InsertItem(t, 1, "a", "one"));
@@ -117,7 +117,7 @@ public class DatabaseTests : IDisposable
 
         // The lock is a monitor, so only another thread shows that it was given back.
         var writer = Task.Run(() => Write(db, t => InsertItem(t, 2, "b", "two")));
-        Assert.True(writer.Wait(TimeSpan.FromSeconds(10)));
+        await writer.WaitAsync(TimeSpan.FromSeconds(10));
         Assert.Equal(2, CountItems(db));
     }
 
