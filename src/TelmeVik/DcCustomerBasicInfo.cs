@@ -89,14 +89,14 @@ namespace TelmeVik {
             _uuid = element.GetProperty("Uuid").GetGuid();
             JsonElement cfgNode = element.GetProperty("Cfg");
             // A string Cfg holds base64-encoded encrypted data. It is decrypted only when a
-            // decryptor is given; otherwise it is deserialized as it stands.
+            // decryptor is given; otherwise it is read as it stands.
             if (cfgNode.ValueKind == JsonValueKind.String && decryptor != null) {
                 cfgNode = decryptor(cfgNode.GetBytesFromBase64());
             }
             // RawCfgNode keeps the decrypted form, so fields not mapped onto
             // DcCustomerConfiguration remain reachable.
             this._rawCfgNode = cfgNode;
-            _cfg = cfgNode.Deserialize<DcCustomerConfiguration>()!;
+            _cfg = new DcCustomerConfiguration(cfgNode);
             // FromFile depends only on whether a decryptor was passed, not on whether Cfg was
             // encrypted.
             _fromFile = decryptor == null;

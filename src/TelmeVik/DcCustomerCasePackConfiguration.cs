@@ -57,7 +57,19 @@ namespace TelmeVik {
     private DcCustomerCasePackConfiguration() { }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public DcCustomerCasePackConfiguration(JsonElement j) {}
+    public DcCustomerCasePackConfiguration(JsonElement j) {
+      // PackageType is required; every other value left out keeps its default.
+      PackageType = j.GetEnum<CasePackPackageType>(nameof(PackageType));
+      MinRecommendedPasswordLength = j.GetInt32IfFound(nameof(MinRecommendedPasswordLength)) ?? Defaults.MinRecommendedPasswordLength;
+      MinPasswordLength = j.GetInt32IfFound(nameof(MinPasswordLength)) ?? Defaults.MinPasswordLength;
+      MaxPasswordLength = j.GetInt32IfFound(nameof(MaxPasswordLength)) ?? Defaults.MaxPasswordLength;
+      PasswordIterationCount = j.GetInt32IfFound(nameof(PasswordIterationCount)) ?? Defaults.PasswordIterationCount;
+      PasswordlessIterationCount = j.GetInt32IfFound(nameof(PasswordlessIterationCount)) ?? Defaults.PasswordlessIterationCount;
+      RequirePassword = j.GetBooleanIfFound(nameof(RequirePassword)) ?? Defaults.RequirePassword;
+      VerifyHashOnImport = j.GetBooleanIfFound(nameof(VerifyHashOnImport)) ?? Defaults.VerifyHashOnImport;
+      VerifyHashOnCreation = j.GetBooleanIfFound(nameof(VerifyHashOnCreation)) ?? Defaults.VerifyHashOnCreation;
+      RequireHashOnCreation = j.GetBooleanIfFound(nameof(RequireHashOnCreation)) ?? Defaults.RequireHashOnCreation;
+    }
 
     static DcCustomerCasePackConfiguration() {
       // The defaults allow packages without a password, since RequirePassword is false, but still

@@ -29,7 +29,10 @@ namespace TelmeVik {
     #region Methods
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static DcCustomerConfigKeyBinding FromJson(JsonElement j) {
-      return null;
+      // Id and KeyCode are required; a modifier that is left out is not pressed.
+      return new(j.GetNonBlankString(nameof(Id)), j.GetStringIfFound(nameof(UiDisplay)),
+        new KeyboardPressedKeyCombo(j.GetBooleanIfFound("Alt") ?? false, j.GetBooleanIfFound("Control") ?? false,
+          j.GetBooleanIfFound("Shift") ?? false, j.GetBooleanIfFound("Win") ?? false, j.GetInt32("KeyCode")));
     }
     #endregion
   }

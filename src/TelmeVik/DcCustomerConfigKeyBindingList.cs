@@ -39,15 +39,15 @@ namespace TelmeVik {
     #region Methods
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal DcCustomerConfigKeyBinding? FindByKeyCombo(KeyboardPressedKeyCombo keyCombo) {
-      return null;
+      return BindingsByComboId.ByKeyOrDefault(keyCombo.UniqueId);
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal DcCustomerConfigKeyBinding? FindById(string id) {
-      return null;
+      return BindingsById.ByKeyOrDefault(id);
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal DcCustomerConfigKeyBinding GetById(string id) {
-      return null;
+      return BindingsById.ByKey(id);
     }
     #endregion
     }

@@ -70,21 +70,42 @@ public partial class DcCustomerConfiguration
         [MethodImpl(MethodImplOptions.NoInlining)] get;
     }
     /// <summary>
-    /// This constructor sets only StorageDirUnescaped. The other properties get their values
-    /// elsewhere, or keep their defaults.
+    /// Every value is optional, so an empty object gives the defaults; a value that is present must
+    /// be valid.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public DcCustomerConfiguration(JsonElement j)
     {
         // Environment variables are expanded before the directory check, so a value like
         // "%X%\data" is resolved first. A blank value throws instead of falling back to a default.
-        StorageDirUnescaped = j.SafeTryGetSubstring("storageDirUnescaped", s => EnsureWritableDirectory(Environment.ExpandEnvironmentVariables(s.BadIsBlank() ?? throw new Exception(XX.StorageDirMustBeSet))));
+        StorageDirUnescaped = j.SafeTryGetSubstring("storageDirUnescaped", s => EnsureWritableDirectory(Environment.ExpandEnvironmentVariables(Ops.GetNonBlankOrNull(s) ?? throw new Exception(XX.StorageDirMustBeSet))));
+        Tags = new(j.GetArrayOrEmpty("tags", WhenEmptyCollection.Keep, TagTemplateConfiguration.FromJson));
+        PlayVideoExtensions = ReadExtensions(j, "playVideoExtensions");
+        PlayAudioExtensions = ReadExtensions(j, "playAudioExtensions");
+        ShowImageExtensions = ReadExtensions(j, "showImageExtensions");
+        // The app plays or shows these three kinds itself.
+        InternallyPlayableExtensions = new(PlayVideoExtensions.Concat(PlayAudioExtensions).Concat(ShowImageExtensions), StringComparer.OrdinalIgnoreCase);
+        ExternallyLaunchedExtensions = ReadExtensions(j, "externallyLaunchedExtensions");
+        AllowInternallyPlayableFilesToBeLaunchedExternally = j.GetBooleanIfFound("allowInternallyPlayableFilesToBeLaunchedExternally") ?? AllowInternallyPlayableFilesToBeLaunchedExternally;
+        ProcessInfo = j.GetNonNullObjectIfFound("processInfo", x => new DcCustomerProcessConfiguration(x));
+        InfoThreads = j.GetInt32IfFound("infoThreads") ?? 1;
+        HashThreads = j.GetInt32IfFound("hashThreads") ?? 1;
+        AllowDeletionOfOriginFiles = j.GetBooleanIfFound("allowDeletionOfOriginFiles") ?? AllowDeletionOfOriginFiles;
+        DefaultRootFolderName = j.GetNonBlankStringIfFound("defaultRootFolderName");
+        AutoAttemptPasswordlessCasePakThreshold = j.GetInt32IfFound("autoAttemptPasswordlessCasePakThreshold") ?? DcCustomerCasePackConfiguration.Defaults.PasswordlessIterationCount;
+        MaxIterationCountForCasePakImport = j.GetInt32IfFound("maxIterationCountForCasePakImport") ?? DcCustomerCasePackConfiguration.Defaults.PasswordIterationCount;
+        FullErrorMessages = j.GetBooleanIfFound("fullErrorMessages") ?? FullErrorMessages;
+        ExtensionToFileType = ReadExtensionToFileType(j, "extensionToFileType");
+        KeyBindings = new(j.GetArrayOrEmpty("keyBindings", WhenEmptyCollection.Keep, DcCustomerConfigKeyBinding.FromJson));
+        PredefinedPrioritiesByName = new(j.GetArrayOrEmpty("priorities", WhenEmptyCollection.Keep, ReadPriority), x => x.Name);
+        KeyBindingActions = j.GetArrayOrEmpty("keyBindingActions", WhenEmptyCollection.Keep, ReadKeyBindingAction).OfType<DcCustomerKeyBindingActionConfiguration>().ToList();
+        _casePacks = new(j.GetArrayOrEmpty("casePacks", WhenEmptyCollection.Keep, x => new DcCustomerCasePackConfiguration(x)), x => x.PackageType);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     private static GeneralShared.Collections.FixedOrderedDictionary<string, string> ReadExtensionToFileType(JsonElement setup, string col) => setup.SafeGetFixedOrderedDictionary(col, x =>
       {
           // An empty or blank extension throws rather than being skipped.
-          var extension = x.BadIsBlank() ?? throw new Exception(AA.ExtensionMustNotBeEmptyString);
+          var extension = Ops.GetNonBlankOrNull(x) ?? throw new Exception(AA.ExtensionMustNotBeEmptyString);
           // Extensions are stored with a leading dot. "mp4" becomes ".mp4", and ".mp4" stays as it
           // is, so the config may use either form.
           return extension.StartsWith('.') ? extension : "." + extension;

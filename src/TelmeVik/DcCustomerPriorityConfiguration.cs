@@ -24,10 +24,10 @@ public class DcCustomerPriorityConfiguration
     {
         // Name must not be blank, but Text may be empty. Renaming these properties changes the
         // JSON keys they are read from.
-        Name = j.GetProperty(nameof(Name)).ReadString().RequireNonWhiteSpace();
-        Text = j.GetProperty(nameof(Text)).ReadString();
+        Name = j.GetProperty(nameof(Name)).AsNonBlankString();
+        Text = j.GetProperty(nameof(Text)).AsNonNullString();
         // The binding name is required. It is matched against allCombos, and the match may come
         // back as none.
-        KeyBinding = allCombos.FirstOrNoneByKey(j.GetProperty(nameof(KeyBinding)).ReadString().RequireNonWhiteSpace(),true);
+        KeyBinding = allCombos.FindById(j.GetProperty(nameof(KeyBinding)).AsNonBlankString());
     }
 }

@@ -26,14 +26,15 @@ public class DcCustomerProcessConfiguration
     {
         // If "extensions" is present, only the listed extensions are processed. If it is absent,
         // ProcessAllExtensions stays true and ProcessExtensionExceptions stays null.
-        if (j.TryGetSubstring("extensions", out var ext))
+        if (j.TryGetProperty("extensions", out var ext))
         {
             ProcessAllExtensions = false;
-            ProcessExtensionExceptions = ext.SafeEnumerateArray("e", x => x.BadIsBlank());
+            ProcessExtensionExceptions = ext.SafeEnumerateArray("e", x => Ops.GetNonBlankOrNull(x));
         }
         // nameof makes the property name the JSON key, so renaming K or C changes the key that is
         // read.
-        K = j.SafeTryGetSubstring(nameof(K), t => t.BadIsBlank());
-        C = j.SafeTryGetSubstring(nameof(C), t => t.BadIsBlank());
+        K = j.SafeTryGetSubstring(nameof(K), t => Ops.GetNonBlankOrNull(t));
+        C = j.SafeTryGetSubstring(nameof(C), t => Ops.GetNonBlankOrNull(t));
+        ProcessThreads = j.GetInt32IfFound(nameof(ProcessThreads)) ?? 1;
     }
 }

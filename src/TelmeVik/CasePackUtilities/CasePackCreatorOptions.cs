@@ -1,5 +1,3 @@
-using GeneralShared.Interfaces;
-
 namespace TelmeVik.CasePackUtilities;
 
 /// <summary>

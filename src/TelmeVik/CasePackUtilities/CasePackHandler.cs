@@ -4,11 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
-using TelmeVik.Enums;
-using TelmeVik.Interfaces;
 using GeneralShared;
 using GeneralShared.ExtendedSystemObjects;
-using GeneralShared.Interfaces;
 using GeneralCrypto;
 using GeneralCryptoShared;
 using TelmeVik.Extensions;
@@ -37,8 +34,8 @@ public static class CasePackHandler
 
         // The denominators are the plain byte totals, so progress is measured against unencrypted
         // sizes.
-        SimplePercent dbPercent = new() { Numerator = 0, Denomonator = (ulong)dbPlainFileSize };
-        SimplePercent filePercent = new() { Numerator = 0, Denomonator = (ulong)allFilesPlainFileSize };
+        SimplePercent dbPercent = new(0, dbPlainFileSize);
+        SimplePercent filePercent = new(0, allFilesPlainFileSize);
 
         //create CasePack File
         using FileStream outFileStream = new(options.DestinationFile, FileMode.Create, FileAccess.Write, FileShare.None, 0x14_0000);
@@ -59,14 +56,14 @@ public static class CasePackHandler
         //now only write notes if they are actually included
         if (options.IncludeNotes == true && options.Info.HasNotes == true)
         {
-            using FileStream dbNoteContents = new(dbFile, FileMode.Open, FileAccess.Read, FileShare.Read);
+            using MemoryStream dbNoteContents = CasePackInternalInfo.NotesTo(options.Info, outFileStream);
 
             //hash values for note contents are not required, but other notes,files, and dbcore file are required to have hashes present in all cases
             _ = Stopwatch.LogTask("note write time", () => dbNoteContents.CopyTo2(outFileStream, out filePercent, SimpleHashAlgorithm.FromExistingMetaData(options.Info.NoteContentsHash)));
         }
 
         //write the dbCore source file + all files into the stream
-        using (CryptoStream outCrypto = CryptographyCasePack.ApplyOutboundEncryption(outFileStream, options.Password, options.Iterations))
+        using (CryptoStream outCrypto = CryptographyCasePack.ApplyOutboundEncryption(outFileStream, options.Password, options.Iterations, dbPlainFileSize, allFilesPlainFileSize))
         {
             //write the db file first
             using FileStream dbFileStream = new(dbFile, FileMode.Open, FileAccess.Read, FileShare.Read, 1024 * 256); //256 KB
@@ -84,32 +81,33 @@ public static class CasePackHandler
                                                                                                                 // over a common denominator. With dbDen 100, fileDen
                                                                                                                 // 50 and arguments (10, 5): (10*50 + 5*100) / 5000 =
                                                                                                                 // 0.2.
-                                                                                                                ulong val = (fileNumerator * filePercent.Denomonator)
-                                                                                                                            + (dbDenom * dbPercent.Denomonator);
+                                                                                                                ulong val = (fileNumerator * (ulong)filePercent.Total)
+                                                                                                                            + (dbDenom * (ulong)dbPercent.Total);
 
-                                                                                                                ulong denom = dbPercent.Denomonator * filePercent.Denomonator;
+                                                                                                                ulong denom = (ulong)dbPercent.Total * (ulong)filePercent.Total;
                                                                                                                 double progVal = (double)val / denom;
                                                                                                                 progress.Update(progVal);
                                                                                                             },
-                                                                                                            () => ++fileMovedCount,
+                                                                                                            () => Interlocked.Increment(ref fileMovedCount),
                                                                                                             (def, ord, filt, forceHash) => ComputeConnection(def, ord, filt, forceHash)
                                                                                                        ));
 
-            // Attached files go into the same encrypted stream after the db core.
+            // Attached files go into the same encrypted stream after the db core, one after another in
+            // list order, which is the order the reader takes them back in.
             _ = Stopwatch.LogTask("filestream write time + hash + readcount + toDB", () =>
-                                                                                           filesToStream.ParallelForEach(file =>
+                                                                                           filesToStream.ToList().ForEach(file =>
                                                                                                                                file.CopyTo2Parallel(outCrypto, out filePercent, file,
                                                                                                                                                     (fileNumerator, dbDenom) =>
                                                                                                                                                     {
-                                                                                                                                                        ulong val = (fileNumerator * filePercent.Denomonator)
-                                                                                                                                                                    + (dbDenom * dbPercent.Denomonator);
+                                                                                                                                                        ulong val = (fileNumerator * (ulong)filePercent.Total)
+                                                                                                                                                                    + (dbDenom * (ulong)dbPercent.Total);
 
-                                                                                                                                                        ulong denom = dbPercent.Denomonator * filePercent.Denomonator;
+                                                                                                                                                        ulong denom = (ulong)dbPercent.Total * (ulong)filePercent.Total;
 
                                                                                                                                                         double progVal = (double)val / denom;
                                                                                                                                                         progress.Update(progVal);
                                                                                                                                                     },
-                                                                                                                                                    () => ++fileMovedCount,
+                                                                                                                                                    () => Interlocked.Increment(ref fileMovedCount),
                                                                                                                                                     (def, ord, filt, forceHash) =>
                                                                                                                                                         ComputeConnection(def, ord, filt, forceHash))));
 
@@ -146,7 +144,7 @@ public static class CasePackHandler
     private static SimpleHash? ComputeConnection(ICasePackFile def, CryptoStream ord, StreamTransferOptions filter, SimpleHashAlgorithm? forceHash)
     {
         //only if needed, essentially backup copy check to prevent duplicates
-        if (def.InternalHash.Algorithm != SimpleHashAlgorithm.NONE && def.InternalHash.Hash.Length > 0)
+        if (def.InternalHash?.Algorithm != SimpleHashAlgorithm.NONE && def.InternalHash.Direct.Length > 0)
         {
             // A file that already carries a hash with a real algorithm is skipped, so it is not
             // hashed and copied twice.
@@ -157,9 +155,7 @@ public static class CasePackHandler
         // The source is rewound because an earlier pass may have read it.
         stream.Position = 0;
 
-        IGeneralWasher.IStreamWashCopier opt = stream.WashCopyBegin(filter, ord);
-        SimpleHash? filehash = null;
-        opt.Advance(filter.DoCopyTo.WasCopyTo, filter.ReferenceCopyTo);
+        SimpleHash? filehash = stream.CopyStreamWithHash(ord, forceHash ?? SimpleHashAlgorithm.Sha512, filter).Hash;
 
         return filehash;
     }

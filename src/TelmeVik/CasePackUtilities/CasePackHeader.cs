@@ -27,7 +27,7 @@ public class CasePackHeader
     /// A byte array used to identify valid case package (.cpak) files.<br />
     /// Type: Byte[]
     /// </summary>
-    private static readonly byte[] HeaderIdentifier;
+    private static readonly byte[] HeaderIdentifier = IdentifierParts.Bytes;
 
     #region Properties
 
@@ -79,7 +79,7 @@ public class CasePackHeader
         // The header is always read as a fixed 32-byte block, whatever part of it the identifier,
         // version and flag actually use.
         const int headerSize = HeaderSize;
-        Span<byte> headerSpan = stackalloc byte[headerSize];
+        byte[] headerSpan = new byte[headerSize];
         _ = stream.Read(headerSpan);
 
         return Read(new ByteSpanReader(headerSpan));
@@ -89,7 +89,7 @@ public class CasePackHeader
     {
         // The identifier is checked first, so a foreign file is refused before its bytes are read
         // as a version.
-        ReadOnlySpan<byte> identifier = headerSpanReader.ReadBytes(HeaderIdentifier.Length);
+        ReadOnlySpan<byte> identifier = headerSpanReader.ReadNext(HeaderIdentifier.Length);
         if (identifier.SequenceEqual(HeaderIdentifier) == false)
         {
             throw new InvalidDataException("Not a valid/readable .cpak file.");
@@ -132,10 +132,10 @@ public class CasePackHeader
         offset += HeaderIdentifier.Length;
         // Each part is narrowed to ushort. An undefined Build or Revision (-1, as in new
         // Version(1, 0)) is written as 65535, and parts above 65535 wrap.
-        int major = (ushort)(PackVersion.Major);
-        int minor = (ushort)(PackVersion.Minor);
-        int build = (ushort)(PackVersion.Build);
-        int revision = (ushort)(PackVersion.Revision);
+        ushort major = (ushort)(PackVersion.Major);
+        ushort minor = (ushort)(PackVersion.Minor);
+        ushort build = (ushort)(PackVersion.Build);
+        ushort revision = (ushort)(PackVersion.Revision);
         BitConverter.TryWriteBytes(id[offset..], major);
         offset += sizeof(ushort);
         BitConverter.TryWriteBytes(id[offset..], minor);
@@ -155,5 +155,10 @@ public class CasePackHeader
 
     private static class IdentifierParts
     {
+        /// <summary>
+        /// "CPAK" then CR LF, EOF (0x1A) and LF, as PNG does: a transfer that rewrites line endings
+        /// or a text reader stops show up as a foreign file.
+        /// </summary>
+        internal static readonly byte[] Bytes = [(byte)'C', (byte)'P', (byte)'A', (byte)'K', 0x0D, 0x0A, 0x1A, 0x0A];
     }
 }

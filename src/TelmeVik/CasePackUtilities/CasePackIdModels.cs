@@ -10,7 +10,7 @@ namespace TelmeVik.CasePackUtilities;
 /// value as a string, so renaming a property changes its key and breaks reading JSON written before
 /// the rename.
 /// </summary>
-public class CasePackInternalInfo
+public partial class CasePackInternalInfo
 {
     public Guid    PackUuid     { get; }
     public CasePackPackageType PackType { get; }

@@ -1,11 +1,9 @@
 using System;
 using System.IO;
 using System.Security.Cryptography;
-using GeneralShared.Interfaces;
 using OrchestrateDataCentral.Exceptions;
 using GeneralCrypto;
 using GeneralCryptoShared;
-using Models;
 
 namespace TelmeVik.CasePackUtilities;
 
@@ -160,7 +158,7 @@ public class CasePackReader : IDisposable
 
         ICryptoTransform decrypter = CryptographyCasePack.CreateInboundDecrypter(pass.PassBytes, encData.DataFilesIv);
 
-        if (encData.DataLength.SlowSubtract((ulong)eof) != 0)
+        if (encData.DataLength != (ulong)eof)
         {
             throw new InvalidDataException("Data length not the expected size.");
         }
@@ -175,8 +173,8 @@ public class CasePackReader : IDisposable
 
     public void Dispose()
     {
-        this.CipheredStream.Dispose();
         this.DbAndFilesStream.Dispose();
+        this.CipheredStream.Dispose();
     }
 }
 

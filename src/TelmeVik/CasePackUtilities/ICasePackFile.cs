@@ -1,5 +1,6 @@
 #region
 
+using System.IO;
 using GeneralCryptoShared;
 
 #endregion
@@ -29,5 +30,15 @@ namespace TelmeVik.CasePackUtilities
         /// The hash is nullable, so a file may carry no hash.
         /// </summary>
         SimpleHash? FileHash { get; }
+
+        /// <summary>
+        /// The file's contents, by default opened from FileLocation.
+        /// </summary>
+        Stream SourceData => new FileStream(FileLocation, FileMode.Open, FileAccess.Read, FileShare.Read);
+
+        /// <summary>
+        /// A hash already known for the contents; a file that has one is not hashed again on creation.
+        /// </summary>
+        SimpleHash? InternalHash => FileHash;
     }
 }
