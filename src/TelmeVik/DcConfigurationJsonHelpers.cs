@@ -34,7 +34,7 @@ namespace GeneralShared.Extensions
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static FixedOrderedDictionary<string, string> SafeGetFixedOrderedDictionary(this JsonElement parent, string key, Func<string, string> keyConverter)
-            => new(parent.GetDictionaryOrEmpty(key, WhenEmptyCollection.Keep, x => x.AsNonNullString()).GetList(),
+            => new(parent.GetDictionaryOrEmpty(key, WhenEmptyCollection.Allow, x => x.AsNonNullString()).GetList(),
                 StringComparer.OrdinalIgnoreCase, x => keyConverter(x.Key), x => x.Value,
                 (x, _) => throw new BasicException($"Duplicate found for key {x}"));
 

@@ -38,5 +38,5 @@ public partial class DcCustomerConfiguration
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     private static HashSet<string> ReadExtensions(JsonElement j, string key)
-        => new(j.GetArrayOrEmpty(key, WhenEmptyCollection.Keep, x => x.AsNonBlankString()), StringComparer.OrdinalIgnoreCase);
+        => new(j.GetArrayOrEmpty(key, WhenEmptyCollection.Allow, x => x.AsNonBlankString()), StringComparer.OrdinalIgnoreCase);
 }

@@ -79,7 +79,7 @@ public partial class DcCustomerConfiguration
         // Environment variables are expanded before the directory check, so a value like
         // "%X%\data" is resolved first. A blank value throws instead of falling back to a default.
         StorageDirUnescaped = j.SafeTryGetSubstring("storageDirUnescaped", s => EnsureWritableDirectory(Environment.ExpandEnvironmentVariables(Ops.GetNonBlankOrNull(s) ?? throw new Exception(XX.StorageDirMustBeSet))));
-        Tags = new(j.GetArrayOrEmpty("tags", WhenEmptyCollection.Keep, TagTemplateConfiguration.FromJson));
+        Tags = new(j.GetArrayOrEmpty("tags", WhenEmptyCollection.Allow, TagTemplateConfiguration.FromJson));
         PlayVideoExtensions = ReadExtensions(j, "playVideoExtensions");
         PlayAudioExtensions = ReadExtensions(j, "playAudioExtensions");
         ShowImageExtensions = ReadExtensions(j, "showImageExtensions");
@@ -96,10 +96,10 @@ public partial class DcCustomerConfiguration
         MaxIterationCountForCasePakImport = j.GetInt32IfFound("maxIterationCountForCasePakImport") ?? DcCustomerCasePackConfiguration.Defaults.PasswordIterationCount;
         FullErrorMessages = j.GetBooleanIfFound("fullErrorMessages") ?? FullErrorMessages;
         ExtensionToFileType = ReadExtensionToFileType(j, "extensionToFileType");
-        KeyBindings = new(j.GetArrayOrEmpty("keyBindings", WhenEmptyCollection.Keep, DcCustomerConfigKeyBinding.FromJson));
-        PredefinedPrioritiesByName = new(j.GetArrayOrEmpty("priorities", WhenEmptyCollection.Keep, ReadPriority), x => x.Name);
-        KeyBindingActions = j.GetArrayOrEmpty("keyBindingActions", WhenEmptyCollection.Keep, ReadKeyBindingAction).OfType<DcCustomerKeyBindingActionConfiguration>().ToList();
-        _casePacks = new(j.GetArrayOrEmpty("casePacks", WhenEmptyCollection.Keep, x => new DcCustomerCasePackConfiguration(x)), x => x.PackageType);
+        KeyBindings = new(j.GetArrayOrEmpty("keyBindings", WhenEmptyCollection.Allow, DcCustomerConfigKeyBinding.FromJson));
+        PredefinedPrioritiesByName = new(j.GetArrayOrEmpty("priorities", WhenEmptyCollection.Allow, ReadPriority), x => x.Name);
+        KeyBindingActions = j.GetArrayOrEmpty("keyBindingActions", WhenEmptyCollection.Allow, ReadKeyBindingAction).OfType<DcCustomerKeyBindingActionConfiguration>().ToList();
+        _casePacks = new(j.GetArrayOrEmpty("casePacks", WhenEmptyCollection.Allow, x => new DcCustomerCasePackConfiguration(x)), x => x.PackageType);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     private static GeneralShared.Collections.FixedOrderedDictionary<string, string> ReadExtensionToFileType(JsonElement setup, string col) => setup.SafeGetFixedOrderedDictionary(col, x =>
