@@ -30,8 +30,10 @@ namespace TelmeVik.Extensions
         public static SimpleHash? CopyTo2(this Stream source, CryptoStream destination, out SimplePercent percent, ICasePackFile file,
             Action<ulong, ulong> progress, Func<long> moved, Func<ICasePackFile, CryptoStream, StreamTransferOptions, SimpleHashAlgorithm?, SimpleHash?> hashStep)
         {
-            percent = new(0, source.Length);
-            var options = new StreamTransferOptions { SnapshotHandler = x => progress((ulong)x.AmountHandled, 0) };
+            long length = source.Length;
+            percent = new(0, length);
+            // The last snapshot of a copy is a bare 100 %, with no amount.
+            var options = new StreamTransferOptions { SnapshotHandler = x => progress((ulong)(x.Total is null && x.Percent == 100 ? length : x.AmountHandled), 0) };
             SimpleHash? hash = hashStep(file, destination, options, file.FileHash?.Algorithm);
             if (hash is null)
             {
