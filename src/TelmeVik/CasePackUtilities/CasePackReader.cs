@@ -80,7 +80,7 @@ public class CasePackReader : IDisposable
             byte[] keyPass = GeneralContentAccess.Covert(password, encData.PasswordSalt, encData.Iterations, encData.KeyLength);
             // This is a fixed-time compare, so the time taken does not depend on where the bytes
             // first differ.
-            if (CommonFixedTimeCheck.BytesAreEqual(keyPass, encData.PasswordVerification) == false)
+            if (CommonFixedTimeCheck.BytesAreEqual(SHA256.HashData(keyPass), encData.PasswordVerification) == false)
             {
                 throw new PasswordIncorrectException();
             }

@@ -25,7 +25,8 @@ public static class CryptographyCasePack
         // Padding always adds 1 to 16 bytes, so the cipher length is known before anything is written.
         long cipherLength = ((dbPlainLength + filesPlainLength) / 16 + 1) * 16;
         ulong dataLength = (ulong)(outStream.Position + CasePackEncData.BlockLength(KeyLength) + cipherLength);
-        new CasePackEncData(iterations, salt, KeyLength, key, iv, dataLength, dbPlainLength).To(outStream);
+        // The pack keeps only a hash of the key, which the reader checks the password against.
+        new CasePackEncData(iterations, salt, KeyLength, SHA256.HashData(key), iv, dataLength, dbPlainLength).To(outStream);
         return new CryptoStream(outStream, Aes.Create().CreateEncryptor(key, iv), CryptoStreamMode.Write, leaveOpen: true);
     }
 
