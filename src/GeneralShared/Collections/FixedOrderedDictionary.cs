@@ -26,7 +26,7 @@ namespace GeneralShared.Collections
         public FixedOrderedDictionary(IEnumerable<KeyValuePair<TKey, TValue>> collection, ActionIfKeyExists ifExists = ActionIfKeyExists.Fail, IEqualityComparer<TKey>? comparer = null, CollectionOptions? options = null) : base(collection, ifExists, comparer, options) { }
 
         /// <summary>
-        /// Creates a dictionary from any items, taking each key and value through the selectors. A
+        /// Creates a dictionary from the pairs, taking each key and value through the selectors. A
         /// repeated key gets the value that onDuplicate makes from the key and the value already stored.
         /// </summary>
         public FixedOrderedDictionary(IEnumerable<KeyValuePair<TKey, TValue>> collection, IEqualityComparer<TKey>? comparer, Func<KeyValuePair<TKey, TValue>, TKey> keySelector, Func<KeyValuePair<TKey, TValue>, TValue> valueSelector, Func<TKey, TValue, TValue> onDuplicate, CollectionOptions? options = null)

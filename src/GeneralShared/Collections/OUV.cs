@@ -87,7 +87,8 @@ namespace GeneralShared.Collections
                 case ActionIfKeyExists.Skip:
                     return ListAddResult.Skipped;
                 case ActionIfKeyExists.Update:
-                    MainList[index] = pair;
+                    // The stored key stays, so the key map still holds the same key object.
+                    MainList[index] = new KeyValuePair<TKey, TValue>(MainList[index].Key, pair.Value);
                     return ListAddResult.Updated;
                 case ActionIfKeyExists.ReAdd:
                     TryRemoveByKeyUnlocked(pair.Key);
