@@ -1,6 +1,6 @@
 namespace VelreLio.Tests.Collections;
 
-using GeneralShared.Collections;
+using global::GeneralShared.Collections;
 
 public class OrderedDictionaryTests
 {
