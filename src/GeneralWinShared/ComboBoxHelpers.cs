@@ -11,6 +11,11 @@ namespace GeneralWinShared
         /// </summary>
         public static ComboBoxItem? TryFindItemByText(this ComboBox comboBox, string? value, StringComparison comparer = StringComparison.OrdinalIgnoreCase)
         {
+            foreach (var item in comboBox.Items)
+            {
+                if (item is ComboBoxItem comboBoxItem && string.Equals(comboBoxItem.Content?.ToString(), value, comparer))
+                    return comboBoxItem;
+            }
             return null;
         }
 
@@ -19,6 +24,11 @@ namespace GeneralWinShared
         /// </summary>
         public static void TrySetSelectedItemFromText(this ComboBox comboBox, string? value, bool setIfNotFound = true, StringComparison comparer = StringComparison.OrdinalIgnoreCase)
         {
+            var item = comboBox.TryFindItemByText(value, comparer);
+            if (item is not null)
+                comboBox.SelectedItem = item;
+            else if (setIfNotFound)
+                comboBox.Text = value;
         }
     }
 }

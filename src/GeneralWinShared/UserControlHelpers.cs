@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Diagnostics.CodeAnalysis;
@@ -11,7 +12,7 @@ namespace GeneralWinShared
         /// </summary>
         public static Window? TryGetWindow(this UserControl control)
         {
-            return null;
+            return Window.GetWindow(control);
         }
 
         /// <summary>
@@ -19,7 +20,7 @@ namespace GeneralWinShared
         /// </summary>
         public static Window GetWindowOrFail(this UserControl control)
         {
-            return null!;
+            return control.TryGetWindow() ?? throw new InvalidOperationException($"No window holds the control {control.Name}.");
         }
     }
 }
