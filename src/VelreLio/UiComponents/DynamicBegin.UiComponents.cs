@@ -10,48 +10,65 @@ namespace VelreLio.UiComponents;
 /// <summary>
 /// The single-bar counterpart of DualProgressControl: one text line and one total progress bar.
 /// </summary>
-public  class
+public  partial class
     SingleProgressControl
-   : UserControl, System.Windows.Markup.IComponentConnector
+   : UserControl
  {
-internal TextBlock TbProgress;
-internal ProgressBar TotalProgressBar;
-private bool        m_DefinitionReponse;
 [MethodImpl(MethodImplOptions.NoInlining)]
 
 
 public SingleProgressControl()
  {
-
-
+    InitializeComponent();
 }
 [MethodImpl(MethodImplOptions.NoInlining)]
 internal void Update(GeneralShared.SimpleProgressSnapshot p, bool appendTime = true)
   {
-
-
-
+    TbProgress.Text = ProgressDisplay.Text(p.Message, p.When, appendTime);
+    ProgressDisplay.Show(TotalProgressBar, p.Percent);
                             }
 [MethodImpl(MethodImplOptions.NoInlining)]
 internal void MapSpecification(GeneralShared
 .SimpleProgress      instance,
        bool          ispred = true)
      {
-
-
-
-
+    ProgressDisplay.RefreshOnTimer(this, instance.LatestIfUnhandled, p => Update(p, ispred));
                }
 
- [DebuggerNonUserCode,GeneratedCode("PresentationBuildTasks","6.0.4.0")]
-[MethodImpl(MethodImplOptions.NoInlining)]
-public void InitializeComponent() {
-        }
-   [DebuggerNonUserCode,GeneratedCode("PresentationBuildTasks","6.0.4.0"),
-   EditorBrowsable
-     (EditorBrowsableState.Never)] [MethodImpl(MethodImplOptions.NoInlining)] void
- System.Windows.Markup.IComponentConnector.Connect(int connectionId,
-                                            object target )   {
+}
 
+/// <summary>
+/// What the progress controls share: the text line, a bar for one percent, and the timer that
+/// shows each new snapshot of a live progress object.
+/// </summary>
+internal static class ProgressDisplay
+{
+    internal static string Text(string message, DateTimeOffset when, bool appendTime) =>
+        appendTime ? $"{message} ({when.LocalDateTime:T})" : message;
+
+    /// <summary>
+    /// An unknown percent shows as a running, indeterminate bar.
+    /// </summary>
+    internal static void Show(ProgressBar bar, GeneralShared.SimplePercent percent)
+    {
+        bar.IsIndeterminate = percent.Percent is null;
+        bar.Value = percent.PercentOrZero;
+    }
+
+    /// <summary>
+    /// Shows the latest snapshot at once and then each new one, until the control is unloaded.
+    /// </summary>
+    internal static void RefreshOnTimer<T>(FrameworkElement control, Func<T?> latestIfUnhandled, Action<T> update) where T : class
+    {
+        var timer = new System.Windows.Threading.DispatcherTimer { Interval = TimeSpan.FromMilliseconds(250) };
+        timer.Tick += (_, _) =>
+        {
+            if (latestIfUnhandled() is T snapshot)
+                update(snapshot);
+        };
+        control.Unloaded += (_, _) => timer.Stop();
+        if (latestIfUnhandled() is T first)
+            update(first);
+        timer.Start();
     }
 }

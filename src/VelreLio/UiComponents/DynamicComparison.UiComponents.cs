@@ -9,13 +9,14 @@ using System.Windows.Controls;
 
 namespace VelreLio.UiComponents;
 
-public class
-  StartCloseCancelControl:UserControl, System.Windows.Markup.IComponentConnector
+public partial class
+  StartCloseCancelControl:UserControl
 {
 
 public static readonly
   DependencyProperty
-  StartButtonTextProperty;
+  StartButtonTextProperty = DependencyProperty.Register(nameof(StartButtonText), typeof(string),
+    typeof(StartCloseCancelControl), new PropertyMetadata("Start"));
 
 private                       bool
 resolverReponse;
@@ -26,39 +27,56 @@ private Action
 private Func<Task<bool>>
        contextReponse;
 
-internal Button BtnStart;
-internal Button BtnClose;
-internal Button BtnCancel;
-private bool        m_AdvisorReponse;
 /// <summary>
 /// The private setter means code outside this class changes the delegate only through
 /// CreateSpecification.
 /// </summary>
 public   Func<Task>           StartTask    {[MethodImpl(MethodImplOptions.NoInlining)]
-                                              get{return null;}
-[MethodImpl(MethodImplOptions.NoInlining)]private set{}}
+                                              get{return m_AdapterReponse;}
+[MethodImpl(MethodImplOptions.NoInlining)]private set{m_AdapterReponse = value;}}
 public   Action CloseAction  {
                       [MethodImpl(MethodImplOptions.NoInlining)]
-                                               get{return default;}
+                                               get{return _SystemReponse;}
  [MethodImpl(MethodImplOptions.NoInlining)]   private                 set
-                                         {}}
+                                         {_SystemReponse = value;}}
 public   Func<Task<bool>>     CancelFunction {
                       [MethodImpl(MethodImplOptions.NoInlining)]
-                      get {return default(
-                                             Func<Task<bool>>);}
+                      get {return contextReponse;}
                                     [MethodImpl(
-              MethodImplOptions.NoInlining)]private set{}}
+              MethodImplOptions.NoInlining)]private set{contextReponse = value;}}
 [MethodImpl(MethodImplOptions.NoInlining)]public StartCloseCancelControl()
 {
-
+    InitializeComponent();
                 }
 public string StartButtonText {
     [MethodImpl(MethodImplOptions.
-      NoInlining)]get  {return null;                     }
+      NoInlining)]get  {return (string)GetValue(StartButtonTextProperty);                     }
 [MethodImpl(MethodImplOptions.NoInlining)]set
 {
+    SetValue(StartButtonTextProperty, value);
 }
 }
+
+internal Button StartTool => BtnStart;
+internal Button CloseTool => BtnClose;
+internal Button Cancel => BtnCancel;
+
+internal bool IsStartEnabled { get => BtnStart.IsEnabled; set => BtnStart.IsEnabled = value; }
+internal bool IsCloseEnabled { get => BtnClose.IsEnabled; set => BtnClose.IsEnabled = value; }
+/// <summary>
+/// Shows or collapses the Cancel button, as AwakeSpecification does.
+/// </summary>
+internal bool IsCancelEnabled { get => BtnCancel.Visibility == Visibility.Visible; set => AwakeSpecification(value); }
+
+/// <summary>
+/// The state of a started task: Start disabled, Close enabled.
+/// </summary>
+internal void DisableStart() => CalculateSpecification();
+
+/// <summary>
+/// Raised by a click on the Start button, after its own handler.
+/// </summary>
+public event RoutedEventHandler StartClick { add => BtnStart.Click += value; remove => BtnStart.Click -= value; }
 
 
 
@@ -149,18 +167,4 @@ PrepareSpecification(object
                                                          Visibility.Collapsed;}}
 (     (Button)task).IsEnabled=true;}
 
-[DebuggerNonUserCode,GeneratedCode("PresentationBuildTasks","6.0.4.0")]
-[MethodImpl(MethodImplOptions   .NoInlining)]public void InitializeComponent
-  (     )
-    {
-
-
-        }
-
-[DebuggerNonUserCode,GeneratedCode("PresentationBuildTasks","6.0.4.0"),
-EditorBrowsable
-(EditorBrowsableState.Never)] [MethodImpl(MethodImplOptions.NoInlining)]void
- System.Windows.Markup.IComponentConnector.Connect(int connectionId,
-                                            object target )   {
-
-   }}
+}

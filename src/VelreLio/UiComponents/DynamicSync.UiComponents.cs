@@ -13,16 +13,13 @@ namespace VelreLio.UiComponents;
  /// Has the same named parts and method signatures as DualProgressControl: a text line plus file
  /// and total progress bars.
  /// </summary>
- public  class DualProgressOriginalControl :UserControl, System.Windows.Markup.IComponentConnector
-{internal TextBlock TbProgress;
-internal ProgressBar FileProgressBar;
-internal ProgressBar TotalProgressBar;
-private bool        _AuthenticationReponse;
+ public  partial class DualProgressOriginalControl :UserControl
+{
 
 [MethodImpl(MethodImplOptions.NoInlining)]
  public      DualProgressOriginalControl()
  {
-
+    InitializeComponent();
  }
 /// <summary>
 /// appendTime defaults to true, so callers opt out rather than in.
@@ -30,6 +27,9 @@ private bool        _AuthenticationReponse;
 [MethodImpl(MethodImplOptions.NoInlining)]
 internal void Update(GeneralShared.SimpleTwoStepProgressSnapshot p, bool appendTime = true)
     {
+    TbProgress.Text = ProgressDisplay.Text(p.Message, p.When, appendTime);
+    ProgressDisplay.Show(FileProgressBar, p.FilePercent);
+    ProgressDisplay.Show(TotalProgressBar, p.TotalPercent);
                     }
 
 
@@ -39,21 +39,8 @@ internal void Update(GeneralShared.SimpleTwoStepProgressSnapshot p, bool appendT
  CustomizeSpecification(GeneralShared.
            SimpleTwoStepProgress           ident,
            bool                            iscfg = true)
-       {}
+       {
+    ProgressDisplay.RefreshOnTimer(this, ident.LatestIfUnhandled, p => Update(p, iscfg));
+}
 
-
-[DebuggerNonUserCode,GeneratedCode("PresentationBuildTasks","6.0.4.0")][MethodImpl(
-MethodImplOptions.NoInlining)] public void InitializeComponent() {
-        }
-
-
-  /// <summary>
-  /// The XAML loader calls this for each named element; EditorBrowsable Never keeps it out of
-  /// IntelliSense.
-  /// </summary>
-  [DebuggerNonUserCode,GeneratedCode("PresentationBuildTasks","6.0.4.0"),
-EditorBrowsable(EditorBrowsableState.Never)] void
-System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target )   {
-
-   }
 }

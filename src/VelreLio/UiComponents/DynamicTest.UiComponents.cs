@@ -18,7 +18,7 @@ namespace VelreLio.UiComponents;
 /// </summary>
 public
 
-  class LongOpProgressWindow : MetroWindow, System.Windows.Markup.IComponentConnector {
+  partial class LongOpProgressWindow : MetroWindow {
   private readonly
            Test m_DescriptorReponse;
   private readonly
@@ -39,38 +39,48 @@ public
 private volatile
         bool
   m_DispatcherReponse;
-        internal TextBlock TbMessage;
-       internal Grid GridProgress;
-       internal MetroProgressBar   MainProgressBar;
-       internal Grid GridButtons;
-       internal Button BtnCancel;
-private bool            _DatabaseReponse;
 
 [MethodImpl(
 MethodImplOptions.NoInlining)] internal LongOpProgressWindow(Test longOpOptions,
   GeneralShared.SimpleProgress operationProgress,
    CancellationTokenSource canceler   )
     {
-
+    InitializeComponent();
+    m_DescriptorReponse = longOpOptions;
+    structReponse = canceler;
+    m_FilterReponse = operationProgress;
+    Title = longOpOptions.Title;
+    FindSpecification(operationProgress.Latest);
+    m_ConnectionReponse = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(250) };
+    m_ConnectionReponse.Tick += DefineSpecification;
+    m_ConnectionReponse.Start();
      }
 [MethodImpl(
 MethodImplOptions.NoInlining)] internal   void
-ListSpecification()      {}
+ListSpecification()      {
+    // Runs the window: shows it until CompareSpecification; the timer refreshes its progress.
+    if (!IsVisible)
+        Show();
+}
 
  [MethodImpl(
 MethodImplOptions.NoInlining)]    internal void
    CompareSpecification() {
-
-
+    // The operation has ended; may be called from any thread.
+    m_DispatcherReponse = true;
+    Dispatcher.InvokeAsync(Close);
         }
 [MethodImpl(MethodImplOptions.NoInlining)]    void
 ExcludeSpecification() {
+    structReponse.Cancel();
+    BtnCancel.IsEnabled = false;
                    }
 /// <summary>
 /// Signature matches a Click handler.
 /// </summary>
 [MethodImpl(MethodImplOptions.NoInlining)] void
 PatchSpecification(object i, RoutedEventArgs counter)   {
+    ExcludeSpecification();
        }
 
 /// <summary>
@@ -78,39 +88,40 @@ PatchSpecification(object i, RoutedEventArgs counter)   {
 /// </summary>
 [MethodImpl(MethodImplOptions.NoInlining)] void
 ResetSpecification(object value, CancelEventArgs connection)   {
-
+    // While the operation runs, closing asks it to stop; the next tick closes the window.
+    if (!m_DispatcherReponse)
+    {
+        connection.Cancel = true;
+        ExcludeSpecification();
+        return;
+    }
+    m_ConnectionReponse.Stop();
         }
 [MethodImpl(MethodImplOptions.NoInlining)]     void
 FindSpecification(GeneralShared.SimpleProgressSnapshot spec)
-{}
+{
+    SearchSpecification(spec.Message);
+    MainProgressBar.IsIndeterminate = spec.Percent.Percent is null;
+    MainProgressBar.Value = spec.Percent.PercentOrZero;
+}
  /// <summary>
  /// Signature matches DispatcherTimer.Tick.
  /// </summary>
  [MethodImpl(MethodImplOptions.NoInlining)]   void
 DefineSpecification(object sender, EventArgs cont) {
+    if (m_FilterReponse.LatestIfUnhandled() is GeneralShared.SimpleProgressSnapshot spec)
+        FindSpecification(spec);
+    // A cancelled operation no longer holds the window open.
+    if (structReponse.IsCancellationRequested)
+        CompareSpecification();
         }
-
-
-
-
-#pragma warning disable
-
-
-[DebuggerNonUserCode,GeneratedCode("PresentationBuildTasks","6.0.4.0")][MethodImpl(MethodImplOptions.NoInlining)]
-public void InitializeComponent() {
-        }
-#pragma warning restore
-[MethodImpl(MethodImplOptions.NoInlining)][DebuggerNonUserCode,GeneratedCode("PresentationBuildTasks","6.0.4.0"),EditorBrowsable
-(EditorBrowsableState.Never)]void
- System.Windows.Markup.IComponentConnector.Connect(int connectionId,
-                                            object target )   {
-
-   }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 void SearchSpecification(
                string key)
-{}
+{
+    TbMessage.Text = key;
+}
 
 
  }

@@ -44,8 +44,13 @@ namespace VelreLio.UiComponents
 			set { SetValue(TextProperty, value); }
 		}
 
+		/// <summary>
+		/// Takes the entry out of the panel that shows it. Text keeps its value, so the handlers that
+		/// the click reaches next can still read what was removed.
+		/// </summary>
 		private void BtnRemove_Click(object sender, RoutedEventArgs e)
 		{
+			(Parent as Panel)?.Children.Remove(this);
 		}
 	}
 }
