@@ -11,6 +11,8 @@ using VelreLio.Factories;
 using RalneVex.Watchers;
 using RalneVex.Maps;
 using RalneVex.Dictionaries;
+using RalneVex.Mappers;
+using RalneVex.Utilities;
 
 namespace RalneVex.Composer
 {
@@ -41,45 +43,45 @@ namespace RalneVex.Composer
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal RoleAnnotationMapping IncludeAnnotation()
         {
-            return null;
+            return _StateModel;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal MerchantSpecificationDef RunAnnotation()
         {
-            return null;
+            return _InfoModel;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal DbConnInfoAndLock ReadAnnotation()
         {
-            return null;
+            return m_StatusModel;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal StructMerchantDic DisableAnnotation()
         {
-            return null;
+            return _ExporterModel;
         }
 
 
         internal InternalSettingDbOps<InternalPrimitiveTypeE> InternalSettings
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return null; }
+            get { return m_AttributeModel; }
         }
 
 
         internal long CaseId
         { 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return 0L; }
+            get { return mapperModel; }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Guid LogoutAnnotation()
         {
-            return default;
+            return dicModel;
         }
 
         /// <summary>
@@ -92,15 +94,13 @@ namespace RalneVex.Composer
             // These two constructors receive this before mapperModel and dicModel are assigned.
             // Reading those fields during their construction gives the defaults, not paramID and
             // ord.
-            _StateModel = new RoleAnnotationMapping(case2nd: this);
-            _InfoModel = new MerchantSpecificationDef(merchantService: this);
-            m_StatusModel = new DbConnInfoAndLock(mapperModel: paramID);
+            _StateModel = ComparatorMerchantWatcher.RunProperty(this);
+            _InfoModel = MockModel.InterruptProperty(this);
+            m_StatusModel = StaticConnInfoAndLockPool.SeekProperty(paramID.ToString(), "CasePack View Data Directory");
+            _ExporterModel = StructMerchantDic.PopProperty(paramID, m_StatusModel.GetReader);
 
-            // The settings connection is taken from the m_StatusModel of
-            // UserAccessLogging.CaseWatcher, not from the one built just above. If CaseWatcher is
-            // null at this point, this line throws NullReferenceException.
             m_AttributeModel =
-                new InternalSettingDbOps<InternalPrimitiveTypeE>(connInfo: UserAccessLogging.CaseWatcher.m_StatusModel);
+                new InternalSettingDbOps<InternalPrimitiveTypeE>(m_StatusModel);
             // Assigned after the members above that already hold this. Any code they run during
             // construction sees the old value.
             mapperModel = paramID;
@@ -110,60 +110,61 @@ namespace RalneVex.Composer
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal long CalcAnnotation(DbCaseSequenceTable def)
         {
-            return 0L;
+            return _ExporterModel.OrderProperty(def);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal DbIdSequenceRangeIdRetriever PrepareAnnotation(DbCaseSequenceTable value, int maxsecond)
         {
-            return null;
+            return _ExporterModel.SetProperty(value, maxsecond);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal string ComputeAnnotation(InvocationModel first)
         {
-            return null;
+            return FactoryModel.RemoveProperty(first);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ProcessMerchantWatcher StartAnnotation(MerchantSpecificationDef asset)
         {
-            return null;
+            return asset.StopService();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public PublisherModel InvokeAnnotation(RoleAnnotationMapping first)
         {
-            return default;
+            return first.PushService();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public T PopAnnotation<T>(MerchantSpecificationDef instance, Func<ProcessMerchantWatcher, T> second)
         {
-            return default;
+            return instance.WriteService(second);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void OrderAnnotation(MerchantSpecificationDef init, Action<ProcessMerchantWatcher> counter)
         {
+            init.MoveService(counter);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public T SetAnnotation<T>(RoleAnnotationMapping asset, Func<PublisherModel, T> ivk)
         {
-            return default;
+            return asset.LoginService(ivk);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Task<T> ReflectAnnotation<T>(RoleAnnotationMapping mapping, Func<PublisherModel, Task<T>> result)
         {
-            return null;
+            return mapping.DeleteService(result);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private IDbReadTranOps RemoveAnnotation()
         {
-            return null;
+            return m_StatusModel.GetReader();
         }
     }
 }

@@ -16,9 +16,9 @@ internal class DescriptorMerchantDic
     private readonly DbConnInfoAndLock _CustomerModel;
     private readonly InternalSettingDbOps<DbCasePackSettingId> getterModel;
 
-    internal IDbReadOps LoginProperty => this._CustomerModel;
+    internal IDbReadOps LoginProperty => this._CustomerModel.GetReader();
 
-    internal IDbWriteOps StopProperty => this._CustomerModel;
+    internal IDbWriteOps StopProperty => DbWriteTranOps.FirstLevelTran(this._CustomerModel);
 
     internal string MoveProperty => this.m_ValueModel;
 
@@ -35,13 +35,13 @@ internal class DescriptorMerchantDic
     internal DescriptorMerchantDic(string key)
     {
         this.m_ValueModel = key;
-        // The read and write views both return this one connection object.
+        // The read and write views both open their transactions on this one connection object.
         this._CustomerModel = StaticConnInfoAndLockPool.SeekProperty(key, "CasePack View Data Directory");
         // The settings object gets the reader only while it is being built. The reader is disposed
         // when this block ends.
         using (var db = this._CustomerModel.GetReader())
         {
-            this.getterModel = new InternalSettingDbOps<DbCasePackSettingId>(db);
+            this.getterModel = new InternalSettingDbOps<DbCasePackSettingId>(db.ConnectionInitiator);
         }
     }
 

@@ -1,4 +1,3 @@
-using RalneVex.Utilities;
 using GeneralDatabaseShared;
 using VelreLio.DbOperations;
 using VelreLio.Factories;
@@ -7,11 +6,11 @@ using VelreLio.Properties;
 namespace RalneVex.Dictionaries;
 
 /// <summary>
-/// Holds one case ID. Each instance creates its own sequencer over "Cases".
+/// Holds one case ID and the case's id sequencer, started from the reader it is built with.
 /// </summary>
 internal class StructMerchantDic
 {
-    private readonly DbIdSequencers<DbCaseSequenceTable> serializerModel = new("Cases");
+    private readonly DbIdSequencers<DbCaseSequenceTable> serializerModel;
     private readonly long m_PredicateModel;
 
     internal long CaseId => this.m_PredicateModel;
@@ -22,11 +21,16 @@ internal class StructMerchantDic
         AccountIteratorFactory.SetDatabase();
     }
 
-    private StructMerchantDic(IDbReadTranOps asset, long counter_length) => this.m_PredicateModel = counter_length;
+    private StructMerchantDic(IDbReadTranOps asset, long counter_length)
+    {
+        // One sequence per case table, each named as its table and numbered by its Id column.
+        this.serializerModel = new(asset, Enum.GetValues<DbCaseSequenceTable>().Select(static x => new DbIdSequencerInfo<DbCaseSequenceTable>(x, x.ToString(), "Id")));
+        this.m_PredicateModel = counter_length;
+    }
 
     /// <summary>
-    /// The reader from pol is opened and disposed inside this call. The instance keeps only the
-    /// item ID.
+    /// The reader from pol is opened and disposed inside this call. The instance keeps the item ID
+    /// and the sequencer it read.
     /// </summary>
     internal static StructMerchantDic PopProperty(long item, Func<IDbReadTranOps> pol)
     {

@@ -27,5 +27,15 @@ namespace RalneVex.Maps
         /// be awaited.
         /// </summary>
         Task<T> DeleteService<T>(System.Func<PublisherModel, Task<T>> asset);
+
+        /// <summary>
+        /// LoginService under the name its queries are labelled with.
+        /// </summary>
+        T EnumerateProperty<T>(System.Func<PublisherModel, T> res, string name) => LoginService(res);
+
+        /// <summary>
+        /// The composition this mapping belongs to, as ResolveService gives it.
+        /// </summary>
+        RalneVex.Composer.WatcherAttrComp Context => ResolveService();
     }
 }

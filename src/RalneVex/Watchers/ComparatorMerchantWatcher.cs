@@ -16,7 +16,7 @@ internal partial class ComparatorMerchantWatcher : DbReadTranOps, PublisherModel
     /// </summary>
     internal static RoleAnnotationMapping RunProperty(WatcherAttrComp value) => new ComparatorMerchantWatcher.ParameterSpecification(value);
 
-    public WatcherAttrComp ResolveService => this.m_CandidateModel;
+    public WatcherAttrComp ResolveService() => this.m_CandidateModel;
 
     /// <summary>
     /// Wraps the settings taken from init.UserModelProperty.
@@ -29,6 +29,14 @@ internal partial class ComparatorMerchantWatcher : DbReadTranOps, PublisherModel
     public PublisherModel PushService() => (PublisherModel) new ComparatorMerchantWatcher.ParameterSpecification(this.m_CandidateModel);
 
     internal static ComparatorMerchantWatcher ReadProperty(WatcherAttrComp key) => new ComparatorMerchantWatcher(key);
+
+    /// <summary>
+    /// A top-level read transaction on the case's connection; disposing the watcher ends it.
+    /// </summary>
+    internal ComparatorMerchantWatcher(WatcherAttrComp key) : this(key, key.ReadAnnotation().GetReader()) { }
+
+    private ComparatorMerchantWatcher(WatcherAttrComp key, IDbReadOps reader)
+        : base(reader.DirectTran, reader.DirectConn, reader.ConnectionInitiator, false, reader.LockToken) => this.m_CandidateModel = key;
 
     /// <summary>
     /// The callback gets a new wrapper each time, never this watcher.
@@ -50,7 +58,7 @@ internal partial class ComparatorMerchantWatcher : DbReadTranOps, PublisherModel
     {
         private readonly WatcherAttrComp m_TokenSpecification;
 
-        public WatcherAttrComp ResolveService => this.m_TokenSpecification;
+        public WatcherAttrComp ResolveService() => this.m_TokenSpecification;
 
         /// <summary>
         /// Returns itself, so nested LoginService or DeleteService calls create nothing new.

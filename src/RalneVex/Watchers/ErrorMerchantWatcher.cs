@@ -14,9 +14,18 @@ using ComponentsLocal.Extensions;
 
 internal partial class ErrorMerchantWatcher : AdapterModelExpression<ManagerSpecificationDef>
 {
+	// The table, its key columns, and the statement that creates it when it is missing.
+	private static readonly string[] m_RefModel =
+	{
+		"ManagerTable", Const.Id, Const.Reference, Const.Stage, Const.LastHandled,
+		"CREATE TABLE IF NOT EXISTS ManagerTable (Id INTEGER PRIMARY KEY, Reference INTEGER NOT NULL, Description TEXT, GLCode INTEGER, CasePakRuleSet TEXT, Stage TEXT, LastHandled TEXT NOT NULL, AmountOfAssetsAllocated INTEGER NOT NULL)"
+	};
+
+	internal ErrorMerchantWatcher(ManagerSpecificationDef key) : base(key) { }
+
 	internal void RateAnnotation(IDbWriteOps db, AssetPipelineDbModel model)
 	{
-		db.Write(tran =>
+		IncludeProperty.DestroyProperty(db, tran =>
 		{
 			// Only a model without a stage pulls in the Admission rows. Those rows all carry a
 			// stage, so the recursive call stops after one level.
@@ -32,11 +41,11 @@ internal partial class ErrorMerchantWatcher : AdapterModelExpression<ManagerSpec
 		DbSqlText st = VisitAnnotation(model.Id, model.Stage);
 		// The stage statement goes to the journal together with the update query, so the logged
 		// message covers both.
-		string msg = parentTran.LogModelChanges(model, fields, now, new[] { new DbPair(RefDatabaseTypes.EventJournalStageChange, $"{qry}", st) });
+		string msg = parentTran.LogModelChanges(model, fields, now, new[] { (RefDatabaseTypes.EventJournalStageChange, $"{qry}", st) });
 		parentTran.UpdateStruct(qry, model, wtran =>
 				{
 					wtran.Write(msg);
-					wtran.ExecuteStruct(st);
+					wtran.Execute(st);
 				});
 	}
 
@@ -49,7 +58,7 @@ internal partial class ErrorMerchantWatcher : AdapterModelExpression<ManagerSpec
 		return new($"UPDATE ManagerTable SET Stage = {stageValue} WHERE Id = {id} AND NOT (Stage IS {stageValue})");
 	}
 
-	private static FixedKeyedList<Context, AssetPipelineDbModel> FillAnnotation(IEnumerable<object> rows, string keyColumn) => rows.TransformToFixedKeyedList(ToModel, p => p.Reference);
+	private static FixedKeyedList<Context, AssetPipelineDbModel> FillAnnotation(IEnumerable<object> rows, string keyColumn) => rows.TransformToFixedKeyedList(ToModel, p => p.ExcludeMapping);
 
 	private static FixedKeyedList<long, AssetPipelineDbModel> AddAnnotation(IEnumerable<object> rows, string keyColumn) => rows.TransformToFixedKeyedList(ToModel, p => p.Id);
 
@@ -58,7 +67,7 @@ internal partial class ErrorMerchantWatcher : AdapterModelExpression<ManagerSpec
 		// "= NULL" never matches in SQL, so a null stage has to be compared with IS.
 		string statementTerm = stage == null ? "IS @Stage" : "= @Stage";
 		DbSqlText qry = new($"SELECT * FROM ManagerTable WHERE Reference = @Reference AND Stage {statementTerm}");
-		IReadOnlyList<object> rows = db.Read(tran => tran.Query(qry, new { Reference = reference, Stage = stage?.ToString() }));
+		IReadOnlyList<object> rows = IncludeProperty.InsertProperty(db, tran => tran.Query(new DbSqlText(qry.SqlText, new { Reference = reference, Stage = stage?.ToString() })));
 		return AddAnnotation(rows, Const.Reference);
 	}
 
@@ -66,14 +75,14 @@ internal partial class ErrorMerchantWatcher : AdapterModelExpression<ManagerSpec
 	{
 		string statementTerm = stage == null ? "IS @Stage" : "= @Stage";
 		DbSqlText qry = new($"SELECT * FROM ManagerTable WHERE Reference = @Reference AND Stage {statementTerm}");
-		IReadOnlyList<object> rows = await db.ReadAsync(tran => tran.QueryAsync(qry, new { Reference = reference, Stage = stage?.ToString() }));
+		IReadOnlyList<object> rows = await IncludeProperty.QueryProperty(db, tran => tran.QueryAsync(new DbSqlText(qry.SqlText, new { Reference = reference, Stage = stage?.ToString() })));
 		return AddAnnotation(rows, Const.Reference);
 	}
 
 	internal AssetPipelineDbModel ConcatAnnotation(IDbReadOps db, long id)
 	{
 		string qry = "SELECT * FROM ManagerTable WHERE Id = @Id";
-		object row = db.Read(tran => tran.QuerySingle(new DbSqlText(qry), new { Id = id }));
+		object row = IncludeProperty.InsertProperty(db, tran => tran.QuerySingleOrDefault(new DbSqlText(qry, new { Id = id })));
 		// An unknown id gives null, not an exception.
 		return row == null ? default : ToModel(row);
 	}
@@ -82,20 +91,20 @@ internal partial class ErrorMerchantWatcher : AdapterModelExpression<ManagerSpec
 	{
 		// Rows come oldest LastHandled first.
 		DbSqlText qry = new("SELECT * FROM ManagerTable WHERE Stage = @Stage ORDER BY LastHandled ASC");
-		IReadOnlyList<object> rows = db.Read(tran => tran.Query(qry, new { Stage = stage.ToString() }));
+		IReadOnlyList<object> rows = IncludeProperty.InsertProperty(db, tran => tran.Query(new DbSqlText(qry.SqlText, new { Stage = stage.ToString() })));
 		return FillAnnotation(rows, Const.Reference);
 	}
 
 	internal void CustomizeAnnotation(IDbWriteOps db)
 	{
-		db.Write(tran =>
+		IncludeProperty.DestroyProperty(db, tran =>
 		{
 			DbSqlText qry = new(m_RefModel[5]);
-			tran.ExecuteStruct(qry);
+			tran.Execute(qry);
 		});
 	}
 
-	private static AssetPipelineDbModel ToModel(object rawRow) => new()
+	private static AssetPipelineDbModel ToModel(object rawRow) => new(new Context((long)rawRow.Get(Const.Reference)!, (long)rawRow.Get(Const.Id)!))
 	{
 		Id = (long)rawRow.Get(Const.Id)!,
 		Reference = (long)rawRow.Get(Const.Reference)!,

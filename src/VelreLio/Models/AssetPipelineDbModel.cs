@@ -1,6 +1,5 @@
 namespace VelreLio.Models;
 
-using static RalneVex.Constants;
 using Dapper;
 using Microsoft.Data.Sqlite;
 using RalneVex.Polices;
@@ -14,10 +13,19 @@ public class AssetPipelineDbModel : VelreLio.Resolver.MapSpecificationResolver {
     /// CaseId and FileId are read through the context passed to the constructor on every access, so
     /// neither has a setter.
     /// </summary>
-    internal long CaseId => caseAndFile.Statistics;
-    internal long FileId => caseAndFile.Reason;
+    internal long CaseId => caseAndFile.CaseId;
+    internal long FileId => caseAndFile.FileId;
 
     internal PipelineStage StageNum { get; set; }
+
+    // The ManagerTable columns that ErrorMerchantWatcher reads and updates.
+    internal long Reference { get; set; }
+    internal string? Description { get; set; }
+    internal long? GLCode { get; set; }
+    internal string? RuleSet { get; set; }
+    internal PipelineStage? Stage { get; set; }
+    internal DateTimeOffset LastHandled { get; set; }
+    internal int AmountOfAssets { get; set; }
 
     internal PipelineStatus StageStatus { get; set; }
 

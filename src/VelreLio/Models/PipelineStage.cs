@@ -6,6 +6,10 @@ namespace VelreLio.Models
     public enum PipelineStage
     {
         /// <summary>
+        /// Taken into the pipeline, before any work on it
+        /// </summary>
+        Admission = 0,
+        /// <summary>
         /// Store the file in the case file store
         /// </summary>
         Upload = 10,
