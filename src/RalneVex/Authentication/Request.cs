@@ -32,17 +32,18 @@ namespace RalneVex.Authentication
             writer = param;
             comparator = owner;
             m_Tokenizer = null;
+            _Record = new SimpleProgress("", SimplePercent.Zero, process.Token);
         }
 
-        internal SimpleProgressSnapshot VerifyReponse(string key) => _Record.TakeSnapshot(key);
+        internal SimpleProgressSnapshot VerifyReponse(string key) => key is null ? _Record.Latest : _Record.UpdateMessage(key);
 
-        internal SimpleProgressSnapshot FlushReponse(SimplePercent info) => _Record.Update(info);
+        internal SimpleProgressSnapshot FlushReponse(SimplePercent info) => _Record.UpdatePercent(info);
 
         internal SimpleProgressSnapshot Update(string message, SimplePercent percent)
         {
             // The message is set later on the dispatcher, so the returned snapshot may not show it
             // yet.
-            Application.Current.Dispatcher.BeginInvoke(() => ComputeReponse().Message = message);
+            Application.Current.Dispatcher.BeginInvoke(() => ComputeReponse().UpdateMessage(message));
             return VerifyReponse(null);
         }
 
@@ -55,7 +56,7 @@ namespace RalneVex.Authentication
             init(_Record);
             // The window is created on the calling thread, so this must be called from the UI
             // thread. Only Show is queued.
-            AwakeReponse = new(_Record, process) { Owner = comparator };
+            AwakeReponse = new(writer, _Record, process) { Owner = comparator };
             return Application.Current.Dispatcher.BeginInvoke(AwakeReponse.Show).Task;
         }
 
@@ -70,7 +71,7 @@ namespace RalneVex.Authentication
 
             _ = Application.Current.Dispatcher.BeginInvoke(() =>
                 {
-                    AwakeReponse = new(_Record, process) { Owner = comparator };
+                    AwakeReponse = new(writer, _Record, process) { Owner = comparator };
 
                     return setup;
                 });
@@ -93,7 +94,7 @@ namespace RalneVex.Authentication
                 comparator.Dispatcher.Invoke(isresult ?
                     (Action)(() =>
                     {
-                        AwakeReponse = new(_Record, process) { Owner = comparator };
+                        AwakeReponse = new(writer, _Record, process) { Owner = comparator };
 
                         AwakeReponse.Execute();
                     }) :

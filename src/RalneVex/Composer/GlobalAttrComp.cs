@@ -21,5 +21,10 @@ internal class GlobalAttrComp
     internal IList<GetterMappingPool> Mappings => _mappings;
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal GlobalAttrComp(Guid id, string name) { }
+    internal GlobalAttrComp(Guid id, string name)
+    {
+        _id = id;
+        _name = name;
+        _mappings = new List<GetterMappingPool>();
+    }
 }

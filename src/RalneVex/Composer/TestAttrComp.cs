@@ -1,8 +1,5 @@
-using RalneVex.Compression;
-using RalneVex.Resolver;
-using RalneVex.Shared;
 using MahApps.Metro.IconPacks;
-using OrchestrateDataCentral.Modules;
+using VelreLio.Shared;
 
 #pragma warning disable S2486
 
@@ -18,7 +15,7 @@ internal static class TestAttrComp
         // result is rejected here as well.
         if (file is not { Extension: ".cpak" })
         {
-            VelreLio.Helpers.Loader.ManageReponse("Unzip.UnzipFile().Error.FileType".Translate(file?.Extension is null or { Length: 0 } ? channel.NullOrEmpty() : file.Extension));
+            VelreLio.Helpers.Loader.ManageReponse("Unzip.UnzipFile().Error.FileType".Translate(file?.Extension is null or { Length: 0 } ? string.Empty : file.Extension));
 
             return false;
         }

@@ -8,6 +8,8 @@ internal class RuleAuthenticationPolicy {
 
 
     internal RuleAuthenticationPolicy(JsonElement? config) {
+        if (config is { ValueKind: JsonValueKind.Object } json && json.TryGetProperty(nameof(Notes), out JsonElement notes))
+            Notes = notes.GetString();
     }
 
     /// <summary>

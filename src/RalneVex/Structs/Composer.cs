@@ -1,4 +1,4 @@
-using OrchestrateDataCentral.Filter;
+using System.IO;
 using VelreLio.Resolver;
 
 namespace RalneVex.Structs;

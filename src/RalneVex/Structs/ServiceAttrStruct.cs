@@ -7,7 +7,6 @@ using RalneVex.Tasks;
 using RalneVex.Watchers;
 using GeneralCryptoShared;
 using GeneralDatabaseShared;
-using GeneralDatabaseShared.Database;
 using VelreLio.Expressions;
 using VelreLio.Resolver;
 using VelreLio.Definitions;

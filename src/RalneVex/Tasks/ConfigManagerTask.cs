@@ -1,4 +1,3 @@
-using RalneVex.Map;
 using MahApps.Metro.IconPacks;
 using System;
 

@@ -1,21 +1,14 @@
 using System;
-using RalneVex.AddIns.Entities;
 using RalneVex.Authentication;
 using RalneVex.Dictionaries;
-using RalneVex.Helpers;
-using RalneVex.Ops;
-using RalneVex.Propertiess;
-using RalneVex.Trackers;
 using GeneralDatabaseShared;
-using GeneralDatabaseShared.Database;
 using VelreLio.Factories;
-using Controller = RalneVex.Ops.Controller;
 
 namespace RalneVex.Tasks;
 
 /// <summary>
-/// Upgrade step built from a time and a flag. CallAttr always returns default(DateTimeOffset) and
-/// CheckAttr always returns true, whatever the constructor received.
+/// Upgrade step built from a time and a flag: its version is the time's date, CallAttr gives the
+/// time and CheckAttr the flag.
 /// </summary>
 internal class PolicyManagerTask : IDatabaseVersionScript
 {
@@ -25,19 +18,19 @@ internal class PolicyManagerTask : IDatabaseVersionScript
 
     #region Implementation of IDatabaseVersionScript
 
-    /// <summary>
-    /// Null, like the other version steps in these files.
-    /// </summary>
-    public Version DbVersion => null;
+    public Version DbVersion => initializerModel;
 
-    public DateTimeOffset CallAttr() => default;
+    public DateTimeOffset CallAttr() => m_ExceptionModel;
 
-    public bool CheckAttr() => true;
+    public bool CheckAttr() => requestModel;
 
     #endregion
 
     internal PolicyManagerTask(DateTimeOffset var1, bool iscont)
     {
+        initializerModel = new Version(var1.Year, var1.Month, var1.Day, 0);
+        m_ExceptionModel = var1;
+        requestModel = iscont;
     }
 
     public void Run(IDbWriteTranOps res)

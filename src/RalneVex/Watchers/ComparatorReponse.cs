@@ -9,7 +9,6 @@ using VelreLio.Models;
 
 using TelmeVik.CasePackUtilities;
 
-using OrchestrateDataCentralSupport.ObserversSupport;
 
 
 
