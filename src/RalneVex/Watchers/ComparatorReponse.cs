@@ -28,9 +28,9 @@ internal partial class ComparatorReponse :
         var destAlgoHandler = AssignCollectionRequest(files);
     }
 
-    internal CaseFileDbModel ReflectManager(long id) => _.Values.First();
+    internal CaseFileDbModel ReflectManager(long id) => _.Values.First(x => x.Id == id);
 
-    internal CaseFileDbModel RemoveManager(long? id) => DateFilterInitializer();
+    internal CaseFileDbModel RemoveManager(long? id) => _.Values.FirstOrDefault(x => x.Id == id);
 
     internal CasePackTempId? IncludeManager(long? id) => null;
 

@@ -60,12 +60,12 @@ public sealed class ErrorMerchantWatcherTests : IDisposable
     [Theory]
     [InlineData(PipelineStage.Upload, 1L)]
     [InlineData(null, 2L)]
-    public async Task ReadsRowsOfReferenceAtStageNullIncluded(PipelineStage? stage, long expectedId)
+    public void ReadsRowsOfReferenceAtStageNullIncluded(PipelineStage? stage, long expectedId)
     {
         using var db = _conn.GetReader();
 
         Assert.Equal(new[] { expectedId }, _watcher.GetAnnotation(db, 7, stage).Select(x => x.Id));
-        Assert.Equal(new[] { expectedId }, (await _watcher.ForgotAnnotation(db, 7, stage)).Select(x => x.Id));
+        Assert.Equal(new[] { expectedId }, _watcher.ForgotAnnotation(db, 7, stage).Result.Select(x => x.Id));
     }
 
     [Fact]
