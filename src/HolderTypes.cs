@@ -1388,6 +1388,11 @@ internal sealed class ProccesorMap
 internal sealed class ProccesorMethod
 {
     internal static ProccesorMethod CompareContainer;
+
+    /// <summary>
+    /// Fills the format's numbered places with the table's entries.
+    /// </summary>
+    internal static string DisableSetter(string format, string[] table, ProccesorMethod container) => string.Format(format, table);
 }
 
 /// <summary>

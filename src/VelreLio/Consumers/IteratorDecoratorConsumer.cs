@@ -1,7 +1,6 @@
-using RalneVex.Shared;
+using System.IO;
 using RalneVex.Structs;
 using GeneralShared;
-using OrchestrateDataCentral.Data;
 using VelreLio.Resolver;
 
 namespace VelreLio.Consumers;

@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using MahApps.Metro.Controls;
-using RalneVex.View.UiComponents.Windows;
 using VelreLio.Models;
 using VelreLio.Shared;
 

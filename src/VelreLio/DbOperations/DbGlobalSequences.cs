@@ -5,8 +5,8 @@ using System.Data.Common;
 namespace VelreLio.DbOperations;
 
 /// <summary>
-/// Global ID source. Every ID comes from the sequencer built over the name "GlobalSequences". The
-/// reader argument is not stored.
+/// Global ID source. Every ID comes from one sequencer over the tables that the enum names, each seeded from
+/// its largest Id through the reader, which is not stored.
 /// </summary>
 public class DbGlobalSequences
 {
@@ -20,7 +20,7 @@ public class DbGlobalSequences
 
     public DbGlobalSequences(GeneralDatabaseShared.IDbReadTranOps dbOps)
     {
-        this.m_ServerModel = new DbIdSequencers<DbGlobalSequenceTable>("GlobalSequences");
+        this.m_ServerModel = new DbIdSequencers<DbGlobalSequenceTable>(dbOps, Enum.GetValues<DbGlobalSequenceTable>().Select(static x => new DbIdSequencerInfo<DbGlobalSequenceTable>(x, x.ToString(), "Id")));
     }
 
     public long GetNextId(DbGlobalSequenceTable table) => this.m_ServerModel.GetNextId(table);

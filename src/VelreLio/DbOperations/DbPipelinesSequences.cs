@@ -5,8 +5,8 @@ using System.Data.Common;
 namespace VelreLio.DbOperations;
 
 /// <summary>
-/// Pipelines ID source. Every ID comes from the sequencer named "PipelinesSequences". The reader
-/// argument is not kept.
+/// Pipelines ID source. Every ID comes from one sequencer over the tables that the enum names, each seeded
+/// from its largest Id through the reader, which is not kept.
 /// </summary>
 public class DbPipelinesSequences
 {
@@ -18,7 +18,7 @@ public class DbPipelinesSequences
         AccountIteratorFactory.SetDatabase();
     }
 
-    public DbPipelinesSequences(IDbReadTranOps dbOps) => this._AccountModel = new DbIdSequencers<DbPipelinesSequenceTable>("PipelinesSequences");
+    public DbPipelinesSequences(IDbReadTranOps dbOps) => this._AccountModel = new DbIdSequencers<DbPipelinesSequenceTable>(dbOps, Enum.GetValues<DbPipelinesSequenceTable>().Select(static x => new DbIdSequencerInfo<DbPipelinesSequenceTable>(x, x.ToString(), "Id")));
 
     public long GetNextId(DbPipelinesSequenceTable table) => this._AccountModel.GetNextId(table);
 

@@ -1,4 +1,3 @@
-using RalneVex.Utilities;
 using GeneralDatabaseShared;
 using VelreLio.DbOperations;
 using VelreLio.Factories;
@@ -18,9 +17,9 @@ internal class ManagerSpecificationDef
     private readonly DbPipelinesSequences _ConsumerModel;
     private readonly InternalSettingDbOps<InternalPrimitiveTypeE> m_ClassModel;
 
-    internal IDbReadOps ValidateProperty => this._ObjectModel;
+    internal IDbReadOps ValidateProperty => DbReadTranOps.None;
 
-    internal IDbWriteOps CreateProperty => this._ObjectModel;
+    internal IDbWriteOps CreateProperty => DbWriteTranOps.None;
 
     internal DbPipelinesSequences CalculateProperty => this._ConsumerModel;
 
@@ -39,10 +38,10 @@ internal class ManagerSpecificationDef
         this._ObjectModel = StaticConnInfoAndLockPool.SeekProperty("CasePack View Data Directory", "CasePack View Data Directory");
         // The sequences and settings get this reader only while they are built. It is disposed at
         // the end of the block.
-        using (IDbReadTranOps dbReadTranOps = this._ObjectModel.GetReader())
+        using (IDbReadTranOps dbReadTranOps = DbWriteTranOps.FirstLevelTran(this._ObjectModel))
         {
             this._ConsumerModel = new DbPipelinesSequences(dbReadTranOps);
-            this.m_ClassModel = new InternalSettingDbOps<InternalPrimitiveTypeE>(dbReadTranOps);
+            this.m_ClassModel = new InternalSettingDbOps<InternalPrimitiveTypeE>(this._ObjectModel);
         }
     }
 
@@ -77,9 +76,9 @@ internal class ManagerSpecificationDef
       return this._ConsumerModel.GetNextIds(setup, previous_vis);
     }
 
-    internal IDbWriteTranOps VerifyProperty(IDbWriteOps info) => IDbWriteOps.CorrectionMap(info, true);
+    internal IDbWriteTranOps VerifyProperty(IDbWriteOps info) => info.IsNone ? DbWriteTranOps.FirstLevelTran(this._ObjectModel) : info.AddWriteTran();
 
-    internal IDbReadTranOps FlushProperty(IDbReadOps ident) => IDbReadOps.ExportMap(ident, true);
+    internal IDbReadTranOps FlushProperty(IDbReadOps ident) => ident.IsNone ? DbWriteTranOps.FirstLevelTran(this._ObjectModel) : ident.AddReadTran();
 
     /// <summary>
     /// Complete is called only after the callback returns. If it throws, the transaction is

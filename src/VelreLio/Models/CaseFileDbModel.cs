@@ -5,21 +5,12 @@ using VelreLio.Models;
 
 using RalneVex.Composer;
 using RalneVex.Polices;
-using RalneVex.Railcars;
-using RalneVex.Viewmodels.Dialogboxes;
 
-using GeneralShared.Extensions;
 
-using TelmeVik.DataPackage;
-using TelmeVik.Extensions;
 using TelmeVik.CasePackUtilities;
-using TelmeVik.ConfigReader.Extensions;
-using TelmeVik.DataCompartmentMaps;
-using TelmeVik.DataPackage.Helpers;
 
 using VelreLio;
 using VelreLio.States;
-using OrchestrateDataCentral.Repository;
 using VelreLio.Resolver;
 
 

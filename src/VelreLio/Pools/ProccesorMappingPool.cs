@@ -1,4 +1,3 @@
-using RalneVex.Utilities;
 using GeneralDatabaseShared;
 using VelreLio.DbOperations;
 using VelreLio.Factories;
@@ -19,9 +18,9 @@ internal class ProccesorMappingPool
     private readonly DbGlobalSequences _SetterModel;
     private readonly InternalSettingDbOps<InternalPrimitiveTypeE> roleModel;
 
-    internal IDbReadOps AddProperty => this._InterceptorModel;
+    internal IDbReadOps AddProperty => DbReadTranOps.None;
 
-    internal IDbWriteOps ForgotProperty => this._InterceptorModel;
+    internal IDbWriteOps ForgotProperty => DbWriteTranOps.None;
 
     internal DbGlobalSequences InitProperty => this._SetterModel;
 
@@ -42,10 +41,10 @@ internal class ProccesorMappingPool
         this._InterceptorModel = StaticConnInfoAndLockPool.SeekProperty("CasePack View Data Directory", "CasePack View Data Directory");
         // The sequences and settings get this reader only during construction. It is disposed
         // right after.
-        using (var db = this._InterceptorModel.GetReader())
+        using (var db = DbWriteTranOps.FirstLevelTran(this._InterceptorModel))
         {
             this._SetterModel = new DbGlobalSequences(db);
-            this.roleModel = new InternalSettingDbOps<InternalPrimitiveTypeE>(db);
+            this.roleModel = new InternalSettingDbOps<InternalPrimitiveTypeE>(this._InterceptorModel);
         }
     }
 
@@ -85,9 +84,9 @@ internal class ProccesorMappingPool
       return this._SetterModel.GetNextIds(reference, offset_pol);
     }
 
-    internal IDbWriteTranOps RegisterProperty(IDbWriteOps res) => IDbWriteOps.CorrectionMap(res, true);
+    internal IDbWriteTranOps RegisterProperty(IDbWriteOps res) => res.IsNone ? DbWriteTranOps.FirstLevelTran(this._InterceptorModel) : res.AddWriteTran();
 
-    internal IDbReadTranOps UpdateProperty(IDbReadOps res) => IDbReadOps.ExportMap(res, true);
+    internal IDbReadTranOps UpdateProperty(IDbReadOps res) => res.IsNone ? DbWriteTranOps.FirstLevelTran(this._InterceptorModel) : res.AddReadTran();
 
     /// <summary>
     /// Complete runs only if the callback returns normally. On an exception the transaction is

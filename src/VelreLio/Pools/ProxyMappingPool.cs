@@ -1,10 +1,8 @@
 using System;
 using RalneVex.Maps;
 using RalneVex.Objects;
-using DevExpress.Data;
 using GeneralCryptoShared;
 using GeneralDatabaseShared;
-using GeneralFileDialogShared.Helpers;
 using VelreLio.Resolver;
 
 namespace VelreLio.Pools;

@@ -1,13 +1,8 @@
 using System.Collections.Generic;
-using RalneVex.Advisor;
 using RalneVex.Authentication;
 using RalneVex.Composer;
-using RalneVex.GlobalExpressions;
-using RalneVex.Helpers;
 using RalneVex.Maps;
 using RalneVex.Objects;
-using RalneVex.Propertiess;
-using RalneVex.Trackers;
 using RalneVex.Watchers;
 using DevExpress.Xpf.Core;
 using MahApps.Metro.Controls;
@@ -15,7 +10,6 @@ using VelreLio.Resolver;
 using VelreLio.Definitions;
 using VelreLio.Pools;
 using VelreLio.Expressions;
-using SecurityDriven.Inferno.Mac;
 
 namespace VelreLio.Properties;
 

@@ -1,9 +1,7 @@
 using System;
-using RalneVex.CryptoShareds;
 using RalneVex.Maps;
 using RalneVex.Objects;
 using GeneralDatabaseShared;
-using DevExpress.Data;
 using VelreLio.Factories;
 
 namespace VelreLio.Properties;

@@ -4,12 +4,6 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using TelmeVik.WindowUtilities;
-using TelmeVik.CurrencyUtilities;
-using TelmeVik.GeneralUtilities;
-using TelmeVik.ApiDataShared.Containers;
-using TelmeVik.ApiDataShared;
-using TelmeVik.CasePackUtilities;
 using GeneralShared.OrchestrateShared;
 using CallType = GeneralShared.OrchestrateShared.FormEntryType;
 
@@ -119,7 +113,7 @@ internal class ConfigurationReponse : ITagTemplateProperties {
     /// otherwise "RTag". Linked, detail and origin values of null become an empty string.
     /// </summary>
     public JsonObject DeleteManager()
-        => Command.m_TagReponse
+        => Command.m_TagReponse(this)
             .PublishMapping((Name, Value) => (Name switch {
                 nameof(Message.m_TestsReponse) or nameof(Message.m_PolicyReponse) or nameof(Message.m_RateReponse) or nameof(Message.m_CheckReponse) => Name.ToCamelCase(),
                 nameof(Message.m_CustomerReponse) => nameof(ISubjectDefinition.m_ScheduleReponse),

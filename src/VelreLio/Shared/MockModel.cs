@@ -3,7 +3,6 @@ using RalneVex.Watchers;
 using RalneVex.Composer;
 using RalneVex.Maps;
 using RalneVex.Authentication;
-using OrchestrateDataCentral.Structs;
 using VelreLio.Resolver;
 using VelreLio.Expressions;
 using VelreLio.Definitions;

@@ -1,7 +1,5 @@
 using System.Collections;
 using DevExpress.Xpf.Core;
-using OrchestrateDataCentral.Controls;
-using VelreLio.Shared.Interface;
 using VelreLio.States;
 using System.Windows.Threading;
 

@@ -5,10 +5,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using CasePak.Net.Responses.User;
 using DevExpress.Xpf.Core;
 using GeneralShared;
-using OrchestrateDataCentral.Database.User;
 using VelreLio.Resolver;
 using Exception = System.Exception;
 

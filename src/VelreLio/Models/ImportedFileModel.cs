@@ -1,0 +1,20 @@
+namespace VelreLio.Models;
+
+/// <summary>
+/// One file of a case as the lists and the case file browser show it.
+/// </summary>
+public class ImportedFileModel
+{
+    public long Id { get; set; }
+
+    internal long IndexOfItem { get; set; }
+
+    internal long ItemIndex { get; set; }
+
+    internal string RelativePath { get; set; } = null!;
+
+    /// <summary>
+    /// Size in bytes; null for a folder.
+    /// </summary>
+    internal long? FileSize { get; set; }
+}
