@@ -4,7 +4,7 @@ namespace VelreLio.Consumers
     {
         readonly string m_Observer;
 
-        protected ReponseDecoratorConsumer(string param, bool createmap, int res_X, string pol2) { }
+        protected ReponseDecoratorConsumer(string param, bool createmap, int res_X, string pol2) => m_Observer = param;
 
         internal string Value => m_Observer;
 

@@ -14,8 +14,8 @@ public class AssetPipelineDbModel : VelreLio.Resolver.MapSpecificationResolver {
     /// CaseId and FileId are read through the context passed to the constructor on every access, so
     /// neither has a setter.
     /// </summary>
-    internal long CaseId => caseAndFile.Statistics;
-    internal long FileId => caseAndFile.Reason;
+    internal long CaseId => caseAndFile.CaseId;
+    internal long FileId => caseAndFile.FileId;
 
     internal PipelineStage StageNum { get; set; }
 
@@ -47,16 +47,29 @@ public class AssetPipelineDbModel : VelreLio.Resolver.MapSpecificationResolver {
         this.caseAndFile = caseAndFile;
     }
 
+    /// <summary>
+    /// A row of the manager table, which names no case or file.
+    /// </summary>
+    internal AssetPipelineDbModel() { }
+
+    internal long Reference { get; init; }
+    internal string? Description { get; init; }
+    internal long? GLCode { get; init; }
+    internal string? RuleSet { get; init; }
+    internal PipelineStage? Stage { get; set; }
+    internal DateTimeOffset LastHandled { get; init; }
+    internal int AmountOfAssets { get; init; }
+
     internal string CustomizeMapping() {
         return "CaseId, FileId, StageNum, StageStatus, AddedAt, LatestUpdate, NextAttempt, ExpectedAttempts, FailedAttempts, FirstFailureMsg, FirstFailureTime, LatestFailureMsg, LatestFailureTime";
     }
 
     /// <summary>
     /// Each placeholder must stay in the same position as its column in CustomizeMapping. A new row
-    /// always starts as Running with zero failed attempts, whatever StageStatus and FailedAttempts
+    /// always starts as Handling with zero failed attempts, whatever StageStatus and FailedAttempts
     /// hold.
     /// </summary>
     internal string ListMapping() {
-        return ":CaseId, :FileId, :StageNum, '" + nameof(PipelineStatus.Running) + "', :AddedAt, :LatestUpdate, :NextAttempt, :ExpectedAttempts, 0, :FirstFailureMsg, :FirstFailureTime, :LatestFailureMsg, :LatestFailureTime";
+        return ":CaseId, :FileId, :StageNum, '" + nameof(PipelineStatus.Handling) + "', :AddedAt, :LatestUpdate, :NextAttempt, :ExpectedAttempts, 0, :FirstFailureMsg, :FirstFailureTime, :LatestFailureMsg, :LatestFailureTime";
     }
 }

@@ -10,23 +10,24 @@ namespace VelreLio.Pools;
 using Factories;
 
 /// <summary>
-/// Upgrade step for one database version. DbVersion is null and Run does nothing with the write
-/// operations it gets.
+/// Upgrade step for one database version: the case files, their hashes and the imported case
+/// packs.
 /// </summary>
 internal class ProxyMappingPool : IDatabaseVersionScript
 {
     private readonly Version _ObserverModel;
-    /// <summary>
-    /// Null for every instance.
-    /// </summary>
-    public Version DbVersion => null;
+    public Version DbVersion => _ObserverModel;
 
     public void Run(IDbWriteTranOps init)
     {
+        init.Execute(new DbSqlText("CREATE TABLE CaseFiles (Id INTEGER PRIMARY KEY, LatestPackId INTEGER, OriginalPackUuid TEXT, OriginalUuid TEXT NOT NULL, OriginalCustAbbrev TEXT, ParentFolderId INTEGER, ParentFileId INTEGER, Priority TEXT, FsoType INTEGER NOT NULL, FileOrigin INTEGER NOT NULL, FileExtension TEXT, FileSize INTEGER NOT NULL, LocalPath TEXT NOT NULL, CreationTime TEXT NOT NULL, CreationActionId INTEGER NOT NULL, DeletionActionId INTEGER, Info TEXT)"));
+        init.Execute(new DbSqlText("CREATE TABLE FileHashes (Id INTEGER PRIMARY KEY, FileId INTEGER NOT NULL, FileHash TEXT NOT NULL)"));
+        init.Execute(new DbSqlText("CREATE TABLE ImportedCasePacks (Id INTEGER PRIMARY KEY, ParentPackId INTEGER, Uuid TEXT NOT NULL, Info TEXT, ImportedActionId INTEGER NOT NULL)"));
     }
 
     public ProxyMappingPool()
     {
+        _ObserverModel = new Version(1, 1);
     }
 
     static ProxyMappingPool()

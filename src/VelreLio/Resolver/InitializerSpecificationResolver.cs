@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 namespace VelreLio.Resolver
 {
     /// <summary>
-    /// Holds no instance state, and the static flag stays false until something assigns it.
+    /// Holds no instance state; the static flag turns true once OrderTemplate has run.
     /// </summary>
     internal class InitializerSpecificationResolver
     {
@@ -12,7 +12,14 @@ namespace VelreLio.Resolver
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void OrderTemplate()
         {
+            producerAnnotation = true;
         }
+
+        /// <summary>
+        /// Runs the work off the calling thread; the returned task carries its fault.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static Task ExecStageAsync(Func<Task> toRun) => Task.Run(toRun);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public InitializerSpecificationResolver()

@@ -35,7 +35,7 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
         /// Resolves the service.
         /// </summary>
         /// <returns></returns>
-        public WatcherAttrComp ResolveService() => null;
+        public WatcherAttrComp ResolveService() => m_InterpreterSpecification;
 
         /// <summary>
         /// Stops the service.
@@ -92,6 +92,7 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
 
         public MockDecoratorExporter(WatcherAttrComp v)
         {
+            m_InterpreterSpecification = v;
         }
 
         /// <summary>
@@ -109,7 +110,7 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// <summary>
     /// Resolves the service.
     /// </summary>
-    public WatcherAttrComp ResolveService() => null;
+    public WatcherAttrComp ResolveService() => _PoolModel;
 
     /// <summary>
     /// Stops the service.
@@ -175,9 +176,9 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
 
 
     /// <summary>
-    /// NoInlining keeps each of these as its own call frame. Both return null for any argument,
-    /// including null.
+    /// NoInlining keeps each of these as its own call frame. DisableProperty returns null for any
+    /// argument; InterruptProperty's mock writes nothing.
     /// </summary>
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MockModel DisableProperty(WatcherAttrComp init) => null;
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MerchantSpecificationDef InterruptProperty(WatcherAttrComp i) => null;
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MerchantSpecificationDef InterruptProperty(WatcherAttrComp i) => new MockDecoratorExporter(i);
 }

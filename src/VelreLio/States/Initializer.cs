@@ -5,5 +5,8 @@ namespace VelreLio.States
     /// <summary>
     /// Adds nothing to ReponseDecoratorConsumer; it is a separate state type.
     /// </summary>
-    internal class Initializer : ReponseDecoratorConsumer { }
+    internal class Initializer : ReponseDecoratorConsumer
+    {
+        internal Initializer(string value) : base(value, false, 0, null) { }
+    }
 }

@@ -22,8 +22,12 @@ internal static class Iterator
     internal static CancellationToken CheckProduct() => _cancellationSource.Token;
     internal static bool CloneProduct() => true;
 
+    /// <summary>
+    /// Cancels the shared token that CheckProduct hands out.
+    /// </summary>
     internal static void PushProduct()
     {
+        _cancellationSource.Cancel();
     }
     /// <summary>
     /// When an owner is given, the box is modal to that window. Otherwise it has no owner.
