@@ -5,10 +5,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using CasePak.Net.Responses.User;
 using DevExpress.Xpf.Core;
 using GeneralShared;
-using OrchestrateDataCentral.Database.User;
 using VelreLio.Resolver;
 using Exception = System.Exception;
 
@@ -24,8 +22,12 @@ internal static class Iterator
     internal static CancellationToken CheckProduct() => _cancellationSource.Token;
     internal static bool CloneProduct() => true;
 
+    /// <summary>
+    /// Cancels the shared token that CheckProduct hands out.
+    /// </summary>
     internal static void PushProduct()
     {
+        _cancellationSource.Cancel();
     }
     /// <summary>
     /// When an owner is given, the box is modal to that window. Otherwise it has no owner.
