@@ -15,9 +15,9 @@ namespace RalneVex.Composer
     {
         readonly IReadOnlyList<StubPropertyAuth> _Rules;
 
-        internal FixedKeyedList<CasePackTempId, VisitorAlgoState> ReflectProduct() { return null!; }
+        internal FixedKeyedList<CasePackTempId, FieldTaskProperty> ReflectProduct() { return null!; }
 
-        internal FixedKeyedList<CasePackTempId, VisitorAlgoState> OrderProduct() { return null!; }
+        internal FixedKeyedList<CasePackTempId, FieldTaskProperty> OrderProduct() { return null!; }
 
         internal IReadOnlyList<StubPropertyAuth> IncludeProduct() { return _Rules; }
 

@@ -10,19 +10,11 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 
 using RalneVex.Composer;
-using RalneVex.Controls;
-using RalneVex.Controls.Status;
-using RalneVex.Licensing;
-using RalneVex.Notices;
 using RalneVex.Polices;
-using RalneVex.Polices.Dictionaries;
-using RalneVex.Polices.Models;
 using RalneVex.Watchers;
 
 using GeneralShared.Collections;
 using GeneralShared.Extensions;
-using GeneralShared.Models;
-using GeneralShared.Validators;
 
 using VelreLio;
 using VelreLio.Factories;

@@ -60,14 +60,6 @@ public class AssetPipelineDbModel : VelreLio.Resolver.MapSpecificationResolver {
     /// </summary>
     internal AssetPipelineDbModel() { }
 
-    internal long Reference { get; init; }
-    internal string? Description { get; init; }
-    internal long? GLCode { get; init; }
-    internal string? RuleSet { get; init; }
-    internal PipelineStage? Stage { get; set; }
-    internal DateTimeOffset LastHandled { get; init; }
-    internal int AmountOfAssets { get; init; }
-
     internal string CustomizeMapping() {
         return "CaseId, FileId, StageNum, StageStatus, AddedAt, LatestUpdate, NextAttempt, ExpectedAttempts, FailedAttempts, FirstFailureMsg, FirstFailureTime, LatestFailureMsg, LatestFailureTime";
     }

@@ -11,7 +11,6 @@ using GeneralShared;
 using MahApps.Metro.Controls;
 using VelreLio.Resolver;
 using VelreLio.Shared;
-using static VelreLio.Resolver.ShellFinal;
 using System.Runtime.CompilerServices;
 using System.Threading;
 

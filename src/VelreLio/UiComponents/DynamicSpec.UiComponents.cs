@@ -10,7 +10,6 @@ using MahApps.Metro.Controls;
 using System.Runtime.CompilerServices;
 using GeneralDatabaseShared;
 using VelreLio.Pools;
-using static VelreLio.Resolver.ShellFinal;
 using RalneVex.Tasks;
 using GeneralShared;
 using GeneralShared.OrchestrateShared;

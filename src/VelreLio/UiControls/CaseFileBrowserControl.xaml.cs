@@ -7,7 +7,6 @@ using ListBox = System.Windows.Controls.ListBox;
 using TextBox = System.Windows.Controls.TextBox;
 using VelreLio.Factories;
 using VelreLio.Models;
-using VelreLio.Services;
 using VelreLio.UiWindows;
 
 namespace VelreLio.UiControls

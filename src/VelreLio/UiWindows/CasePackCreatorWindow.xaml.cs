@@ -12,20 +12,16 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Threading;
-using RalneVex.Interfaces;
 using GeneralShared;
 using VelreLio;
-using OrchestrateDataCentral.Dto;
 using VelreLio.Factories;
 using VelreLio.Models;
 using VelreLio.Rules;
 using TelmeVik;
 using TelmeVik.CasePackUtilities;
-using TelmeVik.RequestResponse;
 using MessageBox = System.Windows.MessageBox;
 using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
 using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
-using OrchestrateDataCentral.Databases;
 using VelreLio.UiComponents;
 
 namespace VelreLio.UiWindows

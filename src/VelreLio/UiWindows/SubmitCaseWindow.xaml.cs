@@ -11,10 +11,8 @@ using MenuItem=System.Windows.Controls.MenuItem;
 using TextBox = System.Windows.Controls.TextBox;
 using System.ComponentModel;
 using GeneralShared;
-using VelreLio.Services;
 using VelreLio.Factories;
 using VelreLio.Models;
-using VelreLio.RestfulClients;
 
 namespace VelreLio.UiWindows
 {
