@@ -19,9 +19,9 @@ internal partial class ComparatorMerchantWatcher : DbReadTranOps, PublisherModel
     public WatcherAttrComp ResolveService() => this.m_CandidateModel;
 
     /// <summary>
-    /// Wraps the settings taken from init.UserModelProperty.
+    /// Wraps the settings that init resolves.
     /// </summary>
-    internal static PublisherModel ViewProperty(ProcessMerchantWatcher init) => (PublisherModel) new ComparatorMerchantWatcher.ParameterSpecification(init.UserModelProperty.PropertySettings);
+    internal static PublisherModel ViewProperty(ProcessMerchantWatcher init) => (PublisherModel) new ComparatorMerchantWatcher.ParameterSpecification(init.ResolveService());
 
     /// <summary>
     /// Every call creates a new wrapper over the same settings.

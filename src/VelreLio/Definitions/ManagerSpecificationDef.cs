@@ -1,5 +1,6 @@
 using GeneralDatabaseShared;
 using VelreLio.DbOperations;
+using RalneVex.Utilities;
 using VelreLio.Factories;
 using VelreLio.Properties;
 using RalneVex.Watchers;
