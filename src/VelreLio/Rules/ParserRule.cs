@@ -6,6 +6,7 @@ using RalneVex.Structs;
 using GeneralDatabaseShared;
 using VelreLio.Definitions;
 using VelreLio.Expressions;
+using VelreLio.Exporters;
 using VelreLio.Models;
 using VelreLio.Pools;
 
