@@ -17,4 +17,9 @@ public class ImportedFileModel
     /// Size in bytes; null for a folder.
     /// </summary>
     internal long? FileSize { get; set; }
+
+    /// <summary>
+    /// Where the file lies on this machine; null for an entry read back from the case.
+    /// </summary>
+    internal string ComparedPath { get; set; }
 }

@@ -37,6 +37,11 @@ namespace VelreLio.Pools
         public Action<BridgePropertyAuth> CheckAlgo { get; init; }
 
         /// <summary>
+        /// The folder on this machine whose files ProxyIterator.RenameFile imports into the case.
+        /// </summary>
+        public string MachineFolderPath { get; init; }
+
+        /// <summary>
         /// Returns the delegate, not a list; callers invoke it to read the current imported files.
         /// </summary>
         public Func<IReadOnlyList<ImportedFileModel>> PushAlgo() => _importedFiles;
