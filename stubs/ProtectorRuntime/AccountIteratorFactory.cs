@@ -15,4 +15,11 @@ internal static class AccountIteratorFactory
     }
 
     internal static string InterruptDatabase(int id) => "S" + id;
+
+    /// <summary>
+    /// The signed-in user and the machine, as plain values.
+    /// </summary>
+    internal static string CurrentUser => Environment.UserName;
+
+    internal static string CurrentServer => Environment.MachineName;
 }

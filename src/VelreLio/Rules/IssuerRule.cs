@@ -1,16 +1,35 @@
 using System;
+using System.Linq;
+using GeneralShared;
 
 namespace VelreLio.Rules
 {
     internal class IssuerRule
     {
-        private readonly string _Definition;
+        private string _Definition;
         /// <summary>
-        /// Nullable, but the constructor takes a plain bool, so it is never null here.
+        /// Nullable: the two-argument constructor and IsValid set it, a rule made without either
+        /// leaves it null, which reads as not valid.
         /// </summary>
         private readonly bool? _Resolver;
         internal string CreateProduct() => _Definition;
         internal bool? CalculateProduct() => _Resolver;
+
+        internal bool IsValid
+        {
+            get => _Resolver == true;
+            init => _Resolver = value;
+        }
+
+        internal string PopupMessage
+        {
+            get => _Definition;
+            set => _Definition = value;
+        }
+
+        internal IssuerRule()
+        {
+        }
 
         internal IssuerRule(string key, bool bclose)
         {
@@ -22,5 +41,40 @@ namespace VelreLio.Rules
         /// Always sets the flag to true. The message defaults to null.
         /// </summary>
         internal static IssuerRule Success(Action successIfRun, string newValue = null) => new IssuerRule(newValue, true);
+
+        /// <summary>
+        /// The check of TextInputWindow's action dialogs: runs the action on the input; valid with
+        /// "Successfully {actionName}d." when it returns, else invalid with the exception's
+        /// message and description.
+        /// </summary>
+        internal static IssuerRule Attempt(Action<string> action, string input, string actionName)
+        {
+            try
+            {
+                action(input);
+                return new IssuerRule()
+                {
+                    IsValid = true,
+                    PopupMessage = $"Successfully {actionName.ToLower()}d."
+                };
+            }
+            catch (Exception ex)
+            {
+                return new IssuerRule()
+                {
+                    IsValid = false,
+                    PopupMessage = $"{ex.Message}\r\n{ex.QualityDescription()}"
+                };
+            }
+        }
+    }
+
+    internal static class IssuerRuleExceptions
+    {
+        /// <summary>
+        /// The messages of the exceptions this one wraps, outermost first, one a line; empty when
+        /// it wraps none.
+        /// </summary>
+        internal static string QualityDescription(this Exception exception) => string.Join(Environment.NewLine, exception.AllInnerExceptionsExceptSelf().Select(static x => x.Message));
     }
 }

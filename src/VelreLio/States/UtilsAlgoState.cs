@@ -34,5 +34,10 @@ namespace VelreLio.States
         internal bool QueryProduct() => broadcaster;
 
         internal void ValidateProduct(bool getreference) => broadcaster = getreference;
+
+        /// <summary>
+        /// The verb TextInputWindow's action dialogs report on success, e.g. "Delete".
+        /// </summary>
+        internal string ActionName { get; set; }
     }
 }

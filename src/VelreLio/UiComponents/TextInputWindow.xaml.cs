@@ -43,6 +43,9 @@ namespace VelreLio.UiComponents
 
 			_customCanceler = customCanceler;
 
+			// The caller's canceller asks for cancel as the Cancel button does.
+			_customCanceler?.Token.Register(() => Dispatcher.InvokeAsync(() => OnCancelRequested(_customCanceler, EventArgs.Empty)));
+
 			// stays invalid when the user cancels
 			_result = new IssuerRule()
 			{
@@ -113,26 +116,7 @@ namespace VelreLio.UiComponents
 			// Wraps the action so any exception becomes an invalid result carrying its message,
 			// and the dialog can offer a retry. With ActionName "Delete", success reads
 			// "Successfully deleted."
-			Func<string, TextInputWindow, CancellationToken?, IssuerRule> validateInput = (x, w, c) =>
-			{
-				try
-				{
-					action(x);
-					return new IssuerRule()
-					{
-						IsValid = true,
-						PopupMessage = $"Successfully {options.ActionName.ToLower()}d."
-					};
-				}
-				catch (Exception ex)
-				{
-					return new IssuerRule()
-					{
-						IsValid = false,
-						PopupMessage = $"{ex.Message}\r\n{ex.QualityDescription()}"
-					};
-				}
-			};
+			Func<string, TextInputWindow, CancellationToken?, IssuerRule> validateInput = (x, w, c) => IssuerRule.Attempt(action, x, options.ActionName);
 
 			// This variant always uses the password box.
 			var win = new TextInputWindow(true, options, owner, validateInput, customCanceler);
@@ -143,27 +127,7 @@ namespace VelreLio.UiComponents
 		[Obsolete("Use BestInputDialog instead.")]
 		internal static bool RestartSpecification(UtilsAlgoState options, Window owner, Action<string> action, CancellationTokenSource customCanceler = null)
 		{
-			Func<string, TextInputWindow, CancellationToken?, IssuerRule> validateInput = (x, w, c) =>
-			{
-				try
-				{
-					action(x);
-					return new IssuerRule()
-					{
-						IsValid = true,
-						PopupMessage = $"Successfully {options.ActionName.ToLower()}d."
-					};
-				}
-				catch (Exception ex)
-				{
-					return new IssuerRule()
-					{
-						IsValid = false,
-						PopupMessage = $"{ex.Message}\r\n{ex.QualityDescription()}"
-					};
-
-				}
-			};
+			Func<string, TextInputWindow, CancellationToken?, IssuerRule> validateInput = (x, w, c) => IssuerRule.Attempt(action, x, options.ActionName);
 
 			var win = new TextInputWindow(true, options, owner, validateInput, customCanceler);
 			win.ShowDialog();
@@ -251,6 +215,15 @@ namespace VelreLio.UiComponents
 			IsRunning = false;
 			_result.PopupMessage = null;
 			Close();
+		}
+
+		/// <summary>
+		/// Asks the question over this window; true only for Yes. Without yesNo it only informs,
+		/// and gives false.
+		/// </summary>
+		private bool MessageDialog(string message, string caption, bool yesNo)
+		{
+			return MessageBox.Show(this, message, caption, yesNo ? MessageBoxButton.YesNo : MessageBoxButton.OK) == MessageBoxResult.Yes;
 		}
 
 		#region extra_stuff

@@ -116,4 +116,31 @@ namespace VelreLio.UiControls
             Filename = Path.GetFileName(reference.FilePath);
         }
     }
+
+    /// <summary>
+    /// A failure as the diagnostic log records it, wrapping the exception that was thrown.
+    /// </summary>
+    internal class LogFlowLogException : Exception
+    {
+        internal LogFlowLogException(Exception inner) : base(inner.Message, inner)
+        {
+        }
+    }
+
+    internal enum LogType
+    {
+        Info
+    }
+
+    internal static class LogFlowLog
+    {
+        /// <summary>
+        /// Writes one line to the trace listeners: kind, user at machine, message, the exception's
+        /// message and the details.
+        /// </summary>
+        internal static void LogDiagnostic(this string user, string message, LogFlowLogException exception, string server, string details, LogType type)
+        {
+            Trace.WriteLine($"{type} {user}@{server}: {message} {exception.Message}{details}");
+        }
+    }
 }

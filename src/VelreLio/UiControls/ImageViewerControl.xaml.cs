@@ -58,5 +58,25 @@ namespace VelreLio.UiControls
 
             Zoomer.SetZoom(value);
         }
+
+        /// <summary>
+        /// Turns the image a further quarter turn; Original then brings it back upright.
+        /// </summary>
+        private void BtnRotate_Click(object sender, RoutedEventArgs e)
+        {
+            ApplyRotation((Rotation)(((int)_rotation + 1) % 4));
+            BtnOriginal.Visibility = Visibility.Visible;
+        }
+
+        private void BtnFit_Click(object sender, RoutedEventArgs e)
+        {
+            FitToView();
+        }
+
+        private void BtnOriginal_Click(object sender, RoutedEventArgs e)
+        {
+            ApplyRotation(Rotation.Rotate0);
+            BtnOriginal.Visibility = Visibility.Collapsed;
+        }
     }
 }
