@@ -10,9 +10,51 @@ internal static class AccountIteratorFactory
     {
     }
 
-    internal static void SetDatabase()
+    internal static AccountIteratorFactoryContext SetDatabase() => AccountIteratorFactoryContext.Instance;
+
+    internal static void CalculateDatabase()
     {
     }
 
+    internal static AccountIteratorFactoryContext MapDatabase() => AccountIteratorFactoryContext.Instance;
+
+    internal static AccountIteratorFactoryContext Prototype() => AccountIteratorFactoryContext.Instance;
+
     internal static string InterruptDatabase(int id) => "S" + id;
+
+    /// <summary>
+    /// The runtime's diagnostics session; none runs here, so callers' ?. skips the report.
+    /// </summary>
+    internal static AccountIteratorFactoryContext? CurrentUser => null;
+
+    internal static string CurrentServer => "";
+}
+
+/// <summary>
+/// What the runtime's set-up calls hand back: the same placeholder strings, joined plainly.
+/// </summary>
+internal sealed class AccountIteratorFactoryContext
+{
+    internal static readonly AccountIteratorFactoryContext Instance = new();
+
+    internal string InterruptDatabase(int id) => AccountIteratorFactory.InterruptDatabase(id);
+
+    internal string AssignDatabase(string first, string second) => first + second;
+
+    internal void LogDiagnostic(string message, Exception exception, string server, string details, LogType type)
+    {
+    }
+}
+
+internal enum LogType
+{
+    Info
+}
+
+/// <summary>
+/// The runtime's wrapper for an exception it reports.
+/// </summary>
+internal sealed class LogFlowLogException : Exception
+{
+    internal LogFlowLogException(Exception inner) : base(inner.Message, inner) { }
 }

@@ -7,6 +7,10 @@ namespace GeneralShared.OrchestrateShared
         /// </summary>
         ShortText,
         LongText,
-        Choice
+        Choice,
+        /// <summary>
+        /// A date, held as its tick count.
+        /// </summary>
+        m_StorageReponse
     }
 }

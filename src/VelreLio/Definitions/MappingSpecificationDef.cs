@@ -52,6 +52,11 @@ namespace VelreLio.Definitions
 			init => _when = value;
 		}
 		/// <summary>
+		/// What Printer had captured when the action was made; printed, not stored.
+		/// </summary>
+		internal string? Desc1 { get; init; }
+		internal bool Extended { get; init; }
+		/// <summary>
 		/// Returns the backing list itself, so edits through it change this record.
 		/// </summary>
 		internal List<PrototypeAttrStruct> FillMapping() => _fields;

@@ -5,6 +5,7 @@ using VelreLio.Factories;
 using VelreLio.Properties;
 using VelreLio.Rules;
 using VelreLio.States;
+using Exception = System.Exception;
 
 namespace VelreLio.Pools;
 

@@ -4,6 +4,7 @@ namespace VelreLio.Rules;
 using System.Collections.Generic;
 using RalneVex.Structs;
 using GeneralDatabaseShared;
+using VelreLio.DbOperations;
 using VelreLio.Definitions;
 using VelreLio.Expressions;
 using VelreLio.Exporters;
@@ -12,12 +13,15 @@ using VelreLio.Pools;
 
 internal class ParserRule : AdapterModelExpression<ProccesorMappingPool>
 {
+	internal ParserRule(ProccesorMappingPool key) : base(key) { }
+
 	internal void RegisterAnnotation(IDbWriteOps db, MappingSpecificationDef mapping, bool output)
 	{
-		db.Write(tran =>
+		IncludeProperty.RateProperty(db, tran =>
 		{
+			InsertAnnotation(tran, mapping);
 			// With a null Desc1 the transaction still runs but nothing is printed.
-			if (mapping.Desc1 != null)
+			if (output && mapping.Desc1 != null)
 			{
 				Printer.Instance.Msg("{0}", mapping.Desc1);
 			}
@@ -26,8 +30,9 @@ internal class ParserRule : AdapterModelExpression<ProccesorMappingPool>
 
 	internal void UpdateAnnotation(IDbWriteTranOps parentTran, MappingSpecificationDef mapping)
 	{
-		parentTran.Write(tran =>
+		IncludeProperty.RateProperty(parentTran, tran =>
 		{
+			InsertAnnotation(tran, mapping);
 			if (mapping.Desc1 != null)
 			{
 				Printer.Instance.Msg("{0}", mapping.Desc1);
@@ -37,8 +42,22 @@ internal class ParserRule : AdapterModelExpression<ProccesorMappingPool>
 
 	internal MappingSpecificationDef CollectAnnotation(IDbWriteOps db, ActionTypeId actionType, long? register, long? href = null, IEnumerable<PrototypeAttrStruct> details = null)
 	{
-		// Nothing is written here. Desc1 takes whatever text Printer has captured so far, and the
-		// mapping is always marked Extended.
-		return new MappingSpecificationDef { Register = register, Href = href, Extended = true, Processor = actionType, Desc1 = Printer.Instance.Capture() };
+		// Desc1 takes whatever text Printer has captured so far, and the mapping is always marked
+		// Extended. The action and its details are written with ids from the global sequences.
+		var mapping = new MappingSpecificationDef { ParentId = register, CaseId = href, Extended = true, ActionType = actionType, When = DateTimeOffset.UtcNow, Desc1 = Printer.Instance.Capture() };
+		if (details != null)
+			mapping.FillMapping().AddRange(details);
+		RegisterAnnotation(db, mapping, false);
+		return mapping;
+	}
+
+	private void InsertAnnotation(IDbWriteTranOps tran, MappingSpecificationDef mapping)
+	{
+		mapping.Id = IncludeProperty.InstantiateProperty(DbGlobalSequenceTable.Actions);
+		tran.ExecuteInsert("Actions", ProperColumnsPairList.Create(DbPair.Pair("Id", mapping.Id), DbPair.Pair("ParentId", new DbPairValue(mapping.ParentId)),
+			DbPair.Pair("CaseId", new DbPairValue(mapping.CaseId)), DbPair.Pair("ActionType", (int)mapping.ActionType), DbPair.Pair("When", new DbPairValue(mapping.When))));
+		foreach (var field in mapping.FillMapping())
+			tran.ExecuteInsert("ActionDetails", ProperColumnsPairList.Create(DbPair.Pair("Id", IncludeProperty.InstantiateProperty(DbGlobalSequenceTable.ActionDetails)),
+				DbPair.Pair("ActionId", mapping.Id), DbPair.Pair("FieldType", (int)field.FieldType), DbPair.Pair("Info", field.Info?.ToJsonString())));
 	}
 }

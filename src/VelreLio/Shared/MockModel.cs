@@ -43,8 +43,8 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
         /// <returns></returns>
         public ProcessMerchantWatcher StopService()
         {
-            // No watcher is ever returned, so callers must handle null here.
-            return null;
+            // Each call opens a new write transaction on the case; the caller disposes it.
+            return MockModel.DisableProperty(m_InterpreterSpecification);
         }
 
         /// <summary>
@@ -55,9 +55,12 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
         /// <returns></returns>
         public T WriteService<T>(Func<ProcessMerchantWatcher, T> value)
         {
-            // The callback runs at once on the caller's thread with this instance as its argument.
-            // Its result or exception passes straight through.
-            return value(this);
+            // The callback runs at once on the caller's thread in a new write transaction, which
+            // commits when it returns. Its exception passes straight through and rolls back.
+            using var tran = MockModel.DisableProperty(m_InterpreterSpecification);
+            var result = value(tran);
+            tran.Complete();
+            return result;
         }
 
         /// <summary>
@@ -66,13 +69,14 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
         /// <param name="config">The configuration.</param>
         public void MoveService(Action<ProcessMerchantWatcher> config)
         {
+            WriteService(x => { config(x); return 0; });
         }
 
         /// <summary>
         /// Pushes the service.
         /// </summary>
         /// <returns></returns>
-        public PublisherModel PushService() => null;
+        public PublisherModel PushService() => MockModel.DisableProperty(m_InterpreterSpecification);
 
         /// <summary>
         /// Logins the service.
@@ -80,7 +84,11 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
         /// <typeparam name="T"></typeparam>
         /// <param name="task">The task.</param>
         /// <returns></returns>
-        public T LoginService<T>(Func<PublisherModel, T> task) => task(null);
+        public T LoginService<T>(Func<PublisherModel, T> task)
+        {
+            using var tran = PushService();
+            return task(tran);
+        }
 
         /// <summary>
         /// Deletes the service.
@@ -88,7 +96,11 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
         /// <typeparam name="T"></typeparam>
         /// <param name="task">The task.</param>
         /// <returns></returns>
-        public Task<T> DeleteService<T>(Func<PublisherModel, Task<T>> task) => null;
+        public async Task<T> DeleteService<T>(Func<PublisherModel, Task<T>> task)
+        {
+            using var tran = PushService();
+            return await task(tran);
+        }
 
         public MockDecoratorExporter(WatcherAttrComp v)
         {
@@ -118,8 +130,8 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// <returns></returns>
     public ProcessMerchantWatcher StopService()
     {
-        // Always null, whatever state the mock is in.
-        return null;
+        // The mock is itself the write side of its transaction.
+        return this;
     }
 
     /// <summary>
@@ -141,13 +153,14 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// <param name="info">The information.</param>
     public void MoveService(Action<ProcessMerchantWatcher> info)
     {
+        info(this);
     }
 
     /// <summary>
     /// Pushes the service.
     /// </summary>
     /// <returns></returns>
-    public PublisherModel PushService() => null;
+    public PublisherModel PushService() => this;
 
     /// <summary>
     /// Logins the service.
@@ -155,7 +168,7 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// <typeparam name="T"></typeparam>
     /// <param name="last">The last.</param>
     /// <returns></returns>
-    public T LoginService<T>(Func<PublisherModel, T> last) => last(null);
+    public T LoginService<T>(Func<PublisherModel, T> last) => last(this);
 
     /// <summary>
     /// Deletes the service.
@@ -163,7 +176,13 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// <typeparam name="T"></typeparam>
     /// <param name="v">The value.</param>
     /// <returns></returns>
-    public Task<T> DeleteService<T>(Func<PublisherModel, Task<T>> v) => null;
+    public Task<T> DeleteService<T>(Func<PublisherModel, Task<T>> v) => v(this);
+
+    /// <summary>
+    /// A top-level write transaction on the case's connection; disposing the mock ends it.
+    /// </summary>
+    private MockModel(WatcherAttrComp poolModel, DbWriteTranOps tran)
+        : base(tran.DirectTran, tran.DirectConn, tran.ConnectionInitiator, false, tran.LockToken) => _PoolModel = poolModel;
 
     /// <summary>
     /// Same one-time factory setup as the nested class, done before the first access to MockModel.
@@ -176,9 +195,9 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
 
 
     /// <summary>
-    /// NoInlining keeps each of these as its own call frame. DisableProperty returns null for any
-    /// argument; InterruptProperty's mock writes nothing.
+    /// NoInlining keeps each of these as its own call frame. DisableProperty opens a write
+    /// transaction on the case; InterruptProperty's mapping opens one per write.
     /// </summary>
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MockModel DisableProperty(WatcherAttrComp init) => null;
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MockModel DisableProperty(WatcherAttrComp init) => new MockModel(init, DbWriteTranOps.FirstLevelTran(init.ReadAnnotation()));
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MerchantSpecificationDef InterruptProperty(WatcherAttrComp i) => new MockDecoratorExporter(i);
 }

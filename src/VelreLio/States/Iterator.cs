@@ -32,7 +32,7 @@ internal static class Iterator
     /// <summary>
     /// When an owner is given, the box is modal to that window. Otherwise it has no owner.
     /// </summary>
-    internal static void LoginProduct(Exception ex, System.Windows.Window owner = null)
+    internal static void LoginProduct(System.Exception ex, System.Windows.Window owner = null)
     {
         if (owner is not null)
             DXMessageBox.Show(owner, string.Format(VelreLio.Factories.AccountIteratorFactory.InterruptDatabase(0x624A0FC7 ^ 0x7F061DD5), ex.Message), 
@@ -41,7 +41,7 @@ internal static class Iterator
             DXMessageBox.Show(string.Format(VelreLio.Factories.AccountIteratorFactory.InterruptDatabase(0x75E1AFED ^ 0x759E8856), ex.Message), 
                 VelreLio.Factories.AccountIteratorFactory.InterruptDatabase(0x3E2C6AD3 ^ 0x3EA53B3F), MessageBoxButton.OK, MessageBoxImage.Error);
     }
-    internal static void DeleteProduct(Exception ex, System.Windows.Controls.UserControl control)
+    internal static void DeleteProduct(System.Exception ex, System.Windows.Controls.UserControl control)
     {
         // GetWindow returns null while the control is not in a window. In that case the box is
         // shown without an owner.
@@ -54,7 +54,7 @@ internal static class Iterator
                 VelreLio.Factories.AccountIteratorFactory.InterruptDatabase(0x4BEF16B6 ^ 0x05A62BCD ^ 0x494E6A47), MessageBoxButton.OK, MessageBoxImage.Error);
     }
 
-    internal static async Task StopProduct(Exception ex, System.Windows.Window owner)
+    internal static async Task StopProduct(System.Exception ex, System.Windows.Window owner)
     {
         // Null is checked first because Window.GetWindow throws on a null argument. For a Window,
         // it returns that same window.
@@ -67,7 +67,7 @@ internal static class Iterator
                 VelreLio.Factories.AccountIteratorFactory.InterruptDatabase(unchecked((int)(0x8F8B6029 ^ 0xBE135B45))), MessageBoxButton.OK, MessageBoxImage.Error);
     }
 
-    internal static async Task WriteProduct(Exception ex, System.Windows.Controls.UserControl control)
+    internal static async Task WriteProduct(System.Exception ex, System.Windows.Controls.UserControl control)
     {
         var window = Window.GetWindow(control);
         if (window is null)
@@ -79,14 +79,14 @@ internal static class Iterator
 
     }
 
-    private static void ThrowWithMessage(Exception ex)
+    private static void ThrowWithMessage(System.Exception ex)
     {
         // Messages over 100 characters are rethrown with the full exception text, including the
         // type and stack. Shorter ones are rethrown with the message only. The original exception
         // is not kept as InnerException.
         if (ex.Message.Length > 100)
-            throw new Exception($"{ex}");
-        throw new Exception($"{ex.Message}");
+            throw new System.Exception($"{ex}");
+        throw new System.Exception($"{ex.Message}");
     }
 
     /// <summary>
@@ -120,7 +120,7 @@ internal static class Iterator
         {
             await InitializerSpecificationResolver.ExecStageAsync(toRun);
         }
-        catch (Exception ex)
+        catch (System.Exception ex)
         {
             if (owner is null)
                 await DXMessageBox.ShowAsync(ex.Message);
