@@ -23,11 +23,11 @@ internal static class AccountIteratorFactory
     internal static string InterruptDatabase(int id) => "S" + id;
 
     /// <summary>
-    /// The runtime's diagnostics session; none runs here, so callers' ?. skips the report.
+    /// The signed-in user and the machine, as plain values.
     /// </summary>
-    internal static AccountIteratorFactoryContext? CurrentUser => null;
+    internal static string CurrentUser => Environment.UserName;
 
-    internal static string CurrentServer => "";
+    internal static string CurrentServer => Environment.MachineName;
 }
 
 /// <summary>
@@ -40,21 +40,4 @@ internal sealed class AccountIteratorFactoryContext
     internal string InterruptDatabase(int id) => AccountIteratorFactory.InterruptDatabase(id);
 
     internal string AssignDatabase(string first, string second) => first + second;
-
-    internal void LogDiagnostic(string message, Exception exception, string server, string details, LogType type)
-    {
-    }
-}
-
-internal enum LogType
-{
-    Info
-}
-
-/// <summary>
-/// The runtime's wrapper for an exception it reports.
-/// </summary>
-internal sealed class LogFlowLogException : Exception
-{
-    internal LogFlowLogException(Exception inner) : base(inner.Message, inner) { }
 }
