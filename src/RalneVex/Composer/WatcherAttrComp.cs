@@ -78,6 +78,14 @@ namespace RalneVex.Composer
             get { return mapperModel; }
         }
 
+        // What the case's new file records take: the acquiring action, the customer, the priority,
+        // and the folder whose name is overridden.
+        internal long AcqActionId { get; init; }
+        internal string? CustAbbrev { get; init; }
+        internal int Priority { get; init; }
+        internal string? OverriddenDirPath { get; init; }
+        internal string? OverriddenDirName { get; init; }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Guid LogoutAnnotation()
         {

@@ -68,16 +68,15 @@ public class CaseFileDbModel : MapSpecificationResolver {
     /// <summary>
     /// Creates a CaseFile from a directory.
     /// </summary>
-    internal static CaseFileDbModel RegisterManager(VelreLio.States.Exception directory, long directorySize, WatcherAttrComp watcherAttributes) {
+    internal static CaseFileDbModel RegisterManager(DirectoryInfo directory, long directorySize, WatcherAttrComp watcherAttributes) {
         // DateTime.UtcNow converts to a DateTimeOffset with a zero offset.
         var now = DateTime.UtcNow;
         var overriddenDirName = directory.GetOverriddenDirName(watcherAttributes.OverriddenDirName);
         // A null or empty MergeDirs result falls back to the directory's own lowercase extension;
         // otherwise the overridden name is used.
         var fileExtension = string.IsNullOrEmpty(directory.MergeDirs()) ? directory.LowerExtension() : overriddenDirName;
-        // Drops as many leading characters as the literal holds; a FullName shorter than that
-        // throws ArgumentOutOfRangeException.
-        var trimmedPath = directory.FullName["\n        ".Length..];
+        // Drops the path's root.
+        var trimmedPath = directory.TrimmedPath();
         // A directory record starts with no pack, no parent and a fresh OriginalUuid.
         var caseFile = new CaseFileDbModel() {
             LatestPackId = null,
@@ -87,8 +86,8 @@ public class CaseFileDbModel : MapSpecificationResolver {
             ParentFolderId = null,
             ParentFileId = null,
             Priority = watcherAttributes.Priority.ToString(),
-            FsoType = FsObjectType.Directory,
-            FileOrigin = FileOriginType.Local,
+            FsoType = FsObjectType.Folder,
+            FileOrigin = FileOriginType.Standard,
             FileExtension = fileExtension,
             FileSize = directorySize,
             LocalPath = trimmedPath,
@@ -103,9 +102,9 @@ public class CaseFileDbModel : MapSpecificationResolver {
     /// <summary>
     /// Creates a CaseFile from a file.
     /// </summary>
-    internal static CaseFileDbModel UpdateManager(DirectoryInfo directory, VelreLio.States.Exception overriddenDirName, long? latestPackId, long? parentFolderId, WatcherAttrComp watcherAttributes, string priority) => directory.FilePathOperationTemplate<VelreLio.States.Exception, CaseFileDbModel>(overriddenDirName, (fileInfo, overriddenFilename) => {
-        // Same prefix trim as RegisterManager, with the same length precondition.
-        var trimmedPath = fileInfo.FullName["\n        ".Length..];
+    internal static CaseFileDbModel UpdateManager(DirectoryInfo directory, string overriddenDirName, long? latestPackId, long? parentFolderId, WatcherAttrComp watcherAttributes, string priority) => directory.FilePathOperationTemplate<string, CaseFileDbModel>(overriddenDirName, (fileInfo, overriddenFilename) => {
+        // Same root trim as RegisterManager.
+        var trimmedPath = fileInfo.TrimmedPath();
         // Arms are tried in order, so a .gz file inside the overridden directory still takes the
         // overridden name; the .gz test ignores case.
         overriddenFilename = fileInfo switch {
@@ -126,7 +125,7 @@ public class CaseFileDbModel : MapSpecificationResolver {
             ParentFileId = null,
             Priority = priority,
             FsoType = FsObjectType.File,
-            FileOrigin = FileOriginType.Local,
+            FileOrigin = FileOriginType.Standard,
             FileExtension = overriddenFilename.LowerExtension(),
             FileSize = fileInfo.Length,
             LocalPath = trimmedPath,
@@ -142,8 +141,8 @@ public class CaseFileDbModel : MapSpecificationResolver {
     /// <summary>
     /// Makes a CaseFileDbModel and copies tags to it.
     /// </summary>
-    internal static CaseFileDbModel CollectManager(FileInfo file, VelreLio.States.Exception overriddenFilename, CaseFileDbModel sourceFile, CaseFileDbModel parentFile, WatcherAttrComp watcherAttributes, string priority) {
-        var trimmedPath = file.FullName["\n        ".Length..];
+    internal static CaseFileDbModel CollectManager(FileInfo file, string overriddenFilename, CaseFileDbModel sourceFile, CaseFileDbModel parentFile, WatcherAttrComp watcherAttributes, string priority) {
+        var trimmedPath = file.TrimmedPath();
         // Same precedence as UpdateManager: overridden directory first, then .gz, then the plain
         // extension.
         overriddenFilename = file switch {
@@ -164,7 +163,7 @@ public class CaseFileDbModel : MapSpecificationResolver {
             ParentFileId = parentFile.Id,
             Priority = priority,
             FsoType = FsObjectType.File,
-            FileOrigin = FileOriginType.Local,
+            FileOrigin = FileOriginType.Standard,
             FileExtension = overriddenFilename.LowerExtension(),
             FileSize = file.Length,
             LocalPath = trimmedPath,
