@@ -12,6 +12,8 @@ using VelreLio.DbOperations;
 using VelreLio.Factories;
 using VelreLio.Models;
 using VelreLio.Shared;
+using RalneVex.Mappers;
+using RalneVex.Polices;
 
 namespace VelreLio.Expressions
 {
@@ -73,7 +75,9 @@ namespace VelreLio.Expressions
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void DeleteFile(MerchantSpecificationDef parentTran, CaseFileDbModel model, long deleteFilesActionId)
         {
-
+            // The record stays; the action that removed it marks it deleted.
+            parentTran.MoveService(tran => tran.Execute(new DbSqlText("UPDATE CaseFiles SET DeletionActionId = @deleteFilesActionId WHERE Id = @Id", new { deleteFilesActionId, model.Id })));
+            model.DeletionActionId = deleteFilesActionId;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -83,8 +87,22 @@ namespace VelreLio.Expressions
                                                   UserLoginOptionType cfg2,
                                                   out AssetPipelineDbModel visPipeline)
         {
-            // An out parameter has to be assigned on every path before the method returns.
+            // The file is recorded under the action that brought it in. With QueuePipelines it is
+            // also queued at the first stage of the asset pipelines; else visPipeline is null.
+            pol.CreationActionId = serv.Id;
+            SearchAnnotation(setup, pol, cfg2);
             visPipeline = null;
+            if (cfg2 != UserLoginOptionType.QueuePipelines)
+                return;
+            var now = DateTimeOffset.UtcNow;
+            var pipeline = new AssetPipelineDbModel(new RalneVex.Polices.Context(setup.ResolveService().CaseId, pol.Id)) { StageNum = default, AddedAt = now, LatestUpdate = now, NextAttempt = now };
+            var store = ManagerSpecificationDef.StartProperty;
+            pipeline.Id = store.CancelProperty(DbPipelinesSequenceTable.AssetPipelines);
+            store.DestroyProperty(store.CreateProperty, tran => tran.Execute(new DbSqlText(
+                "INSERT INTO AssetPipelines (Id, " + pipeline.CustomizeMapping() + ") VALUES (:Id, " + pipeline.ListMapping() + ")",
+                new { pipeline.Id, pipeline.CaseId, pipeline.FileId, StageNum = pipeline.StageNum.ToString(), pipeline.AddedAt, pipeline.LatestUpdate, pipeline.NextAttempt,
+                    ExpectedAttempts = (long?)null, pipeline.FirstFailureMsg, pipeline.FirstFailureTime, pipeline.LatestFailureMsg, pipeline.LatestFailureTime })));
+            visPipeline = pipeline;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -92,6 +110,14 @@ namespace VelreLio.Expressions
                                             CaseFileDbModel map,
                                             UserLoginOptionType control)
         {
+            // Inserts the record under the next CaseFiles id of the case.
+            map.Id = info.ResolveService().CalcAnnotation(DbCaseSequenceTable.CaseFiles);
+            info.MoveService(tran => tran.Execute(new DbSqlText(
+                "INSERT INTO CaseFiles (Id, LatestPackId, OriginalPackUuid, OriginalUuid, OriginalCustAbbrev, ParentFolderId, ParentFileId, Priority, FsoType, FileOrigin, FileExtension, FileSize, LocalPath, CreationTime, CreationActionId, DeletionActionId, Info) " +
+                "VALUES (@Id, @LatestPackId, @OriginalPackUuid, @OriginalUuid, @OriginalCustAbbrev, @ParentFolderId, @ParentFileId, @Priority, @FsoType, @FileOrigin, @FileExtension, @FileSize, @LocalPath, @CreationTime, @CreationActionId, @DeletionActionId, @Info)",
+                new { map.Id, map.LatestPackId, OriginalPackUuid = map.OriginalPackUuid?.ToString(), OriginalUuid = map.OriginalUuid.ToString(), map.OriginalCustAbbrev, map.ParentFolderId, map.ParentFileId, map.Priority,
+                    FsoType = (int)map.FsoType, FileOrigin = (int)map.FileOrigin, map.FileExtension, map.FileSize, map.LocalPath, map.CreationTime, map.CreationActionId, map.DeletionActionId,
+                    Info = map.Info == null ? null : System.Text.Json.JsonSerializer.Serialize(map.Info) })));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -99,26 +125,32 @@ namespace VelreLio.Expressions
                                 CaseFileDbModel model,
                                 IEnumerable<ThreadAccess> fields, UserLoginOptionType licenseCheck)
         {
+            // Writes back the named columns only: Filename is the record's LocalPath.
+            foreach (var field in fields)
+            {
+                var sql = field == ThreadAccess.Priority ? "UPDATE CaseFiles SET Priority = @Priority WHERE Id = @Id" : "UPDATE CaseFiles SET LocalPath = @LocalPath WHERE Id = @Id";
+                parentTran.MoveService(tran => tran.Execute(new DbSqlText(sql, new { model.Priority, model.LocalPath, model.Id })));
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static DbSqlText CancelAnnotation(InvocationModel reference)
         {
-            return null;
+            return new DbSqlText("SELECT * FROM CaseFiles WHERE " + FactoryModel.RemoveProperty(reference) + " 1 ORDER BY Id");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static IReadOnlyList<CaseFileDbModel> ConnectAnnotation(RoleAnnotationMapping instance,
                                                                                 InvocationModel pred)
         {
-            return null;
+            return instance.LoginService(tran => tran.Query(CancelAnnotation(pred)).Select(ToModel).ToList());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static async Task<IReadOnlyList<CaseFileDbModel>> VerifyAnnotation(RoleAnnotationMapping mapping,
                                                                                                       InvocationModel second)
         {
-            return null;
+            return await mapping.DeleteService(async tran => (IReadOnlyList<CaseFileDbModel>)(await tran.QueryAsync(CancelAnnotation(second))).Select(ToModel).ToList());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -126,7 +158,8 @@ namespace VelreLio.Expressions
                                                           long pred_High,
                                                           InvocationModel c)
         {
-            return null;
+            var row = setup.LoginService(tran => tran.QueryFirstOrDefault(new DbSqlText("SELECT * FROM CaseFiles WHERE " + FactoryModel.RemoveProperty(c) + " Id = @pred_High", new { pred_High })));
+            return row == null ? null : ToModel(row);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -134,7 +167,8 @@ namespace VelreLio.Expressions
                                                               long previouscounter,
                                                               InvocationModel third)
         {
-            return null;
+            // The paths of the records in the folder given.
+            return reference.LoginService(tran => tran.Query<string>(new DbSqlText("SELECT LocalPath FROM CaseFiles WHERE " + FactoryModel.RemoveProperty(third) + " ParentFolderId = @previouscounter ORDER BY Id", new { previouscounter })));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -142,7 +176,8 @@ namespace VelreLio.Expressions
                                                  string col,
                                                  long? helper)
         {
-            return null;
+            // The id of the record at path col in folder helper (null: at the top), or null.
+            return first.LoginService(tran => tran.QueryFirstOrDefault<long?>(new DbSqlText("SELECT Id FROM CaseFiles WHERE DeletionActionId IS NULL AND LocalPath = @col AND ParentFolderId IS @helper", new { col, helper })));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -150,13 +185,35 @@ namespace VelreLio.Expressions
                                                string attr,
                                                long? util)
         {
-            return true;
+            // True when no record takes path attr in folder util yet.
+            return DestroyAnnotation(ident, attr, util) == null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static CaseFileDbModel ToModel(object rawRow)
         {
-            return null;
+            var row = (IDictionary<string, object>)rawRow;
+            T? Get<T>(string name) where T : struct => row[name] is null ? null : (T)System.Convert.ChangeType(row[name], typeof(T));
+            return new CaseFileDbModel
+            {
+                Id = (long)row["Id"],
+                LatestPackId = Get<long>("LatestPackId"),
+                OriginalPackUuid = row["OriginalPackUuid"] is string packUuid ? Guid.Parse(packUuid) : null,
+                OriginalUuid = Guid.Parse((string)row["OriginalUuid"]),
+                OriginalCustAbbrev = (string)row["OriginalCustAbbrev"],
+                ParentFolderId = Get<long>("ParentFolderId"),
+                ParentFileId = Get<long>("ParentFileId"),
+                Priority = (string)row["Priority"],
+                FsoType = (FsObjectType)(long)row["FsoType"],
+                FileOrigin = (FileOriginType)(long)row["FileOrigin"],
+                FileExtension = (string)row["FileExtension"],
+                FileSize = (long)row["FileSize"],
+                LocalPath = (string)row["LocalPath"],
+                CreationTime = DateTimeOffset.Parse((string)row["CreationTime"], System.Globalization.CultureInfo.InvariantCulture),
+                CreationActionId = (long)row["CreationActionId"],
+                DeletionActionId = Get<long>("DeletionActionId"),
+                Info = row["Info"] is string info ? new RuleAuthenticationPolicy(System.Text.Json.JsonDocument.Parse(info).RootElement) : null
+            };
         }
     }
 }
