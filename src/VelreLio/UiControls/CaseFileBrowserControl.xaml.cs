@@ -26,7 +26,15 @@ namespace VelreLio.UiControls
             this.m_ProxyIterator = viewModel;
             this.m_CaseFileTreeControl = new CaseFileTreeControl(viewModel);
             TreeGrid.Children.Add(m_CaseFileTreeControl);
+            m_CaseFileTreeControl.CheckedFilesChanged += () => TbCheckedFileCount.Text = $"{m_CaseFileTreeControl.CheckedFiles.Count} file(s) checked";
         }
+
+        internal CaseFileTreeControl TreeControl => m_CaseFileTreeControl;
+
+        /// <summary>
+        /// The checked files of the tree.
+        /// </summary>
+        private RalneVex.Authentication.BridgePropertyAuth GetPlayForwardAuth() => RalneVex.Authentication.BridgePropertyAuth.ConcatReponse(m_CaseFileTreeControl.CheckedFiles);
 
         private void ShowSubmitCaseWindow(RalneVex.Authentication.BridgePropertyAuth model)
         {	
