@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using RalneVex.Structs;
+using VelreLio.DbOperations;
+using VelreLio.Factories;
+using VelreLio.Models;
+using VelreLio.Pools;
+using VelreLio.Resolver;
+using VelreLio.UiControls;
+using VelreLio.UiWindows;
+using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
+
+namespace VelreLio
+{
+    /// <summary>
+    /// The main window: the case list, the case file browser of the selected case, the file viewer
+    /// and the log composer. The program's databases are under AppSpecificGlobal.WRITE_PATH.
+    /// </summary>
+    public partial class AppMain : Account
+    {
+        private readonly ProxyIterator m_ProxyIterator = new();
+        private readonly CaseFileBrowserControl m_Browser;
+        private readonly OpenFileDialog m_CasePackDialog = new() { Filter = "Case pack (*.cpak)|*.cpak" };
+        private IReadOnlyList<MessageSpecificationResolver> m_Cases = Array.Empty<MessageSpecificationResolver>();
+        private IReadOnlyList<ImportedFileModel> m_CaseFiles = Array.Empty<ImportedFileModel>();
+        private CaseModel m_CurrentCase;
+
+        static AppMain()
+        {
+            AccountIteratorFactory.ClonePrototype();
+            AccountIteratorFactory.SetDatabase();
+        }
+
+        public AppMain()
+        {
+            InitializeComponent();
+
+            // The data folder's database gets its schema before the pools open it.
+            CaseListDbOps.Open(CaseListDbOps.DataDirectory);
+            m_ProxyIterator.SearchTask(new CustomerMappingPool(() => this, null, SetCaseAsync, null, () => m_CaseFiles), Dispatcher);
+            m_ProxyIterator.CancelTask(this);
+            m_Browser = new CaseFileBrowserControl(m_ProxyIterator);
+            BrowserHost.Content = m_Browser;
+            Loaded += async (_, _) => await RefreshAllCasesAsync(null);
+        }
+
+        /// <summary>
+        /// Reads the case's model and files from its database and shows them in the browser.
+        /// </summary>
+        private async Task SetCaseAsync(CaseModel model)
+        {
+            using (var caseDb = CaseListDbOps.Open(model.CaseId.ToString()).GetReader())
+                m_CaseFiles = CaseListDbOps.ReadCaseFiles(caseDb);
+            m_CurrentCase = model;
+            m_Browser.TreeControl.Fill(m_CaseFiles);
+            await m_ProxyIterator.ConnectTask(model);
+        }
+
+        private async void LstCases_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (LstCases.SelectedItem is not ListBoxItem { Tag: MessageSpecificationResolver resolver })
+                return;
+            try
+            {
+                CaseModel model;
+                using (var db = CaseListDbOps.Open(CaseListDbOps.DataDirectory).GetReader())
+                using (var caseDb = CaseListDbOps.Open(resolver.Id.ToString()).GetReader())
+                    model = CaseListDbOps.ReadCaseModel(db, resolver, caseDb);
+                await SetCaseAsync(model);
+            }
+            catch (Exception ex)
+            {
+                await this.ShowMessageAsync("Opening the case", ex.Message);
+            }
+        }
+
+        #region Account
+
+        public Task PlayFileAsync(ImportedFileModel file)
+        {
+            var viewer = new ImageViewerControl();
+            viewer.EnableAlgo(new Uri(file.RelativePath));
+            ViewerHost.Content = viewer;
+            return Task.CompletedTask;
+        }
+
+        public Task PlayFileExternally(ImportedFileModel reference)
+        {
+            var viewModel = new ExternalLauncherViewModel();
+            viewModel.WriteAlgo(new BaseIterator(Path.GetDirectoryName(reference.RelativePath), Path.GetFileName(reference.RelativePath)));
+            ViewerHost.Content = new ExternalLauncherControl(viewModel);
+            return Task.CompletedTask;
+        }
+
+        public void SubmitCase(CaseModel item) => new SubmitCaseWindow(item) { Owner = this }.ShowDialog();
+
+        public void ShareCase(CaseModel spec) => new CasePackCreatorWindow(spec) { Owner = this }.ShowDialog();
+
+        /// <summary>
+        /// Lists the cases again and selects the case with the id given, if any.
+        /// </summary>
+        public Task RefreshAllCasesAsync(long? res)
+        {
+            using (var db = CaseListDbOps.Open(CaseListDbOps.DataDirectory).GetReader())
+                m_Cases = CaseListDbOps.ReadCases(db);
+            LstCases.ItemsSource = m_Cases.Select(x => new ListBoxItem { Content = x.CaseName, Tag = x }).ToList();
+            LstCases.SelectedItem = LstCases.Items.Cast<ListBoxItem>().FirstOrDefault(x => ((MessageSpecificationResolver)x.Tag).Id == res);
+            return Task.CompletedTask;
+        }
+
+        #endregion
+
+        private async void ImportCasePack_Click(object sender, RoutedEventArgs e)
+        {
+            if (m_CasePackDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                return;
+            var window = await CasePackReaderWindow.CreateAsync(new FileInfo(m_CasePackDialog.FileName), m_Browser.TreeControl.SelectedFile, m_CurrentCase, this, id => RefreshAllCasesAsync(id));
+            window?.ShowDialog();
+        }
+
+        private void ShareCase_Click(object sender, RoutedEventArgs e)
+        {
+            if (m_CurrentCase != null)
+                ShareCase(m_CurrentCase);
+        }
+
+        #region UiCommands
+
+        private async void RenameFile_Executed(object sender, ExecutedRoutedEventArgs e) => await m_ProxyIterator.RenameFile();
+
+        private void ExpandAll_Executed(object sender, ExecutedRoutedEventArgs e) => m_Browser.TreeControl.ExpandAll(true);
+
+        private void CollapseAll_Executed(object sender, ExecutedRoutedEventArgs e) => m_Browser.TreeControl.ExpandAll(false);
+
+        private async void CreateFolder_Executed(object sender, ExecutedRoutedEventArgs e) => await m_ProxyIterator.CreateFolder(_ => m_Browser.TreeControl.Fill(m_CaseFiles));
+
+        private void DeleteFile_Executed(object sender, ExecutedRoutedEventArgs e) => m_ProxyIterator.DestroyTask();
+
+        private async void AddNotes_Executed(object sender, ExecutedRoutedEventArgs e) => await m_ProxyIterator.AddNotes();
+
+        private async void ChangePriority_Executed(object sender, ExecutedRoutedEventArgs e) => await m_ProxyIterator.CalcTask(() => m_Browser.TreeControl.CheckedFiles);
+
+        private async void ViewFileInternally_Executed(object sender, ExecutedRoutedEventArgs e) => await PlayFileAsync(m_Browser.TreeControl.SelectedFile);
+
+        private async void ViewFileExternally_Executed(object sender, ExecutedRoutedEventArgs e) => await PlayFileExternally(m_Browser.TreeControl.SelectedFile);
+
+        #endregion
+    }
+}
