@@ -5,7 +5,7 @@ namespace GeneralShared {
     /// <summary>
     /// A simple progress reporter.
     /// </summary>
-    public class SimpleTwoStepProgress {
+    public partial class SimpleTwoStepProgress {
         /// <summary>
         /// Null means this progress cannot be cancelled.
         /// </summary>

@@ -1,9 +1,206 @@
 namespace VelreLio.Exporters;
 
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.Json.Nodes;
+using Dapper;
+using GeneralDatabaseShared;
+using RalneVex.Dictionaries;
+using TelmeVik.CasePackUtilities;
+using VelreLio.DbOperations;
+using VelreLio.Models;
+using VelreLio.Pools;
+using VelreLio.Properties;
+
 /// <summary>
-/// CasePackReaderWindow's import printer: it carries a case pack's files and info into a case.
-/// Its members come with the window's ImportAsync.
+/// CasePackReaderWindow's import printer: it carries a case pack's files and info into a case,
+/// and keeps the lines it prints, which the action it records can take as its description.
 /// </summary>
 internal class Printer
 {
+	private readonly StringBuilder m_Lines = new();
+	private readonly DbConnInfoAndLock m_ProgramDb;
+	private readonly DbGlobalSequences m_GlobalIds;
+	private readonly Func<long, DbConnInfoAndLock> m_CaseDb;
+
+	/// <summary>
+	/// The printer the rules print to.
+	/// </summary>
+	internal static Printer Instance { get; } = new(null, null, null);
+
+	internal Printer(DbConnInfoAndLock programDb, DbGlobalSequences globalIds, Func<long, DbConnInfoAndLock> caseDb)
+	{
+		m_ProgramDb = programDb;
+		m_GlobalIds = globalIds;
+		m_CaseDb = caseDb;
+	}
+
+	internal void Msg(string format, params object[] args)
+	{
+		lock (m_Lines)
+		{
+			m_Lines.AppendFormat(format, args).AppendLine();
+		}
+	}
+
+	/// <summary>
+	/// All lines printed so far.
+	/// </summary>
+	internal string Capture()
+	{
+		lock (m_Lines)
+		{
+			return m_Lines.ToString();
+		}
+	}
+
+	/// <summary>
+	/// Checks the password against the pack; throws PasswordIncorrectException for a wrong one.
+	/// Gives what opens the pack for reading.
+	/// </summary>
+	internal static Func<CasePackReader> OpenPack(FileInfo casePackFile, string password)
+	{
+		var pass = CasePackReader.VerifyFromFile(casePackFile, password, CasePackCreator.PasswordIterations);
+		return () => CasePackReader.FromFile(casePackFile, pass);
+	}
+
+	/// <summary>
+	/// Imports the pack's files into the destination folder and the target case (a new case when
+	/// the target names one), takes its notes into the case's info and its info into the record of
+	/// the import. Gives the case's id.
+	/// </summary>
+	internal long Import(CasePackReader reader, CandidateDecoratorExporter target, string destinationDir, bool includeCaseInfo, bool includeNotes, SimpleTwoStepProgress progress)
+	{
+		var packInfo = reader.PackInfo;
+		var notes = includeNotes ? packInfo?.CaseInfo : null;
+		var files = ReadPackDatabase(reader);
+		var now = DateTimeOffset.UtcNow.ToString("O");
+
+		long caseId, actionId;
+		using (var tran = DbWriteTranOps.FirstLevelTran(m_ProgramDb))
+		{
+			if (target.CalculateIterator is { } newCase)
+			{
+				caseId = m_GlobalIds.GetNextId(DbGlobalSequenceTable.Cases);
+				var createId = m_GlobalIds.GetNextId(DbGlobalSequenceTable.Actions);
+				tran.Execute(new DbSqlText("INSERT INTO Actions (Id, CaseId, ActionType, \"When\") VALUES (@createId, @caseId, @type, @now)",
+					new { createId, caseId, type = (int)ActionTypeId.CreateCase, now }));
+				tran.Execute(new DbSqlText("INSERT INTO Cases (Id, Uuid, Info, CreationActionId) VALUES (@caseId, @uuid, @info, @createId)",
+					new { caseId, uuid = Guid.NewGuid().ToString(), info = NamedInfo(notes, newCase.Value), createId }));
+				Msg("Created case {0} '{1}'", caseId, newCase.Value);
+			}
+			else
+			{
+				caseId = target.PrepareIterator!.Value.Ser;
+				if (notes is not null)
+				{
+					var name = CasePackCreator.CaseName(tran.QuerySingle<string>(new DbSqlText("SELECT Info FROM Cases WHERE Id = @caseId", new { caseId })));
+					tran.Execute(new DbSqlText("UPDATE Cases SET Info = @info WHERE Id = @caseId", new { info = NamedInfo(notes, name), caseId }));
+				}
+			}
+
+			actionId = m_GlobalIds.GetNextId(DbGlobalSequenceTable.Actions);
+			tran.Execute(new DbSqlText("INSERT INTO Actions (Id, CaseId, ActionType, \"When\") VALUES (@actionId, @caseId, @type, @now)",
+				new { actionId, caseId, type = (int)ActionTypeId.ImportCasePack, now }));
+			tran.Complete();
+		}
+
+		var caseDb = m_CaseDb(caseId);
+		Func<DbCaseSequenceTable, long> nextId;
+		if (target.PrepareIterator is { } existing)
+		{
+			nextId = existing.Dir.CalcAnnotation;
+		}
+		else
+		{
+			VersionedDatabaseInstaller<InternalPrimitiveTypeE>.Setup(caseDb.Info.DbFile, InternalPrimitiveTypeE.DbVersion, false,
+				[new StatusTaskProperty(), new ProxyMappingPool()], CancellationToken.None);
+			nextId = StructMerchantDic.PopProperty(caseId, caseDb.GetReader).OrderProperty;
+		}
+
+		Directory.CreateDirectory(destinationDir);
+		using (var tran = DbWriteTranOps.FirstLevelTran(caseDb))
+		{
+			var packId = nextId(DbCaseSequenceTable.ImportedCasePacks);
+			var packUuid = packInfo?.PackUuid.ToString() ?? Guid.NewGuid().ToString();
+			tran.Execute(new DbSqlText("INSERT INTO ImportedCasePacks (Id, Uuid, Info, ImportedActionId) VALUES (@packId, @packUuid, @info, @actionId)",
+				new { packId, packUuid, info = includeCaseInfo ? packInfo?.ToJsonText() : null, actionId }));
+
+			var state = target.ComputeIterator();
+			var mapping = target.PrepareIterator?.Dir.IncludeAnnotation();
+			for (var i = 0; i < files.Count; i++)
+			{
+				progress.ThrowIfCanceled();
+				var file = files[i];
+				var path = Path.Combine(destinationDir, state(mapping, Path.GetFileName(file.LocalPath), file.Id).Value);
+				progress.Update($"Importing {path}", SimplePercent.Zero, new SimplePercent(i, files.Count));
+				Directory.CreateDirectory(Path.GetDirectoryName(path)!);
+				using (var output = File.Create(path))
+				{
+					CopyBytes(reader.DbAndFilesStream, output, file.FileSize);
+				}
+
+				tran.Execute(new DbSqlText("INSERT INTO CaseFiles (Id, LatestPackId, OriginalPackUuid, OriginalUuid, OriginalCustAbbrev, Priority, FsoType, FileOrigin, FileExtension, FileSize, LocalPath, CreationTime, CreationActionId, Info) " +
+					"VALUES (@id, @packId, @packUuid, @OriginalUuid, @OriginalCustAbbrev, @Priority, @fsoType, @origin, @FileExtension, @FileSize, @path, @now, @actionId, @Info)",
+					new { id = nextId(DbCaseSequenceTable.CaseFiles), packId, packUuid, file.OriginalUuid, file.OriginalCustAbbrev, file.Priority, fsoType = (int)FsObjectType.File,
+						origin = (int)FileOriginType.Standard, file.FileExtension, file.FileSize, path, now, actionId, file.Info }));
+				Msg("Imported {0}", path);
+			}
+
+			tran.Complete();
+		}
+
+		progress.Update($"Imported {files.Count} files into case {caseId}", SimplePercent.Zero, new SimplePercent(files.Count, files.Count));
+		return caseId;
+	}
+
+	/// <summary>
+	/// The case's info: the notes (or an empty info) under the case's name.
+	/// </summary>
+	private static string NamedInfo(string notes, string name)
+	{
+		var info = string.IsNullOrEmpty(notes) ? new JsonObject() : JsonNode.Parse(notes)!.AsObject();
+		info[CasePackCreator.CaseNameKey] = name;
+		return info.ToJsonString();
+	}
+
+	/// <summary>
+	/// Reads the pack's database from the start of its data and gives the files that follow it, in
+	/// their order.
+	/// </summary>
+	private static IReadOnlyList<PackedFile> ReadPackDatabase(CasePackReader reader)
+	{
+		var databaseFile = Path.GetTempFileName();
+		try
+		{
+			using (var output = File.Create(databaseFile))
+			{
+				CopyBytes(reader.DbAndFilesStream, output, reader.DbPlainStreamLength);
+			}
+
+			using var db = new SqliteConnection($"Data Source={databaseFile};Pooling=False");
+			return db.Query<PackedFile>("SELECT * FROM CaseFiles ORDER BY Id").ToList();
+		}
+		finally
+		{
+			File.Delete(databaseFile);
+		}
+	}
+
+	private static void CopyBytes(Stream source, Stream destination, long count)
+	{
+		var buffer = new byte[81920];
+		while (count > 0)
+		{
+			var read = source.Read(buffer, 0, (int)Math.Min(buffer.Length, count));
+			if (read == 0)
+			{
+				throw new EndOfStreamException("The case pack ends before its files do.");
+			}
+
+			destination.Write(buffer, 0, read);
+			count -= read;
+		}
+	}
 }

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using RalneVex.Structs;
 using GeneralDatabaseShared;
 using VelreLio.Definitions;
+using VelreLio.Exporters;
 using VelreLio.Expressions;
 using VelreLio.Models;
 using VelreLio.Pools;

@@ -50,5 +50,18 @@ internal void Update
              isconnection = true    )    {
     ProgressDisplay.RefreshOnTimer(this, info.LatestIfUnhandled, p => Update(p, isconnection));
 }
+/// <summary>
+/// False once the run is over, so late snapshots leave the final values showing.
+/// </summary>
+internal bool AllowUpdates { get; set; } = true;
+/// <summary>
+/// Shows a snapshot sent from any thread.
+/// </summary>
+[MethodImpl(MethodImplOptions.NoInlining)]
+internal void OnProgress(SimpleTwoStepProgressSnapshot p) => Dispatcher.InvokeAsync(() =>
+{
+    if (AllowUpdates)
+        Update(p);
+});
  }
 }

@@ -62,6 +62,20 @@ namespace VelreLio.UiWindows
             // is unchecked and disabled.
             ChkIncludeCasePaks.IsChecked = _VisitorIterator.EmbeddedCasePakCount > 0;
             ChkIncludeCasePaks.IsEnabled = _VisitorIterator.EmbeddedCasePakCount > 0;
+
+            BtnPickDestination.Click += (_, _) =>
+            {
+                if (utilsIterator.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                {
+                    TxtDestinationFile.Text = utilsIterator.FileName;
+                }
+            };
+            // Close closes (RegisterDecorator asks while a run goes on); Cancel stops the run.
+            StartCloseCancelUc.CreateSpecification(null, Close, async () =>
+            {
+                PostDecorator(false);
+                return true;
+            }, false);
         }
 
         private void InstantiateDecorator(object sender, EventArgs selection)
@@ -308,7 +322,7 @@ namespace VelreLio.UiWindows
         }
         private async Task<bool> FillDecorator()
         {
-            CasePackCreator creator = new();
+            CasePackCreator creator = new(TxtDestinationFile.Text.ToLower(), PbPackPassword.Password);
             creator.SubscribeToProgress(ProgressUc.OnProgress);
 
             var result = await creator.Start(_VisitorIterator.CaseId,

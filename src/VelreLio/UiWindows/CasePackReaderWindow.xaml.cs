@@ -85,7 +85,7 @@ namespace VelreLio.UiWindows
             {
                 return new ComboBoxItem
                 {
-                    Content = x.FileTypeJSON.CASE_NAME,
+                    Content = x.CaseName,
                     Tag = x,
                 };
             });
