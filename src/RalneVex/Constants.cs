@@ -1,4 +1,6 @@
 using System;
+using VelreLio.DbOperations;
+using VelreLio.Pools;
 
 namespace RalneVex
 {
@@ -8,9 +10,9 @@ namespace RalneVex
     internal static class Constants
     {
         /// <summary>
-        /// The name of the case with this Uuid. The Cases table holds no name column yet: where the
-        /// name is kept is decided with the main window's schema (issue 9).
+        /// The name of the case with this Uuid, read from the data folder's database: the Name
+        /// detail of the case's latest CreateCase or RenameCase action.
         /// </summary>
-        internal static string? GetCaseName(Guid uuid) => throw new NotImplementedException(nameof(GetCaseName));
+        internal static string? GetCaseName(Guid uuid) => ProccesorMappingPool.FindProperty.VisitProperty(ProccesorMappingPool.FindProperty.AddProperty, db => CaseListDbOps.ReadCaseName(db, uuid));
     }
 }

@@ -1,0 +1,80 @@
+using System.Text.Json;
+using System.Threading;
+using GeneralDatabaseShared;
+using RalneVex.Utilities;
+using VelreLio.Models;
+using VelreLio.Pools;
+using VelreLio.Properties;
+using VelreLio.Resolver;
+using VelreLio.States;
+
+namespace VelreLio.DbOperations;
+
+/// <summary>
+/// The main window's database set-up and case list: the data folder's database and each case's
+/// database are opened through the shared pool with their schema installed, and the cases are read
+/// from the Cases table.
+/// </summary>
+internal static class CaseListDbOps
+{
+    /// <summary>
+    /// The folder under the data folder, and the key of the data folder's own database; a case's
+    /// database has the case id as its key.
+    /// </summary>
+    internal const string DataDirectory = "CasePack View Data Directory";
+
+    /// <summary>
+    /// Brings the database file up to the newest version script. The installer's own connection
+    /// is closed again; the pool's connection stays the one in use.
+    /// </summary>
+    internal static void InstallSchema(string fullDatabasePath)
+    {
+        using var connection = VersionedDatabaseInstaller<InternalPrimitiveTypeE>.Setup(fullDatabasePath, InternalPrimitiveTypeE.DbVersion, true,
+            new IDatabaseVersionScript[] { new StatusTaskProperty(), new ProxyMappingPool() }, CancellationToken.None).InfoAndLock.DbConnMember;
+    }
+
+    internal static DbConnInfoAndLock Open(string key)
+    {
+        var db = StaticConnInfoAndLockPool.SeekProperty(key, DataDirectory);
+        InstallSchema(db.Info.DbFile);
+        return db;
+    }
+
+    /// <summary>
+    /// The cases not archived, oldest first.
+    /// </summary>
+    internal static IReadOnlyList<MessageSpecificationResolver> ReadCases(IDbReadOps db)
+        => db.Query(new DbSqlText("SELECT Id, Uuid, Info, CreationActionId, ArchivedActionId FROM Cases WHERE ArchivedActionId IS NULL ORDER BY Id"))
+            .Select(static x => new DbRow(x))
+            .Select(static row => new MessageSpecificationResolver
+            {
+                Id = row.AsInt64("Id"),
+                Uuid = row.AsGuid("Uuid"),
+                Info = row.AsStringOrNull("Info") is { } info ? StrategyAlgoState.PublishMapping(JsonDocument.Parse(info).RootElement) : null,
+                CreationActionId = row.AsInt64("CreationActionId"),
+                ArchivedActionId = row.AsInt64N("ArchivedActionId"),
+            })
+            .ToList();
+
+    /// <summary>
+    /// A case's name is the Name detail of its latest CreateCase or RenameCase action; null when it
+    /// has none.
+    /// </summary>
+    internal static string? ReadCaseName(IDbReadOps db, Guid uuid)
+        => db.QueryFirstOrDefault<string?>(new DbSqlText(
+            "SELECT d.Info FROM ActionDetails d JOIN Actions a ON a.Id = d.ActionId JOIN Cases c ON c.Id = a.CaseId " +
+            "WHERE c.Uuid = @Uuid AND a.ActionType IN (@Create, @Rename) AND d.FieldType = @Name ORDER BY a.Id DESC LIMIT 1",
+            new { Uuid = uuid.ToString(), Create = (int)ActionTypeId.CreateCase, Rename = (int)ActionTypeId.RenameCase, Name = (int)ActionFieldType.Name }));
+
+    /// <summary>
+    /// The case as the windows take it; the embedded case packs are counted in the case's own
+    /// database.
+    /// </summary>
+    internal static CaseModel ReadCaseModel(IDbReadOps db, MessageSpecificationResolver resolver, IDbReadOps caseDb)
+        => new()
+        {
+            CaseId = resolver.Id,
+            CaseCustomer = ReadCaseName(db, resolver.Uuid)!,
+            EmbeddedCasePakCount = caseDb.QuerySingle<int>(new DbSqlText("SELECT COUNT(*) FROM ImportedCasePacks")),
+        };
+}
