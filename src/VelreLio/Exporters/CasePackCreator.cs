@@ -2,19 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using Dapper;
 using GeneralDatabaseShared;
-using RalneVex.Utilities;
 using TelmeVik.CasePackUtilities;
+using VelreLio.DbOperations;
 using VelreLio.Models;
 
 namespace VelreLio;
 
 /// <summary>
-/// Builds a case's pack: a copy of the case's database holding the files it packs, then those
-/// files, written through CasePackHandler into the destination file with the password.
+/// Builds a case's pack: a copy of the case's database holding the files it packs (and the packs
+/// imported into the case, when they are included), then those files, written through
+/// CasePackHandler into the destination file with the password.
 /// </summary>
 internal class CasePackCreator
 {
@@ -22,13 +22,6 @@ internal class CasePackCreator
     /// PBKDF2 iterations a pack is made with, and the most a pack may ask for when opened.
     /// </summary>
     internal const int PasswordIterations = 100_000;
-
-    /// <summary>
-    /// The key of the case's name in its info JSON.
-    /// </summary>
-    internal const string CaseNameKey = "CASE_NAME";
-
-    private const string DataDirectory = "CasePack View Data Directory";
 
     private readonly ProjectFileNames m_FileNames;
     private readonly string m_Password;
@@ -53,18 +46,12 @@ internal class CasePackCreator
     /// <summary>
     /// The data folder's database: the cases and their actions.
     /// </summary>
-    internal static DbConnInfoAndLock ProgramDatabase => StaticConnInfoAndLockPool.SeekProperty(DataDirectory, DataDirectory);
+    internal static DbConnInfoAndLock ProgramDatabase => CaseListDbOps.Open(CaseListDbOps.DataDirectory);
 
     /// <summary>
     /// One case's database: its files, their hashes and the packs imported into it.
     /// </summary>
-    internal static DbConnInfoAndLock CaseDatabase(long caseId) => StaticConnInfoAndLockPool.SeekProperty(caseId.ToString(), DataDirectory);
-
-    /// <summary>
-    /// The case name the info JSON holds, or an empty name.
-    /// </summary>
-    internal static string CaseName(string info) =>
-        string.IsNullOrEmpty(info) ? string.Empty : JsonNode.Parse(info)?[CaseNameKey]?.GetValue<string>() ?? string.Empty;
+    internal static DbConnInfoAndLock CaseDatabase(long caseId) => CaseListDbOps.Open(caseId.ToString());
 
     internal void SubscribeToProgress(Action<SimpleTwoStepProgressSnapshot> onProgress) => m_OnProgress += onProgress;
 
@@ -97,18 +84,20 @@ internal class CasePackCreator
 
     private CasePackHeader Pack(long caseId, string customer, bool includeCaseInfo, bool includeNotes, bool includeCasePaks, bool includeCaseId)
     {
-        string uuid, notes;
+        Guid uuid;
+        string name, notes;
         using (var db = m_ProgramDb.GetReader())
         {
-            uuid = db.QuerySingle<string>(new DbSqlText("SELECT Uuid FROM Cases WHERE Id = @caseId", new { caseId }));
+            uuid = Guid.Parse(db.QuerySingle<string>(new DbSqlText("SELECT Uuid FROM Cases WHERE Id = @caseId", new { caseId })));
             notes = db.QuerySingle<string>(new DbSqlText("SELECT Info FROM Cases WHERE Id = @caseId", new { caseId })) ?? string.Empty;
+            name = CaseListDbOps.ReadCaseName(db, uuid) ?? string.Empty;
         }
 
         try
         {
             var files = CopyDatabase(m_CaseDb(caseId), includeCasePaks);
-            var info = new CasePackInternalInfo(Guid.NewGuid(), CasePackPackageType.Standard, CaseName(notes),
-                includeCaseId ? Guid.Parse(uuid) : Guid.Empty, notes, Guid.Empty, customer, customer);
+            var info = new CasePackInternalInfo(Guid.NewGuid(), CasePackPackageType.Standard, name,
+                includeCaseId ? uuid : Guid.Empty, notes, Guid.Empty, customer, customer);
             if (includeNotes == false)
             {
                 info = info.RemoveCaseInfo();
@@ -137,8 +126,12 @@ internal class CasePackCreator
             caseDb.DbConnMember.BackupDatabase(copy);
         }
 
-        copy.Execute("DELETE FROM CaseFiles WHERE FsoType <> @File OR DeletionActionId IS NOT NULL OR (@skipPacks AND LocalPath LIKE @packs)",
-            new { File = (int)FsObjectType.File, skipPacks = includeCasePaks == false, packs = "%" + CasePackHeader.DefaultFileExtensionWithDot });
+        copy.Execute("DELETE FROM CaseFiles WHERE FsoType <> @File OR DeletionActionId IS NOT NULL", new { File = (int)FsObjectType.File });
+        if (includeCasePaks == false)
+        {
+            copy.Execute("DELETE FROM ImportedCasePacks");
+        }
+
         var files = copy.Query<PackedFile>("SELECT * FROM CaseFiles ORDER BY Id").ToList();
         files.ForEach(x => x.FileSize = new FileInfo(x.LocalPath).Length);
         copy.Execute("UPDATE CaseFiles SET FileSize = @FileSize WHERE Id = @Id", files);
@@ -147,11 +140,12 @@ internal class CasePackCreator
 }
 
 /// <summary>
-/// One CaseFiles row of a pack's database, as the pack carries it.
+/// One CaseFiles (or ImportedCasePacks) row of a pack's database, as the pack carries it.
 /// </summary>
 internal class PackedFile : ICasePackFile
 {
     public long Id { get; set; }
+    public string Uuid { get; set; }
     public string OriginalUuid { get; set; }
     public string OriginalCustAbbrev { get; set; }
     public string Priority { get; set; }

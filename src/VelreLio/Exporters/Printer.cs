@@ -3,15 +3,12 @@ namespace VelreLio.Exporters;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Text.Json.Nodes;
 using Dapper;
 using GeneralDatabaseShared;
 using RalneVex.Dictionaries;
 using TelmeVik.CasePackUtilities;
 using VelreLio.DbOperations;
 using VelreLio.Models;
-using VelreLio.Pools;
-using VelreLio.Properties;
 
 /// <summary>
 /// CasePackReaderWindow's import printer: it carries a case pack's files and info into a case,
@@ -74,7 +71,7 @@ internal class Printer
 	{
 		var packInfo = reader.PackInfo;
 		var notes = includeNotes ? packInfo?.CaseInfo : null;
-		var files = ReadPackDatabase(reader);
+		var (files, embeddedPacks) = ReadPackDatabase(reader);
 		var now = DateTimeOffset.UtcNow.ToString("O");
 
 		long caseId, actionId;
@@ -86,8 +83,10 @@ internal class Printer
 				var createId = m_GlobalIds.GetNextId(DbGlobalSequenceTable.Actions);
 				tran.Execute(new DbSqlText("INSERT INTO Actions (Id, CaseId, ActionType, \"When\") VALUES (@createId, @caseId, @type, @now)",
 					new { createId, caseId, type = (int)ActionTypeId.CreateCase, now }));
-				tran.Execute(new DbSqlText("INSERT INTO Cases (Id, Uuid, Info, CreationActionId) VALUES (@caseId, @uuid, @info, @createId)",
-					new { caseId, uuid = Guid.NewGuid().ToString(), info = NamedInfo(notes, newCase.Value), createId }));
+				tran.Execute(new DbSqlText("INSERT INTO ActionDetails (Id, ActionId, FieldType, Info) VALUES (@detailId, @createId, @field, @name)",
+					new { detailId = m_GlobalIds.GetNextId(DbGlobalSequenceTable.ActionDetails), createId, field = (int)ActionFieldType.Name, name = newCase.Value }));
+				tran.Execute(new DbSqlText("INSERT INTO Cases (Id, Uuid, Info, CreationActionId) VALUES (@caseId, @uuid, @notes, @createId)",
+					new { caseId, uuid = Guid.NewGuid().ToString(), notes, createId }));
 				Msg("Created case {0} '{1}'", caseId, newCase.Value);
 			}
 			else
@@ -95,8 +94,7 @@ internal class Printer
 				caseId = target.PrepareIterator!.Value.Ser;
 				if (notes is not null)
 				{
-					var name = CasePackCreator.CaseName(tran.QuerySingle<string>(new DbSqlText("SELECT Info FROM Cases WHERE Id = @caseId", new { caseId })));
-					tran.Execute(new DbSqlText("UPDATE Cases SET Info = @info WHERE Id = @caseId", new { info = NamedInfo(notes, name), caseId }));
+					tran.Execute(new DbSqlText("UPDATE Cases SET Info = @notes WHERE Id = @caseId", new { notes, caseId }));
 				}
 			}
 
@@ -107,17 +105,9 @@ internal class Printer
 		}
 
 		var caseDb = m_CaseDb(caseId);
-		Func<DbCaseSequenceTable, long> nextId;
-		if (target.PrepareIterator is { } existing)
-		{
-			nextId = existing.Dir.CalcAnnotation;
-		}
-		else
-		{
-			VersionedDatabaseInstaller<InternalPrimitiveTypeE>.Setup(caseDb.Info.DbFile, InternalPrimitiveTypeE.DbVersion, false,
-				[new StatusTaskProperty(), new ProxyMappingPool()], CancellationToken.None);
-			nextId = StructMerchantDic.PopProperty(caseId, caseDb.GetReader).OrderProperty;
-		}
+		Func<DbCaseSequenceTable, long> nextId = target.PrepareIterator is { } existing
+			? existing.Dir.CalcAnnotation
+			: StructMerchantDic.PopProperty(caseId, caseDb.GetReader).OrderProperty;
 
 		Directory.CreateDirectory(destinationDir);
 		using (var tran = DbWriteTranOps.FirstLevelTran(caseDb))
@@ -126,6 +116,12 @@ internal class Printer
 			var packUuid = packInfo?.PackUuid.ToString() ?? Guid.NewGuid().ToString();
 			tran.Execute(new DbSqlText("INSERT INTO ImportedCasePacks (Id, Uuid, Info, ImportedActionId) VALUES (@packId, @packUuid, @info, @actionId)",
 				new { packId, packUuid, info = includeCaseInfo ? packInfo?.ToJsonText() : null, actionId }));
+			// The packs that had been imported into the packed case come along as parts of this one.
+			foreach (var embedded in embeddedPacks)
+			{
+				tran.Execute(new DbSqlText("INSERT INTO ImportedCasePacks (Id, ParentPackId, Uuid, Info, ImportedActionId) VALUES (@id, @packId, @Uuid, @Info, @actionId)",
+					new { id = nextId(DbCaseSequenceTable.ImportedCasePacks), packId, embedded.Uuid, embedded.Info, actionId }));
+			}
 
 			var state = target.ComputeIterator();
 			var mapping = target.PrepareIterator?.Dir.IncludeAnnotation();
@@ -156,20 +152,10 @@ internal class Printer
 	}
 
 	/// <summary>
-	/// The case's info: the notes (or an empty info) under the case's name.
-	/// </summary>
-	private static string NamedInfo(string notes, string name)
-	{
-		var info = string.IsNullOrEmpty(notes) ? new JsonObject() : JsonNode.Parse(notes)!.AsObject();
-		info[CasePackCreator.CaseNameKey] = name;
-		return info.ToJsonString();
-	}
-
-	/// <summary>
 	/// Reads the pack's database from the start of its data and gives the files that follow it, in
-	/// their order.
+	/// their order, and the packs it holds.
 	/// </summary>
-	private static IReadOnlyList<PackedFile> ReadPackDatabase(CasePackReader reader)
+	private static (IReadOnlyList<PackedFile> Files, IReadOnlyList<PackedFile> Packs) ReadPackDatabase(CasePackReader reader)
 	{
 		var databaseFile = Path.GetTempFileName();
 		try
@@ -180,7 +166,7 @@ internal class Printer
 			}
 
 			using var db = new SqliteConnection($"Data Source={databaseFile};Pooling=False");
-			return db.Query<PackedFile>("SELECT * FROM CaseFiles ORDER BY Id").ToList();
+			return (db.Query<PackedFile>("SELECT * FROM CaseFiles ORDER BY Id").ToList(), db.Query<PackedFile>("SELECT Uuid, Info FROM ImportedCasePacks").ToList());
 		}
 		finally
 		{
