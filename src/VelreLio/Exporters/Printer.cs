@@ -11,20 +11,18 @@ using VelreLio.DbOperations;
 using VelreLio.Models;
 
 /// <summary>
-/// CasePackReaderWindow's import printer: it carries a case pack's files and info into a case,
-/// and keeps the lines it prints, which the action it records can take as its description.
+/// Collects the messages of a running job (CasePackReaderWindow's import, ParserRule's actions);
+/// Capture hands over what was collected and starts again. An import printer also carries a case
+/// pack's files and info into a case.
 /// </summary>
 internal class Printer
 {
-	private readonly StringBuilder m_Lines = new();
+    private readonly StringBuilder m_Text = new();
 	private readonly DbConnInfoAndLock m_ProgramDb;
 	private readonly DbGlobalSequences m_GlobalIds;
 	private readonly Func<long, DbConnInfoAndLock> m_CaseDb;
 
-	/// <summary>
-	/// The printer the rules print to.
-	/// </summary>
-	internal static Printer Instance { get; } = new(null, null, null);
+    internal static Printer Instance { get; } = new(null, null, null);
 
 	internal Printer(DbConnInfoAndLock programDb, DbGlobalSequences globalIds, Func<long, DbConnInfoAndLock> caseDb)
 	{
@@ -33,24 +31,24 @@ internal class Printer
 		m_CaseDb = caseDb;
 	}
 
-	internal void Msg(string format, params object[] args)
-	{
-		lock (m_Lines)
-		{
-			m_Lines.AppendFormat(format, args).AppendLine();
-		}
-	}
+    internal void Msg(string format, params object[] args)
+    {
+        lock (m_Text)
+            m_Text.AppendLine(string.Format(format, args));
+    }
 
-	/// <summary>
-	/// All lines printed so far.
-	/// </summary>
-	internal string Capture()
-	{
-		lock (m_Lines)
-		{
-			return m_Lines.ToString();
-		}
-	}
+    /// <summary>
+    /// Null when nothing was printed since the last capture.
+    /// </summary>
+    internal string Capture()
+    {
+        lock (m_Text)
+        {
+            string text = m_Text.Length == 0 ? null : m_Text.ToString();
+            m_Text.Clear();
+            return text;
+        }
+    }
 
 	/// <summary>
 	/// Checks the password against the pack; throws PasswordIncorrectException for a wrong one.

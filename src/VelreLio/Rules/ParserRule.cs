@@ -7,6 +7,7 @@ using GeneralDatabaseShared;
 using VelreLio.Definitions;
 using VelreLio.Exporters;
 using VelreLio.Expressions;
+using VelreLio.Exporters;
 using VelreLio.Models;
 using VelreLio.Pools;
 
