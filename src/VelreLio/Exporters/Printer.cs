@@ -18,18 +18,18 @@ using VelreLio.Models;
 internal class Printer
 {
     private readonly StringBuilder m_Text = new();
-	private readonly DbConnInfoAndLock m_ProgramDb;
-	private readonly DbGlobalSequences m_GlobalIds;
-	private readonly Func<long, DbConnInfoAndLock> m_CaseDb;
+    private readonly DbConnInfoAndLock m_ProgramDb;
+    private readonly DbGlobalSequences m_GlobalIds;
+    private readonly Func<long, DbConnInfoAndLock> m_CaseDb;
 
     internal static Printer Instance { get; } = new(null, null, null);
 
-	internal Printer(DbConnInfoAndLock programDb, DbGlobalSequences globalIds, Func<long, DbConnInfoAndLock> caseDb)
-	{
-		m_ProgramDb = programDb;
-		m_GlobalIds = globalIds;
-		m_CaseDb = caseDb;
-	}
+    internal Printer(DbConnInfoAndLock programDb, DbGlobalSequences globalIds, Func<long, DbConnInfoAndLock> caseDb)
+    {
+        m_ProgramDb = programDb;
+        m_GlobalIds = globalIds;
+        m_CaseDb = caseDb;
+    }
 
     internal void Msg(string format, params object[] args)
     {
@@ -50,141 +50,141 @@ internal class Printer
         }
     }
 
-	/// <summary>
-	/// Checks the password against the pack; throws PasswordIncorrectException for a wrong one.
-	/// Gives what opens the pack for reading.
-	/// </summary>
-	internal static Func<CasePackReader> OpenPack(FileInfo casePackFile, string password)
-	{
-		var pass = CasePackReader.VerifyFromFile(casePackFile, password, CasePackCreator.PasswordIterations);
-		return () => CasePackReader.FromFile(casePackFile, pass);
-	}
+    /// <summary>
+    /// Checks the password against the pack; throws PasswordIncorrectException for a wrong one.
+    /// Gives what opens the pack for reading.
+    /// </summary>
+    internal static Func<CasePackReader> OpenPack(FileInfo casePackFile, string password)
+    {
+        var pass = CasePackReader.VerifyFromFile(casePackFile, password, CasePackCreator.PasswordIterations);
+        return () => CasePackReader.FromFile(casePackFile, pass);
+    }
 
-	/// <summary>
-	/// Imports the pack's files into the destination folder and the target case (a new case when
-	/// the target names one), takes its notes into the case's info and its info into the record of
-	/// the import. Gives the case's id.
-	/// </summary>
-	internal long Import(CasePackReader reader, CandidateDecoratorExporter target, string destinationDir, bool includeCaseInfo, bool includeNotes, SimpleTwoStepProgress progress)
-	{
-		var packInfo = reader.PackInfo;
-		var notes = includeNotes ? packInfo?.CaseInfo : null;
-		var (files, embeddedPacks) = ReadPackDatabase(reader);
-		var now = DateTimeOffset.UtcNow.ToString("O");
+    /// <summary>
+    /// Imports the pack's files into the destination folder and the target case (a new case when
+    /// the target names one), takes its notes into the case's info and its info into the record of
+    /// the import. Gives the case's id.
+    /// </summary>
+    internal long Import(CasePackReader reader, CandidateDecoratorExporter target, string destinationDir, bool includeCaseInfo, bool includeNotes, SimpleTwoStepProgress progress)
+    {
+        var packInfo = reader.PackInfo;
+        var notes = includeNotes ? packInfo?.CaseInfo : null;
+        var (files, embeddedPacks) = ReadPackDatabase(reader);
+        var now = DateTimeOffset.UtcNow.ToString("O");
 
-		long caseId, actionId;
-		using (var tran = DbWriteTranOps.FirstLevelTran(m_ProgramDb))
-		{
-			if (target.CalculateIterator is { } newCase)
-			{
-				caseId = m_GlobalIds.GetNextId(DbGlobalSequenceTable.Cases);
-				var createId = m_GlobalIds.GetNextId(DbGlobalSequenceTable.Actions);
-				tran.Execute(new DbSqlText("INSERT INTO Actions (Id, CaseId, ActionType, \"When\") VALUES (@createId, @caseId, @type, @now)",
-					new { createId, caseId, type = (int)ActionTypeId.CreateCase, now }));
-				tran.Execute(new DbSqlText("INSERT INTO ActionDetails (Id, ActionId, FieldType, Info) VALUES (@detailId, @createId, @field, @name)",
-					new { detailId = m_GlobalIds.GetNextId(DbGlobalSequenceTable.ActionDetails), createId, field = (int)ActionFieldType.Name, name = newCase.Value }));
-				tran.Execute(new DbSqlText("INSERT INTO Cases (Id, Uuid, Info, CreationActionId) VALUES (@caseId, @uuid, @notes, @createId)",
-					new { caseId, uuid = Guid.NewGuid().ToString(), notes, createId }));
-				Msg("Created case {0} '{1}'", caseId, newCase.Value);
-			}
-			else
-			{
-				caseId = target.PrepareIterator!.Value.Ser;
-				if (notes is not null)
-				{
-					tran.Execute(new DbSqlText("UPDATE Cases SET Info = @notes WHERE Id = @caseId", new { notes, caseId }));
-				}
-			}
+        long caseId, actionId;
+        using (var tran = DbWriteTranOps.FirstLevelTran(m_ProgramDb))
+        {
+            if (target.CalculateIterator is { } newCase)
+            {
+                caseId = m_GlobalIds.GetNextId(DbGlobalSequenceTable.Cases);
+                var createId = m_GlobalIds.GetNextId(DbGlobalSequenceTable.Actions);
+                tran.Execute(new DbSqlText("INSERT INTO Actions (Id, CaseId, ActionType, \"When\") VALUES (@createId, @caseId, @type, @now)",
+                    new { createId, caseId, type = (int)ActionTypeId.CreateCase, now }));
+                tran.Execute(new DbSqlText("INSERT INTO ActionDetails (Id, ActionId, FieldType, Info) VALUES (@detailId, @createId, @field, @name)",
+                    new { detailId = m_GlobalIds.GetNextId(DbGlobalSequenceTable.ActionDetails), createId, field = (int)ActionFieldType.Name, name = newCase.Value }));
+                tran.Execute(new DbSqlText("INSERT INTO Cases (Id, Uuid, Info, CreationActionId) VALUES (@caseId, @uuid, @notes, @createId)",
+                    new { caseId, uuid = Guid.NewGuid().ToString(), notes, createId }));
+                Msg("Created case {0} '{1}'", caseId, newCase.Value);
+            }
+            else
+            {
+                caseId = target.PrepareIterator!.Value.Ser;
+                if (notes is not null)
+                {
+                    tran.Execute(new DbSqlText("UPDATE Cases SET Info = @notes WHERE Id = @caseId", new { notes, caseId }));
+                }
+            }
 
-			actionId = m_GlobalIds.GetNextId(DbGlobalSequenceTable.Actions);
-			tran.Execute(new DbSqlText("INSERT INTO Actions (Id, CaseId, ActionType, \"When\") VALUES (@actionId, @caseId, @type, @now)",
-				new { actionId, caseId, type = (int)ActionTypeId.ImportCasePack, now }));
-			tran.Complete();
-		}
+            actionId = m_GlobalIds.GetNextId(DbGlobalSequenceTable.Actions);
+            tran.Execute(new DbSqlText("INSERT INTO Actions (Id, CaseId, ActionType, \"When\") VALUES (@actionId, @caseId, @type, @now)",
+                new { actionId, caseId, type = (int)ActionTypeId.ImportCasePack, now }));
+            tran.Complete();
+        }
 
-		var caseDb = m_CaseDb(caseId);
-		Func<DbCaseSequenceTable, long> nextId = target.PrepareIterator is { } existing
-			? existing.Dir.CalcAnnotation
-			: StructMerchantDic.PopProperty(caseId, caseDb.GetReader).OrderProperty;
+        var caseDb = m_CaseDb(caseId);
+        Func<DbCaseSequenceTable, long> nextId = target.PrepareIterator is { } existing
+            ? existing.Dir.CalcAnnotation
+            : StructMerchantDic.PopProperty(caseId, caseDb.GetReader).OrderProperty;
 
-		Directory.CreateDirectory(destinationDir);
-		using (var tran = DbWriteTranOps.FirstLevelTran(caseDb))
-		{
-			var packId = nextId(DbCaseSequenceTable.ImportedCasePacks);
-			var packUuid = packInfo?.PackUuid.ToString() ?? Guid.NewGuid().ToString();
-			tran.Execute(new DbSqlText("INSERT INTO ImportedCasePacks (Id, Uuid, Info, ImportedActionId) VALUES (@packId, @packUuid, @info, @actionId)",
-				new { packId, packUuid, info = includeCaseInfo ? packInfo?.ToJsonText() : null, actionId }));
-			// The packs that had been imported into the packed case come along as parts of this one.
-			foreach (var embedded in embeddedPacks)
-			{
-				tran.Execute(new DbSqlText("INSERT INTO ImportedCasePacks (Id, ParentPackId, Uuid, Info, ImportedActionId) VALUES (@id, @packId, @Uuid, @Info, @actionId)",
-					new { id = nextId(DbCaseSequenceTable.ImportedCasePacks), packId, embedded.Uuid, embedded.Info, actionId }));
-			}
+        Directory.CreateDirectory(destinationDir);
+        using (var tran = DbWriteTranOps.FirstLevelTran(caseDb))
+        {
+            var packId = nextId(DbCaseSequenceTable.ImportedCasePacks);
+            var packUuid = packInfo?.PackUuid.ToString() ?? Guid.NewGuid().ToString();
+            tran.Execute(new DbSqlText("INSERT INTO ImportedCasePacks (Id, Uuid, Info, ImportedActionId) VALUES (@packId, @packUuid, @info, @actionId)",
+                new { packId, packUuid, info = includeCaseInfo ? packInfo?.ToJsonText() : null, actionId }));
+            // The packs that had been imported into the packed case come along as parts of this one.
+            foreach (var embedded in embeddedPacks)
+            {
+                tran.Execute(new DbSqlText("INSERT INTO ImportedCasePacks (Id, ParentPackId, Uuid, Info, ImportedActionId) VALUES (@id, @packId, @Uuid, @Info, @actionId)",
+                    new { id = nextId(DbCaseSequenceTable.ImportedCasePacks), packId, embedded.Uuid, embedded.Info, actionId }));
+            }
 
-			var state = target.ComputeIterator();
-			var mapping = target.PrepareIterator?.Dir.IncludeAnnotation();
-			for (var i = 0; i < files.Count; i++)
-			{
-				progress.ThrowIfCanceled();
-				var file = files[i];
-				var path = Path.Combine(destinationDir, state(mapping, Path.GetFileName(file.LocalPath), file.Id).Value);
-				progress.Update($"Importing {path}", SimplePercent.Zero, new SimplePercent(i, files.Count));
-				Directory.CreateDirectory(Path.GetDirectoryName(path)!);
-				using (var output = File.Create(path))
-				{
-					CopyBytes(reader.DbAndFilesStream, output, file.FileSize);
-				}
+            var state = target.ComputeIterator();
+            var mapping = target.PrepareIterator?.Dir.IncludeAnnotation();
+            for (var i = 0; i < files.Count; i++)
+            {
+                progress.ThrowIfCanceled();
+                var file = files[i];
+                var path = Path.Combine(destinationDir, state(mapping, Path.GetFileName(file.LocalPath), file.Id).Value);
+                progress.Update($"Importing {path}", SimplePercent.Zero, new SimplePercent(i, files.Count));
+                Directory.CreateDirectory(Path.GetDirectoryName(path)!);
+                using (var output = File.Create(path))
+                {
+                    CopyBytes(reader.DbAndFilesStream, output, file.FileSize);
+                }
 
-				tran.Execute(new DbSqlText("INSERT INTO CaseFiles (Id, LatestPackId, OriginalPackUuid, OriginalUuid, OriginalCustAbbrev, Priority, FsoType, FileOrigin, FileExtension, FileSize, LocalPath, CreationTime, CreationActionId, Info) " +
-					"VALUES (@id, @packId, @packUuid, @OriginalUuid, @OriginalCustAbbrev, @Priority, @fsoType, @origin, @FileExtension, @FileSize, @path, @now, @actionId, @Info)",
-					new { id = nextId(DbCaseSequenceTable.CaseFiles), packId, packUuid, file.OriginalUuid, file.OriginalCustAbbrev, file.Priority, fsoType = (int)FsObjectType.File,
-						origin = (int)FileOriginType.Standard, file.FileExtension, file.FileSize, path, now, actionId, file.Info }));
-				Msg("Imported {0}", path);
-			}
+                tran.Execute(new DbSqlText("INSERT INTO CaseFiles (Id, LatestPackId, OriginalPackUuid, OriginalUuid, OriginalCustAbbrev, Priority, FsoType, FileOrigin, FileExtension, FileSize, LocalPath, CreationTime, CreationActionId, Info) " +
+                    "VALUES (@id, @packId, @packUuid, @OriginalUuid, @OriginalCustAbbrev, @Priority, @fsoType, @origin, @FileExtension, @FileSize, @path, @now, @actionId, @Info)",
+                    new { id = nextId(DbCaseSequenceTable.CaseFiles), packId, packUuid, file.OriginalUuid, file.OriginalCustAbbrev, file.Priority, fsoType = (int)FsObjectType.File,
+                        origin = (int)FileOriginType.Standard, file.FileExtension, file.FileSize, path, now, actionId, file.Info }));
+                Msg("Imported {0}", path);
+            }
 
-			tran.Complete();
-		}
+            tran.Complete();
+        }
 
-		progress.Update($"Imported {files.Count} files into case {caseId}", SimplePercent.Zero, new SimplePercent(files.Count, files.Count));
-		return caseId;
-	}
+        progress.Update($"Imported {files.Count} files into case {caseId}", SimplePercent.Zero, new SimplePercent(files.Count, files.Count));
+        return caseId;
+    }
 
-	/// <summary>
-	/// Reads the pack's database from the start of its data and gives the files that follow it, in
-	/// their order, and the packs it holds.
-	/// </summary>
-	private static (IReadOnlyList<PackedFile> Files, IReadOnlyList<PackedFile> Packs) ReadPackDatabase(CasePackReader reader)
-	{
-		var databaseFile = Path.GetTempFileName();
-		try
-		{
-			using (var output = File.Create(databaseFile))
-			{
-				CopyBytes(reader.DbAndFilesStream, output, reader.DbPlainStreamLength);
-			}
+    /// <summary>
+    /// Reads the pack's database from the start of its data and gives the files that follow it, in
+    /// their order, and the packs it holds.
+    /// </summary>
+    private static (IReadOnlyList<PackedFile> Files, IReadOnlyList<PackedFile> Packs) ReadPackDatabase(CasePackReader reader)
+    {
+        var databaseFile = Path.GetTempFileName();
+        try
+        {
+            using (var output = File.Create(databaseFile))
+            {
+                CopyBytes(reader.DbAndFilesStream, output, reader.DbPlainStreamLength);
+            }
 
-			using var db = new SqliteConnection($"Data Source={databaseFile};Pooling=False");
-			return (db.Query<PackedFile>("SELECT * FROM CaseFiles ORDER BY Id").ToList(), db.Query<PackedFile>("SELECT Uuid, Info FROM ImportedCasePacks").ToList());
-		}
-		finally
-		{
-			File.Delete(databaseFile);
-		}
-	}
+            using var db = new SqliteConnection($"Data Source={databaseFile};Pooling=False");
+            return (db.Query<PackedFile>("SELECT * FROM CaseFiles ORDER BY Id").ToList(), db.Query<PackedFile>("SELECT Uuid, Info FROM ImportedCasePacks").ToList());
+        }
+        finally
+        {
+            File.Delete(databaseFile);
+        }
+    }
 
-	private static void CopyBytes(Stream source, Stream destination, long count)
-	{
-		var buffer = new byte[81920];
-		while (count > 0)
-		{
-			var read = source.Read(buffer, 0, (int)Math.Min(buffer.Length, count));
-			if (read == 0)
-			{
-				throw new EndOfStreamException("The case pack ends before its files do.");
-			}
+    private static void CopyBytes(Stream source, Stream destination, long count)
+    {
+        var buffer = new byte[81920];
+        while (count > 0)
+        {
+            var read = source.Read(buffer, 0, (int)Math.Min(buffer.Length, count));
+            if (read == 0)
+            {
+                throw new EndOfStreamException("The case pack ends before its files do.");
+            }
 
-			destination.Write(buffer, 0, read);
-			count -= read;
-		}
-	}
+            destination.Write(buffer, 0, read);
+            count -= read;
+        }
+    }
 }
