@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Controls;
 
 namespace VelreLio.Pools
@@ -31,10 +32,10 @@ private readonly RalneVex.Tasks.
   CollectionManagerTask m_PropertyReponse;
 private readonly Action
              _AttrReponse;
-public  string   PostSpecification()     {return default;}
+public  string   PostSpecification()     {return mappingReponse;}
 internal GeneralShared.
   OrchestrateShared.ITagTemplateProperties
- UpdateSpecification() {return default;}
+ UpdateSpecification() {return managerReponse;}
 internal VelreLio.Resolver.
 ConfigurationReponse
 FillSpecification
@@ -45,13 +46,12 @@ FillSpecification
 CompilerServices.MethodImpl(   System.Runtime.CompilerServices.MethodImplOptions
                             .NoInlining
                                )]
-             get          {return default(VelreLio.Resolver.
-                                      ConfigurationReponse);}
+             get          {return merchantReponse;}
  [System.Runtime.
 CompilerServices.MethodImpl(   System.Runtime.CompilerServices.MethodImplOptions
                             .NoInlining
                                )]
-            set{}
+            set{merchantReponse = value;}
 }
                internal RalneVex.Composer.
 GlobalAttrComp GetSpecification
@@ -60,11 +60,11 @@ GlobalAttrComp GetSpecification
 [System.Runtime.
 CompilerServices.MethodImpl(   System.Runtime.CompilerServices.MethodImplOptions
                             .NoInlining
-                               )] get{return default;}
+                               )] get{return m_AnnotationReponse;}
            }
 
 internal Action ForgotSpecification() {
-  return default(Action); }
+  return _AttrReponse; }
 /// <summary>
 /// The parameters appear in the same order as the readonly fields of the same types.
 /// </summary>
@@ -76,7 +76,15 @@ VelreLio.Resolver.ConfigurationReponse existingTag
                             ,RalneVex.
     Composer.GlobalAttrComp parent                   , RalneVex
   .Tasks.CollectionManagerTask
-                            vis2  , Action            setup3)    {}
+                            vis2  , Action            setup3)    {
+    managerReponse = first;
+    merchantReponse = existingTag;
+    m_AnnotationReponse = parent;
+    m_PropertyReponse = vis2;
+    _AttrReponse = setup3;
+    // The value the entry started from, so an unchanged entry is not written again.
+    mappingReponse = existingTag?.Value;
+}
 
 
 /// <summary>
@@ -87,6 +95,26 @@ MethodImpl(System.Runtime.CompilerServices.
           MethodImplOptions.NoInlining)]
 internal  void
   InstantiateSpecification (GeneralDatabaseShared.
-         IDbWriteOps            last         ,string newValue) {}
+         IDbWriteOps            last         ,string newValue) {
+    // The case's tags: a cleared value (null or empty) takes the tag out, any other value is set
+    // on the tag, which is added when the case has none for this template yet.
+    var tags = m_PropertyReponse.Resolver.Info.SortManager();
+    var tag = merchantReponse ?? new VelreLio.Resolver.ConfigurationReponse(managerReponse.Uuid, null, managerReponse.Name, managerReponse.Display, managerReponse.EntryType, null, null, null, null);
+    if (string.IsNullOrEmpty(newValue))
+    {
+        tags.Remove(tag);
+        merchantReponse = null;
+    }
+    else
+    {
+        tag.Value = newValue;
+        if (!tags.Contains(tag))
+            tags.Add(tag);
+        merchantReponse = tag;
+    }
+    var info = new System.Text.Json.Nodes.JsonArray(tags.Select(static x => (System.Text.Json.Nodes.JsonNode)Constants.Command.m_TagReponse(x).PublishMapping(static (name, value) => (name, value))).ToArray());
+    last.Execute(new GeneralDatabaseShared.DbSqlText("UPDATE Cases SET Info = @Info WHERE Id = @Id", new { Info = info.ToJsonString(), m_PropertyReponse.Resolver.Id }));
+    _AttrReponse?.Invoke();
+}
  }
 }
