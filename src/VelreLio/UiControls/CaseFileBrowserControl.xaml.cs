@@ -30,7 +30,7 @@ namespace VelreLio.UiControls
 
         private void ShowSubmitCaseWindow(RalneVex.Authentication.BridgePropertyAuth model)
         {	
-			var @m = new SubmitCaseWindow(model);
+			var @m = new SubmitCaseWindow(m_ProxyIterator.PatchTask(), model);
             // Modal: the calling handler waits here until the submission window closes.
             @m.ShowDialog();
         }

@@ -13,6 +13,12 @@ using System.ComponentModel;
 using GeneralShared;
 using VelreLio.Factories;
 using VelreLio.Models;
+using System.Collections.Generic;
+using GeneralDatabaseShared;
+using MahApps.Metro.Controls.Dialogs;
+using RalneVex.Authentication;
+using VelreLio.DbOperations;
+using VelreLio.Pools;
 
 namespace VelreLio.UiWindows
 {
@@ -20,13 +26,17 @@ namespace VelreLio.UiWindows
     {
         private readonly FolderBrowserDialog m_FolderBrowserDialog;
         private readonly CaseModel m_Model;
+        private readonly IReadOnlyList<ImportedFileModel> m_Files;
         private readonly CancellationTokenSource m_CancellationTokenSource;
         private readonly DispatcherTimer m_DispatcherTimer;
 		private readonly SimpleTwoStepProgress m_TwoStepProgress;
 
 		private volatile bool m_StatusFlag;
 
-        internal SubmitCaseWindow(CaseModel model)
+        /// <summary>
+        /// files are the case's files as the case file browser holds them.
+        /// </summary>
+        internal SubmitCaseWindow(CaseModel model, BridgePropertyAuth files)
         {
             this.InitializeComponent();
 
@@ -34,9 +44,10 @@ namespace VelreLio.UiWindows
             // dismissed, and clearing the flag marks the pipeline as no longer running.
             this.Closing += this.Handle_StopPipelineBeforeExit;
 
-            m_TwoStepProgress = new SimpleTwoStepProgress(this.ProgressUc);
             m_Model = model;
+            m_Files = files.PatchReponse().GetList();
             m_CancellationTokenSource = new CancellationTokenSource();
+            m_TwoStepProgress = new SimpleTwoStepProgress("Choose the destination folder", SimplePercent.Zero, SimplePercent.Zero, m_CancellationTokenSource.Token);
             m_FolderBrowserDialog = new FolderBrowserDialog()
             {
                 RootFolder = Environment.SpecialFolder.MyComputer,
@@ -49,6 +60,59 @@ namespace VelreLio.UiWindows
                 Interval = TimeSpan.FromMilliseconds(650)
             };
             m_DispatcherTimer.Tick += this.Handle_DispatcherTimerTick;
+
+            BtnPickDestination.Click += this.Handle_ButtonPickDestinationClick;
+            StartCloseCancelUc.StartClick += this.Handle_ButtonStartClick;
+            // Cancel stops the copy only once the user confirms it.
+            StartCloseCancelUc.CreateSpecification(null, this.Close, async () =>
+            {
+                if (await ConfirmPipelineCancellation())
+                    return false;
+                m_CancellationTokenSource.Cancel();
+                return true;
+            }, false);
+        }
+
+        private void Handle_ButtonPickDestinationClick(object sender, RoutedEventArgs e)
+        {
+            if (m_FolderBrowserDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                TxtDestinationFolder.Text = m_FolderBrowserDialog.SelectedPath;
+        }
+
+        /// <summary>
+        /// Shows the latest progress, if it changed since the last tick.
+        /// </summary>
+        private void Handle_DispatcherTimerTick(object sender, EventArgs e)
+        {
+            if (m_TwoStepProgress.LatestIfUnhandled() is SimpleTwoStepProgressSnapshot snapshot)
+                ProgressUc.Update(snapshot);
+        }
+
+        /// <summary>
+        /// Asks for the destination when none is chosen yet, copies the case's files there off the
+        /// UI thread and records the SubmitCase action.
+        /// </summary>
+        private async Task SubmitCaseFilesAsync()
+        {
+            if (TxtDestinationFolder.Text.Length == 0)
+                this.Handle_ButtonPickDestinationClick(this, null);
+            var destination = TxtDestinationFolder.Text;
+            if (destination.Length == 0)
+                return;
+
+            m_StatusFlag = true;
+            StartCloseCancelUc.DisableStart();
+            StartCloseCancelUc.IsCloseEnabled = false;
+            StartCloseCancelUc.IsCancelEnabled = true;
+            m_DispatcherTimer.Start();
+
+            await Task.Run(() => SubmitCaseFiles.CopyAll(m_Files, destination, m_TwoStepProgress));
+            var pool = ProccesorMappingPool.FindProperty;
+            pool.RateProperty(DbWriteTranOps.None, tran => SubmitCaseFiles.Record(tran, pool.InstantiateProperty(DbGlobalSequenceTable.Actions), m_Model));
+
+            m_StatusFlag = false;
+            m_DispatcherTimer.Stop();
+            this.Handle_DispatcherTimerTick(this, EventArgs.Empty);
         }
 
 		private async void Handle_StopPipelineBeforeExit(object sender, CancelEventArgs e)
@@ -84,7 +148,7 @@ namespace VelreLio.UiWindows
 				// Stop ticking and clear progress before the error dialog so it doesn't show stale
 				// values.
 				m_DispatcherTimer.Stop();
-				m_TwoStepProgress.Reset();
+				ProgressUc.Update(m_TwoStepProgress.Update(String.Empty, SimplePercent.Zero, SimplePercent.Zero));
 				await this.ShowMessageAsync(String.Format($"{this.Title} Error"), ex.Message);
 				this.Close();
 			}
