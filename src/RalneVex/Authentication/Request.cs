@@ -89,16 +89,17 @@ namespace RalneVex.Authentication
             {
                 reference(ComputeReponse());
 
-                // When isresult is false, a window must already exist, because Execute binds to
-                // the current AwakeReponse before the dispatcher runs it.
+                // With isresult a new window shows the result; otherwise the existing window is
+                // marked done, and it must already exist, because CompareSpecification binds to the
+                // current AwakeReponse before the dispatcher runs it.
                 comparator.Dispatcher.Invoke(isresult ?
                     (Action)(() =>
                     {
                         AwakeReponse = new(writer, _Record, process) { Owner = comparator };
 
-                        AwakeReponse.Execute();
+                        AwakeReponse.ListSpecification();
                     }) :
-                    AwakeReponse.Execute);
+                    AwakeReponse.CompareSpecification);
             });
         }
 

@@ -4,6 +4,9 @@ using GeneralShared.Collections;
 using VelreLio.Pools;
 
 /// <summary>
-/// Broadcaster models keyed by a long; this type adds no members of its own.
+/// Broadcaster models keyed by their Id; Values gives them in their stored order.
 /// </summary>
-internal class ClassListenerObject : FixedKeyedList<long, BroadcasterModel> {}
+internal class ClassListenerObject(IEnumerable<BroadcasterModel> items) : FixedKeyedList<long, BroadcasterModel>(static x => x.Id, items)
+{
+    internal IReadOnlyList<BroadcasterModel> Values => GetList();
+}

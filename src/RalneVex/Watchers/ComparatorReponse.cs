@@ -25,18 +25,39 @@ internal partial class ComparatorReponse :
     internal FixedKeyedList<long, CaseFileDbModel> ViewManager() => (FixedKeyedList<long, CaseFileDbModel>)_.First().Value.IsSameTemplate;
 
     internal ComparatorReponse(IEnumerable<CaseFileDbModel> files) {
-        var destAlgoHandler = AssignCollectionRequest(files);
+        this._ = AssignCollectionRequest(files);
     }
 
     internal CaseFileDbModel ReflectManager(long id) => _.Values.First(x => x.Id == id);
 
     internal CaseFileDbModel RemoveManager(long? id) => _.Values.FirstOrDefault(x => x.Id == id);
 
-    internal CasePackTempId? IncludeManager(long? id) => null;
+    internal CasePackTempId? IncludeManager(long? id) => _.Where(x => x.Value.File.Id == id).Select(static x => (CasePackTempId?)x.Key).FirstOrDefault();
 
-    internal CasePackTempId RestartManager(long id) => default;
+    internal CasePackTempId RestartManager(long id) => _.First(x => x.Value.File.Id == id).Key;
 
     internal CaseFileDbModel RunManager(CasePackTempId tempId) => _[tempId];
+
+    /// <summary>
+    /// The files under temp ids 1, 2, 3… in the order given; every entry holds the same files keyed
+    /// by Id.
+    /// </summary>
+    private readonly TempIdFiles _;
+
+    private static TempIdFiles AssignCollectionRequest(IEnumerable<CaseFileDbModel> files)
+    {
+        FixedKeyedList<long, CaseFileDbModel> byId = files.ToFixedKeyedList(static x => x.Id);
+        return new(byId.Select((x, i) => KeyValuePair.Create(new CasePackTempId(i + 1), new TempIdFile(x, byId))));
+    }
+
+    private sealed record TempIdFile(CaseFileDbModel File, IKeyedListBase<long, CaseFileDbModel> IsSameTemplate);
+
+    private sealed class TempIdFiles(IEnumerable<KeyValuePair<CasePackTempId, TempIdFile>> files) : FixedOrderedDictionary<CasePackTempId, TempIdFile>(files)
+    {
+        internal new IReadOnlyList<CaseFileDbModel> Values => base.Values.Select(static x => x.File).ToList();
+
+        internal CaseFileDbModel this[CasePackTempId tempId] => ByKey(tempId).File;
+    }
 
 #region Interface implementations
 #region IReadOnlyList
