@@ -11,6 +11,7 @@ using System.Windows.Threading;
 
 using RalneVex.Composer;
 using RalneVex.Polices;
+using RalneVex.Utilities;
 using RalneVex.Watchers;
 
 using GeneralShared.Collections;
@@ -46,6 +47,19 @@ namespace RalneVex.Dictionaries
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal MethodIterator(FileInfo policy, CancellationToken filter, Dispatcher spec, DirectoryInfo spec2, DcCustomerProcessConfiguration last3)
         {
+            SortDecorator(policy, last3, false);
+            _IteratorProperty = new ParameterIterator(StaticConnInfoAndLockPool.SeekProperty("CasePack View Data Directory", "CasePack View Data Directory"), new CustomerPackConfig(Path.GetFileNameWithoutExtension(policy.Name), last3));
+            _InterpreterProperty = new TokenIterator();
+            _MergerProperty = new Queue<AssetPipelineDbModel>();
+            _EvaluatorProperty = new HashSet<RalneVex.Polices.Context>();
+            _WorkerProperty = new Thread(LoginDecorator) { IsBackground = true, Name = nameof(LoginDecorator) };
+            _ValidatorProperty = new Thread(DeleteDecorator) { IsBackground = true, Name = nameof(DeleteDecorator) };
+            // One slot for each process thread the configuration allows.
+            _IteratorTask = new Task[Math.Max(1, last3.ProcessThreads)];
+            _InterpreterTask = filter;
+            _MergerTask = spec;
+            _EvaluatorTask = spec2;
+            _WorkerTask = new PropertySpecificationDef(policy, last3.C, last3.K);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -55,27 +69,90 @@ namespace RalneVex.Dictionaries
             bool isserv
         )
         {
+            // The program must exist; run as a service, it also needs its C and K settings.
+            if (!last.Exists)
+                throw new FileNotFoundException("The process program does not exist.", last.FullName);
+            if (isserv && (selection.C is null || selection.K is null))
+                throw new ArgumentException("The process configuration has no C or no K.", nameof(selection));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void CheckDecorator()
         {
+            // Starts the feeding and the processing threads; both run until the token is cancelled.
+            m_ValidatorTask = true;
+            _WorkerProperty.Start();
+            _ValidatorProperty.Start();
         }
 
+        /// <summary>
+        /// Queues the pipelines that are due and neither queued nor in work; true when it queued any.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool PushDecorator()
         {
-            return true;
+            IReadOnlyList<AssetPipelineDbModel> due = _IteratorProperty.QueuedPipelines(DateTimeOffset.Now);
+            lock (_MergerProperty)
+            {
+                HashSet<long> queued = _MergerProperty.Select(static x => x.Id).ToHashSet();
+                List<AssetPipelineDbModel> added = due.Where(x => !queued.Contains(x.Id) && !_EvaluatorProperty.Contains(x.ExcludeMapping)).ToList();
+                added.ForEach(_MergerProperty.Enqueue);
+                return added.Count > 0;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void LoginDecorator()
         {
+            // When nothing is due, it looks again after a second.
+            while (EnableDecorator())
+                if (!PushDecorator())
+                    _InterpreterTask.WaitHandle.WaitOne(TimeSpan.FromSeconds(1));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void DeleteDecorator()
         {
+            Dictionary<Task, AssetPipelineDbModel> running = new();
+            while (EnableDecorator())
+            {
+                // Each free slot takes the next queued pipeline.
+                for (int i = 0; i < _IteratorTask.Length; i++)
+                {
+                    if (_IteratorTask[i] is { IsCompleted: false })
+                        continue;
+                    if (_IteratorTask[i] is not null)
+                        running.Remove(_IteratorTask[i]);
+                    AssetPipelineDbModel? pipeline = MoveDecorator();
+                    if (pipeline is null)
+                        break;
+                    _IteratorTask[i] = Task.Run(() => CloneDecorator(pipeline.Id));
+                    running[_IteratorTask[i]] = pipeline;
+                }
+                _InterpreterTask.WaitHandle.WaitOne(TimeSpan.FromMilliseconds(200));
+            }
+            // On stopping, the files still in work are given their minute each to pass.
+            StopDecorator(new KeyedList<RalneVex.Polices.Context, AssetPipelineDbModel>(static x => x.ExcludeMapping, running.Where(static x => !x.Key.IsCompleted).Select(static x => x.Value)));
+        }
+
+        /// <summary>
+        /// True when the context's file is out of work and its latest pipeline ended in the state
+        /// asked for; false when the time runs out first.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool WaitForState(RalneVex.Polices.Context context, DcWorkflowState state, TimeSpan timeout)
+        {
+            DateTime until = DateTime.UtcNow + timeout;
+            do
+            {
+                bool working;
+                lock (_MergerProperty)
+                    working = _EvaluatorProperty.Contains(context);
+                if (!working && (_IteratorProperty.Status(context) is PipelineStatus.Succeeded or PipelineStatus.Skipped ? DcWorkflowState.Pass : DcWorkflowState.Fail) == state)
+                    return true;
+                Thread.Sleep(250);
+            } while (DateTime.UtcNow < until);
+            return false;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -105,13 +182,27 @@ namespace RalneVex.Dictionaries
             DcCustomerProcessConfiguration cfg
         )
         {
-            return true;
+            // Only files are processed: all of them, or only those with a listed extension.
+            return spec is { FsoType: FsObjectType.File } && (cfg.ProcessAllExtensions || cfg.ProcessExtensionExceptions.Contains(spec.FileExtension));
         }
 
+        /// <summary>
+        /// The next queued pipeline whose file is not already in work, now marked in work; null when
+        /// there is none.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private AssetPipelineDbModel? MoveDecorator()
         {
-            return null;
+            lock (_MergerProperty)
+            {
+                while (_MergerProperty.TryDequeue(out AssetPipelineDbModel? pipeline))
+                {
+                    pipeline.ExcludeMapping.CustomerPackConfig = _IteratorProperty.Config;
+                    if (_EvaluatorProperty.Add(pipeline.ExcludeMapping))
+                        return pipeline;
+                }
+                return null;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -120,16 +211,59 @@ namespace RalneVex.Dictionaries
             string ord
         )
         {
+            _MergerTask.InvokeAsync(() => Proxies.Logger.Info($"{file.RelativePath ?? file.Id.ToString()}: {ord}"));
         }
 
+        /// <summary>
+        /// Records how the pipeline ended and takes its file out of work. A failure is counted and
+        /// its next attempt put off by the pipeline's interval, a minute without one.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ManageDecorator(AssetPipelineDbModel pipeline, ImportedFileModel visitor, PipelineStatus proc, Exception? ivk2)
         {
+            DateTimeOffset now = DateTimeOffset.Now;
+            pipeline.StageStatus = proc;
+            pipeline.LatestUpdate = now;
+            if (ivk2 is not null)
+            {
+                pipeline.FailedAttempts++;
+                pipeline.FirstFailureMsg ??= ivk2.Message;
+                pipeline.FirstFailureTime ??= now;
+                pipeline.LatestFailureMsg = ivk2.Message;
+                pipeline.LatestFailureTime = now;
+                pipeline.NextAttempt = now + (pipeline.MapMapping() ?? TimeSpan.FromMinutes(1));
+            }
+            _IteratorProperty.Update(pipeline);
+            lock (_MergerProperty)
+                _EvaluatorProperty.Remove(pipeline.ExcludeMapping);
+            ResolveDecorator(visitor, proc.ToString());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private async Task CloneDecorator(long pipelineId)
         {
+            AssetPipelineDbModel pipeline = _IteratorProperty.Pipeline(pipelineId)!;
+            CaseFileDbModel? file = _InterpreterProperty.CaseFile(pipeline.ExcludeMapping);
+            ImportedFileModel visitor = _InterpreterProperty.Imported(pipeline.ExcludeMapping, file);
+            if (file is null)
+            {
+                ManageDecorator(pipeline, visitor, PipelineStatus.Missing, null);
+                return;
+            }
+            if (!WriteDecorator(file, _IteratorProperty.Config.Process))
+            {
+                ManageDecorator(pipeline, visitor, PipelineStatus.Skipped, null);
+                return;
+            }
+            try
+            {
+                int exitCode = await ChangeDecorator(file, _EvaluatorTask.FullName);
+                ManageDecorator(pipeline, visitor, exitCode == 0 ? PipelineStatus.Succeeded : PipelineStatus.Failed, exitCode == 0 ? null : new InvalidOperationException($"The process program ended with {exitCode}."));
+            }
+            catch (Exception ex)
+            {
+                ManageDecorator(pipeline, visitor, PipelineStatus.Failed, ex);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -138,7 +272,8 @@ namespace RalneVex.Dictionaries
             string attr
         )
         {
-            return true;
+            // The extension is compared without regard to case.
+            return instance.Exists && instance.Name.EndsWith("." + attr, StringComparison.OrdinalIgnoreCase);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -147,13 +282,26 @@ namespace RalneVex.Dictionaries
             string exportDir
         )
         {
-            return 0;
+            // -1 when there is no file to give the program.
+            if (file is null || !PrintDecorator(new FileInfo(file.LocalPath), file.FileExtension))
+                return -1;
+            _WorkerTask.RestartListener(out FileInfo program, out string c, out string k);
+            _WorkerTask.ViewListener(new FileInfo(file.LocalPath));
+            System.Diagnostics.ProcessStartInfo start = new(program.FullName) { UseShellExecute = false, CreateNoWindow = true };
+            foreach (string arg in new[] { c, k, file.LocalPath, exportDir }.Where(static x => x is not null))
+                start.ArgumentList.Add(arg);
+            using System.Diagnostics.Process process = System.Diagnostics.Process.Start(start)!;
+            await process.WaitForExitAsync(_InterpreterTask);
+            return process.ExitCode;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool EnableDecorator()
         {
-            return true;
+            // A cancelled token stops the iterator for good.
+            if (_InterpreterTask.IsCancellationRequested)
+                m_ValidatorTask = false;
+            return m_ValidatorTask;
         }
 
         /// <summary>
@@ -182,17 +330,24 @@ namespace RalneVex.Dictionaries
                 string ord,
                 string consumer)
             {
+                _InvocationTask = last;
+                m_SpecTask = ord;
+                m_OptionTask = consumer;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public FileInfo RunListener()
             {
-                return null!;
+                return _InvocationTask;
             }
 
+            /// <summary>
+            /// Logs the command the program runs for the item.
+            /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
             public void ViewListener(FileInfo item)
             {
+                Proxies.Logger.Info($"{_InvocationTask.FullName} {m_SpecTask} {m_OptionTask} {item.FullName}");
             }
 
             public string C
@@ -200,11 +355,12 @@ namespace RalneVex.Dictionaries
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return null!;
+                    return m_SpecTask;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 init
                 {
+                    m_SpecTask = value;
                 }
             }
 
@@ -213,11 +369,12 @@ namespace RalneVex.Dictionaries
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return null!;
+                    return m_OptionTask;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 init
                 {
+                    m_OptionTask = value;
                 }
             }
 

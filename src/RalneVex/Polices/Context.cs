@@ -27,6 +27,11 @@ namespace RalneVex.Polices
         }
 
         /// <summary>
+        /// Set by the iterator that takes the file's pipeline; not part of equality.
+        /// </summary>
+        internal CustomerPackConfig CustomerPackConfig { get; set; } = null!;
+
+        /// <summary>
         /// Static Equals handles null on either side, so two null contexts compare equal.
         /// </summary>
         public static bool operator ==(Context left, Context right)
