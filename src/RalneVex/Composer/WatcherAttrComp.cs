@@ -78,6 +78,20 @@ namespace RalneVex.Composer
             get { return mapperModel; }
         }
 
+        /// <summary>
+        /// What the case files recorded now are stamped with: the customer, the priority and the
+        /// action that acquires them; files in OverriddenDirPath take OverriddenDirName.
+        /// </summary>
+        internal string? CustAbbrev { get; set; }
+
+        internal string Priority { get; set; } = string.Empty;
+
+        internal long AcqActionId { get; set; }
+
+        internal string? OverriddenDirName { get; set; }
+
+        internal string? OverriddenDirPath { get; set; }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Guid LogoutAnnotation()
         {

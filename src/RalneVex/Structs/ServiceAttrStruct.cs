@@ -10,14 +10,15 @@ using GeneralDatabaseShared;
 using VelreLio.Expressions;
 using VelreLio.Resolver;
 using VelreLio.Definitions;
+using OrchestrateDataCentral.Extensions;
 
 namespace RalneVex.Structs;
 
 using VelreLio.Factories;
 
 /// <summary>
-/// Lookups of stored parameter records. Every lookup here returns null rather than a record or
-/// list, so callers must treat null as no result.
+/// Lookups of the stored file hashes (FileHashes), each read as a ParameterModel. A lookup of one
+/// record gives null when there is none.
 /// </summary>
 internal static class ServiceAttrStruct
 {
@@ -29,6 +30,7 @@ internal static class ServiceAttrStruct
     /// <param name="counter">The counter.</param>
     internal static void CountProperty(MerchantSpecificationDef ident, ParameterModel counter)
     {
+        ident.MoveService(tran => tran.Execute(new DbSqlText("INSERT INTO FileHashes (Id, FileId, FileHash) VALUES (@Id, @FileId, @FileHash)", new { counter.Id, counter.FileId, FileHash = counter.CountMerchant().ToString() })));
     }
 
     private static readonly string _ContainerModel;
@@ -59,10 +61,10 @@ internal static class ServiceAttrStruct
 
 
     /// <summary>
-    /// Null, not an empty list, for any key and argument.
+    /// The hashes of the case files that are kept or deleted, as b asks.
     /// </summary>
     internal static IReadOnlyList<ParameterModel> PublishProperty(RoleAnnotationMapping key, InvocationModel b)
-        => null;
+        => key.LoginService(db => db.Query(new DbSqlText($"SELECT * FROM FileHashes WHERE FileId IN (SELECT Id FROM CaseFiles WHERE {key.Context.ComputeAnnotation(b)} 1) ORDER BY Id")).Select(static x => ToModel(x)).ToList());
 
 
 
@@ -73,18 +75,26 @@ internal static class ServiceAttrStruct
     /// <param name="selection">The selection.</param>
     /// <returns></returns>
     internal static ParameterModel AssetProperty(RoleAnnotationMapping value, long selection)
-        => null;
+        => value.LoginService(db => db.QuerySingleOrDefault(new DbSqlText("SELECT * FROM FileHashes WHERE Id = @Id", new { Id = selection })) is object row ? ToModel(row) : null);
 
+    /// <summary>
+    /// Every hash of the file token.
+    /// </summary>
     internal static IReadOnlyList<ParameterModel> LogoutProperty(RoleAnnotationMapping key, long token)
-        => null;
+        => key.LoginService(db => db.Query(new DbSqlText("SELECT * FROM FileHashes WHERE FileId = @FileId ORDER BY Id", new { FileId = token })).Select(static x => ToModel(x)).ToList());
 
 
     /// <summary>
-    /// Null whatever the count and hash type.
+    /// The hash of the file cfg_count of the given type; null when it has none.
     /// </summary>
     internal static ParameterModel RevertProperty(RoleAnnotationMapping setup, long cfg_count, SimpleHashType template)
-    => null;
+    => LogoutProperty(setup, cfg_count).FirstOrDefault(x => x.CountMerchant().HashType == template);
 
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] private static ParameterModel ToModel(object rawRow) => null;
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] private static ParameterModel ToModel(object rawRow)
+    {
+        var model = new ParameterModel { Id = (long)rawRow.Get("Id")!, FileId = (long)rawRow.Get("FileId")! };
+        model.PublishMerchant(SimpleHash.FromHexHash((string)rawRow.Get("FileHash")!));
+        return model;
+    }
 }
