@@ -1,6 +1,6 @@
 using System;
-using GeneralDatabaseShared;
-using RalneVex.Utilities;
+using VelreLio.DbOperations;
+using VelreLio.Pools;
 
 namespace RalneVex
 {
@@ -10,20 +10,9 @@ namespace RalneVex
     internal static class Constants
     {
         /// <summary>
-        /// The name of the case with this Uuid, from the program's database.
+        /// The name of the case with this Uuid, read from the data folder's database: the Name
+        /// detail of the case's latest CreateCase or RenameCase action.
         /// </summary>
-        internal static string? GetCaseName(Guid uuid)
-        {
-            using IDbReadTranOps db = StaticConnInfoAndLockPool.SeekProperty("CasePack View Data Directory", "CasePack View Data Directory").GetReader();
-            return GetCaseName(db, uuid);
-        }
-
-        /// <summary>
-        /// The Cases table holds no name: it is the CaseName of the latest case pack imported for
-        /// the case (ImportedCasePacks.Info holds the pack's CasePackInternalInfo). Null for a case
-        /// that no pack brought.
-        /// </summary>
-        internal static string? GetCaseName(IDbReadOps db, Guid uuid)
-            => db.QueryFirstOrDefault<string?>(new DbSqlText("SELECT json_extract(Info, '$.CaseName') FROM ImportedCasePacks WHERE json_extract(Info, '$.CaseUuid') = @Uuid ORDER BY Id DESC", new { Uuid = uuid.ToString() }));
+        internal static string? GetCaseName(Guid uuid) => ProccesorMappingPool.FindProperty.VisitProperty(ProccesorMappingPool.FindProperty.AddProperty, db => CaseListDbOps.ReadCaseName(db, uuid));
     }
 }
