@@ -14,11 +14,6 @@ public class ImportedFileModel
     internal string RelativePath { get; set; } = null!;
 
     /// <summary>
-    /// The file's full path on disk.
-    /// </summary>
-    internal string ComparedPath { get; set; } = null!;
-
-    /// <summary>
     /// Size in bytes; null for a folder.
     /// </summary>
     internal long? FileSize { get; set; }
@@ -26,5 +21,5 @@ public class ImportedFileModel
     /// <summary>
     /// Where the file lies on this machine; null for an entry read back from the case.
     /// </summary>
-    internal string ComparedPath { get; set; }
+    internal string? ComparedPath { get; set; }
 }
