@@ -14,7 +14,17 @@ public class ImportedFileModel
     internal string RelativePath { get; set; } = null!;
 
     /// <summary>
+    /// The file's full path on disk.
+    /// </summary>
+    internal string ComparedPath { get; set; } = null!;
+
+    /// <summary>
     /// Size in bytes; null for a folder.
     /// </summary>
     internal long? FileSize { get; set; }
+
+    /// <summary>
+    /// Where the file lies on this machine; null for an entry read back from the case.
+    /// </summary>
+    internal string ComparedPath { get; set; }
 }
