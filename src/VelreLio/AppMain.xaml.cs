@@ -28,7 +28,6 @@ namespace VelreLio
         private readonly CaseFileBrowserControl m_Browser;
         private readonly OpenFileDialog m_CasePackDialog = new() { Filter = "Case pack (*.cpak)|*.cpak" };
         private IReadOnlyList<MessageSpecificationResolver> m_Cases = Array.Empty<MessageSpecificationResolver>();
-        private IReadOnlyList<ImportedFileModel> m_CaseFiles = Array.Empty<ImportedFileModel>();
         private CaseModel m_CurrentCase;
 
         static AppMain()
@@ -43,7 +42,7 @@ namespace VelreLio
 
             // The data folder's database gets its schema before the pools open it.
             CaseListDbOps.Open(CaseListDbOps.DataDirectory);
-            m_ProxyIterator.SearchTask(new CustomerMappingPool(() => this, null, SetCaseAsync, null, () => m_CaseFiles), Dispatcher);
+            m_ProxyIterator.SearchTask(new CustomerMappingPool(() => this, model => m_CurrentCase = model, SetCaseAsync, null, () => m_ProxyIterator.TestTask()), Dispatcher);
             m_ProxyIterator.CancelTask(this);
             m_Browser = new CaseFileBrowserControl(m_ProxyIterator);
             BrowserHost.Content = m_Browser;
@@ -51,15 +50,13 @@ namespace VelreLio
         }
 
         /// <summary>
-        /// Reads the case's model and files from its database and shows them in the browser.
+        /// Opens the case in the browser and shows its files.
         /// </summary>
         private async Task SetCaseAsync(CaseModel model)
         {
-            using (var caseDb = CaseListDbOps.Open(model.CaseId.ToString()).GetReader())
-                m_CaseFiles = CaseListDbOps.ReadCaseFiles(caseDb);
             m_CurrentCase = model;
-            m_Browser.TreeControl.Fill(m_CaseFiles);
             await m_ProxyIterator.ConnectTask(model);
+            m_Browser.TreeControl.Fill(m_ProxyIterator.TestTask());
         }
 
         private async void LstCases_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -85,7 +82,7 @@ namespace VelreLio
         public Task PlayFileAsync(ImportedFileModel file)
         {
             var viewer = new ImageViewerControl();
-            viewer.EnableAlgo(new Uri(file.RelativePath));
+            viewer.EnableAlgo(new Uri(file.ComparedPath));
             ViewerHost.Content = viewer;
             return Task.CompletedTask;
         }
@@ -93,7 +90,7 @@ namespace VelreLio
         public Task PlayFileExternally(ImportedFileModel reference)
         {
             var viewModel = new ExternalLauncherViewModel();
-            viewModel.WriteAlgo(new BaseIterator(Path.GetDirectoryName(reference.RelativePath), Path.GetFileName(reference.RelativePath)));
+            viewModel.WriteAlgo(new BaseIterator(Path.GetDirectoryName(reference.ComparedPath), Path.GetFileName(reference.ComparedPath)));
             ViewerHost.Content = new ExternalLauncherControl(viewModel);
             return Task.CompletedTask;
         }
@@ -138,7 +135,7 @@ namespace VelreLio
 
         private void CollapseAll_Executed(object sender, ExecutedRoutedEventArgs e) => m_Browser.TreeControl.ExpandAll(false);
 
-        private async void CreateFolder_Executed(object sender, ExecutedRoutedEventArgs e) => await m_ProxyIterator.CreateFolder(_ => m_Browser.TreeControl.Fill(m_CaseFiles));
+        private async void CreateFolder_Executed(object sender, ExecutedRoutedEventArgs e) => await m_ProxyIterator.CreateFolder(_ => m_Browser.TreeControl.Fill(m_ProxyIterator.TestTask()));
 
         private void DeleteFile_Executed(object sender, ExecutedRoutedEventArgs e) => m_ProxyIterator.DestroyTask();
 

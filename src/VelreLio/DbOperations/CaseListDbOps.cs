@@ -77,19 +77,4 @@ internal static class CaseListDbOps
             CaseCustomer = ReadCaseName(db, resolver.Uuid)!,
             EmbeddedCasePakCount = caseDb.QuerySingle<int>(new DbSqlText("SELECT COUNT(*) FROM ImportedCasePacks")),
         };
-
-    /// <summary>
-    /// The case's files and folders not deleted, from the case's own database; a folder has no
-    /// size.
-    /// </summary>
-    internal static IReadOnlyList<ImportedFileModel> ReadCaseFiles(IDbReadOps caseDb)
-        => caseDb.Query(new DbSqlText("SELECT Id, LocalPath, FileSize, FsoType FROM CaseFiles WHERE DeletionActionId IS NULL ORDER BY Id"))
-            .Select(static x => new DbRow(x))
-            .Select(static row => new ImportedFileModel
-            {
-                Id = row.AsInt64("Id"),
-                RelativePath = row.AsStringOrNull("LocalPath")!,
-                FileSize = row.AsEnum32<FsObjectType>("FsoType") == FsObjectType.File ? row.AsInt64("FileSize") : null,
-            })
-            .ToList();
 }
