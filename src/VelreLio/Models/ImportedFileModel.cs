@@ -21,5 +21,5 @@ public class ImportedFileModel
     /// <summary>
     /// Where the file lies on this machine; null for an entry read back from the case.
     /// </summary>
-    internal string ComparedPath { get; set; }
+    internal string? ComparedPath { get; set; }
 }
