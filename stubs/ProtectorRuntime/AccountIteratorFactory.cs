@@ -10,9 +10,15 @@ internal static class AccountIteratorFactory
     {
     }
 
-    internal static void SetDatabase()
+    internal static AccountIteratorFactoryContext SetDatabase() => AccountIteratorFactoryContext.Instance;
+
+    internal static void CalculateDatabase()
     {
     }
+
+    internal static AccountIteratorFactoryContext MapDatabase() => AccountIteratorFactoryContext.Instance;
+
+    internal static AccountIteratorFactoryContext Prototype() => AccountIteratorFactoryContext.Instance;
 
     internal static string InterruptDatabase(int id) => "S" + id;
 
@@ -22,4 +28,16 @@ internal static class AccountIteratorFactory
     internal static string CurrentUser => Environment.UserName;
 
     internal static string CurrentServer => Environment.MachineName;
+}
+
+/// <summary>
+/// What the runtime's set-up calls hand back: the same placeholder strings, joined plainly.
+/// </summary>
+internal sealed class AccountIteratorFactoryContext
+{
+    internal static readonly AccountIteratorFactoryContext Instance = new();
+
+    internal string InterruptDatabase(int id) => AccountIteratorFactory.InterruptDatabase(id);
+
+    internal string AssignDatabase(string first, string second) => first + second;
 }
