@@ -98,7 +98,7 @@ namespace VelreLio
             return Task.CompletedTask;
         }
 
-        public void SubmitCase(CaseModel item) => new SubmitCaseWindow(item) { Owner = this }.ShowDialog();
+        public void SubmitCase(CaseModel item) => new SubmitCaseWindow(item, m_ProxyIterator.MapTask()) { Owner = this }.ShowDialog();
 
         public void ShareCase(CaseModel spec) => new CasePackCreatorWindow(spec) { Owner = this }.ShowDialog();
 

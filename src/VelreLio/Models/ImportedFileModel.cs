@@ -14,11 +14,6 @@ public class ImportedFileModel
     internal string RelativePath { get; set; } = null!;
 
     /// <summary>
-    /// The file's full path on disk.
-    /// </summary>
-    internal string ComparedPath { get; set; } = null!;
-
-    /// <summary>
     /// Size in bytes; null for a folder.
     /// </summary>
     internal long? FileSize { get; set; }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using GeneralDatabaseShared;
 using GeneralShared;
 using VelreLio.Models;
@@ -17,21 +18,21 @@ namespace VelreLio.UiWindows
         /// <summary>
         /// Copies each file (folders, which have no size, are left out) from its place on disk to
         /// its relative path under destination, with the file's and the whole copy's percent.
-        /// Throws OperationCanceledException once the progress's token is cancelled.
+        /// Throws OperationCanceledException once cancel is requested.
         /// </summary>
-        internal static void CopyAll(IReadOnlyList<ImportedFileModel> files, string destination, SimpleTwoStepProgress progress)
+        internal static void CopyAll(IReadOnlyList<ImportedFileModel> files, string destination, SimpleTwoStepProgress progress, CancellationToken cancel)
         {
             var copies = files.Where(static x => x.FileSize is not null).ToList();
             for (var i = 0; i < copies.Count; i++)
             {
-                progress.ThrowIfCanceled();
+                cancel.ThrowIfCancellationRequested();
                 var file = copies[i];
                 var target = Path.Combine(destination, file.RelativePath.TrimStart('\\', '/'));
                 progress.Update($"Copying {file.RelativePath}", SimplePercent.Zero, new SimplePercent(i, copies.Count));
                 Directory.CreateDirectory(Path.GetDirectoryName(target)!);
                 using var source = File.OpenRead(file.ComparedPath);
                 using var output = File.Create(target);
-                source.CopyStreamWithProgress(output, new StreamTransferOptions { CancelToken = progress.GetCancellationToken(), SnapshotHandler = x => progress.UpdateFilePercent(x) });
+                source.CopyStreamWithProgress(output, new StreamTransferOptions { CancelToken = cancel, SnapshotHandler = x => progress.UpdateFilePercent(x) });
             }
             progress.Update($"{copies.Count} files submitted", SimplePercent.OneHundred, SimplePercent.OneHundred);
         }

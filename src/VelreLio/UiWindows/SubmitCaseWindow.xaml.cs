@@ -44,10 +44,10 @@ namespace VelreLio.UiWindows
             // dismissed, and clearing the flag marks the pipeline as no longer running.
             this.Closing += this.Handle_StopPipelineBeforeExit;
 
+            m_TwoStepProgress = new SimpleTwoStepProgress(this.ProgressUc);
             m_Model = model;
             m_Files = files.PatchReponse().GetList();
             m_CancellationTokenSource = new CancellationTokenSource();
-            m_TwoStepProgress = new SimpleTwoStepProgress("Choose the destination folder", SimplePercent.Zero, SimplePercent.Zero, m_CancellationTokenSource.Token);
             m_FolderBrowserDialog = new FolderBrowserDialog()
             {
                 RootFolder = Environment.SpecialFolder.MyComputer,
@@ -106,7 +106,7 @@ namespace VelreLio.UiWindows
             StartCloseCancelUc.IsCancelEnabled = true;
             m_DispatcherTimer.Start();
 
-            await Task.Run(() => SubmitCaseFiles.CopyAll(m_Files, destination, m_TwoStepProgress));
+            await Task.Run(() => SubmitCaseFiles.CopyAll(m_Files, destination, m_TwoStepProgress, m_CancellationTokenSource.Token));
             var pool = ProccesorMappingPool.FindProperty;
             pool.RateProperty(DbWriteTranOps.None, tran => SubmitCaseFiles.Record(tran, pool.InstantiateProperty(DbGlobalSequenceTable.Actions), m_Model));
 
@@ -148,7 +148,7 @@ namespace VelreLio.UiWindows
 				// Stop ticking and clear progress before the error dialog so it doesn't show stale
 				// values.
 				m_DispatcherTimer.Stop();
-				ProgressUc.Update(m_TwoStepProgress.Update(String.Empty, SimplePercent.Zero, SimplePercent.Zero));
+				m_TwoStepProgress.Reset();
 				await this.ShowMessageAsync(String.Format($"{this.Title} Error"), ex.Message);
 				this.Close();
 			}

@@ -32,9 +32,9 @@ public sealed class SubmitCaseFilesTests : IDisposable
     {
         var files = CaseFiles();
         var destination = Path.Combine(_root, "out");
-        var progress = new SimpleTwoStepProgress("", SimplePercent.Zero, SimplePercent.Zero, CancellationToken.None);
+        var progress = new SimpleTwoStepProgress("", SimplePercent.Zero, SimplePercent.Zero, null);
 
-        SubmitCaseFiles.CopyAll(files, destination, progress);
+        SubmitCaseFiles.CopyAll(files, destination, progress, CancellationToken.None);
 
         Assert.Equal("first notes", File.ReadAllText(Path.Combine(destination, "notes.txt")));
         Assert.Equal(200_000, new FileInfo(Path.Combine(destination, "scans", "a.rim")).Length);
@@ -51,7 +51,7 @@ public sealed class SubmitCaseFilesTests : IDisposable
         cancel.Cancel();
 
         Assert.Throws<OperationCanceledException>(() =>
-            SubmitCaseFiles.CopyAll(files, destination, new SimpleTwoStepProgress("", SimplePercent.Zero, SimplePercent.Zero, cancel.Token)));
+            SubmitCaseFiles.CopyAll(files, destination, new SimpleTwoStepProgress("", SimplePercent.Zero, SimplePercent.Zero, null), cancel.Token));
         Assert.False(Directory.Exists(destination));
     }
 
