@@ -71,6 +71,7 @@ namespace VelreLio.UiWindows
                 m_CancellationTokenSource.Cancel();
                 return true;
             }, false);
+            StartCloseCancelUc.IsCloseEnabled = true;
         }
 
         private void Handle_ButtonPickDestinationClick(object sender, RoutedEventArgs e)
