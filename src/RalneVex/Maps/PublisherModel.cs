@@ -7,5 +7,9 @@ namespace RalneVex.Maps
     /// </summary>
     internal interface PublisherModel : IDbReadTranOps, RoleAnnotationMapping
     {
+        /// <summary>
+        /// The rows of query, under the name it is labelled with (as EnumerateProperty takes it).
+        /// </summary>
+        System.Collections.Generic.IReadOnlyList<object> CallProperty(string query, string name) => Query(new DbSqlText(query));
     }
 }

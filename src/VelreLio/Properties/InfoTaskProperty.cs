@@ -1,4 +1,8 @@
 using System.Collections.Generic;
+using System.Text.Json;
+using GeneralDatabaseShared;
+using OrchestrateDataCentral.Extensions;
+using TelmeVik.CasePackUtilities;
 using RalneVex.Authentication;
 using RalneVex.Composer;
 using RalneVex.Maps;
@@ -16,7 +20,7 @@ namespace VelreLio.Properties;
 using Factories;
 
 /// <summary>
-/// Loads info records and stamps each one with the context of the mapping that was queried.
+/// Loads the info records of the mapping that was queried.
 /// </summary>
 internal static class InfoTaskProperty
 {
@@ -45,34 +49,26 @@ internal static class InfoTaskProperty
 
     internal static void SelectAttr(MerchantSpecificationDef item, BroadcasterModel visitor)
     {
+        item.Execute(new DbSqlText("INSERT INTO ImportedCasePacks (Id, ParentPackId, Uuid, Info, ImportedActionId) VALUES (@Id, @ParentPackId, @Uuid, @Info, @ImportedActionId)",
+            new { visitor.Id, visitor.ParentPackId, Uuid = visitor.Uuid.ToString(), Info = visitor.Info?.ToJsonText(), visitor.ImportedActionId }));
     }
 
     /// <summary>
-    /// The query runs inside init.EnumerateProperty. The chain after it then works on the mapped
-    /// rows.
+    /// The query runs inside init.EnumerateProperty; the mapped rows are keyed by their Id.
     /// </summary>
-    internal static ClassListenerObject SetupAttr(RoleAnnotationMapping init) => init.EnumerateProperty(dbReadOps =>
+    internal static ClassListenerObject SetupAttr(RoleAnnotationMapping init) => new(init.EnumerateProperty(dbReadOps =>
         {
             var startColumn = dbReadOps.CallProperty(_ParamsModel, AccountIteratorFactory.InterruptDatabase(713576391 ^ 713595104));
-            // A null result becomes an empty list, so the chain below never receives null.
-            return startColumn == null ? new List<BroadcasterModel>() : ToModel(startColumn);
-        }, AccountIteratorFactory.Prototype().AssignDatabase(AccountIteratorFactory.SetDatabase().InterruptDatabase(1997998941 ^ 1997994985), AccountIteratorFactory.MapDatabase().InterruptDatabase(795972805 ^ 795996652)))
-       .MergeModel(startRow
-                 =>
-            {
-                // Each row gets init.Context in fmK before the cast, so rows carry the context of
-                // the mapping they came from.
-                startRow._LogSpecification.fmK = init.Context;
-
-
-                // Throws InvalidCastException if a row is not a BroadcasterModel.
-                return (BroadcasterModel)startRow;
-            })
-       .BackProperty().ReceiveProperty()
-       .CallStrategy();
+            // A null result becomes an empty list, so ClassListenerObject never receives null.
+            return startColumn == null ? new List<BroadcasterModel>() : startColumn.Select(ToModel).ToList();
+        }, AccountIteratorFactory.Prototype().AssignDatabase(AccountIteratorFactory.SetDatabase().InterruptDatabase(1997998941 ^ 1997994985), AccountIteratorFactory.MapDatabase().InterruptDatabase(795972805 ^ 795996652))));
 
     /// <summary>
-    /// Returns null for every row.
+    /// One ImportedCasePacks row; Info is kept as its JSON text, or NULL.
     /// </summary>
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] private static BroadcasterModel ToModel(object rawRow) => null;
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] private static BroadcasterModel ToModel(object rawRow) => new()
+    {
+        Id = (long)rawRow.Get("Id")!, ParentPackId = (long?)rawRow.Get("ParentPackId"), Uuid = Guid.Parse((string)rawRow.Get("Uuid")!),
+        Info = rawRow.Get("Info") is string info ? CasePackInternalInfo.FromJson(JsonDocument.Parse(info).RootElement) : null!, ImportedActionId = (long)rawRow.Get("ImportedActionId")!
+    };
 }

@@ -2,6 +2,7 @@
 namespace VelreLio.Properties;
 
 using System.Collections.Generic;
+using System.Linq;
 using RalneVex.Objects;
 using GeneralShared.Collections;
 using VelreLio.Pools;
@@ -11,8 +12,8 @@ using TelmeVik.CasePackUtilities;
 internal class StateTaskProperty : FixedHierarchicallySortedFlatList<CasePackTempId, AuthenticationModel>
 {
 	/// <summary>
-	/// Builds the sorted hierarchy from an authentication list. Each key i picks the matching
-	/// entries in Values and Identities, so all three must line up.
+	/// Builds the sorted hierarchy from the imported packs. Each key i is a pack's Id: it sorts the
+	/// pack and is its temp id, and ParentPackId is the parent's, so Keys and Values must line up.
 	/// </summary>
 	internal static StateTaskProperty RestartMerchant(ClassListenerObject init)
 	{
@@ -20,10 +21,10 @@ internal class StateTaskProperty : FixedHierarchicallySortedFlatList<CasePackTem
 
 		IEnumerable<KeyValuePair<long, CasePackTempId>> collectOptions()
 		{
-			return init.Keys.Convert(i => KeyValuePair.Create(init.Values[i].AuthenticationId, init.Identities[i]));
+			return init.Keys.Select(i => KeyValuePair.Create(i, new CasePackTempId(i)));
 		}
 
-		res.Stock(collectOptions(), init.Values);
+		res.Stock(collectOptions(), init.Values.Select(x => new AuthenticationModel(new(x.Id), CasePackTempId.MakeN(x.ParentPackId), x.Info)));
 		return res;
 	}
 }
