@@ -95,7 +95,7 @@ namespace VelreLio
             return Task.CompletedTask;
         }
 
-        public void SubmitCase(CaseModel item) => new SubmitCaseWindow(item) { Owner = this }.ShowDialog();
+        public void SubmitCase(CaseModel item) => new SubmitCaseWindow(item, RalneVex.Authentication.BridgePropertyAuth.ConcatReponse(m_ProxyIterator.TestTask())) { Owner = this }.ShowDialog();
 
         public void ShareCase(CaseModel spec) => new CasePackCreatorWindow(spec) { Owner = this }.ShowDialog();
 
