@@ -44,10 +44,11 @@ public class TagsTests
         => Assert.Null(StrategyAlgoState.PublishMapping(Parse("""{"a":1}""")));
 
     [Theory]
-    [InlineData(CasePackInternalInfo.m_CacheReponse)]
-    [InlineData(CasePackInternalInfo.m_ContainerReponse)]
-    public void Trimmed_copies_drop_only_their_field(CasePackInternalInfo trim)
+    [InlineData((int)CasePackInternalInfo.m_CacheReponse)]
+    [InlineData((int)CasePackInternalInfo.m_ContainerReponse)]
+    public void Trimmed_copies_drop_only_their_field(int field)
     {
+        var trim = (CasePackInternalInfo)field;
         var tag = StrategyAlgoState.PublishMapping(Parse(TwoTags))!.SortManager()[0];
         var copy = tag.PushManager(trim);
         Assert.Equal(tag.Uuid, copy.Uuid);

@@ -1,6 +1,6 @@
 using System.Diagnostics;
 
-namespace VelreLio.Tests.GeneralShared;
+namespace VelreLio.Tests.SharedHelpers;
 
 public class ActionsAndSleepsTests
 {

@@ -2,7 +2,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 
-namespace VelreLio.Tests.GeneralShared;
+namespace VelreLio.Tests.SharedHelpers;
 
 public class HttpClientWrapperTests
 {

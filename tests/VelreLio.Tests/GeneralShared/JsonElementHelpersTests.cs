@@ -1,7 +1,7 @@
 using System.Text.Json;
 using GeneralShared.Collections;
 
-namespace VelreLio.Tests.GeneralShared;
+namespace VelreLio.Tests.SharedHelpers;
 
 public class JsonElementHelpersTests
 {

@@ -1,7 +1,7 @@
 using System.Text;
 using System.Text.Json;
 
-namespace VelreLio.Tests.GeneralShared;
+namespace VelreLio.Tests.SharedHelpers;
 
 public class JsonWriterTests
 {

@@ -1,7 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using GeneralShared.Resources;
 
-namespace VelreLio.Tests.GeneralShared;
+namespace VelreLio.Tests.SharedHelpers;
 
 public class PathOpsTests
 {

@@ -1,4 +1,4 @@
-namespace VelreLio.Tests.GeneralShared;
+namespace VelreLio.Tests.SharedHelpers;
 
 public class ProgressTests
 {

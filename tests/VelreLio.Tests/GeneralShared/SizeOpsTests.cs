@@ -1,6 +1,6 @@
 using System.Globalization;
 
-namespace VelreLio.Tests.GeneralShared;
+namespace VelreLio.Tests.SharedHelpers;
 
 public class SizeOpsTests
 {

@@ -1,6 +1,6 @@
 using System.Security.Cryptography;
 
-namespace VelreLio.Tests.GeneralShared;
+namespace VelreLio.Tests.SharedHelpers;
 
 public class StreamHelpersTests
 {

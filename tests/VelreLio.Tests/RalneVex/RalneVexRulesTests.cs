@@ -30,7 +30,7 @@ public sealed class RalneVexRulesTests
 
     [Theory]
     [InlineData("{}", FsObjectType.File, "mov", true)]
-    [InlineData("{}", FsObjectType.Directory, "mov", false)]
+    [InlineData("{}", FsObjectType.Folder, "mov", false)]
     [InlineData("{\"extensions\":[\"PDF\"]}", FsObjectType.File, "pdf", true)]
     [InlineData("{\"extensions\":[\"pdf\"]}", FsObjectType.File, "mov", false)]
     public void OnlyFilesWithAProcessedExtensionArePiped(string config, FsObjectType type, string extension, bool expected)
