@@ -1,7 +1,9 @@
 using System.IO;
+using RalneVex.Shared;
 using RalneVex.Structs;
 using GeneralShared;
 using VelreLio.Resolver;
+using OrchestrateDataCentral.Data;
 
 namespace VelreLio.Consumers;
 
@@ -13,12 +15,12 @@ internal static class IteratorDecoratorConsumer
     /// </summary>
     internal static Composer LogoutIterator(IEnumerable<string> info, SimpleProgress pol, out FileInfo cpakFile)
     {
-        var sequence = new FileInfo(patch.zd2);
-        var mask = sequence.RemoveDecorator(info, repo => pol(new IterationData((int)repo.I, (int)repo.N, repo.File.Name, repo.File.Extension, 0, Versionizer.PassIterator, false)));
+        var sequence = new FileInfo(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), ComposerDecorators.DatabaseName));
+        var mask = sequence.RemoveDecorator(info, repo => pol.Update(new IterationData((int)repo.I, (int)repo.N, repo.File.Name, repo.File.Extension, 0, Versionizer.PassIterator, false)));
         (FileInfo CpakFile, bool Created) dir = (sequence, false);
         try
         {
-            var casePak = mask.MapDecorator(true, (repo, ptr) => pol(new IterationData(repo.I, repo.N, repo.File.Name, repo.File.Extension, ptr, Versionizer.ExecuteIterator, false)), "", out cpakFile);
+            var casePak = mask.MapDecorator(true, (repo, ptr) => pol.Update(new IterationData(repo.I, repo.N, repo.File.Name, repo.File.Extension, ptr, Versionizer.ExecuteIterator, false)), "", out cpakFile);
             dir = (cpakFile, true);
             return casePak;
         }
