@@ -6,12 +6,17 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using RalneVex.Composer;
 using RalneVex.Structs;
+using RalneVex.Tasks;
+using TelmeVik;
 using VelreLio.DbOperations;
 using VelreLio.Factories;
 using VelreLio.Models;
 using VelreLio.Pools;
 using VelreLio.Resolver;
+using VelreLio.Rules;
+using VelreLio.UiComponents;
 using VelreLio.UiControls;
 using VelreLio.UiWindows;
 using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
@@ -30,6 +35,12 @@ namespace VelreLio
         private IReadOnlyList<MessageSpecificationResolver> m_Cases = Array.Empty<MessageSpecificationResolver>();
         private CaseModel m_CurrentCase;
 
+        /// <summary>
+        /// The customer configuration: its storage folder is what the mapping sync imports from,
+        /// its tag templates make the case's tags form.
+        /// </summary>
+        private readonly DcCustomerBasicInfo m_CustomerInfo = CaseListDbOps.ReadCustomerInfo(AppRuntimeModeInfo.Standalone);
+
         static AppMain()
         {
             AccountIteratorFactory.ClonePrototype();
@@ -42,7 +53,7 @@ namespace VelreLio
 
             // The data folder's database gets its schema before the pools open it.
             CaseListDbOps.Open(CaseListDbOps.DataDirectory);
-            m_ProxyIterator.SearchTask(new CustomerMappingPool(() => this, model => m_CurrentCase = model, SetCaseAsync, null, () => m_ProxyIterator.TestTask()), Dispatcher);
+            m_ProxyIterator.SearchTask(new CustomerMappingPool(() => this, model => m_CurrentCase = model, SetCaseAsync, null, () => m_ProxyIterator.TestTask()) { MachineFolderPath = m_CustomerInfo.Cfg.StorageDirUnescaped }, Dispatcher);
             m_ProxyIterator.CancelTask(this);
             m_Browser = new CaseFileBrowserControl(m_ProxyIterator);
             BrowserHost.Content = m_Browser;
@@ -70,6 +81,7 @@ namespace VelreLio
                 using (var caseDb = CaseListDbOps.Open(resolver.Id.ToString()).GetReader())
                     model = CaseListDbOps.ReadCaseModel(db, resolver, caseDb);
                 await SetCaseAsync(model);
+                TagsHost.Content = new TagsFormControl(new CollectionManagerTask(m_CustomerInfo.Cfg.Tags, resolver));
             }
             catch (Exception ex)
             {
@@ -137,11 +149,31 @@ namespace VelreLio
 
         private async void CreateFolder_Executed(object sender, ExecutedRoutedEventArgs e) => await m_ProxyIterator.CreateFolder(_ => m_Browser.TreeControl.Fill(m_ProxyIterator.TestTask()));
 
-        private void DeleteFile_Executed(object sender, ExecutedRoutedEventArgs e) => m_ProxyIterator.DestroyTask();
+        /// <summary>
+        /// The checked files, else the selected one.
+        /// </summary>
+        private IReadOnlyList<ImportedFileModel> CommandFiles() => m_Browser.TreeControl.CheckedFiles is { Count: > 0 } files ? files : new[] { m_Browser.TreeControl.SelectedFile }.OfType<ImportedFileModel>().ToList();
+
+        private WatcherAttrComp CurrentCaseComp() => new(m_CurrentCase.CaseId, m_Cases.First(x => x.Id == m_CurrentCase.CaseId).Uuid);
+
+        private async void DeleteFile_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            var files = CommandFiles();
+            if (files.Count == 0 || await this.ShowConfirmMessage("Delete", $"Delete {files.Count} file(s) from the case?") != MessageBoxResult.Yes)
+                return;
+            CaseListDbOps.DeleteFiles(CurrentCaseComp(), files);
+            m_Browser.TreeControl.Fill(m_ProxyIterator.TestTask());
+        }
 
         private async void AddNotes_Executed(object sender, ExecutedRoutedEventArgs e) => await m_ProxyIterator.AddNotes();
 
-        private async void ChangePriority_Executed(object sender, ExecutedRoutedEventArgs e) => await m_ProxyIterator.CalcTask(() => m_Browser.TreeControl.CheckedFiles);
+        private void ChangePriority_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            var files = CommandFiles();
+            var comp = CurrentCaseComp();
+            if (TextInputWindow.IncludeSpecification(new States.UtilsAlgoState { ActionName = "Change" }, this, (text, _, _) => IssuerRule.Attempt(x => CaseListDbOps.ChangePriority(comp, files, x), text, "Change")).IsValid)
+                m_Browser.TreeControl.Fill(m_ProxyIterator.TestTask());
+        }
 
         private async void ViewFileInternally_Executed(object sender, ExecutedRoutedEventArgs e) => await PlayFileAsync(m_Browser.TreeControl.SelectedFile);
 

@@ -1,6 +1,12 @@
+using System.IO;
 using System.Text.Json;
 using System.Threading;
 using GeneralDatabaseShared;
+using RalneVex.Authentication;
+using RalneVex.Composer;
+using TelmeVik;
+using VelreLio.Expressions;
+using VelreLio.Factories;
 using RalneVex.Utilities;
 using VelreLio.Models;
 using VelreLio.Pools;
@@ -77,4 +83,43 @@ internal static class CaseListDbOps
             CaseCustomer = ReadCaseName(db, resolver.Uuid)!,
             EmbeddedCasePakCount = caseDb.QuerySingle<int>(new DbSqlText("SELECT COUNT(*) FROM ImportedCasePacks")),
         };
+
+    /// <summary>
+    /// The customer configuration file in the data folder.
+    /// </summary>
+    internal const string CustomerConfigFile = "customer.json";
+
+    /// <summary>
+    /// The customer configuration from the data folder's config file; without one, the run mode's
+    /// backup info.
+    /// </summary>
+    internal static DcCustomerBasicInfo? ReadCustomerInfo(AppRuntimeModeInfo mode)
+    {
+        var file = Path.Combine(AppSpecificGlobal.WRITE_PATH, CustomerConfigFile);
+        return DcCustomerRetrieval.FromDebugCfgFile(File.Exists(file) ? file : null, mode);
+    }
+
+    /// <summary>
+    /// Marks the case's files deleted under one RemoveFiles action.
+    /// </summary>
+    internal static void DeleteFiles(WatcherAttrComp caseComp, IEnumerable<ImportedFileModel> files)
+    {
+        var pool = ProccesorMappingPool.FindProperty;
+        var action = pool.PatchProperty.CollectAnnotation(pool.ForgotProperty, ActionTypeId.RemoveFiles, null, caseComp.CaseId);
+        foreach (var file in files)
+            ResolverModelExpression.DeleteFile(caseComp.RunAnnotation(), ResolverModelExpression.FlushAnnotation(caseComp.IncludeAnnotation(), file.Id, InvocationModel.Existing), action.Id);
+    }
+
+    /// <summary>
+    /// Gives the case's files the priority.
+    /// </summary>
+    internal static void ChangePriority(WatcherAttrComp caseComp, IEnumerable<ImportedFileModel> files, string priority)
+    {
+        foreach (var file in files)
+        {
+            var model = ResolverModelExpression.FlushAnnotation(caseComp.IncludeAnnotation(), file.Id, InvocationModel.Existing);
+            model.Priority = priority;
+            ResolverModelExpression.Update(caseComp.RunAnnotation(), model, new[] { ThreadAccess.Priority }, UserLoginOptionType.None);
+        }
+    }
 }
