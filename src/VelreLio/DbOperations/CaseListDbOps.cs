@@ -107,7 +107,7 @@ internal static class CaseListDbOps
         var pool = ProccesorMappingPool.FindProperty;
         var action = pool.PatchProperty.CollectAnnotation(pool.ForgotProperty, ActionTypeId.RemoveFiles, null, caseComp.CaseId);
         foreach (var file in files)
-            ResolverModelExpression.DeleteFile(caseComp.RunAnnotation(), ResolverModelExpression.FlushAnnotation(caseComp.IncludeAnnotation(), file.Id, InvocationModel.Existing), action.Id);
+            ResolverModelExpression.DeleteFile(caseComp.RunAnnotation(), ResolverModelExpression.FlushAnnotation(caseComp.RunAnnotation(), file.Id, InvocationModel.Existing), action.Id);
     }
 
     /// <summary>
@@ -117,7 +117,7 @@ internal static class CaseListDbOps
     {
         foreach (var file in files)
         {
-            var model = ResolverModelExpression.FlushAnnotation(caseComp.IncludeAnnotation(), file.Id, InvocationModel.Existing);
+            var model = ResolverModelExpression.FlushAnnotation(caseComp.RunAnnotation(), file.Id, InvocationModel.Existing);
             model.Priority = priority;
             ResolverModelExpression.Update(caseComp.RunAnnotation(), model, new[] { ThreadAccess.Priority }, UserLoginOptionType.None);
         }
