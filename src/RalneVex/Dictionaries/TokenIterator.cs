@@ -1,3 +1,4 @@
+using System.IO;
 using GeneralDatabaseShared;
 using OrchestrateDataCentral.Extensions;
 using RalneVex.Polices;
@@ -31,5 +32,5 @@ internal class TokenIterator
     /// <summary>
     /// The file as the lists show it; a missing file keeps only its id.
     /// </summary>
-    internal ImportedFileModel Imported(Context context, CaseFileDbModel? file) => new() { Id = context.FileId, RelativePath = file?.LocalPath!, FileSize = file?.FileSize };
+    internal ImportedFileModel Imported(Context context, CaseFileDbModel? file) => new() { Id = context.FileId, RelativePath = file is null ? null! : "\\" + Path.GetFileName(file.LocalPath), FileSize = file?.FileSize, ComparedPath = file?.LocalPath };
 }

@@ -2,34 +2,48 @@ using System.IO;
 using GeneralDatabaseShared;
 using VelreLio.DbOperations;
 using VelreLio.Models;
+using VelreLio.Pools;
 
 namespace RalneVex.Watchers;
 
 /// <summary>
 /// The files of one case as the case's database holds them: lists them for the case file browser,
 /// records local files and folders into the case, renames folders and moves files.
+/// LocalPath is where the file lies on this machine; the case's tree is made of the folder links
+/// (ParentFolderId), so a file's path in the case is its folders' names and its own below them.
 /// </summary>
 internal class CaseFileImporter
 {
     private readonly DbConnInfoAndLock m_CaseDb;
+    private readonly long m_CaseId;
 
-    internal CaseFileImporter(DbConnInfoAndLock caseDb) => m_CaseDb = caseDb;
+    internal CaseFileImporter(DbConnInfoAndLock caseDb, long caseId)
+    {
+        m_CaseDb = caseDb;
+        m_CaseId = caseId;
+    }
 
     /// <summary>
-    /// The case's files and folders that are not deleted, ordered by path. A folder has no size.
+    /// The case's files and folders that are not deleted, ordered by their path in the case. A folder
+    /// has no size; ComparedPath is the LocalPath.
     /// </summary>
     internal IReadOnlyList<ImportedFileModel> Files()
     {
         using var tran = m_CaseDb.GetReader();
-        return tran.Query<ImportedFileModel>(new DbSqlText(
-            "SELECT Id, LocalPath AS RelativePath, CASE FsoType WHEN @folder THEN NULL ELSE FileSize END AS FileSize FROM CaseFiles WHERE DeletionActionId IS NULL ORDER BY LocalPath",
-            new { folder = (int)FsObjectType.Folder }));
+        var rows = tran.Query<(long Id, long? ParentFolderId, string LocalPath, long? FileSize)>(new DbSqlText(
+            "SELECT Id, ParentFolderId, LocalPath, CASE FsoType WHEN @folder THEN NULL ELSE FileSize END AS FileSize FROM CaseFiles WHERE DeletionActionId IS NULL",
+            new { folder = (int)FsObjectType.Folder })).ToDictionary(x => x.Id);
+        string RelativePath(long id) =>
+            (rows[id].ParentFolderId is { } parent && rows.ContainsKey(parent) ? RelativePath(parent) : "") + "\\" + Path.GetFileName(rows[id].LocalPath);
+        return rows.Values.Select(x => new ImportedFileModel { Id = x.Id, RelativePath = RelativePath(x.Id), FileSize = x.FileSize, ComparedPath = x.LocalPath })
+            .OrderBy(x => x.RelativePath, StringComparer.Ordinal).ToList();
     }
 
     /// <summary>
     /// Records the file, or the folder with everything below it, as new case files with ids from
-    /// the case's CaseFiles sequence, in one transaction. Paths are kept from the folder that holds
-    /// the given path on, starting with '\'. Returns the recorded entries.
+    /// the case's CaseFiles sequence, in one transaction, under one DragFilesIn action of the case.
+    /// LocalPath is the entry's full path; RelativePath starts from the folder that holds the given
+    /// path on, with '\'. Returns the recorded entries.
     /// </summary>
     internal IReadOnlyList<ImportedFileModel> Import(string path)
     {
@@ -40,6 +54,8 @@ internal class CaseFileImporter
         var now = DateTimeOffset.UtcNow.ToString("O");
         var folderIds = new Dictionary<string, long>();
         var result = new List<ImportedFileModel>();
+        var pool = ProccesorMappingPool.FindProperty;
+        var actionId = pool.PatchProperty.CollectAnnotation(pool.ForgotProperty, ActionTypeId.DragFilesIn, null, m_CaseId).Id;
         using var tran = DbWriteTranOps.FirstLevelTran(m_CaseDb);
         var sequences = new DbIdSequencers<DbCaseSequenceTable>(tran, [new DbIdSequencerInfo<DbCaseSequenceTable>(DbCaseSequenceTable.CaseFiles, "CaseFiles", "Id")]);
         foreach (var entry in entries)
@@ -55,7 +71,7 @@ internal class CaseFileImporter
                 folderIds[entry.FullName] = file.Id;
             tran.Execute(new DbSqlText(
                 "INSERT INTO CaseFiles (Id, OriginalUuid, ParentFolderId, FsoType, FileOrigin, FileExtension, FileSize, LocalPath, CreationTime, CreationActionId) " +
-                "VALUES (@Id, @OriginalUuid, @ParentFolderId, @FsoType, @FileOrigin, @FileExtension, @FileSize, @LocalPath, @CreationTime, 0)",
+                "VALUES (@Id, @OriginalUuid, @ParentFolderId, @FsoType, @FileOrigin, @FileExtension, @FileSize, @LocalPath, @CreationTime, @actionId)",
                 new
                 {
                     file.Id,
@@ -65,8 +81,9 @@ internal class CaseFileImporter
                     FileOrigin = (int)FileOriginType.Standard,
                     FileExtension = entry.Extension.TrimStart('.').ToLowerInvariant(),
                     FileSize = file.FileSize ?? 0,
-                    LocalPath = file.RelativePath,
-                    CreationTime = now
+                    LocalPath = file.ComparedPath,
+                    CreationTime = now,
+                    actionId
                 }));
             result.Add(file);
         }
@@ -75,24 +92,25 @@ internal class CaseFileImporter
     }
 
     /// <summary>
-    /// Gives the folder, and every path below it, the new folder path.
+    /// Gives the folder, and every path below it, the new folder path: the folder goes into the case
+    /// folder that holds newPath. Its name, and where it lies on disk, stay.
     /// </summary>
-    internal void RenameFolder(string oldPath, string newPath)
-    {
-        using var tran = DbWriteTranOps.FirstLevelTran(m_CaseDb);
-        tran.Execute(new DbSqlText(
-            "UPDATE CaseFiles SET LocalPath = @newPath || substr(LocalPath, length(@oldPath) + 1) WHERE LocalPath = @oldPath OR substr(LocalPath, 1, length(@oldPath) + 1) = @oldPath || '\\'",
-            new { oldPath, newPath }));
-        tran.Commit();
-    }
+    internal void RenameFolder(string oldPath, string newPath) => MoveFile(oldPath, newPath);
 
     /// <summary>
-    /// Gives the file at oldPath the path newPath.
+    /// Gives the entry at oldPath the path newPath: it goes into the case folder that holds newPath
+    /// (to the top for a path like "\name"); nothing changes when the case holds no such entry or
+    /// folder. Its name, and where it lies on disk, stay.
     /// </summary>
     internal void MoveFile(string oldPath, string newPath)
     {
+        var files = Files();
+        var folderPath = newPath[..Math.Max(newPath.LastIndexOf('\\'), 0)];
+        var folder = files.FirstOrDefault(x => x.FileSize == null && x.RelativePath == folderPath);
+        if (files.FirstOrDefault(x => x.RelativePath == oldPath) is not { } entry || (folder is null && folderPath != ""))
+            return;
         using var tran = DbWriteTranOps.FirstLevelTran(m_CaseDb);
-        tran.Execute(new DbSqlText("UPDATE CaseFiles SET LocalPath = @newPath WHERE LocalPath = @oldPath", new { oldPath, newPath }));
+        tran.Execute(new DbSqlText("UPDATE CaseFiles SET ParentFolderId = @ParentFolderId WHERE Id = @Id", new { ParentFolderId = folder?.Id, entry.Id }));
         tran.Commit();
     }
 

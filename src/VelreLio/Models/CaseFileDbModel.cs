@@ -36,7 +36,7 @@ public class CaseFileDbModel : MapSpecificationResolver {
     internal FsObjectType FsoType { get; init; }
     internal FileOriginType FileOrigin { get; init; }
     /// <summary>
-    /// This is the trimmed full path, not a bare file name.
+    /// This is the full path, not a bare file name.
     /// </summary>
     internal string Filename => this.LocalPath;
     internal VelreLio.States.Exception TestManager { get; set; } = null!;
@@ -75,8 +75,8 @@ public class CaseFileDbModel : MapSpecificationResolver {
         // A null or empty MergeDirs result falls back to the directory's own lowercase extension;
         // otherwise the overridden name is used.
         var fileExtension = string.IsNullOrEmpty(directory.MergeDirs()) ? directory.LowerExtension() : overriddenDirName;
-        // Drops the path's root.
-        var trimmedPath = directory.TrimmedPath();
+        // The full path: where the folder lies on this machine.
+        var trimmedPath = directory.FullName;
         // A directory record starts with no pack, no parent and a fresh OriginalUuid.
         var caseFile = new CaseFileDbModel() {
             LatestPackId = null,
@@ -103,8 +103,8 @@ public class CaseFileDbModel : MapSpecificationResolver {
     /// Creates a CaseFile from a file.
     /// </summary>
     internal static CaseFileDbModel UpdateManager(DirectoryInfo directory, string overriddenDirName, long? latestPackId, long? parentFolderId, WatcherAttrComp watcherAttributes, string priority) => directory.FilePathOperationTemplate<string, CaseFileDbModel>(overriddenDirName, (fileInfo, overriddenFilename) => {
-        // Same root trim as RegisterManager.
-        var trimmedPath = fileInfo.TrimmedPath();
+        // The full path, as in RegisterManager.
+        var trimmedPath = fileInfo.FullName;
         // Arms are tried in order, so a .gz file inside the overridden directory still takes the
         // overridden name; the .gz test ignores case.
         overriddenFilename = fileInfo switch {
@@ -142,7 +142,7 @@ public class CaseFileDbModel : MapSpecificationResolver {
     /// Makes a CaseFileDbModel and copies tags to it.
     /// </summary>
     internal static CaseFileDbModel CollectManager(FileInfo file, string overriddenFilename, CaseFileDbModel sourceFile, CaseFileDbModel parentFile, WatcherAttrComp watcherAttributes, string priority) {
-        var trimmedPath = file.TrimmedPath();
+        var trimmedPath = file.FullName;
         // Same precedence as UpdateManager: overridden directory first, then .gz, then the plain
         // extension.
         overriddenFilename = file switch {

@@ -37,9 +37,4 @@ internal static class FileSystemInfoExtensions
     /// </summary>
     internal static TResult FilePathOperationTemplate<TState, TResult>(this FileSystemInfo path, TState state, Func<FileInfo, TState, TResult> operation) =>
         operation(new FileInfo(path.FullName), state);
-
-    /// <summary>
-    /// The full path without its root ("C:\" or "/"), as case files record it.
-    /// </summary>
-    internal static string TrimmedPath(this FileSystemInfo info) => info.FullName[Path.GetPathRoot(info.FullName)!.Length..];
 }

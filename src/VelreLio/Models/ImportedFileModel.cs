@@ -19,7 +19,7 @@ public class ImportedFileModel
     internal long? FileSize { get; set; }
 
     /// <summary>
-    /// Where the file lies on this machine; null for an entry read back from the case.
+    /// Where the file lies on this machine; for an entry read back from the case, its LocalPath.
     /// </summary>
     internal string? ComparedPath { get; set; }
 }

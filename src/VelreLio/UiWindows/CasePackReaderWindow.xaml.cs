@@ -212,7 +212,7 @@ namespace VelreLio.UiWindows
             ChkIncludeCaseInfo.IsChecked = ChkIncludeCaseInfo.IsEnabled = info is not null;
             ChkIncludeNotes.IsChecked = ChkIncludeNotes.IsEnabled = info?.HasNotes == true;
 
-            TxtDestinationDir.Text = m_PreSelectedRoot?.RelativePath;
+            TxtDestinationDir.Text = m_PreSelectedRoot?.ComparedPath;
             BtnPickDestination.Click += (_, _) =>
             {
                 if (m_FolderBrowserDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
