@@ -27,7 +27,7 @@ namespace VelreLio.UiWindows
             {
                 cancel.ThrowIfCancellationRequested();
                 var file = copies[i];
-                var target = Path.Combine(destination, file.RelativePath.TrimStart('\\', '/'));
+                var target = Path.Combine(destination, file.RelativePath.TrimStart('\\', '/').Replace('\\', Path.DirectorySeparatorChar));
                 progress.Update($"Copying {file.RelativePath}", SimplePercent.Zero, new SimplePercent(i, copies.Count));
                 Directory.CreateDirectory(Path.GetDirectoryName(target)!);
                 using var source = File.OpenRead(file.ComparedPath);

@@ -70,7 +70,7 @@ public sealed class CaseRecordsTests : IDisposable
                 (1, FsObjectType.Folder, ".box", 9, null, "2", _folder.FullName),
                 (2, FsObjectType.File, ".json", 6, 1, "1", Path.Combine(_folder.FullName, "data.json.gz")),
                 (3, FsObjectType.File, ".txt", 3, 1, "1", Path.Combine(_folder.FullName, "Notes.TXT")) },
-            stored.Select(x => (x.Id, x.FsoType, x.FileExtension, x.FileSize, x.ParentFolderId, x.Priority, Path.GetPathRoot(_folder.FullName) + x.LocalPath)));
+            stored.Select(x => (x.Id, x.FsoType, x.FileExtension, x.FileSize, x.ParentFolderId, x.Priority, x.LocalPath)));
         Assert.All(stored, x => Assert.Equal(("ACME", 7L), (x.OriginalCustAbbrev, x.CreationActionId)));
         Assert.Equal(2, ResolverModelExpression.TestAnnotation(files, folder.Id, InvocationModel.Existing).Count);
         Assert.False(ResolverModelExpression.InsertAnnotation(files, stored[2].LocalPath, folder.Id));
@@ -95,11 +95,11 @@ public sealed class CaseRecordsTests : IDisposable
     }
 
     [Fact]
-    public void Short_path_is_trimmed_by_its_root()
+    public void Short_path_is_recorded_whole()
     {
-        // The root alone, shorter than the old fixed trim, still gives a record.
+        // The root alone, shorter than the old fixed trim, still gives a record of where it lies.
         var root = new DirectoryInfo(Path.GetPathRoot(_folder.FullName)!);
-        Assert.Equal("", CaseFileDbModel.RegisterManager(root, 0, NewCase(105)).LocalPath);
+        Assert.Equal(root.FullName, CaseFileDbModel.RegisterManager(root, 0, NewCase(105)).LocalPath);
     }
 
     [Fact]

@@ -1,9 +1,14 @@
 using System.Runtime.CompilerServices;
 using GeneralDatabaseShared;
 using RalneVex.Utilities;
+using RalneVex.Watchers;
+using VelreLio.DbOperations;
+using VelreLio.Exporters;
 using VelreLio.Factories;
 using VelreLio.Models;
 using VelreLio.Pools;
+using VelreLio.States;
+using VelreLio.UiWindows;
 
 namespace VelreLio.Tests.App;
 
@@ -40,12 +45,13 @@ public class ProxyIteratorImportTests : IDisposable
 
     private async Task OpenCase()
     {
-        var caseDb = StaticConnInfoAndLockPool.SeekProperty(m_CaseId.ToString(), "CasePack View Data Directory");
-        using (var tran = DbWriteTranOps.FirstLevelTran(caseDb))
+        // The data folder's database holds the case and the actions that import files into it.
+        using (var tran = DbWriteTranOps.FirstLevelTran(CaseListDbOps.Open(CaseListDbOps.DataDirectory)))
         {
-            new ProxyMappingPool().Run(tran);
+            tran.Execute(new DbSqlText("INSERT INTO Cases (Id, Uuid, CreationActionId) VALUES (@m_CaseId, @Uuid, 0)", new { m_CaseId, Uuid = Guid.NewGuid().ToString() }));
             tran.Commit();
         }
+        CaseListDbOps.Open(m_CaseId.ToString());
         m_Proxy.CancelTask(m_Account);
         await m_Proxy.ConnectTask(new CaseModel { CaseId = m_CaseId, CaseCustomer = "C1" });
     }
@@ -54,7 +60,7 @@ public class ProxyIteratorImportTests : IDisposable
     {
         var path = Path.Combine(m_Source.FullName, relative);
         Directory.CreateDirectory(Path.GetDirectoryName(path)!);
-        File.WriteAllBytes(path, new byte[size]);
+        File.WriteAllBytes(path, Enumerable.Repeat((byte)size, size).ToArray());
         return path;
     }
 
@@ -92,5 +98,42 @@ public class ProxyIteratorImportTests : IDisposable
 
         Assert.Equal([@"\Evidence", @"\Evidence\c.txt"], m_Proxy.TestTask().Select(x => x.RelativePath));
         Assert.Equal(@"\Evidence", m_Proxy.VerifyTask().RelativePath);
+        // The case's folder holds the file; on disk it stays where it was.
+        Assert.Equal([Path.Combine(m_Source.FullName, "Evidence"), Path.Combine(m_Source.FullName, "c.txt")], m_Proxy.TestTask().Select(x => x.ComparedPath));
+    }
+
+    [Fact]
+    public async Task Imported_files_are_recorded_under_the_import_action_and_packed_imported_and_submitted_from_where_they_lie()
+    {
+        await OpenCase();
+        var e = Make(Path.Combine("Evidence", "e.txt"), 4);
+        await m_Proxy.CreateTask([Path.Combine(m_Source.FullName, "Evidence")], null);
+        var c = Make("c.txt", 7);
+        await m_Proxy.CreateTask([c], m_Proxy.FlushTask());
+
+        using (var caseDb = CaseListDbOps.Open(m_CaseId.ToString()).GetReader())
+        using (var db = CaseListDbOps.Open(CaseListDbOps.DataDirectory).GetReader())
+        {
+            var actions = caseDb.Query<long>(new DbSqlText("SELECT DISTINCT CreationActionId FROM CaseFiles"));
+            Assert.Equal(2, actions.Count);
+            Assert.All(actions, id => Assert.Equal((m_CaseId, (long)ActionTypeId.DragFilesIn),
+                db.QuerySingle<(long, long)>(new DbSqlText("SELECT CaseId, ActionType FROM Actions WHERE Id = @id", new { id }))));
+        }
+
+        var submitted = Path.Combine(m_Source.FullName, "submitted");
+        SubmitCaseFiles.CopyAll(m_Proxy.TestTask(), submitted, new SimpleTwoStepProgress(), CancellationToken.None);
+        Assert.Equal([File.ReadAllBytes(c), File.ReadAllBytes(e)], [File.ReadAllBytes(Path.Combine(submitted, "Evidence", "c.txt")), File.ReadAllBytes(Path.Combine(submitted, "Evidence", "e.txt"))]);
+
+        var pack = Path.Combine(m_Source.FullName, "case.cpak");
+        Assert.True(await new CasePackCreator(pack, "pw").Start(m_CaseId, "C1", PacketDataTypes.CaseNotes, PacketCompressions.Regular, false, false, false, true));
+        long copyId;
+        using (var reader = Printer.OpenPack(new FileInfo(pack), "pw")())
+            copyId = new Printer(CasePackCreator.ProgramDatabase, ProccesorMappingPool.FindProperty.InitProperty, CasePackCreator.CaseDatabase).Import(reader,
+                new CandidateDecoratorExporter(new Initializer("Copy"), null, (_, name, id) => new VelreLio.States.Exception(Path.Combine(id.ToString(), name))),
+                Path.Combine(m_Source.FullName, "copy"), false, false, new SimpleTwoStepProgress());
+
+        var resubmitted = Path.Combine(m_Source.FullName, "resubmitted");
+        SubmitCaseFiles.CopyAll(new CaseFileImporter(CasePackCreator.CaseDatabase(copyId), copyId).Files(), resubmitted, new SimpleTwoStepProgress(), CancellationToken.None);
+        Assert.Equal([File.ReadAllBytes(c), File.ReadAllBytes(e)], [File.ReadAllBytes(Path.Combine(resubmitted, "c.txt")), File.ReadAllBytes(Path.Combine(resubmitted, "e.txt"))]);
     }
 }

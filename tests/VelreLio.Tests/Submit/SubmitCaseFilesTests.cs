@@ -22,8 +22,8 @@ public sealed class SubmitCaseFilesTests : IDisposable
         return
         [
             new() { Id = 1, RelativePath = "\\notes.txt", ComparedPath = Path.Combine(source, "notes.txt"), FileSize = 11 },
-            new() { Id = 2, RelativePath = "scans", ComparedPath = Path.Combine(source, "scans"), FileSize = null },
-            new() { Id = 3, RelativePath = Path.Combine("scans", "a.rim"), ComparedPath = Path.Combine(source, "scans", "a.rim"), FileSize = 200_000 },
+            new() { Id = 2, RelativePath = "\\scans", ComparedPath = Path.Combine(source, "scans"), FileSize = null },
+            new() { Id = 3, RelativePath = "\\scans\\a.rim", ComparedPath = Path.Combine(source, "scans", "a.rim"), FileSize = 200_000 },
         ];
     }
 
