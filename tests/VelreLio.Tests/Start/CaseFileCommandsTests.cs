@@ -22,7 +22,7 @@ public class CaseFileCommandsTests
         var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), $"cmd-{Guid.NewGuid():N}"));
         File.WriteAllText(Path.Combine(folder.FullName, "a.txt"), "a");
         File.WriteAllText(Path.Combine(folder.FullName, "b.txt"), "bb");
-        var importer = new CaseFileImporter(caseDb);
+        var importer = new CaseFileImporter(caseDb, 301);
         var files = importer.Import(folder.FullName).Where(x => x.FileSize != null).ToList();
         var comp = new WatcherAttrComp(301, Guid.NewGuid());
 
