@@ -1,5 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using GeneralCryptoShared;
+using VelreLio.Models;
 using RalneVex.Authentication;
 using GeneralShared.Collections;
 using VelreLio.States;
@@ -14,22 +18,55 @@ namespace RalneVex.Composer
     class Utils
     {
         readonly IReadOnlyList<StubPropertyAuth> _Rules;
+        readonly FixedKeyedList<CasePackTempId, FieldTaskProperty> _Folders;
+        readonly FixedKeyedList<CasePackTempId, FieldTaskProperty> _Files;
 
-        internal FixedKeyedList<CasePackTempId, FieldTaskProperty> ReflectProduct() { return null!; }
+        internal FixedKeyedList<CasePackTempId, FieldTaskProperty> ReflectProduct() { return _Folders; }
 
-        internal FixedKeyedList<CasePackTempId, FieldTaskProperty> OrderProduct() { return null!; }
+        internal FixedKeyedList<CasePackTempId, FieldTaskProperty> OrderProduct() { return _Files; }
 
         internal IReadOnlyList<StubPropertyAuth> IncludeProduct() { return _Rules; }
 
-        internal FixedKeyedList<CasePackTempId, AuthenticationModel> RunProduct() { return null!; }
-
-        internal Utils(string? item, DirectoryInfo directory, WatcherAttrComp? existingCaseDb) { }
-
-        static FixedKeyedList<CasePackTempId, FieldTaskProperty> InvokeProduct(
-            FieldTaskProperty? init, FixedKeyedList<CasePackTempId, FieldTaskProperty> pol) { return null!; }
+        /// <summary>
+        /// Each folder's and file's parent; the folder's entries come from no pack, so they carry no pack info.
+        /// </summary>
+        internal FixedKeyedList<CasePackTempId, AuthenticationModel> RunProduct()
+            => _Folders.Concat(_Files).Select(static x => new AuthenticationModel(x.TempId, x.ParentFolderTempId, null!)).ToFixedKeyedList(static x => x.TempId);
 
         /// <summary>
-        /// C# requires both out lists to be assigned on every path before returning.
+        /// The folder and every entry under it (item narrows them by name) in order, the folder first, with
+        /// temp ids from 1; the existing case gives the customer and the priority. Each file's rule is its hash.
+        /// </summary>
+        internal Utils(string? item, DirectoryInfo directory, WatcherAttrComp? existingCaseDb)
+        {
+            var entries = directory.EnumerateFileSystemInfos(item ?? "*", SearchOption.AllDirectories).Prepend(directory).ToList();
+            var ids = entries.Select(static (x, i) => (Path.TrimEndingDirectorySeparator(x.FullName), new CasePackTempId(i + 1))).ToDictionary();
+            var root = PopProduct(entries.Select(x => new FieldTaskProperty
+            {
+                TempId = ids[Path.TrimEndingDirectorySeparator(x.FullName)],
+                OriginalUuid = Guid.NewGuid(),
+                OriginalCustAbbrev = existingCaseDb?.CustAbbrev!,
+                Priority = existingCaseDb?.Priority.ToString()!,
+                ParentFolderTempId = ids.TryGetValue(Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(x.FullName)) ?? "", out var parent) ? parent : null,
+                FsoType = x is DirectoryInfo ? FsObjectType.Folder : FsObjectType.File,
+                FileExtension = x.Extension.TrimStart('.').ToLowerInvariant(),
+                FileSize = x is FileInfo file ? file.Length : 0,
+                LocalFilename = x.FullName,
+            }), out _Folders, out _Files);
+            _Folders = InvokeProduct(root, _Folders);
+            _Rules = _Files.Select(static x => new StubPropertyAuth(x.TempId, SimpleHash.ComputeFromFileInfo(new FileInfo(x.LocalFilename), SimpleHashAlgorithm.Sha256))).ToList();
+        }
+
+        /// <summary>
+        /// The root folder, when there is one, goes first in the list.
+        /// </summary>
+        static FixedKeyedList<CasePackTempId, FieldTaskProperty> InvokeProduct(
+            FieldTaskProperty? init, FixedKeyedList<CasePackTempId, FieldTaskProperty> pol)
+            => init == null ? pol : pol.Prepend(init).ToFixedKeyedList(static x => x.TempId);
+
+        /// <summary>
+        /// C# requires both out lists to be assigned on every path before returning. Gives the root
+        /// folder (the folder with no parent), the other folders in reg and the files in role.
         /// </summary>
         static FieldTaskProperty? PopProduct(
             IEnumerable<FieldTaskProperty> v,
@@ -37,9 +74,11 @@ namespace RalneVex.Composer
             out FixedKeyedList<CasePackTempId, FieldTaskProperty> role
             )
         {
-            reg = null!;
-            role = null!;
-            return null;
+            var all = v.ToList();
+            var root = all.FirstOrDefault(static x => x.FsoType == FsObjectType.Folder && x.ParentFolderTempId == null);
+            reg = all.Where(x => x.FsoType == FsObjectType.Folder && x != root).ToFixedKeyedList(static x => x.TempId);
+            role = all.Where(static x => x.FsoType == FsObjectType.File).ToFixedKeyedList(static x => x.TempId);
+            return root;
         }
 
     }

@@ -2,6 +2,7 @@ using System;
 using RalneVex.Authentication;
 using RalneVex.Dictionaries;
 using GeneralDatabaseShared;
+using VelreLio.DbOperations;
 using VelreLio.Factories;
 
 namespace RalneVex.Tasks;
@@ -33,8 +34,14 @@ internal class PolicyManagerTask : IDatabaseVersionScript
         requestModel = iscont;
     }
 
+    /// <summary>
+    /// Records the step's time and flag in the internal settings, in the installer's transaction.
+    /// </summary>
     public void Run(IDbWriteTranOps res)
     {
+        var settings = new InternalSettingDbOps<InternalPrimitiveTypeE>(res);
+        settings.SetSetting(res, InternalPrimitiveTypeE.UpgradeTime, CallAttr().ToString("O"));
+        settings.SetSetting(res, InternalPrimitiveTypeE.UpgradeFlag, CheckAttr() ? 1 : 0);
     }
 
     /// <summary>

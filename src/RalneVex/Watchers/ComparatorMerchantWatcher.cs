@@ -61,13 +61,13 @@ internal partial class ComparatorMerchantWatcher : DbReadTranOps, PublisherModel
         public WatcherAttrComp ResolveService() => this.m_TokenSpecification;
 
         /// <summary>
-        /// Returns itself, so nested LoginService or DeleteService calls create nothing new.
+        /// Each call opens a new read transaction on the case; LoginService and DeleteService end it.
         /// </summary>
-        public PublisherModel PushService() => (PublisherModel) this;
+        public PublisherModel PushService() => new ComparatorMerchantWatcher(this.m_TokenSpecification);
 
-        public T LoginService<T>(Func<PublisherModel, T> res) => res(this.PushService());
+        public T LoginService<T>(Func<PublisherModel, T> res) { using var tran = this.PushService(); return res(tran); }
 
-        public Task<T> DeleteService<T>(Func<PublisherModel, Task<T>> param) => param(this.PushService());
+        public async Task<T> DeleteService<T>(Func<PublisherModel, Task<T>> param) { using var tran = this.PushService(); return await param(tran); }
 
         internal ParameterSpecification(WatcherAttrComp i) => this.m_TokenSpecification = i;
 

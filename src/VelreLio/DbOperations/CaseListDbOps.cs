@@ -56,7 +56,7 @@ internal static class CaseListDbOps
             {
                 Id = row.AsInt64("Id"),
                 Uuid = row.AsGuid("Uuid"),
-                Info = row.AsStringOrNull("Info") is { } info ? StrategyAlgoState.PublishMapping(JsonDocument.Parse(info).RootElement) : null,
+                Info = row.AsStringOrNull("Info") is { } info ? StrategyAlgoState.PublishMapping(JsonDocument.Parse(info).RootElement) : new([]),
                 CreationActionId = row.AsInt64("CreationActionId"),
                 ArchivedActionId = row.AsInt64N("ArchivedActionId"),
             })

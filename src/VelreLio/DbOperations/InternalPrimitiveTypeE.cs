@@ -6,5 +6,7 @@ namespace VelreLio.DbOperations
     public enum InternalPrimitiveTypeE
     {
         DbVersion,
+        UpgradeTime,
+        UpgradeFlag,
     }
 }
