@@ -54,7 +54,7 @@ namespace RalneVex.Composer
                 LocalFilename = x.FullName,
             }), out _Folders, out _Files);
             _Folders = InvokeProduct(root, _Folders);
-            _Rules = _Files.Select(static x => new StubPropertyAuth(x.TempId, SimpleHash.ComputeFromFileInfo(new FileInfo(x.LocalFilename), SimpleHashAlgorithm.Sha256))).ToList();
+            _Rules = _Files.Select(static x => new StubPropertyAuth(x.TempId, SimpleHash.ComputeFromBytes(File.ReadAllBytes(x.LocalFilename), SimpleHashAlgorithm.Sha256))).ToList();
         }
 
         /// <summary>

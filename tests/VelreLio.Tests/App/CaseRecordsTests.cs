@@ -126,4 +126,14 @@ public sealed class CaseRecordsTests : IDisposable
         Assert.Equal((106L, file.Id, "Handling", 0L), db.QuerySingle<(long, long, string, long)>(new DbSqlText("SELECT CaseId, FileId, StageStatus, FailedAttempts FROM AssetPipelines WHERE Id = @Id", new { pipeline.Id })));
         Assert.Equal(second.Id, ResolverModelExpression.FlushAnnotation(watcher.RunAnnotation(), file.Id, InvocationModel.Existing).CreationActionId);
     }
+
+    [Fact]
+    public void The_cases_read_mapping_reads_its_files()
+    {
+        var watcher = NewCase(107);
+        var folder = CaseFileDbModel.RegisterManager(_folder, 0, watcher);
+        ResolverModelExpression.SearchAnnotation(watcher.RunAnnotation(), folder, UserLoginOptionType.None);
+
+        Assert.Equal(folder.Id, Assert.Single(ResolverModelExpression.ConnectAnnotation(watcher.IncludeAnnotation(), InvocationModel.Existing)).Id);
+    }
 }

@@ -90,4 +90,19 @@ public sealed class TagsFormTests : IDisposable
         Assert.Equal(["Unit"], StoredTags().Keys);
         Assert.Empty(_task.Attributes);
     }
+
+    [Fact]
+    public void A_case_without_tags_opens_with_empty_mappings()
+    {
+        using (var db = DbWriteTranOps.FirstLevelTran(_conn))
+        {
+            db.Execute(new DbSqlText("UPDATE Cases SET Info = NULL, Uuid = @Uuid WHERE Id = 5", new { Uuid = Guid.NewGuid().ToString() }));
+            db.Complete();
+        }
+        using var reader = _conn.GetReader();
+        var task = new CollectionManagerTask(_task.Templates, Assert.Single(VelreLio.DbOperations.CaseListDbOps.ReadCases(reader)));
+
+        Assert.Equal([null, null], task.Mappings.Select(x => x.FillSpecification?.Value));
+        Assert.Empty(task.Attributes);
+    }
 }
