@@ -19,14 +19,14 @@ internal partial class ComparatorMerchantWatcher : DbReadTranOps, PublisherModel
     public WatcherAttrComp ResolveService() => this.m_CandidateModel;
 
     /// <summary>
-    /// Wraps the settings that init resolves.
+    /// A read transaction over the case that init resolves.
     /// </summary>
-    internal static PublisherModel ViewProperty(ProcessMerchantWatcher init) => (PublisherModel) new ComparatorMerchantWatcher.ParameterSpecification(init.ResolveService());
+    internal static PublisherModel ViewProperty(ProcessMerchantWatcher init) => new ComparatorMerchantWatcher.ParameterSpecification(init.ResolveService()).PushService();
 
     /// <summary>
-    /// Every call creates a new wrapper over the same settings.
+    /// The watcher is itself a read transaction on the case, so it reads for its callers.
     /// </summary>
-    public PublisherModel PushService() => (PublisherModel) new ComparatorMerchantWatcher.ParameterSpecification(this.m_CandidateModel);
+    public PublisherModel PushService() => this;
 
     internal static ComparatorMerchantWatcher ReadProperty(WatcherAttrComp key) => new ComparatorMerchantWatcher(key);
 
@@ -39,7 +39,7 @@ internal partial class ComparatorMerchantWatcher : DbReadTranOps, PublisherModel
         : base(reader.DirectTran, reader.DirectConn, reader.ConnectionInitiator, false, reader.LockToken) => this.m_CandidateModel = key;
 
     /// <summary>
-    /// The callback gets a new wrapper each time, never this watcher.
+    /// The callback reads through this watcher's own transaction.
     /// </summary>
     public T LoginService<T>(Func<PublisherModel, T> i) => i(this.PushService());
 
