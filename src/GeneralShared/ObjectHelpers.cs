@@ -37,7 +37,7 @@ public static class ObjectHelpers
     /// </summary>
     public static FixedKeyedList<TKey, T> OutputFixedList<TSource, TKey, T>(this IEnumerable<TSource> items, Func<T, TKey> keyRetriever, Func<TSource, T> converter, IEqualityComparer<TKey>? comparer, ActionIfKeyExists ifExists = ActionIfKeyExists.Fail)
         where TKey : notnull
-        => new(keyRetriever, items.Select(converter).ToArray(), ifExists, comparer, null);
+        => items.TransformToFixedKeyedList(converter, keyRetriever, ifExists, comparer);
 
     /// <summary>
     /// Whether the sequence has no item; only the first item is asked for.
