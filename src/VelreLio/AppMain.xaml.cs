@@ -55,9 +55,17 @@ namespace VelreLio
             CaseListDbOps.Open(CaseListDbOps.DataDirectory);
             m_ProxyIterator.SearchTask(new CustomerMappingPool(() => this, model => m_CurrentCase = model, SetCaseAsync, null, () => m_ProxyIterator.TestTask()) { MachineFolderPath = m_CustomerInfo.Cfg.StorageDirUnescaped }, Dispatcher);
             m_ProxyIterator.CancelTask(this);
+            m_ProxyIterator.ExtensionToFileType = m_CustomerInfo.Cfg.ExtensionToFileType;
             m_Browser = new CaseFileBrowserControl(m_ProxyIterator);
             BrowserHost.Content = m_Browser;
             Loaded += async (_, _) => await RefreshAllCasesAsync(null);
+            WatcherComposer.ImportButton.Click += async (_, _) =>
+            {
+                await m_ProxyIterator.CalcTask(() => WatcherComposer.ImportsListView.SelectedItems.Cast<ImportedFileModel>());
+                // Without an open case the import only logs its failure.
+                if (m_CurrentCase != null)
+                    WatcherComposer.RemoveImported(m_ProxyIterator.TestTask());
+            };
         }
 
         /// <summary>
@@ -125,6 +133,14 @@ namespace VelreLio
 
         #endregion
 
+        private async void NewCase_Click(object sender, RoutedEventArgs e)
+        {
+            long caseId = 0;
+            if (TextInputWindow.IncludeSpecification(new States.UtilsAlgoState { ActionName = "Create" }, this,
+                    (text, _, _) => IssuerRule.Attempt(x => caseId = CaseListDbOps.CreateCase(CasePackCreator.ProgramDatabase, ProccesorMappingPool.FindProperty.InitProperty, x), text, "Create")).IsValid)
+                await RefreshAllCasesAsync(caseId);
+        }
+
         private async void ImportCasePack_Click(object sender, RoutedEventArgs e)
         {
             if (m_CasePackDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
@@ -147,7 +163,11 @@ namespace VelreLio
 
         private void CollapseAll_Executed(object sender, ExecutedRoutedEventArgs e) => m_Browser.TreeControl.ExpandAll(false);
 
-        private async void CreateFolder_Executed(object sender, ExecutedRoutedEventArgs e) => await m_ProxyIterator.CreateFolder(_ => m_Browser.TreeControl.Fill(m_ProxyIterator.TestTask()));
+        private async void CreateFolder_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            await m_ProxyIterator.CreateFolder(_ => m_Browser.TreeControl.Fill(m_ProxyIterator.TestTask()));
+            WatcherComposer.RemoveImported(m_ProxyIterator.TestTask());
+        }
 
         /// <summary>
         /// The checked files, else the selected one.

@@ -1,3 +1,5 @@
+using System.IO;
+using System.Windows;
 using System.Windows.Controls;
 using VelreLio.Models;
 
@@ -9,7 +11,12 @@ namespace RalneVex.Composer;
 /// </summary>
 public class LogComposerControl : UserControl
 {
-    internal ListView ImportsListView { get; } = new() { SelectionMode = SelectionMode.Extended };
+    internal ListView ImportsListView { get; } = new() { SelectionMode = SelectionMode.Extended, AllowDrop = true };
+
+    /// <summary>
+    /// Under the import list: the main window imports the list's selection into the case.
+    /// </summary>
+    internal Button ImportButton { get; } = new() { Content = "Import" };
 
     internal LogComposerLogger Logger { get; }
 
@@ -18,10 +25,32 @@ public class LogComposerControl : UserControl
         var lines = new ListBox();
         Logger = new LogComposerLogger(lines.Items);
         var panel = new DockPanel();
+        ImportsListView.Drop += (_, e) => Offer(e.Data.GetData(DataFormats.FileDrop) as string[] ?? []);
         DockPanel.SetDock(ImportsListView, Dock.Top);
+        DockPanel.SetDock(ImportButton, Dock.Top);
         panel.Children.Add(ImportsListView);
+        panel.Children.Add(ImportButton);
         panel.Children.Add(lines);
         Content = panel;
+    }
+
+    /// <summary>
+    /// Offers the dropped files and folders for import, each under its name at the case's top.
+    /// </summary>
+    private void Offer(IEnumerable<string> paths)
+    {
+        foreach (var path in paths)
+            ImportsListView.Items.Add(new ImportedFileModel { ComparedPath = path, RelativePath = "\\" + Path.GetFileName(path), FileSize = File.Exists(path) ? new FileInfo(path).Length : null });
+    }
+
+    /// <summary>
+    /// Takes the entries that the case now holds off the list.
+    /// </summary>
+    internal void RemoveImported(IEnumerable<ImportedFileModel> caseFiles)
+    {
+        var held = caseFiles.Select(static x => x.ComparedPath).ToHashSet();
+        foreach (var item in ImportsListView.Items.Cast<ImportedFileModel>().Where(x => held.Contains(x.ComparedPath)).ToList())
+            ImportsListView.Items.Remove(item);
     }
 }
 

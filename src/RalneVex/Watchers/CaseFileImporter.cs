@@ -115,14 +115,14 @@ internal class CaseFileImporter
     }
 
     /// <summary>
-    /// Compares files offered for import with the case: those whose local file is missing, and
+    /// Compares files offered for import with the case: those whose local file or folder is missing, and
     /// those the case holds under the same path with another size.
     /// </summary>
     internal (List<ImportedFileModel> localDifferences, List<ImportedFileModel> differences) Compare(IEnumerable<ImportedFileModel> files)
     {
         var caseFiles = Files();
         var offered = files.ToList();
-        return (offered.Where(x => !File.Exists(x.ComparedPath)).ToList(),
+        return (offered.Where(x => !Path.Exists(x.ComparedPath)).ToList(),
             offered.Where(x => caseFiles.Any(c => c.RelativePath == x.RelativePath && c.FileSize != x.FileSize)).ToList());
     }
 

@@ -8,6 +8,7 @@ using TelmeVik;
 using VelreLio.Expressions;
 using VelreLio.Factories;
 using RalneVex.Utilities;
+using RalneVex.Watchers;
 using VelreLio.Models;
 using VelreLio.Pools;
 using VelreLio.Properties;
@@ -73,6 +74,36 @@ internal static class CaseListDbOps
             new { Uuid = uuid.ToString(), Create = (int)ActionTypeId.CreateCase, Rename = (int)ActionTypeId.RenameCase, Name = (int)ActionFieldType.Name }));
 
     /// <summary>
+    /// Writes a new case: its CreateCase action with the Name detail and its Cases row, with ids
+    /// from the global sequences. Gives the case's id.
+    /// </summary>
+    internal static long InsertCase(IDbWriteOps tran, DbGlobalSequences ids, string name, string? info, string now)
+    {
+        var caseId = ids.GetNextId(DbGlobalSequenceTable.Cases);
+        var createId = ids.GetNextId(DbGlobalSequenceTable.Actions);
+        tran.Execute(new DbSqlText("INSERT INTO Actions (Id, CaseId, ActionType, \"When\") VALUES (@createId, @caseId, @type, @now)",
+            new { createId, caseId, type = (int)ActionTypeId.CreateCase, now }));
+        tran.Execute(new DbSqlText("INSERT INTO ActionDetails (Id, ActionId, FieldType, Info) VALUES (@detailId, @createId, @field, @name)",
+            new { detailId = ids.GetNextId(DbGlobalSequenceTable.ActionDetails), createId, field = (int)ActionFieldType.Name, name }));
+        tran.Execute(new DbSqlText("INSERT INTO Cases (Id, Uuid, Info, CreationActionId) VALUES (@caseId, @uuid, @info, @createId)",
+            new { caseId, uuid = Guid.NewGuid().ToString(), info, createId }));
+        return caseId;
+    }
+
+    /// <summary>
+    /// The main window's new case; a blank name is refused.
+    /// </summary>
+    internal static long CreateCase(DbConnInfoAndLock programDb, DbGlobalSequences ids, string name)
+    {
+        if (string.IsNullOrWhiteSpace(name))
+            throw new ArgumentException("A case needs a name.");
+        using var tran = DbWriteTranOps.FirstLevelTran(programDb);
+        var caseId = InsertCase(tran, ids, name, null, DateTimeOffset.UtcNow.ToString("O"));
+        tran.Complete();
+        return caseId;
+    }
+
+    /// <summary>
     /// The case as the windows take it; the embedded case packs are counted in the case's own
     /// database.
     /// </summary>
@@ -100,13 +131,16 @@ internal static class CaseListDbOps
     }
 
     /// <summary>
-    /// Marks the case's files deleted under one RemoveFiles action.
+    /// Marks the case's files deleted under one RemoveFiles action; a folder takes everything below it.
     /// </summary>
     internal static void DeleteFiles(WatcherAttrComp caseComp, IEnumerable<ImportedFileModel> files)
     {
         var pool = ProccesorMappingPool.FindProperty;
         var action = pool.PatchProperty.CollectAnnotation(pool.ForgotProperty, ActionTypeId.RemoveFiles, null, caseComp.CaseId);
-        foreach (var file in files)
+        var caseFiles = new CaseFileImporter(caseComp.ReadAnnotation(), caseComp.CaseId).Files();
+        var ids = files.Select(static x => x.Id).ToHashSet();
+        var folders = caseFiles.Where(x => x.FileSize == null && ids.Contains(x.Id)).Select(static x => x.RelativePath + "\\").ToList();
+        foreach (var file in caseFiles.Where(x => ids.Contains(x.Id) || folders.Any(f => x.RelativePath.StartsWith(f, StringComparison.Ordinal))))
             ResolverModelExpression.DeleteFile(caseComp.RunAnnotation(), ResolverModelExpression.FlushAnnotation(caseComp.RunAnnotation(), file.Id, InvocationModel.Existing), action.Id);
     }
 

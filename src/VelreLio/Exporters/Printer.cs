@@ -77,14 +77,7 @@ internal class Printer
         {
             if (target.CalculateIterator is { } newCase)
             {
-                caseId = m_GlobalIds.GetNextId(DbGlobalSequenceTable.Cases);
-                var createId = m_GlobalIds.GetNextId(DbGlobalSequenceTable.Actions);
-                tran.Execute(new DbSqlText("INSERT INTO Actions (Id, CaseId, ActionType, \"When\") VALUES (@createId, @caseId, @type, @now)",
-                    new { createId, caseId, type = (int)ActionTypeId.CreateCase, now }));
-                tran.Execute(new DbSqlText("INSERT INTO ActionDetails (Id, ActionId, FieldType, Info) VALUES (@detailId, @createId, @field, @name)",
-                    new { detailId = m_GlobalIds.GetNextId(DbGlobalSequenceTable.ActionDetails), createId, field = (int)ActionFieldType.Name, name = newCase.Value }));
-                tran.Execute(new DbSqlText("INSERT INTO Cases (Id, Uuid, Info, CreationActionId) VALUES (@caseId, @uuid, @notes, @createId)",
-                    new { caseId, uuid = Guid.NewGuid().ToString(), notes, createId }));
+                caseId = CaseListDbOps.InsertCase(tran, m_GlobalIds, newCase.Value, notes, now);
                 Msg("Created case {0} '{1}'", caseId, newCase.Value);
             }
             else

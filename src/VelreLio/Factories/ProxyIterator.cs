@@ -134,9 +134,16 @@ namespace VelreLio.Factories
         internal IReadOnlyList<ImportedFileModel> TestTask() => m_CaseFiles.Files();
 
         /// <summary>
-        /// The extensions of the case's files in upper case, without the dot.
+        /// The file types of the case's files: the customer configuration's type of the extension,
+        /// else the extension in upper case, without the dot.
         /// </summary>
-        internal IReadOnlyCollection<string> CaseFileExtensions => m_CaseFiles.Files().Select(x => Path.GetExtension(x.RelativePath).TrimStart('.').ToUpperInvariant()).ToHashSet();
+        internal IReadOnlyCollection<string> CaseFileExtensions => m_CaseFiles.Files().Select(x => Path.GetExtension(x.RelativePath))
+            .Select(x => ExtensionToFileType?.ByKeyOrDefault(x) ?? x.TrimStart('.').ToUpperInvariant()).ToHashSet();
+
+        /// <summary>
+        /// The customer configuration's file type of an extension (".bcbxf" to "BCA").
+        /// </summary>
+        internal GeneralShared.Collections.FixedOrderedDictionary<string, string> ExtensionToFileType { get; set; }
 
         internal void DestroyTask()
         {

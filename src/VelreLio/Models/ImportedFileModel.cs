@@ -22,4 +22,9 @@ public class ImportedFileModel
     /// Where the file lies on this machine; for an entry read back from the case, its LocalPath.
     /// </summary>
     internal string? ComparedPath { get; set; }
+
+    /// <summary>
+    /// The import list shows an entry by its path in the case.
+    /// </summary>
+    public override string ToString() => RelativePath;
 }

@@ -1,7 +1,9 @@
 using System.Runtime.CompilerServices;
+using System.Text.Json;
 using GeneralDatabaseShared;
 using RalneVex.Utilities;
 using RalneVex.Watchers;
+using TelmeVik;
 using VelreLio.DbOperations;
 using VelreLio.Exporters;
 using VelreLio.Factories;
@@ -53,6 +55,8 @@ public class ProxyIteratorImportTests : IDisposable
         }
         CaseListDbOps.Open(m_CaseId.ToString());
         m_Proxy.CancelTask(m_Account);
+        m_Proxy.ExtensionToFileType = DcCustomerBasicInfo.FromConfigFile(
+            JsonDocument.Parse("""{"Name":"C1","Uuid":"00000000-0000-0000-0000-000000000000","Cfg":{"extensionToFileType":{"bcbxf":"BCA"}}}""").RootElement).Cfg.ExtensionToFileType;
         await m_Proxy.ConnectTask(new CaseModel { CaseId = m_CaseId, CaseCustomer = "C1" });
     }
 
@@ -72,15 +76,17 @@ public class ProxyIteratorImportTests : IDisposable
         await m_Proxy.CreateTask([Path.Combine(m_Source.FullName, "Evidence")], null);
         Make(Path.Combine("Import", "a.txt"), 3);
         Make(Path.Combine("Import", "sub", "b.rim"), 5);
+        Make(Path.Combine("Import", "sub", "c.bcbxf"), 6);
 
         await m_Proxy.CreateTask([Path.Combine(m_Source.FullName, "Import")], m_Proxy.FlushTask());
 
         var files = m_Proxy.TestTask();
-        Assert.Equal([@"\Evidence", @"\Evidence\Import", @"\Evidence\Import\a.txt", @"\Evidence\Import\sub", @"\Evidence\Import\sub\b.rim"],
+        Assert.Equal([@"\Evidence", @"\Evidence\Import", @"\Evidence\Import\a.txt", @"\Evidence\Import\sub", @"\Evidence\Import\sub\b.rim", @"\Evidence\Import\sub\c.bcbxf"],
             files.Select(x => x.RelativePath));
-        Assert.Equal([null, null, 3L, null, 5L], files.Select(x => x.FileSize));
-        Assert.Equal([1L, 2L, 3L, 4L, 5L], files.Select(x => x.Id).Order());
-        Assert.Equal(new HashSet<string> { "", "TXT", "RIM" }, m_Proxy.CaseFileExtensions);
+        Assert.Equal([null, null, 3L, null, 5L, 6L], files.Select(x => x.FileSize));
+        Assert.Equal([1L, 2L, 3L, 4L, 5L, 6L], files.Select(x => x.Id).Order());
+        // The configuration maps .bcbxf to its file type; the others give their extension.
+        Assert.Equal(new HashSet<string> { "", "TXT", "RIM", "BCA" }, m_Proxy.CaseFileExtensions);
         Assert.NotEmpty(m_Account.Refreshed);
         Assert.All(m_Account.Refreshed, x => Assert.Equal(m_CaseId, x));
     }

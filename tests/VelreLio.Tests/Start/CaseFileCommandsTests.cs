@@ -3,7 +3,11 @@ using RalneVex.Composer;
 using RalneVex.Watchers;
 using TelmeVik;
 using VelreLio.DbOperations;
+using VelreLio.Exporters;
 using VelreLio.Models;
+using VelreLio.Pools;
+using VelreLio.Resolver;
+using VelreLio.Rules;
 
 namespace VelreLio.Tests.Start;
 
@@ -34,6 +38,42 @@ public class CaseFileCommandsTests
             Assert.Equal(new[] { "High", "High" }, reader.Query<string>(new DbSqlText("SELECT Priority FROM CaseFiles WHERE FsoType = @File", new { File = (int)FsObjectType.File })));
         using (var reader = data.GetReader())
             Assert.Equal(1, reader.QuerySingle<int>(new DbSqlText("SELECT COUNT(*) FROM Actions WHERE CaseId = 301 AND ActionType = @Type", new { Type = (int)ActionTypeId.RemoveFiles })));
+        folder.Delete(true);
+    }
+
+    [Fact]
+    public void A_new_case_is_listed_under_its_name_and_a_blank_name_is_refused()
+    {
+        Directory.CreateDirectory(Path.Combine(AppSpecificGlobal.WRITE_PATH, CaseListDbOps.DataDirectory));
+        long caseId = 0;
+        long Create(string name) => caseId = CaseListDbOps.CreateCase(CasePackCreator.ProgramDatabase, ProccesorMappingPool.FindProperty.InitProperty, name);
+
+        Assert.False(IssuerRule.Attempt(x => Create(x), "  ", "Create").IsValid);
+        Assert.True(IssuerRule.Attempt(x => Create(x), "Harbour theft", "Create").IsValid);
+
+        IReadOnlyList<MessageSpecificationResolver> cases;
+        using (var reader = CasePackCreator.ProgramDatabase.GetReader())
+            cases = CaseListDbOps.ReadCases(reader);
+        Assert.Equal("Harbour theft", Assert.Single(cases, x => x.Id == caseId).CaseName);
+    }
+
+    [Fact]
+    public void A_deleted_folder_takes_everything_below_it()
+    {
+        Directory.CreateDirectory(Path.Combine(AppSpecificGlobal.WRITE_PATH, CaseListDbOps.DataDirectory));
+        CaseListDbOps.Open(CaseListDbOps.DataDirectory);
+        var caseDb = CaseListDbOps.Open("302");
+        var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), $"cmd-{Guid.NewGuid():N}"));
+        Directory.CreateDirectory(Path.Combine(folder.FullName, "deep", "deeper"));
+        File.WriteAllText(Path.Combine(folder.FullName, "a.txt"), "a");
+        File.WriteAllText(Path.Combine(folder.FullName, "deep", "c.rim"), "c");
+        File.WriteAllText(Path.Combine(folder.FullName, "deep", "deeper", "d.bcbxf"), "d");
+        var importer = new CaseFileImporter(caseDb, 302);
+        var deep = importer.Import(folder.FullName).Single(x => x.RelativePath.EndsWith(@"\deep"));
+
+        CaseListDbOps.DeleteFiles(new WatcherAttrComp(302, Guid.NewGuid()), [deep]);
+
+        Assert.Equal([$@"\{folder.Name}", $@"\{folder.Name}\a.txt"], importer.Files().Select(x => x.RelativePath));
         folder.Delete(true);
     }
 
