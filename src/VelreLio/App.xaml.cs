@@ -74,6 +74,9 @@ namespace VelreLio
         private static void OnDomainUnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             // Got to write these errors to file when they occur. Can review when user contacts support
+            // The data folder is otherwise made only once the main window opens its database, so a
+            // crash before that needs it made here.
+            Directory.CreateDirectory(AppSpecificGlobal.WRITE_PATH);
             string filePath = Path.Combine(AppSpecificGlobal.WRITE_PATH, VelreLio.Factories.AccountIteratorFactory.InterruptDatabase((int)(6.71721205e+9 / -1843439044)));
             using StreamWriter _streamWriter = new(filePath, true);
             var ex = e.ExceptionObject as Exception;

@@ -90,13 +90,15 @@ internal static class CaseListDbOps
     internal const string CustomerConfigFile = "customer.json";
 
     /// <summary>
-    /// The customer configuration from the data folder's config file; without one, the run mode's
-    /// backup info.
+    /// The customer configuration: on Windows, from the file that the run mode's registry value D
+    /// names when it is set; otherwise from the data folder's config file; without one, the run
+    /// mode's backup info.
     /// </summary>
     internal static DcCustomerBasicInfo? ReadCustomerInfo(AppRuntimeModeInfo mode)
     {
         var file = Path.Combine(AppSpecificGlobal.WRITE_PATH, CustomerConfigFile);
-        return DcCustomerRetrieval.FromDebugCfgFile(File.Exists(file) ? file : null, mode);
+        var debugCfgFile = OperatingSystem.IsWindows() ? DcClientRegistryValues.FromRegistry(mode).DebugCfgFile : null;
+        return DcCustomerRetrieval.FromDebugCfgFile(!string.IsNullOrWhiteSpace(debugCfgFile) ? debugCfgFile : File.Exists(file) ? file : null, mode);
     }
 
     /// <summary>
