@@ -1,6 +1,6 @@
 // Stands in for ZoomAndPanCore.ZoomAndPanScrollViewer: a ScrollViewer whose content is scaled by
 // SetZoom (a layout scale, so the scroll bars follow the zoomed size) and panned by dragging with
-// the left mouse button.
+// the left mouse button. SetZoom takes the length that the content's shorter side is shown at.
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -24,8 +24,15 @@ public class ZoomAndPanScrollViewer : ScrollViewer
     /// </summary>
     public double Zoom => _scale.ScaleX;
 
-    public void SetZoom(double zoom)
+    /// <summary>
+    /// Shows the content with its shorter side at length (device-independent pixels), e.g. 300 for
+    /// a 400×300 picture shows it at its own size.
+    /// </summary>
+    public void SetZoom(double length)
     {
+        if (Content is not FrameworkElement content)
+            return;
+        var zoom = length / Math.Min(content.ActualWidth, content.ActualHeight);
         if (double.IsNaN(zoom) || double.IsInfinity(zoom) || zoom <= 0)
             return;
         _scale.ScaleX = _scale.ScaleY = zoom;
