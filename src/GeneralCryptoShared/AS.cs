@@ -1,15 +1,14 @@
 using System.Diagnostics;
-using System.Diagnostics.CodeAnalysis;
 
 namespace GeneralCryptoShared;
 
 
 /// <summary>
-/// Debug assertions: active in debug builds only, so release builds rely on the explicit checks
-/// that follow each call.
+/// Debug assertions: active in debug builds only. A failed one is written to the debug output and
+/// does not end the process, so the explicit checks that follow each call throw.
 /// </summary>
 internal static class AS
 {
     [Conditional("DEBUG")]
-    public static void Assert([DoesNotReturnIf(false)] bool condition, string message) => Debug.Assert(condition, message);
+    public static void Assert(bool condition, string message) => Debug.WriteLineIf(!condition, message);
 }

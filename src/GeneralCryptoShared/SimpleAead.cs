@@ -119,18 +119,17 @@ public class SimpleAeadCiphertext
 
 
     /// <summary>
-    /// Length of the data less the 48 bytes (16-byte nonce + 32-byte tag) that FromSegment
-    /// requires at minimum, so it is never negative for an instance made there. Example: 60 bytes
-    /// gives 12.
+    /// Length of the data less the 28 bytes (12 + 16) that FromSegment requires at minimum, so it
+    /// is never negative for an instance made there. Example: 40 bytes gives 12.
     /// </summary>
-    public int Count => this.CipherBytes.Count - 48;
+    public int Count => this.CipherBytes.Count - 28;
 
 
     public static SimpleAeadCiphertext FromSegment(ArraySegment<byte> cipherBytes)
     {
-        // Rejects a segment with no backing array or shorter than 48 bytes. The transforms read
+        // Rejects a segment with no backing array or shorter than 28 bytes. The transforms read
         // Array directly.
-        if (cipherBytes.Array == null || cipherBytes.Count < 16 + 32) throw new ArgumentException("Ciphertext is too short.", nameof(cipherBytes));
+        if (cipherBytes.Array == null || cipherBytes.Count < 12 + 16) throw new ArgumentException("Ciphertext is too short.", nameof(cipherBytes));
         return new SimpleAeadCiphertext(cipherBytes);
     }
 

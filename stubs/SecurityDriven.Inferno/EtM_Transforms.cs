@@ -1,8 +1,9 @@
 // Stand-in for SecurityDriven.Inferno's EtM_EncryptTransform and EtM_DecryptTransform:
-// encrypt-then-MAC with the BCL. Per message, a random 16-byte nonce; HKDF-SHA-256 derives a
+// encrypt-then-MAC with the BCL. Per message, a random 12-byte nonce; HKDF-SHA-256 derives a
 // 32-byte AES-256 key and a 32-byte HMAC key from the key (input), the nonce (HKDF salt) and the
-// caller's salt (HKDF info). The plaintext is encrypted with AES-256 in CTR mode and an
-// HMAC-SHA-256 tag is taken over nonce and ciphertext. Output: nonce || ciphertext || tag.
+// caller's salt (HKDF info). The plaintext is encrypted with AES-256 in CTR mode and a 16-byte tag
+// (HMAC-SHA-256, truncated) is taken over nonce and ciphertext. Output: nonce || ciphertext || tag,
+// 12 + 16 bytes more than the plaintext, as SimpleAeadCiphertext takes it.
 // Both transforms gather their input and do the work in TransformFinalBlock, so the decryptor
 // checks the tag (in constant time) before anything is decrypted.
 using System.Buffers.Binary;
@@ -12,8 +13,8 @@ namespace SecurityDriven.Inferno;
 
 internal static class EtM_Transform
 {
-    internal const int NonceLength = 16;
-    internal const int TagLength   = 32;
+    internal const int NonceLength = 12;
+    internal const int TagLength   = 16;
     internal const int BlockSize   = 16;
 
     internal static (byte[] EncKey, byte[] MacKey) DeriveKeys(byte[] key, ArraySegment<byte>? salt, ReadOnlySpan<byte> nonce)
@@ -22,7 +23,7 @@ internal static class EtM_Transform
         return (keys[..32], keys[32..]);
     }
 
-    internal static byte[] Tag(byte[] macKey, ReadOnlySpan<byte> nonceAndCiphertext) => HMACSHA256.HashData(macKey, nonceAndCiphertext);
+    internal static byte[] Tag(byte[] macKey, ReadOnlySpan<byte> nonceAndCiphertext) => HMACSHA256.HashData(macKey, nonceAndCiphertext)[..TagLength];
 
     /// <summary>AES-256-CTR: XORs data with the encrypted big-endian block counter, from 0.</summary>
     internal static void Ctr(byte[] encKey, ReadOnlySpan<byte> input, Span<byte> output)

@@ -16,7 +16,7 @@ public class SimpleAeadTests
         var ciphertext = aead.Encrypt(SimpleAeadPlaintext.FromBytes(Message));
 
         Assert.Equal(Message.Length, ciphertext.Count);
-        Assert.NotEqual(Message, ciphertext.CipherBytes.ToArray()[16..^32]);
+        Assert.NotEqual(Message, ciphertext.CipherBytes.ToArray()[12..^16]);
         Assert.Equal(Message, aead.DecryptOrFail(ciphertext).PlainBytes.ToArray());
         Assert.Equal(Message, aead.DecryptOrNull(ciphertext)!.PlainBytes.ToArray());
         Assert.True(aead.Authenticate(ciphertext));
@@ -87,7 +87,9 @@ public class SimpleAeadTests
     public void KeysAndLabelsOfTheWrongLengthAreRefused()
     {
         Assert.Throws<FormatException>(() => SimpleAead256Key.CopyFromSpan(new byte[31]));
+        // A failed debug assertion does not end the process; the explicit check throws.
+        Assert.Throws<InvalidOperationException>(() => SimpleAead256Key.FromBytes(new byte[31]));
         Assert.Throws<InvalidOperationException>(() => SimpleAeadLabel.AutoGen(16));
-        Assert.Throws<ArgumentException>(() => SimpleAeadCiphertext.FromBytes(new byte[47]));
+        Assert.Throws<ArgumentException>(() => SimpleAeadCiphertext.FromBytes(new byte[27]));
     }
 }
