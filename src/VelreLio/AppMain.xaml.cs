@@ -37,7 +37,7 @@ namespace VelreLio
 
         /// <summary>
         /// The customer configuration: its storage folder is what the mapping sync imports from,
-        /// its tag templates make the case's tags form.
+        /// its tag templates make the case's tags form, and it is the customer of the case packs made.
         /// </summary>
         private readonly DcCustomerBasicInfo m_CustomerInfo = CaseListDbOps.ReadCustomerInfo(AppRuntimeModeInfo.Standalone);
 
@@ -117,7 +117,7 @@ namespace VelreLio
 
         public void SubmitCase(CaseModel item) => new SubmitCaseWindow(item, m_ProxyIterator.MapTask()) { Owner = this }.ShowDialog();
 
-        public void ShareCase(CaseModel spec) => new CasePackCreatorWindow(spec) { Owner = this }.ShowDialog();
+        public void ShareCase(CaseModel spec) => new CasePackCreatorWindow(spec, m_CustomerInfo) { Owner = this }.ShowDialog();
 
         /// <summary>
         /// Lists the cases again and selects the case with the id given, if any.
@@ -145,7 +145,8 @@ namespace VelreLio
         {
             if (m_CasePackDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 return;
-            var window = await CasePackReaderWindow.CreateAsync(new FileInfo(m_CasePackDialog.FileName), m_Browser.TreeControl.SelectedFile, m_CurrentCase, this, id => RefreshAllCasesAsync(id));
+            // Only a folder (an entry without a size) is offered as the destination.
+            var window = await CasePackReaderWindow.CreateAsync(new FileInfo(m_CasePackDialog.FileName), m_Browser.TreeControl.SelectedFile is { FileSize: null } folder ? folder : null, m_CurrentCase, this, id => RefreshAllCasesAsync(id));
             window?.ShowDialog();
         }
 

@@ -99,6 +99,8 @@ public static class CasePackHandler
                                                                                                                                file.CopyTo2Parallel(outCrypto, out filePercent, file,
                                                                                                                                                     (fileNumerator, dbDenom) =>
                                                                                                                                                     {
+                                                                                                                                                        // The progress's token stops the packing here, between two pieces of a file.
+                                                                                                                                                        progress.ThrowIfCanceled();
                                                                                                                                                         ulong val = (fileNumerator * (ulong)filePercent.Total)
                                                                                                                                                                     + (dbDenom * (ulong)dbPercent.Total);
 

@@ -50,9 +50,15 @@ public partial class CasePackInternalInfo
     /// Reads the sections present at the stream's position and stops at the first byte that starts
     /// none (the enc data). Gives null when no pack info was written; notes are skipped.
     /// </summary>
-    public static CasePackInternalInfo? From(Stream stream)
+    public static CasePackInternalInfo? From(Stream stream) => From(stream, out _);
+
+    /// <summary>
+    /// As From, and gives the notes section's text in notes (null when no notes were written).
+    /// </summary>
+    public static CasePackInternalInfo? From(Stream stream, out string? notes)
     {
         CasePackInternalInfo? info = null;
+        notes = null;
         for (int kind = stream.ReadByte(); kind is InfoSection or NotesSection; kind = stream.ReadByte())
         {
             long length = BinaryPrimitives.ReadInt64LittleEndian(stream.ReadBytesForce(sizeof(long)));
@@ -62,7 +68,7 @@ public partial class CasePackInternalInfo
             }
             else
             {
-                stream.Position += length;
+                notes = Encoding.UTF8.GetString(stream.ReadBytesForce(checked((int)length)));
             }
         }
 

@@ -26,6 +26,11 @@ public class CasePackReader : IDisposable
 
     public CasePackInternalInfo PackInfo { get; }
 
+    /// <summary>
+    /// The notes written into the pack, with or without its pack info; null when it has none.
+    /// </summary>
+    public string? Notes { get; private init; }
+
     public Stream DbAndFilesStream { get; }
 
     public long DbPlainStreamLength => this.EncData.DbPlainStreamLength;
@@ -153,7 +158,7 @@ public class CasePackReader : IDisposable
 
         // Header.Finished is exposed to callers but not checked here.
         var header = CasePackHeader.Read(cipheredStream);
-        var packInfo = CasePackInternalInfo.From(cipheredStream);
+        var packInfo = CasePackInternalInfo.From(cipheredStream, out var notes);
         var encData = CasePackEncData.From(cipheredStream);
 
         ICryptoTransform decrypter = CryptographyCasePack.CreateInboundDecrypter(pass.PassBytes, encData.DataFilesIv);
@@ -167,7 +172,7 @@ public class CasePackReader : IDisposable
         // info and enc data never pass through the decrypter.
         Stream dataAndFilesStream = new CryptoStream(cipheredStream, decrypter, CryptoStreamMode.Read, leaveOpen: leaveOpen);
 
-        var res = new CasePackReader(cipheredStream, header, encData, packInfo, decrypter, dataAndFilesStream);
+        var res = new CasePackReader(cipheredStream, header, encData, packInfo, decrypter, dataAndFilesStream) { Notes = notes };
         return res;
     }
 

@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Dapper;
 using GeneralDatabaseShared;
+using TelmeVik;
 using TelmeVik.CasePackUtilities;
 using VelreLio.DbOperations;
 using VelreLio.Models;
@@ -12,9 +14,9 @@ using VelreLio.Models;
 namespace VelreLio;
 
 /// <summary>
-/// Builds a case's pack: a copy of the case's database holding the files it packs (and the packs
-/// imported into the case, when they are included), then those files, written through
-/// CasePackHandler into the destination file with the password.
+/// Builds a case's pack: a copy of the case's database holding its folders, the files it packs
+/// (and the packs imported into the case, when they are included), then those files, written
+/// through CasePackHandler into the destination file with the password.
 /// </summary>
 internal class CasePackCreator
 {
@@ -27,7 +29,7 @@ internal class CasePackCreator
     private readonly string m_Password;
     private readonly DbConnInfoAndLock m_ProgramDb;
     private readonly Func<long, DbConnInfoAndLock> m_CaseDb;
-    private readonly SimpleTwoStepProgress m_Progress = new();
+    private SimpleTwoStepProgress m_Progress = new();
     private Action<SimpleTwoStepProgressSnapshot> m_OnProgress;
 
     internal CasePackCreator(string destinationFile, string password)
@@ -57,11 +59,13 @@ internal class CasePackCreator
 
     /// <summary>
     /// Packs the case on a worker thread, passing each new progress snapshot on, and gives true
-    /// when the pack was finished.
+    /// when the pack was finished. The customer is the customer configuration's; cancel stops the
+    /// packing between two pieces of a file, and the unfinished pack is removed.
     /// </summary>
-    internal async Task<bool> Start(long caseId, string customer, PacketDataTypes dataType, PacketCompressions compression,
-        bool includeCaseInfo, bool includeNotes, bool includeCasePaks, bool includeCaseId)
+    internal async Task<bool> Start(long caseId, DcCustomerBasicInfo customer, PacketDataTypes dataType, PacketCompressions compression,
+        bool includeCaseInfo, bool includeNotes, bool includeCasePaks, bool includeCaseId, CancellationToken cancel)
     {
+        m_Progress = new SimpleTwoStepProgress(string.Empty, SimplePercent.Zero, SimplePercent.Zero, cancel);
         m_Progress.UpdateMessage($"Packing case {caseId} ({dataType}, {compression})");
         var packing = Task.Run(() => Pack(caseId, customer, includeCaseInfo, includeNotes, includeCasePaks, includeCaseId));
         while (await Task.WhenAny(packing, Task.Delay(250)) != packing)
@@ -69,9 +73,10 @@ internal class CasePackCreator
             Report();
         }
 
+        var header = await packing;
         m_Progress.UpdateMessage($"Case pack {m_FileNames.PackFile} written");
         Report();
-        return (await packing).Finished;
+        return header.Finished;
     }
 
     private void Report()
@@ -82,7 +87,7 @@ internal class CasePackCreator
         }
     }
 
-    private CasePackHeader Pack(long caseId, string customer, bool includeCaseInfo, bool includeNotes, bool includeCasePaks, bool includeCaseId)
+    private CasePackHeader Pack(long caseId, DcCustomerBasicInfo customer, bool includeCaseInfo, bool includeNotes, bool includeCasePaks, bool includeCaseId)
     {
         Guid uuid;
         string name, notes;
@@ -97,7 +102,7 @@ internal class CasePackCreator
         {
             var files = CopyDatabase(m_CaseDb(caseId), includeCasePaks);
             var info = new CasePackInternalInfo(Guid.NewGuid(), CasePackPackageType.Standard, name,
-                includeCaseId ? uuid : Guid.Empty, notes, Guid.Empty, customer, customer);
+                includeCaseId ? uuid : Guid.Empty, notes, customer.Uuid, customer.ShareName ?? string.Empty, customer.AbbreviatedName);
             if (includeNotes == false)
             {
                 info = info.RemoveCaseInfo();
@@ -107,6 +112,11 @@ internal class CasePackCreator
                 m_FileNames.PackFile, true, true);
             return CasePackHandler.CreatePack(options, m_FileNames.DatabaseFile, files, m_Progress, (_, _) => { });
         }
+        catch
+        {
+            File.Delete(m_FileNames.PackFile);
+            throw;
+        }
         finally
         {
             File.Delete(m_FileNames.DatabaseFile);
@@ -115,7 +125,8 @@ internal class CasePackCreator
 
     /// <summary>
     /// Copies the case's database beside the pack and keeps in the copy only the files that go
-    /// into the pack, with their sizes on disk; gives them in the order they are packed.
+    /// into the pack, with their sizes on disk, and the folders that make the case's tree; gives
+    /// the files in the order they are packed.
     /// </summary>
     private IReadOnlyList<PackedFile> CopyDatabase(DbConnInfoAndLock caseDb, bool includeCasePaks)
     {
@@ -126,13 +137,13 @@ internal class CasePackCreator
             caseDb.DbConnMember.BackupDatabase(copy);
         }
 
-        copy.Execute("DELETE FROM CaseFiles WHERE FsoType <> @File OR DeletionActionId IS NOT NULL", new { File = (int)FsObjectType.File });
+        copy.Execute("DELETE FROM CaseFiles WHERE DeletionActionId IS NOT NULL");
         if (includeCasePaks == false)
         {
             copy.Execute("DELETE FROM ImportedCasePacks");
         }
 
-        var files = copy.Query<PackedFile>("SELECT * FROM CaseFiles ORDER BY Id").ToList();
+        var files = copy.Query<PackedFile>("SELECT * FROM CaseFiles WHERE FsoType = @File ORDER BY Id", new { File = (int)FsObjectType.File }).ToList();
         files.ForEach(x => x.FileSize = new FileInfo(x.LocalPath).Length);
         copy.Execute("UPDATE CaseFiles SET FileSize = @FileSize WHERE Id = @Id", files);
         return files;
@@ -145,6 +156,8 @@ internal class CasePackCreator
 internal class PackedFile : ICasePackFile
 {
     public long Id { get; set; }
+    public long? ParentFolderId { get; set; }
+    public FsObjectType FsoType { get; set; }
     public string Uuid { get; set; }
     public string OriginalUuid { get; set; }
     public string OriginalCustAbbrev { get; set; }

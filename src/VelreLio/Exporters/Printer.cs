@@ -61,48 +61,49 @@ internal class Printer
     }
 
     /// <summary>
-    /// Imports the pack's files into the destination folder and the target case (a new case when
-    /// the target names one), takes its notes into the case's info and its info into the record of
-    /// the import. Gives the case's id.
+    /// Imports the pack's files and folders into the destination folder and the target case (a new
+    /// case when the target names one), takes its notes into the case's info and its info into the
+    /// record of the import. Gives the case's id. A failed or cancelled import writes no rows and
+    /// removes the files it copied.
     /// </summary>
     internal long Import(CasePackReader reader, CandidateDecoratorExporter target, string destinationDir, bool includeCaseInfo, bool includeNotes, SimpleTwoStepProgress progress)
     {
         var packInfo = reader.PackInfo;
-        var notes = includeNotes ? packInfo?.CaseInfo : null;
+        var notes = includeNotes ? reader.Notes : null;
         var (files, embeddedPacks) = ReadPackDatabase(reader);
         var now = DateTimeOffset.UtcNow.ToString("O");
 
         long caseId, actionId;
-        using (var tran = DbWriteTranOps.FirstLevelTran(m_ProgramDb))
+        // The case and its ImportCasePack action are committed only once the files are in.
+        using var programTran = DbWriteTranOps.FirstLevelTran(m_ProgramDb);
+        if (target.CalculateIterator is { } newCase)
         {
-            if (target.CalculateIterator is { } newCase)
-            {
-                caseId = CaseListDbOps.InsertCase(tran, m_GlobalIds, newCase.Value, notes, now);
-                Msg("Created case {0} '{1}'", caseId, newCase.Value);
-            }
-            else
-            {
-                caseId = target.PrepareIterator!.Value.Ser;
-                if (notes is not null)
-                {
-                    tran.Execute(new DbSqlText("UPDATE Cases SET Info = @notes WHERE Id = @caseId", new { notes, caseId }));
-                }
-            }
-
-            actionId = m_GlobalIds.GetNextId(DbGlobalSequenceTable.Actions);
-            tran.Execute(new DbSqlText("INSERT INTO Actions (Id, CaseId, ActionType, \"When\") VALUES (@actionId, @caseId, @type, @now)",
-                new { actionId, caseId, type = (int)ActionTypeId.ImportCasePack, now }));
-            tran.Complete();
+            caseId = CaseListDbOps.InsertCase(programTran, m_GlobalIds, newCase.Value, notes, now);
+            Msg("Created case {0} '{1}'", caseId, newCase.Value);
         }
+        else
+        {
+            caseId = target.PrepareIterator!.Value.Ser;
+            if (notes is not null)
+            {
+                programTran.Execute(new DbSqlText("UPDATE Cases SET Info = @notes WHERE Id = @caseId", new { notes, caseId }));
+            }
+        }
+
+        actionId = m_GlobalIds.GetNextId(DbGlobalSequenceTable.Actions);
+        programTran.Execute(new DbSqlText("INSERT INTO Actions (Id, CaseId, ActionType, \"When\") VALUES (@actionId, @caseId, @type, @now)",
+            new { actionId, caseId, type = (int)ActionTypeId.ImportCasePack, now }));
 
         var caseDb = m_CaseDb(caseId);
         Func<DbCaseSequenceTable, long> nextId = target.PrepareIterator is { } existing
             ? existing.Dir.CalcAnnotation
             : StructMerchantDic.PopProperty(caseId, caseDb.GetReader).OrderProperty;
 
-        Directory.CreateDirectory(destinationDir);
-        using (var tran = DbWriteTranOps.FirstLevelTran(caseDb))
+        var written = new List<string>();
+        try
         {
+            Directory.CreateDirectory(destinationDir);
+            using var tran = DbWriteTranOps.FirstLevelTran(caseDb);
             var packId = nextId(DbCaseSequenceTable.ImportedCasePacks);
             var packUuid = packInfo?.PackUuid.ToString() ?? Guid.NewGuid().ToString();
             tran.Execute(new DbSqlText("INSERT INTO ImportedCasePacks (Id, Uuid, Info, ImportedActionId) VALUES (@packId, @packUuid, @info, @actionId)",
@@ -116,26 +117,40 @@ internal class Printer
 
             var state = target.ComputeIterator();
             var mapping = target.PrepareIterator?.Dir.IncludeAnnotation();
+            // The folders keep the tree under their new ids.
+            var ids = files.ToDictionary(x => x.Id, _ => nextId(DbCaseSequenceTable.CaseFiles));
             for (var i = 0; i < files.Count; i++)
             {
                 progress.ThrowIfCanceled();
                 var file = files[i];
                 var path = Path.Combine(destinationDir, state(mapping, Path.GetFileName(file.LocalPath), file.Id).Value);
                 progress.Update($"Importing {path}", SimplePercent.Zero, new SimplePercent(i, files.Count));
-                Directory.CreateDirectory(Path.GetDirectoryName(path)!);
-                using (var output = File.Create(path))
+                if (file.FsoType == FsObjectType.Folder)
                 {
+                    Directory.CreateDirectory(path);
+                }
+                else
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(path)!);
+                    written.Add(path);
+                    using var output = File.Create(path);
                     CopyBytes(reader.DbAndFilesStream, output, file.FileSize);
                 }
 
-                tran.Execute(new DbSqlText("INSERT INTO CaseFiles (Id, LatestPackId, OriginalPackUuid, OriginalUuid, OriginalCustAbbrev, Priority, FsoType, FileOrigin, FileExtension, FileSize, LocalPath, CreationTime, CreationActionId, Info) " +
-                    "VALUES (@id, @packId, @packUuid, @OriginalUuid, @OriginalCustAbbrev, @Priority, @fsoType, @origin, @FileExtension, @FileSize, @path, @now, @actionId, @Info)",
-                    new { id = nextId(DbCaseSequenceTable.CaseFiles), packId, packUuid, file.OriginalUuid, file.OriginalCustAbbrev, file.Priority, fsoType = (int)FsObjectType.File,
-                        origin = (int)FileOriginType.Standard, file.FileExtension, file.FileSize, path, now, actionId, file.Info }));
+                tran.Execute(new DbSqlText("INSERT INTO CaseFiles (Id, LatestPackId, OriginalPackUuid, OriginalUuid, OriginalCustAbbrev, ParentFolderId, Priority, FsoType, FileOrigin, FileExtension, FileSize, LocalPath, CreationTime, CreationActionId, Info) " +
+                    "VALUES (@id, @packId, @packUuid, @OriginalUuid, @OriginalCustAbbrev, @parentId, @Priority, @fsoType, @origin, @FileExtension, @FileSize, @path, @now, @actionId, @Info)",
+                    new { id = ids[file.Id], packId, packUuid, file.OriginalUuid, file.OriginalCustAbbrev, parentId = file.ParentFolderId is { } parent && ids.TryGetValue(parent, out var newId) ? newId : (long?)null,
+                        file.Priority, fsoType = (int)file.FsoType, origin = (int)FileOriginType.Standard, file.FileExtension, file.FileSize, path, now, actionId, file.Info }));
                 Msg("Imported {0}", path);
             }
 
             tran.Complete();
+            programTran.Complete();
+        }
+        catch
+        {
+            written.ForEach(File.Delete);
+            throw;
         }
 
         progress.Update($"Imported {files.Count} files into case {caseId}", SimplePercent.Zero, new SimplePercent(files.Count, files.Count));

@@ -30,6 +30,7 @@ namespace VelreLio.UiWindows
     {
         private readonly SaveFileDialog utilsIterator = new();
         private readonly CaseModel _VisitorIterator;
+        private readonly DcCustomerBasicInfo m_Customer;
         private readonly DispatcherTimer _StrategyIterator;
         private readonly CancellationTokenSource m_RulesIterator = new();
         private readonly SimpleTwoStepProgress creatorIterator = new();
@@ -43,16 +44,20 @@ namespace VelreLio.UiWindows
             AccountIteratorFactory.SetDatabase();
         }
 
-        internal CasePackCreatorWindow(CaseModel model)
+        /// <summary>
+        /// customer is the customer configuration's: the pack's customer.
+        /// </summary>
+        internal CasePackCreatorWindow(CaseModel model, DcCustomerBasicInfo customer)
         {
             _VisitorIterator = model;
+            m_Customer = customer;
 
             InitializeComponent();
 
             _StrategyIterator = new DispatcherTimer {Interval = TimeSpan.FromSeconds(1)};
             _StrategyIterator.Tick += InstantiateDecorator;
 
-            Title = $"Created case pack {model.CaseId} of {model.CaseCustomer}";
+            Title = $"Created case pack {model.CaseId} of {customer.ShareName ?? customer.AbbreviatedName}";
             ProgressGroupBox.Header = $"Status of case pack '{model.CaseId}'";
             CboPackType.ItemsSource = new [] {"Package", "Container", "Database"};
             // Index 1 makes "Container" the default.
@@ -76,6 +81,7 @@ namespace VelreLio.UiWindows
                 PostDecorator(false);
                 return true;
             }, false);
+            StartCloseCancelUc.IsCloseEnabled = true;
         }
 
         private void InstantiateDecorator(object sender, EventArgs selection)
@@ -90,6 +96,8 @@ namespace VelreLio.UiWindows
             _StrategyIterator.Stop();
 
             StartCloseCancelUc.IsStartEnabled = true;
+            StartCloseCancelUc.IsCloseEnabled = true;
+            StartCloseCancelUc.IsCancelEnabled = false;
             ProgressUc.AllowUpdates = false;
 
             // SomethingToSay is set only in VisitDecorator, so false here means the thread ended
@@ -137,11 +145,10 @@ namespace VelreLio.UiWindows
                 return;
             }
 
+            // The run stops through its token; Start and Close open again once it has ended.
             m_ExpressionIterator?.Stop();
 
             StartCloseCancelUc.IsCancelEnabled = false;
-            StartCloseCancelUc.IsCloseEnabled = true;
-            StartCloseCancelUc.IsStartEnabled = true;
         }
         private void RegisterDecorator(object param, System.ComponentModel.CancelEventArgs ivk)
         {
@@ -273,7 +280,7 @@ namespace VelreLio.UiWindows
                 // FillDecorator runs on the UI thread because it reads the check boxes, and the
                 // task it returns is awaited on the worker thread. A false result is turned into
                 // an exception so VisitDecorator records a failure with that message.
-                if (await Dispatcher.Invoke<Task<bool>>(FillDecorator))
+                if (await Dispatcher.Invoke<Task<bool>>(() => FillDecorator(id)))
                 {
                     MessageBox.Show("Case pack has been created.");
                 }
@@ -320,19 +327,20 @@ namespace VelreLio.UiWindows
                 creatorIterator.BadMessage = spec.Message;
             }
         }
-        private async Task<bool> FillDecorator()
+        private async Task<bool> FillDecorator(CancellationToken cancel)
         {
             CasePackCreator creator = new(TxtDestinationFile.Text.ToLower(), PbPackPassword.Password);
             creator.SubscribeToProgress(ProgressUc.OnProgress);
 
             var result = await creator.Start(_VisitorIterator.CaseId,
-                _VisitorIterator.CaseCustomer,
+                m_Customer,
                 PacketDataTypes.CaseNotes,
                 PacketCompressions.Regular,
                 ChkIncludeCaseInfo.IsChecked == true,
                 ChkIncludeNotes.IsChecked == true,
                 ChkIncludeCasePaks.IsChecked == true,
-                ChkIncludeCaseId.IsChecked == true);
+                ChkIncludeCaseId.IsChecked == true,
+                cancel);
 
             return result;
         }

@@ -186,9 +186,11 @@ namespace VelreLio.UiWindows
             m_HasBeenDisplayed = true;
 
             CasePackInternalInfo info;
+            string notes;
             using (var reader = m_ReaderCreator())
             {
                 info = reader.PackInfo;
+                notes = reader.Notes;
             }
 
             // The case shown in the main window is offered first; without one the pack goes into a
@@ -210,7 +212,7 @@ namespace VelreLio.UiWindows
 
             // Info and notes can be taken only when the pack carries them.
             ChkIncludeCaseInfo.IsChecked = ChkIncludeCaseInfo.IsEnabled = info is not null;
-            ChkIncludeNotes.IsChecked = ChkIncludeNotes.IsEnabled = info?.HasNotes == true;
+            ChkIncludeNotes.IsChecked = ChkIncludeNotes.IsEnabled = notes is not null;
 
             TxtDestinationDir.Text = m_PreSelectedRoot?.ComparedPath;
             BtnPickDestination.Click += (_, _) =>

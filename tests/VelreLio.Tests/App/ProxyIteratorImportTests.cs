@@ -131,7 +131,7 @@ public class ProxyIteratorImportTests : IDisposable
         Assert.Equal([File.ReadAllBytes(c), File.ReadAllBytes(e)], [File.ReadAllBytes(Path.Combine(submitted, "Evidence", "c.txt")), File.ReadAllBytes(Path.Combine(submitted, "Evidence", "e.txt"))]);
 
         var pack = Path.Combine(m_Source.FullName, "case.cpak");
-        Assert.True(await new CasePackCreator(pack, "pw").Start(m_CaseId, "C1", PacketDataTypes.CaseNotes, PacketCompressions.Regular, false, false, false, true));
+        Assert.True(await new CasePackCreator(pack, "pw").Start(m_CaseId, CaseListDbOps.ReadCustomerInfo(AppRuntimeModeInfo.Standalone)!, PacketDataTypes.CaseNotes, PacketCompressions.Regular, false, false, false, true, CancellationToken.None));
         long copyId;
         using (var reader = Printer.OpenPack(new FileInfo(pack), "pw")())
             copyId = new Printer(CasePackCreator.ProgramDatabase, ProccesorMappingPool.FindProperty.InitProperty, CasePackCreator.CaseDatabase).Import(reader,
@@ -140,6 +140,6 @@ public class ProxyIteratorImportTests : IDisposable
 
         var resubmitted = Path.Combine(m_Source.FullName, "resubmitted");
         SubmitCaseFiles.CopyAll(new CaseFileImporter(CasePackCreator.CaseDatabase(copyId), copyId).Files(), resubmitted, new SimpleTwoStepProgress(), CancellationToken.None);
-        Assert.Equal([File.ReadAllBytes(c), File.ReadAllBytes(e)], [File.ReadAllBytes(Path.Combine(resubmitted, "c.txt")), File.ReadAllBytes(Path.Combine(resubmitted, "e.txt"))]);
+        Assert.Equal([File.ReadAllBytes(c), File.ReadAllBytes(e)], [File.ReadAllBytes(Path.Combine(resubmitted, "Evidence", "c.txt")), File.ReadAllBytes(Path.Combine(resubmitted, "Evidence", "e.txt"))]);
     }
 }

@@ -2,6 +2,9 @@ using System.Text.Json;
 using GeneralDatabaseShared;
 using Microsoft.Data.Sqlite;
 using OrchestrateDataCentral.Exceptions;
+using RalneVex.Watchers;
+using TelmeVik;
+using TelmeVik.CasePackUtilities;
 using VelreLio.DbOperations;
 using VelreLio.Exporters;
 using VelreLio.Models;
@@ -17,6 +20,8 @@ public class CasePackImportTests : IDisposable
 {
     private const string Password = "pack password";
     private const string Notes = """[{"Name":"Priority","Value":"High"}]""";
+    private static readonly DcCustomerBasicInfo Customer = DcCustomerBasicInfo.FromConfigFile(JsonDocument.Parse(
+        """{"Name":"HPD","ShareName":"Harbour Police","Uuid":"6f1c1a52-4c1e-4a53-9d7e-2b0f3a9c8e11","Cfg":{}}""").RootElement);
 
     private readonly string m_Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), $"velrelio-cpak-{Guid.NewGuid():N}")).FullName;
     private readonly Dictionary<long, DbConnInfoAndLock> m_CaseDbs = new();
@@ -26,7 +31,7 @@ public class CasePackImportTests : IDisposable
     public CasePackImportTests()
     {
         m_ProgramDb = Open("program");
-        // Case 1, "Burglary", with three files, a deleted one, a folder and a pack imported before.
+        // Case 1, "Burglary", with three files and a deleted one in the folders \case and \case\sub, and a pack imported before.
         Execute(m_ProgramDb, "INSERT INTO Cases (Id, Uuid, Info, CreationActionId) VALUES (1, @Uuid, @Notes, 10)", new { Uuid = Guid.NewGuid().ToString(), Notes });
         Execute(m_ProgramDb, "INSERT INTO Actions (Id, CaseId, ActionType, \"When\") VALUES (10, 1, @Type, '2024-01-01')", new { Type = (int)ActionTypeId.CreateCase });
         Execute(m_ProgramDb, "INSERT INTO ActionDetails (Id, ActionId, FieldType, Info) VALUES (20, 10, @Field, 'Burglary')", new { Field = (int)ActionFieldType.Name });
@@ -36,13 +41,13 @@ public class CasePackImportTests : IDisposable
         for (var i = 0; i < m_Files.Length; i++)
         {
             // The recorded size of the first file is stale: the pack takes the size on disk.
-            Execute(caseDb, "INSERT INTO CaseFiles (Id, OriginalUuid, Priority, FsoType, FileOrigin, FileExtension, FileSize, LocalPath, CreationTime, CreationActionId, DeletionActionId) " +
-                            "VALUES (@Id, @Uuid, 'High', @File, 0, '.bin', @Size, @Path, '2024-01-01', 10, @Deleted)",
-                new { Id = i + 1, Uuid = Guid.NewGuid().ToString(), File = (int)FsObjectType.File, Size = i == 0 ? 1 : new FileInfo(m_Files[i]).Length, Path = m_Files[i], Deleted = i == 3 ? 11 : (int?)null });
+            Execute(caseDb, "INSERT INTO CaseFiles (Id, OriginalUuid, ParentFolderId, Priority, FsoType, FileOrigin, FileExtension, FileSize, LocalPath, CreationTime, CreationActionId, DeletionActionId) " +
+                            "VALUES (@Id, @Uuid, @Parent, 'High', @File, 0, '.bin', @Size, @Path, '2024-01-01', 10, @Deleted)",
+                new { Id = i + 1, Uuid = Guid.NewGuid().ToString(), Parent = i == 2 ? 8 : 9, File = (int)FsObjectType.File, Size = i == 0 ? 1 : new FileInfo(m_Files[i]).Length, Path = m_Files[i], Deleted = i == 3 ? 11 : (int?)null });
         }
 
-        Execute(caseDb, "INSERT INTO CaseFiles (Id, OriginalUuid, FsoType, FileOrigin, FileSize, LocalPath, CreationTime, CreationActionId) VALUES (9, 'x', @Folder, 0, 0, @Dir, '2024-01-01', 10)",
-            new { Folder = (int)FsObjectType.Folder, Dir = m_Dir });
+        Execute(caseDb, "INSERT INTO CaseFiles (Id, OriginalUuid, ParentFolderId, FsoType, FileOrigin, FileSize, LocalPath, CreationTime, CreationActionId) VALUES (8, 'x', 9, @Folder, 0, 0, @Sub, '2024-01-01', 10), (9, 'y', NULL, @Folder, 0, 0, @Dir, '2024-01-01', 10)",
+            new { Folder = (int)FsObjectType.Folder, Sub = Path.Combine(m_Dir, "case", "sub"), Dir = Path.Combine(m_Dir, "case") });
         Execute(caseDb, "INSERT INTO ImportedCasePacks (Id, Uuid, Info, ImportedActionId) VALUES (1, 'embedded', 'embedded info', 10)", null);
     }
 
@@ -87,7 +92,7 @@ public class CasePackImportTests : IDisposable
         return reader.Query<T>(new DbSqlText(sql, param));
     }
 
-    private async Task<string> CreatePack(bool includeInfoAndNotes, bool includeCasePaks)
+    private async Task<string> CreatePack(bool includeInfo, bool includeNotes, bool includeCasePaks, CancellationToken cancel = default)
     {
         var pack = Path.Combine(m_Dir, "out", "case.cpak");
         Directory.CreateDirectory(Path.GetDirectoryName(pack)!);
@@ -95,7 +100,7 @@ public class CasePackImportTests : IDisposable
         var snapshots = new List<SimpleTwoStepProgressSnapshot>();
         creator.SubscribeToProgress(snapshots.Add);
 
-        Assert.True(await creator.Start(1, "Burglary", PacketDataTypes.CaseNotes, PacketCompressions.Regular, includeInfoAndNotes, includeInfoAndNotes, includeCasePaks, true));
+        Assert.True(await creator.Start(1, Customer, PacketDataTypes.CaseNotes, PacketCompressions.Regular, includeInfo, includeNotes, includeCasePaks, true, cancel));
         Assert.NotEmpty(snapshots);
         // The database copy that went into the pack is gone.
         Assert.Equal(["case.cpak"], Directory.GetFiles(Path.GetDirectoryName(pack)!).Select(Path.GetFileName));
@@ -117,18 +122,18 @@ public class CasePackImportTests : IDisposable
     }
 
     [Theory]
-    [InlineData(true, true)]
-    [InlineData(false, false)]
-    public async Task PackedCase_ImportedIntoANewCase_GivesTheSameFilesNotesAndInfo(bool includeInfoAndNotes, bool includeCasePaks)
+    [InlineData(true, false, true)]
+    [InlineData(false, true, false)]
+    public async Task PackedCase_ImportedIntoANewCase_GivesTheSameTreeFilesNotesAndInfo(bool includeInfo, bool includeNotes, bool includeCasePaks)
     {
-        var pack = await CreatePack(includeInfoAndNotes, includeCasePaks);
+        var pack = await CreatePack(includeInfo, includeNotes, includeCasePaks);
         var destination = Path.Combine(m_Dir, "imported");
 
         var caseId = Import(pack, new SimpleTwoStepProgress(), destination);
 
         Assert.Equal(2, caseId);
         var uuid = Query<string>(m_ProgramDb, "SELECT Uuid FROM Cases WHERE Id = @caseId", new { caseId }).Single();
-        Assert.Equal(includeInfoAndNotes ? Notes : null, Query<string>(m_ProgramDb, "SELECT Info FROM Cases WHERE Id = @caseId", new { caseId }).Single());
+        Assert.Equal(includeNotes ? Notes : null, Query<string>(m_ProgramDb, "SELECT Info FROM Cases WHERE Id = @caseId", new { caseId }).Single());
         using (var reader = m_ProgramDb.GetReader())
         {
             Assert.Equal("Copy", CaseListDbOps.ReadCaseName(reader, Guid.Parse(uuid)));
@@ -136,8 +141,10 @@ public class CasePackImportTests : IDisposable
 
         var importAction = Query<long>(m_ProgramDb, "SELECT Id FROM Actions WHERE CaseId = @caseId AND ActionType = @Type", new { caseId, Type = (int)ActionTypeId.ImportCasePack }).Single();
 
-        // The files not deleted, each with its bytes, its size and the import as its origin.
-        var imported = Query<(string LocalPath, long FileSize, long CreationActionId, string Priority)>(CaseDb(caseId), "SELECT LocalPath, FileSize, CreationActionId, Priority FROM CaseFiles ORDER BY Id");
+        // The folders and the files not deleted in their tree, each file with its bytes, its size and the import as its origin.
+        Assert.Equal([@"\case", @"\case\notes.txt", @"\case\photo.jpg", @"\case\sub", @"\case\sub\photo.jpg"],
+            new CaseFileImporter(CaseDb(caseId), caseId).Files().Select(x => x.RelativePath));
+        var imported = Query<(string LocalPath, long FileSize, long CreationActionId, string Priority)>(CaseDb(caseId), "SELECT LocalPath, FileSize, CreationActionId, Priority FROM CaseFiles WHERE FsoType = @File ORDER BY Id", new { File = (int)FsObjectType.File });
         Assert.Equal(m_Files.Take(3).Select(File.ReadAllBytes), imported.Select(x => File.ReadAllBytes(x.LocalPath)));
         Assert.All(imported, x => Assert.StartsWith(destination, x.LocalPath));
         Assert.Equal(m_Files.Take(3).Select(x => new FileInfo(x).Length), imported.Select(x => x.FileSize));
@@ -146,10 +153,11 @@ public class CasePackImportTests : IDisposable
         var packs = Query<(long? ParentPackId, string Info, long ImportedActionId)>(CaseDb(caseId), "SELECT ParentPackId, Info, ImportedActionId FROM ImportedCasePacks ORDER BY Id");
         Assert.Equal(includeCasePaks ? 2 : 1, packs.Count);
         Assert.All(packs, x => Assert.Equal(importAction, x.ImportedActionId));
-        if (includeInfoAndNotes)
+        if (includeInfo)
         {
-            var info = JsonDocument.Parse(packs[0].Info).RootElement;
-            Assert.Equal(("Burglary", Notes), (info.GetProperty("CaseName").GetString(), info.GetProperty("CaseInfo").GetString()));
+            // The customer is the configuration's.
+            var info = CasePackInternalInfo.FromJson(JsonDocument.Parse(packs[0].Info).RootElement);
+            Assert.Equal(("Burglary", includeNotes ? Notes : "", Customer.Uuid, "Harbour Police", "HPD"), (info.CaseName, info.CaseInfo, info.CustomerUuid, info.CustomerShareName, info.CustomerAbbrev));
         }
         else
         {
@@ -165,19 +173,23 @@ public class CasePackImportTests : IDisposable
     [Fact]
     public async Task WrongPassword_IsRefused()
     {
-        var pack = await CreatePack(true, false);
+        var pack = await CreatePack(true, true, false);
 
         Assert.Throws<PasswordIncorrectException>(() => Printer.OpenPack(new FileInfo(pack), "wrong password"));
     }
 
     [Fact]
-    public async Task CancelledImport_RecordsNoFiles()
+    public async Task Cancelled_PackingLeavesNoPack_ImportLeavesNoCase()
     {
-        var pack = await CreatePack(true, false);
         using var canceller = new CancellationTokenSource();
         canceller.Cancel();
+        await Assert.ThrowsAsync<OperationCanceledException>(() => CreatePack(true, true, false, canceller.Token));
+        Assert.Empty(Directory.GetFiles(Path.Combine(m_Dir, "out")));
+        var pack = await CreatePack(true, true, false);
 
         Assert.Throws<OperationCanceledException>(() => Import(pack, new SimpleTwoStepProgress("", SimplePercent.Zero, SimplePercent.Zero, canceller.Token), Path.Combine(m_Dir, "imported")));
+        Assert.Equal([1L], Query<long>(m_ProgramDb, "SELECT Id FROM Cases"));
+        Assert.Equal([1L], Query<long>(m_ProgramDb, "SELECT DISTINCT CaseId FROM Actions"));
         Assert.Empty(Query<long>(CaseDb(2), "SELECT Id FROM CaseFiles"));
     }
 }
