@@ -12,6 +12,10 @@ using VelreLio.Pools;
 using VelreLio.States;
 using VelreLio.UiWindows;
 
+// The tests share one data folder, and the program's global ids come from the pool that the first
+// access creates (the app makes it once, on its UI thread): the test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace VelreLio.Tests.App;
 
 public class ProxyIteratorImportTests : IDisposable
