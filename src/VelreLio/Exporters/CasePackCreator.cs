@@ -29,7 +29,7 @@ internal class CasePackCreator
     private readonly string m_Password;
     private readonly DbConnInfoAndLock m_ProgramDb;
     private readonly Func<long, DbConnInfoAndLock> m_CaseDb;
-    private SimpleTwoStepProgress m_Progress = new();
+    private SimpleTwoStepProgress m_Progress;
     private Action<SimpleTwoStepProgressSnapshot> m_OnProgress;
 
     internal CasePackCreator(string destinationFile, string password)
