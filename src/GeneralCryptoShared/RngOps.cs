@@ -52,17 +52,17 @@ public static class RngOps
     /// <returns>A string of the given length with randomized characters from the given set.</returns>
     public static string FromCharSet(int count, IReadOnlyList<char> characterSet)
     {
-        // A count of zero passes and yields an empty string. An empty set is rejected because the
-        // modulo below would divide by zero.
+        // A count of zero passes and yields an empty string. An empty set is rejected because no
+        // index can be drawn from it.
         if (count < 0)           throw new ArgumentException("May not be negative", nameof(count));
         if (characterSet.Count == 0) throw new ArgumentException("May not be empty",    nameof(characterSet));
 
-        var random = _Getter.NextBytes(count);
         var chars  = new char[count];
 
-        // Uses one random byte per character, reduced modulo the set size. Example: with a
-        // 3-character set, byte 200 gives 200 % 3 = 2, the third character.
-        for (var i = 0; i < count; i++) chars[i] = characterSet[random[i] % characterSet.Count];
+        // Draws each index evenly from 0 to the set size less one, so every character is equally
+        // likely, whatever the set's size (a byte modulo the size would favour some, and reach no
+        // character past the 256th).
+        for (var i = 0; i < count; i++) chars[i] = characterSet[_Getter.Next(characterSet.Count)];
         return new(chars);
     }
 }

@@ -1,5 +1,6 @@
-// Stand-in for SecurityDriven.Inferno's CryptoRandom: random bytes from the operating system's
-// cryptographic generator (System.Security.Cryptography.RandomNumberGenerator).
+// Stand-in for SecurityDriven.Inferno's CryptoRandom: random bytes, and evenly drawn integers below
+// a bound, from the operating system's cryptographic generator
+// (System.Security.Cryptography.RandomNumberGenerator).
 using System.Security.Cryptography;
 
 namespace SecurityDriven.Inferno;
@@ -11,4 +12,6 @@ public class CryptoRandom
     public void NextBytes(byte[] buffer) => RandomNumberGenerator.Fill(buffer);
 
     public void NextBytes(Span<byte> buffer) => RandomNumberGenerator.Fill(buffer);
+
+    public int Next(int maxValue) => RandomNumberGenerator.GetInt32(maxValue);
 }

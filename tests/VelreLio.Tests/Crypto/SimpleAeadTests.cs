@@ -92,4 +92,16 @@ public class SimpleAeadTests
         Assert.Throws<InvalidOperationException>(() => SimpleAeadLabel.AutoGen(16));
         Assert.Throws<ArgumentException>(() => SimpleAeadCiphertext.FromBytes(new byte[27]));
     }
+
+    [Fact]
+    public void RandomStringsDrawFromTheWholeCharacterSet()
+    {
+        var set = Enumerable.Range(0x100, 300).Select(i => (char)i).ToArray();
+
+        var text = RngOps.FromCharSet(3000, set);
+
+        Assert.Equal(3000, text.Length);
+        Assert.All(text, c => Assert.Contains(c, set));
+        Assert.Contains(text, c => c >= set[256]);
+    }
 }
