@@ -27,9 +27,9 @@ namespace RalneVex.Authentication
         BridgePropertyAuth(FixedKeyedList<long, ImportedFileModel> setup, FixedKeyedList<long, ImportedFileModel> selection)
         {
             _Publisher = new Lazy<SingletonAttrStruct>(() => ListReponse(setup));
-            m_Candidate = new Lazy<SingletonAttrStruct>(CompareReponse);
+            m_Candidate = selection is not null ? new Lazy<SingletonAttrStruct>(() => ListReponse(selection)) : new Lazy<SingletonAttrStruct>(CompareReponse);
             // With no selection, the base set is built now so its count can be stored. With a
-            // selection, the selection's count is stored instead.
+            // selection, the selection is the result set and its count is stored.
             @params = (selection is not null?
                             selection.Count : _Publisher.Value.CallListener(null).Count);
         }

@@ -89,13 +89,24 @@ internal class DescriptorMerchantDic
     }
 
     /// <summary>
-    /// The transaction stays open until the returned task ends and is disposed in the continuation.
+    /// The transaction stays open until the returned task ends and is disposed in the continuation,
+    /// or at once when the callback throws before returning a task.
     /// A fault comes back from Result wrapped in an AggregateException.
     /// </summary>
     internal Task<T> PushProperty<T>(IDbReadOps config, Func<IDbReadTranOps, Task<T>> connection)
     {
       IDbReadTranOps tranOps = this.SetupProperty(config);
-      return connection(tranOps).ContinueWith(task =>
+      Task<T> pending;
+      try
+      {
+        pending = connection(tranOps);
+      }
+      catch
+      {
+        tranOps.Dispose();
+        throw;
+      }
+      return pending.ContinueWith(task =>
       {
         tranOps.Dispose();
         return task.Result;

@@ -1,5 +1,6 @@
 using System.Text.Json;
 using GeneralDatabaseShared;
+using RalneVex.Authentication;
 using RalneVex.Dictionaries;
 using RalneVex.Structs;
 using RalneVex.Watchers;
@@ -10,8 +11,8 @@ using VelreLio.Models;
 namespace VelreLio.Tests.RalneVex;
 
 /// <summary>
-/// The rules written for ComparatorReponse's temp ids, MethodIterator's choice of files and the
-/// schema rewrite of IdentifierAttrStruct.
+/// The rules written for ComparatorReponse's temp ids, MethodIterator's choice of files, the
+/// schema rewrite of IdentifierAttrStruct and BridgePropertyAuth's result set.
 /// </summary>
 public sealed class RalneVexRulesTests
 {
@@ -26,6 +27,19 @@ public sealed class RalneVexRulesTests
         Assert.Null(files.RemoveManager(8));
         Assert.Null(files.IncludeManager(null));
         Assert.Equal(new long[] { 40, 7 }, files.ViewManager().Keys);
+    }
+
+    [Fact]
+    public void BridgePropertyAuthWithASelectionKeepsTheSelectionAsItsResultSet()
+    {
+        var files = new[] { new ImportedFileModel { Id = 1 }, new ImportedFileModel { Id = 2 }, new ImportedFileModel { Id = 3 } };
+        var cfg = BridgePropertyAuth.ConcatReponse(files);
+
+        var made = BridgePropertyAuth.CustomizeReponse(files, cfg);
+
+        Assert.Equal(cfg.FindReponse().Keys, made.FindReponse().Keys);
+        Assert.Equal(cfg.FindReponse().Count, made.SearchReponse());
+        Assert.Equal(new long[] { 1, 2, 3 }, made.PatchReponse().Keys);
     }
 
     [Theory]
