@@ -9,11 +9,13 @@ namespace TelmeVik.CasePackUtilities;
 
 /// <summary>
 /// Wraps an opened .cpak. DbAndFilesStream yields the decrypted db core and files, and Dispose
-/// closes both the raw and the decrypting stream.
+/// closes the decrypting stream and, unless it was opened with leaveOpen, the raw stream.
 /// </summary>
 public class CasePackReader : IDisposable
 {
     private readonly ICryptoTransform Decrypter;
+
+    private readonly bool LeaveOpen;
 
     /// <summary>
     /// Access to the raw encrypted contents stored inside the .cpak file.
@@ -36,7 +38,7 @@ public class CasePackReader : IDisposable
     public long DbPlainStreamLength => this.EncData.DbPlainStreamLength;
 
     private CasePackReader(Stream cipheredStream, CasePackHeader header, CasePackEncData encData, CasePackInternalInfo packInfo,
-                                        ICryptoTransform decrypterTransform, Stream dbAndFilesStream)
+                                        ICryptoTransform decrypterTransform, Stream dbAndFilesStream, bool leaveOpen)
     {
         this.CipheredStream = cipheredStream;
         this.Header = header;
@@ -44,6 +46,7 @@ public class CasePackReader : IDisposable
         this.PackInfo = packInfo;
         this.Decrypter = decrypterTransform;
         this.DbAndFilesStream = dbAndFilesStream;
+        this.LeaveOpen = leaveOpen;
     }
 
     public static CasePackPostIterationsPass VerifyFromFile(FileInfo casePackFile, string password, int maxAllowedIterations)
@@ -145,10 +148,19 @@ public class CasePackReader : IDisposable
             throw new ArgumentException("The specified file does not exist on disk or the filename is invalid.");
         }
 
-        // The stream is not disposed here; the returned reader owns it and closes it in Dispose.
+        // The returned reader owns the stream and closes it in Dispose; a pack that gives no reader
+        // has it closed here.
         FileStream inFileStream = new(casePackFile.FullName, FileMode.Open, FileAccess.Read, FileShare.Read);
 
-        return FromStream(inFileStream, pass, leaveOpen: false);
+        try
+        {
+            return FromStream(inFileStream, pass, leaveOpen: false);
+        }
+        catch
+        {
+            inFileStream.Dispose();
+            throw;
+        }
     }
 
     public static CasePackReader FromStream(Stream cipheredStream, CasePackPostIterationsPass pass, bool leaveOpen = false)
@@ -172,14 +184,17 @@ public class CasePackReader : IDisposable
         // info and enc data never pass through the decrypter.
         Stream dataAndFilesStream = new CryptoStream(cipheredStream, decrypter, CryptoStreamMode.Read, leaveOpen: leaveOpen);
 
-        var res = new CasePackReader(cipheredStream, header, encData, packInfo, decrypter, dataAndFilesStream) { Notes = notes };
+        var res = new CasePackReader(cipheredStream, header, encData, packInfo, decrypter, dataAndFilesStream, leaveOpen) { Notes = notes };
         return res;
     }
 
     public void Dispose()
     {
         this.DbAndFilesStream.Dispose();
-        this.CipheredStream.Dispose();
+        if (this.LeaveOpen == false)
+        {
+            this.CipheredStream.Dispose();
+        }
     }
 }
 

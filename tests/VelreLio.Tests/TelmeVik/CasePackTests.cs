@@ -115,6 +115,18 @@ public class CasePackTests : IDisposable
     }
 
     [Fact]
+    public void ReaderLeavesAStreamOpenedWithLeaveOpen()
+    {
+        var (pack, _, _) = CreatePack();
+        var pass = CasePackReader.VerifyFromFile(new FileInfo(pack), Password, Iterations);
+        using var stream = File.OpenRead(pack);
+
+        CasePackReader.FromStream(stream, pass, leaveOpen: true).Dispose();
+
+        Assert.True(stream.CanRead);
+    }
+
+    [Fact]
     public void ForeignFileIsRefused()
     {
         string foreign = WriteFile("foreign.zip", 4096);
