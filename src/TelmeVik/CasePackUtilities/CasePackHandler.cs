@@ -33,9 +33,10 @@ public static class CasePackHandler
         CasePackHeader header = new(CasePackHeader.LatestPackVersion, false);
 
         // The denominators are the plain byte totals, so progress is measured against unencrypted
-        // sizes.
+        // sizes. A pack without files counts them as 1 byte, so the db core's progress is not
+        // divided by 0.
         SimplePercent dbPercent = new(0, dbPlainFileSize);
-        SimplePercent filePercent = new(0, allFilesPlainFileSize);
+        SimplePercent filePercent = new(0, Math.Max(allFilesPlainFileSize, 1));
 
         //create CasePack File
         using FileStream outFileStream = new(options.DestinationFile, FileMode.Create, FileAccess.Write, FileShare.None, 0x14_0000);

@@ -80,7 +80,7 @@ public class CasePackHeader
         // version and flag actually use.
         const int headerSize = HeaderSize;
         byte[] headerSpan = new byte[headerSize];
-        _ = stream.Read(headerSpan);
+        _ = stream.ReadBytesForce(headerSpan);
 
         return Read(new ByteSpanReader(headerSpan));
     }
