@@ -200,61 +200,53 @@ namespace VelreLio.Factories
         }
 
         /// <summary>
-        /// A null or empty payload returns without work. Every exception below is swallowed, so a
-        /// failed step silently ends the whole sync and the caller gets no signal. The order is
-        /// folder renames, then file moves, then InsertTask.
+        /// A null or empty payload returns without work. A failed step ends the sync and its
+        /// exception reaches the caller; the steps before it stay done. The order is folder
+        /// renames, then file moves, then InsertTask.
         /// </summary>
         internal async Task CalculateTask(string predefinedValue)
         {
             if (string.IsNullOrEmpty(predefinedValue))
                 return;
-            try
+            var exception = JsonSerializer.Deserialize<ConnectionPatchPollRequest>(predefinedValue);
+            var dic = new Dictionary<string, ConnectionMockReceiver>();
+            if (exception is ConnectionPatchPollRequest connectionPatchPollRequest)
             {
-                var exception = JsonSerializer.Deserialize<ConnectionPatchPollRequest>(predefinedValue);
-                var dic = new Dictionary<string, ConnectionMockReceiver>();
-                if (exception is ConnectionPatchPollRequest connectionPatchPollRequest)
+                foreach (var request in connectionPatchPollRequest.Strings)
                 {
-                    foreach (var request in connectionPatchPollRequest.Strings)
-                    {
-                        if (request.Target != null)
-                            dic[request.Path] = request;
-                    }
-                    
-                    var existingFolderNames = m_CaseFiles.Files().Where(x => x.FileSize == null)
-                        .Select(x => x.RelativePath).ToList();
-                    var folderMappings = dic.Where(x => x.Value.IsFolder);
-                    var modelMockValuePairs = folderMappings as KeyValuePair<string, ConnectionMockReceiver>[] ?? folderMappings.ToArray();
-                    foreach (var value in modelMockValuePairs)
-                    {
-                        var applicationConstants = value.Value;
-                        var neIdentifierTask = applicationConstants.Path;
-                        var newIdentifierTask = applicationConstants.Target;
-                        var folder = existingFolderNames.FirstOrDefault(x => x == neIdentifierTask);
-                        if (folder != null)
-                        {
-                            m_CaseFiles.RenameFolder(folder, newIdentifierTask);
-                            // A folder is renamed at most once. A second mapping with the same old
-                            // name finds nothing left to rename.
-                            existingFolderNames.Remove(folder);
-                        }
-                    }
-                    var filesUnderSpecificFolder = m_CaseFiles.Files();
-                    foreach (var file in filesUnderSpecificFolder)
-                    {
-                        // Only files whose path matches a mapping entry's path are moved.
-                        // All other files stay where they are.
-                        if (file.FileSize != null && dic.TryGetValue(file.RelativePath, out var model))
-                        {
-                            m_CaseFiles.MoveFile(file.RelativePath, model.Target);
-                        }
-                    }
-                    await InsertTask();
+                    if (request.Target != null)
+                        dic[request.Path] = request;
                 }
-
-            }
-            catch
-            {
-                // ignored
+                
+                var existingFolderNames = m_CaseFiles.Files().Where(x => x.FileSize == null)
+                    .Select(x => x.RelativePath).ToList();
+                var folderMappings = dic.Where(x => x.Value.IsFolder);
+                var modelMockValuePairs = folderMappings as KeyValuePair<string, ConnectionMockReceiver>[] ?? folderMappings.ToArray();
+                foreach (var value in modelMockValuePairs)
+                {
+                    var applicationConstants = value.Value;
+                    var neIdentifierTask = applicationConstants.Path;
+                    var newIdentifierTask = applicationConstants.Target;
+                    var folder = existingFolderNames.FirstOrDefault(x => x == neIdentifierTask);
+                    if (folder != null)
+                    {
+                        m_CaseFiles.RenameFolder(folder, newIdentifierTask);
+                        // A folder is renamed at most once. A second mapping with the same old
+                        // name finds nothing left to rename.
+                        existingFolderNames.Remove(folder);
+                    }
+                }
+                var filesUnderSpecificFolder = m_CaseFiles.Files();
+                foreach (var file in filesUnderSpecificFolder)
+                {
+                    // Only files whose path matches a mapping entry's path are moved.
+                    // All other files stay where they are.
+                    if (file.FileSize != null && dic.TryGetValue(file.RelativePath, out var model))
+                    {
+                        m_CaseFiles.MoveFile(file.RelativePath, model.Target);
+                    }
+                }
+                await InsertTask();
             }
         }
 
@@ -297,14 +289,14 @@ namespace VelreLio.Factories
                     Path.GetFileName(x.RelativePath.Replace('\\', Path.DirectorySeparatorChar)) == fileInfo.Name);
                 if (caseFile == null)
                 {
-                    ImportWithoutChecksum();
+                    await ImportWithoutChecksum();
                     return;
                 }
                 // On a size mismatch the file is still imported without checksum, but with a
                 // warning and without being recorded in postCreation.
                 if (fileInfo.Length != caseFile.FileSize)
                 {
-                    ImportWithoutChecksum("" +
+                    await ImportWithoutChecksum("" +
                         $"The file {caseFile.RelativePath} could not be imported, because its size is different in the Const-Engineering App." +
                         "Please contact your administrator.");
                     return;
@@ -315,7 +307,7 @@ namespace VelreLio.Factories
                 return;
 
                 // all mappings can be set without checking the checksums
-                void ImportWithoutChecksum(string warning = null)
+                async Task ImportWithoutChecksum(string warning = null)
                 {
                     if (string.IsNullOrEmpty(warning))
                         postCreation.Add(fileInfo.Name);
@@ -329,9 +321,8 @@ namespace VelreLio.Factories
                     }
                     // For C:\m\sub\a.sp this records "\a.sp" in the case.
                     m_InterceptorIterator = m_CaseFiles.Import(fileInfo.FullName)[0];
-                    // Blocks the calling thread until the import finishes, because this local
-                    // function is synchronous.
-                    NewTask(new[] { m_InterceptorIterator }, m_InterceptorIterator).Wait();
+                    // Awaited, so the calling thread (the UI thread for RenameFile) is not blocked.
+                    await NewTask(new[] { m_InterceptorIterator }, m_InterceptorIterator);
                 }
             }
             var filesInValidDir = Directory.GetFiles(_ConfigurationIterator.MachineFolderPath, "*.*", SearchOption.AllDirectories).Where(x => x[^1] != '\\').ToList(); // remove folders that end with '\'

@@ -38,6 +38,7 @@ public class ProxyIteratorImportTests : IDisposable
     private class RefreshingAccount : Account
     {
         internal readonly List<long?> Refreshed = [];
+        internal System.Exception? Failure;
         public Task PlayFileAsync(ImportedFileModel file) => Task.CompletedTask;
         public Task PlayFileExternally(ImportedFileModel reference) => Task.CompletedTask;
         public void SubmitCase(CaseModel item) { }
@@ -45,7 +46,7 @@ public class ProxyIteratorImportTests : IDisposable
         public Task RefreshAllCasesAsync(long? res)
         {
             Refreshed.Add(res);
-            return Task.CompletedTask;
+            return Failure is null ? Task.CompletedTask : Task.FromException(Failure);
         }
     }
 
@@ -110,6 +111,10 @@ public class ProxyIteratorImportTests : IDisposable
         Assert.Equal(@"\Evidence", m_Proxy.VerifyTask().RelativePath);
         // The case's folder holds the file; on disk it stays where it was.
         Assert.Equal([Path.Combine(m_Source.FullName, "Evidence"), Path.Combine(m_Source.FullName, "c.txt")], m_Proxy.TestTask().Select(x => x.ComparedPath));
+
+        // A step of the mapping that fails (here the case list's refresh) reaches the caller.
+        m_Account.Failure = new IOException("refresh");
+        await Assert.ThrowsAsync<IOException>(() => m_Proxy.NewTask(m_Proxy.TestTask(), folder));
     }
 
     [Fact]
