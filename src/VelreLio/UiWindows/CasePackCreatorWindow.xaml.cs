@@ -152,6 +152,8 @@ namespace VelreLio.UiWindows
         }
         private void RegisterDecorator(object param, System.ComponentModel.CancelEventArgs ivk)
         {
+            // A close that is not confirmed polls on as before, so the run's end is still shown.
+            var polling = _StrategyIterator.IsEnabled;
             _StrategyIterator.Stop();
 
             // A finished run closes without confirmation.
@@ -199,6 +201,7 @@ namespace VelreLio.UiWindows
             if (result2 == MessageBoxResult.No)
             {
                 ivk.Cancel = true;
+                _StrategyIterator.IsEnabled = polling;
             }
         }
 
