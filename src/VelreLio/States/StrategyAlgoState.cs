@@ -85,7 +85,10 @@ internal class StrategyAlgoState {
     public string SetupManager()
         => this.SortManager().Select(static x => (x.Name, x.Value)).Serialize();
 
+    /// <summary>
+    /// True when the two sides of one tag hold different values: the tag was changed.
+    /// </summary>
     internal static bool CallManager(ConfigurationReponse left, ConfigurationReponse right)
-        => left is { Name: nameof(Message.m_AccountReponse), Value: var v1 } 
-            && v1 == right.Value;
+        => left is { Value: var v1 } 
+            && v1 != right.Value;
 }

@@ -29,6 +29,9 @@ public class TagsTests
         var oneTag = StrategyAlgoState.PublishMapping(Parse(TwoTags.Replace("},\n", "}]//").Split("//")[0]))!;
         Assert.True(tags.SelectManager(oneTag, CasePackInternalInfo.m_ServiceReponse));
         Assert.True(oneTag.SelectManager(tags, CasePackInternalInfo.m_ServiceReponse));
+        // A tag on both sides counts as changed only when its value was edited.
+        Assert.False(tags.SelectManager(tags, CasePackInternalInfo.m_ServiceReponse));
+        Assert.True(tags.SelectManager(StrategyAlgoState.PublishMapping(Parse(TwoTags.Replace("Smith", "Jones")))!, CasePackInternalInfo.m_ServiceReponse));
 
         using var written = JsonDocument.Parse(tags.SetupManager());
         Assert.Equal(["Officer", "Unit"], written.RootElement.EnumerateArray().Select(x => x.GetProperty("Name").GetString()));
