@@ -129,7 +129,18 @@ internal class ManagerSpecificationDef
       Func<IDbReadTranOps, Task<T>> vis)
     {
         IDbReadTranOps tranOps = this.FlushProperty(task);
-        return vis(tranOps).ContinueWith<T>(previous =>
+        Task<T> run;
+        try
+        {
+            run = vis(tranOps);
+        }
+        catch
+        {
+            // A callback that throws before it returns a task leaves no task to dispose after.
+            tranOps.Dispose();
+            throw;
+        }
+        return run.ContinueWith<T>(previous =>
         {
             tranOps.Dispose();
             return previous.Result;

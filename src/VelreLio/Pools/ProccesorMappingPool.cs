@@ -138,7 +138,18 @@ internal class ProccesorMappingPool
       Func<IDbReadTranOps, Task<T>> ivk)
     {
       IDbReadTranOps tranOps = this.UpdateProperty(task);
-      return ivk(tranOps).ContinueWith<T>(previous =>
+      Task<T> run;
+      try
+      {
+        run = ivk(tranOps);
+      }
+      catch
+      {
+        // A callback that throws before it returns a task leaves no task to dispose after.
+        tranOps.Dispose();
+        throw;
+      }
+      return run.ContinueWith<T>(previous =>
       {
         tranOps.Dispose();
         return previous.Result;

@@ -145,6 +145,7 @@ namespace VelreLio.UiComponents
 				IsRunning = true;
 				BtnOk.IsEnabled = false;
 				BtnCancel.IsEnabled = true;
+				MainProgressBar.IsIndeterminate = true;
 				MainProgressBar.Visibility = Visibility.Visible;
 				// The input is read on the UI thread before Task.Run, because WPF controls can't
 				// be touched from the worker thread.

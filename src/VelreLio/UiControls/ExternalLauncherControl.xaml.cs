@@ -84,7 +84,7 @@ namespace VelreLio.UiControls
 
         }
 
-        public bool HasFilePath => true;
+        public bool HasFilePath => !string.IsNullOrEmpty(FilePath);
 
         public bool PlayFile()
         {
@@ -102,8 +102,9 @@ namespace VelreLio.UiControls
             catch (Exception e)
             {
                 // Launch failures are logged and not rethrown, so the click handler never sees an
-                // exception.
+                // exception; the result says the launch failed.
                 AccountIteratorFactory.CurrentUser?.LogDiagnostic("Failed to launch process.", new LogFlowLogException(e), AccountIteratorFactory.CurrentServer, Environment.NewLine + "FilePath=" + FilePath, LogType.Info);
+                return false;
             }
 
             return true;
