@@ -109,11 +109,11 @@ public class ByteArrayWriter
 	/// </summary>
 	public ByteArrayWriter WriteNullBytes(int count)
 	{
-		// This only advances Position and writes nothing, so the bytes keep whatever the array
-		// held: zeros only in an array made by the count constructor.
+		// The bytes are cleared, so an array given with contents gets zeros here too.
 		if (this.Position + count > this._EndIndex)
 			throw new Exception(@"There are insufficient bytes left to write.");
 
+		this._Bytes.AsSpan(this.Position, count).Clear();
 		this.Position += count;
 
 		return this;

@@ -97,7 +97,7 @@ namespace GeneralShared
         public static T FromJsonTextNonNull<T>(string jsonText)
         {
             return JsonSerializer.Deserialize<T>(jsonText, DefaultJsonSerializerOptions) ?? throw new InvalidOperationException(
-                $"Failed to parse string to {nameof(T)} since the parsed value was null");
+                $"Failed to parse string to {typeof(T).Name} since the parsed value was null");
         }
 
         /// <summary>

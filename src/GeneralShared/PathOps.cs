@@ -11,9 +11,9 @@ namespace GeneralShared {
     /// </summary>
     public static class PathOps {
         /// <summary>
-        /// Base path limit is 256 characters and filename length is limited to 256 characters (NTFS) for each directory returned by GetDirectory().
+        /// Base path limit is 256 characters and filename length is limited to 255 characters (NTFS) for each directory returned by GetDirectory().
         /// </summary>
-        public const int MaxNtfsFilenameLength = 256;
+        public const int MaxNtfsFilenameLength = 255;
 
         /// <summary>
         /// For invalid path chars <see cref="System.IO.Path.GetInvalidFileNameChars"/> or <see cref="GetInvalidPathChars"/>
@@ -79,6 +79,12 @@ namespace GeneralShared {
             if ((replacedBadCharacters = replacedBadCharacters.Trim()).Length == 0) {
                 throw new ValidationException(ExceptionStrings.PathOps_FilenameMustNotOnlyInvalidCharacters);
             }
+
+            // A name still invalid after the replacement (too long, ending with a dot, reserved)
+            // fails with its reason.
+            if ((reason = InvalidFilenameReason(replacedBadCharacters)) != null) {
+                throw new ValidationException(reason);
+            }
             return replacedBadCharacters;
         }
 
@@ -92,7 +98,7 @@ namespace GeneralShared {
                 return ExceptionStrings.PathOps_FilenameMustHaveLetters;
             }
 
-            // The length is measured after trimming: 256 characters pass and 257 fail, and the
+            // The length is measured after trimming: 255 characters pass and 256 fail, and the
             // message reports both numbers.
             if (filename.Length > MaxNtfsFilenameLength) {
                 return ExceptionStrings.PathOps_FilenameTooLong.FormatWith(filename.Length, MaxNtfsFilenameLength);
@@ -126,14 +132,19 @@ namespace GeneralShared {
 
         /// <inheritdoc/>
         public static string EnsureValidFilename(string filename) {
-            // Only null and blank names are rejected here; length, characters and reserved names
-            // are not checked.
+            // Null and blank names fail with their own messages, any other invalid name with its
+            // reason from InvalidFilenameReason.
             if (filename == null) {
                 throw new ValidationException(ExceptionStrings.PathOps_FilenameNotNull);
             }
 
             if (filename.Length == 0 || (filename = filename.Trim()).Length == 0) {
                 throw new ValidationException(ExceptionStrings.PathOps_FilenameMustHaveLetters);
+            }
+
+            var reason = InvalidFilenameReason(filename);
+            if (reason != null) {
+                throw new ValidationException(reason);
             }
             return filename;
         }

@@ -141,8 +141,9 @@ namespace GeneralShared
 				// is held here.
 				lock( m_Lock )
 				{
-					// We already tried and took an error, throw again.
-					if( m_InstanceError != null )
+					// We already tried and took an error, throw again until the retry interval has
+					// passed.
+					if( m_InstanceError != null && !ShouldTryCreate() )
 						throw m_InstanceError;
 
 					// We may not have tried once, try now.

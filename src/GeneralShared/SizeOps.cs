@@ -44,7 +44,7 @@ namespace GeneralShared
 		// We go in decreasing order on purpose.
 		private static readonly SizeThreshold[] s_Thresholds = new[]
 		{
-			new SizeThreshold( 800 * OneTiB, OneTiB ), // 800 TiB
+			new SizeThreshold( 800 * OneGiB, OneTiB ), // 800 GiB
             new SizeThreshold( 10 * OneGiB, OneGiB ), // 10 GiB
             new SizeThreshold( 800 * OneMiB, OneGiB ), // 800 MiB
             new SizeThreshold( 10 * OneMiB, OneMiB ), // 10 MiB

@@ -99,7 +99,7 @@ namespace GeneralShared
 		{
 			// Without a factory, hasher stays null, the hashing step does nothing and the returned
 			// Hash is null.
-			HashAlgorithm? hasher = makeHasher?.Invoke();
+			using HashAlgorithm? hasher = makeHasher?.Invoke();
 			// The hashing step is added first, so it sees each chunk before any caller-supplied
 			// operation.
 			var opsOnData = new List<Action<byte[], int>> { ( bytes, len ) => hasher?.TransformBlock( bytes, 0, len, null, 0 ) };

@@ -20,10 +20,10 @@ public static class TimeSpanHelpers
             ? "-"
             : "";
 
-        // Hours is only the hours part, 0 to 23, so whole days are dropped: 1 day 2 hours prints
-        // as 2:00:00:000. Hours get no leading zero.
-        var rest = Math.Abs(value.Hours) >= 1
-            ? $"{Math.Abs(value.Hours).ToString()}:"
+        // Whole days count as hours: 1 day 2 hours prints as 26:00:00:000. Hours get no leading
+        // zero.
+        var rest = Math.Abs(value.Days * 24 + value.Hours) >= 1
+            ? $"{Math.Abs(value.Days * 24 + value.Hours).ToString()}:"
             : "";
 
         // A colon, not a dot, separates seconds from milliseconds.
@@ -80,9 +80,9 @@ public static class TimeSpanHelpers
     public static int TotalMsInt32(this TimeSpan value)
     {
         var result = Math.Round(value.TotalMilliseconds, MidpointRounding.AwayFromZero);
-        // Spans longer than int.MaxValue ms, about 24.8 days, do not fit an int, and this
-        // unchecked cast raises no error for them.
-        var returnValue = (int)result;
+        // Spans longer than int.MaxValue ms, about 24.8 days, do not fit an int and throw
+        // OverflowException.
+        var returnValue = checked((int)result);
 
         return returnValue;
     }

@@ -45,6 +45,20 @@ public class ActionsAndSleepsTests
     }
 
     [Fact]
+    public void SingletonRunnerRetriesAFailedCreatorAfterTheInterval()
+    {
+        var tries = 0;
+        var runner = SingletonRunner<string>.NoInstantiation(() => ++tries == 1 ? throw new IOException("down") : "up", TimeSpan.FromMilliseconds(400));
+
+        Assert.Null(runner.Instance);
+        Assert.Throws<IOException>(() => runner.Instance);
+        Thread.Sleep(500);
+
+        Assert.Equal("up", runner.Instance);
+        Assert.Equal(2, tries);
+    }
+
+    [Fact]
     public void CancelableSleepEndsOnCancel()
     {
         using var cancel = new CancellationTokenSource(50);

@@ -26,7 +26,7 @@ public class PathOpsTests
     [Fact]
     public void TooLongNameReportsBothLengths()
     {
-        Assert.Equal("The filename is 257 characters long; at most 256 are allowed.", PathOps.InvalidFilenameReason(new string('a', 257)));
+        Assert.Equal("The filename is 257 characters long; at most 255 are allowed.", PathOps.InvalidFilenameReason(new string('a', 257)));
     }
 
     [Fact]
@@ -34,5 +34,7 @@ public class PathOpsTests
     {
         Assert.Equal("a_b_c", PathOps.TryFixFilenameOrFail(" a/b\0c "));
         Assert.Throws<ValidationException>(() => PathOps.TryFixFilenameOrFail("//", " "));
+        Assert.Throws<ValidationException>(() => PathOps.TryFixFilenameOrFail("a/b."));
+        Assert.Throws<ValidationException>(() => PathOps.TryFixFilenameOrFail("reserved_name_1"));
     }
 }

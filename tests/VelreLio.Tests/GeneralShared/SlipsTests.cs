@@ -21,4 +21,21 @@ public class SlipsTests
         Assert.Equal("outer", single.BestMessage());
         Assert.Equal("outer with inner exception: middle with inner exception: inner. ", chained.BestMessage(singleLine: true));
     }
+
+    [Fact]
+    public void ToHhmmddCountsWholeDaysAsHours()
+    {
+        Assert.Equal("25:00:00:000", TimeSpan.FromHours(25).ToHhmmdd());
+        Assert.Equal("-49:01:30:000", TimeSpan.FromSeconds(-(49 * 3600 + 90)).ToHhmmdd());
+    }
+
+    [Fact]
+    public void WriteNullBytesZeroesAGivenArray()
+    {
+        var bytes = new byte[] { 9, 9, 9, 9 };
+
+        new ByteArrayWriter(bytes, 1).WriteByte(1).WriteNullBytes(2);
+
+        Assert.Equal(new byte[] { 9, 1, 0, 0 }, bytes);
+    }
 }
