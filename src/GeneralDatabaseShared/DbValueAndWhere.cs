@@ -112,14 +112,15 @@ namespace GeneralDatabaseShared
         }
 
         /// <summary>
-        /// A string value is parsed with the current culture, so the same stored text can read
-        /// differently under another culture.
+        /// A string value is parsed with the invariant culture, the one the driver writes dates
+        /// in, so the same stored text reads the same under every culture.
         /// </summary>
         public DateTime AsDateTimeRaw()
         {
             return (DateTime) Convert.ChangeType(
                 RawValue,
-                typeof(DateTime)
+                typeof(DateTime),
+                CultureInfo.InvariantCulture
             );
         }
 
@@ -218,7 +219,8 @@ namespace GeneralDatabaseShared
             return NullOrStruct(
                 () => (DateTime) Convert.ChangeType(
                     RawValue,
-                    typeof(DateTime)
+                    typeof(DateTime),
+                    CultureInfo.InvariantCulture
                 )
             );
         }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using GeneralDatabaseShared;
 using Microsoft.Data.Sqlite;
 
@@ -141,6 +142,15 @@ public class DatabaseTests : IDisposable
         Assert.Equal(70000, row.AsInt32("I32"));
         Assert.Equal(5000000000L, row.AsInt64("I64"));
         Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9), row.AsDateTimeRaw("Dt"));
+        // The driver writes dates as invariant text; a culture with another calendar reads them the same.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+        try
+        {
+            Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9), row.AsDateTimeRawN("Dt"));
+            Assert.Equal(2024, row.AsDateTimeOffset("Created").Year);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
         Assert.Equal(new TimeSpan(1, 2, 3, 4), row.AsTimeSpan("TsText"));
         Assert.Equal(TimeSpan.FromHours(36), row.AsTimeSpan("TsDays"));
         Assert.Equal(guid, row.AsGuid("GText"));
