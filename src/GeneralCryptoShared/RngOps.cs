@@ -11,7 +11,7 @@ namespace GeneralCryptoShared;
 /// </summary>
 public static class RngOps
 {
-    private static readonly CryptoRandom _Getter = new();
+    private static readonly CryptoRandom _Random = new();
 
     /// <summary>
     /// Gets access to an instance of the """provably cryptographic""" random number generator implementation used by this assembly.
@@ -19,7 +19,7 @@ public static class RngOps
     /// <returns>
     /// A CryptoRandom instance connected to the engine used by this assembly.
     /// </returns>
-    public static CryptoRandom GetRandom() => _Getter;
+    public static CryptoRandom GetRandom() => _Random;
 
 
     /// <summary>
@@ -27,21 +27,21 @@ public static class RngOps
     /// </summary>
     /// <param name="count">The number of bytes to generate.</param>
     /// <returns>A byte array containing the specified number of cryptographically strong random bytes.</returns>
-    public static byte[] GetBytes(int count) => _Getter.NextBytes(count);
+    public static byte[] GetBytes(int count) => _Random.NextBytes(count);
 
 
     /// <summary>
     /// Fills a specified span with cryptographically strong random bytes.
     /// </summary>
     /// <param name="bytes">Out-parameter. The span to be filled with random bytes.</param>
-    public static void FillBytes(Span<byte> bytes) => _Getter.NextBytes(bytes);
+    public static void FillBytes(Span<byte> bytes) => _Random.NextBytes(bytes);
 
 
     /// <summary>
     /// Fills an array with cryptographically strong random bytes.
     /// </summary>
     /// <param name="bytes">An array to be filled with random bytes.</param>
-    public static void FillBytes(byte[] bytes) => _Getter.NextBytes(bytes);
+    public static void FillBytes(byte[] bytes) => _Random.NextBytes(bytes);
 
 
     /// <summary>
@@ -62,7 +62,7 @@ public static class RngOps
         // Draws each index evenly from 0 to the set size less one, so every character is equally
         // likely, whatever the set's size (a byte modulo the size would favour some, and reach no
         // character past the 256th).
-        for (var i = 0; i < count; i++) chars[i] = characterSet[_Getter.Next(characterSet.Count)];
+        for (var i = 0; i < count; i++) chars[i] = characterSet[_Random.Next(characterSet.Count)];
         return new(chars);
     }
 }

@@ -109,13 +109,13 @@ public class SimpleAeadInfo
 
 public class SimpleAeadCiphertext
 {
-    private readonly ArraySegment<byte> _Client;
+    private readonly ArraySegment<byte> _cipherBytes;
 
-    public ArraySegment<byte> CipherBytes { get => this._Client; }
+    public ArraySegment<byte> CipherBytes { get => this._cipherBytes; }
 
 
     [SuppressMessage("ReSharper", "ArrangeObjectCreationWhenTypeNotEvident")]
-    public SimpleAeadCiphertext(ArraySegment<byte> cipherBytes) => this._Client = cipherBytes;
+    public SimpleAeadCiphertext(ArraySegment<byte> cipherBytes) => this._cipherBytes = cipherBytes;
 
 
     /// <summary>

@@ -172,10 +172,10 @@ namespace GeneralCryptoShared
 
         #region Helper Methods
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static string CachedOrCompute(ref string? value, Func<string> ivk)
+        private static string CachedOrCompute(ref string? value, Func<string> compute)
         {
             // Returns the cached string when it is non-null, otherwise computes and caches it.
-            return value ??= ivk();
+            return value ??= compute();
         }
         #endregion
 

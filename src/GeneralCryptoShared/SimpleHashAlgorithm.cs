@@ -98,18 +98,18 @@ namespace GeneralCryptoShared
 
             // Lookup keyed by HashType. A duplicate type is set to fail while the type initializer
             // runs, so two entries can never claim the same type.
-            _FactoryMerchant = new FixedKeyedList<SimpleHashType, SimpleHashAlgorithm>(x => x.HashType, all,
+            _byHashType = new FixedKeyedList<SimpleHashType, SimpleHashAlgorithm>(x => x.HashType, all,
                 ActionIfKeyExists.Fail, null, null);
 
             // Lookup keyed by HashName, compared with the given string comparer instead of the
             // default one. A duplicate name is set to fail, as with the type lookup.
-            _BaseMerchant = new FixedKeyedList<string, SimpleHashAlgorithm>(x => x.HashName, all,
+            _byHashName = new FixedKeyedList<string, SimpleHashAlgorithm>(x => x.HashName, all,
                 ActionIfKeyExists.Fail, StringComparer.OrdinalIgnoreCase, null);
 
             // Lookup keyed by BitLength. This works because the five lengths are distinct: 128,
             // 160, 256, 384 and 512. Any further algorithm whose digest length repeats one of
             // these would trip the duplicate-key failure and break the whole type initializer.
-            m_PublisherMerchant = new FixedKeyedList<int, SimpleHashAlgorithm>(x => x.BitLength, all,
+            _byBitLength = new FixedKeyedList<int, SimpleHashAlgorithm>(x => x.BitLength, all,
                 ActionIfKeyExists.Fail, null, null);
         }
 
@@ -194,15 +194,15 @@ namespace GeneralCryptoShared
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static SimpleHashAlgorithm? TryFromType(SimpleHashType hashType) => _FactoryMerchant.TryByKey(hashType, out var alg) ? alg : null;
+        public static SimpleHashAlgorithm? TryFromType(SimpleHashType hashType) => _byHashType.TryByKey(hashType, out var alg) ? alg : null;
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static SimpleHashAlgorithm? TryFromName(string? algorithmName) => algorithmName is not null && _BaseMerchant.TryByKey(algorithmName, out var alg) ? alg : null;
+        public static SimpleHashAlgorithm? TryFromName(string? algorithmName) => algorithmName is not null && _byHashName.TryByKey(algorithmName, out var alg) ? alg : null;
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static SimpleHashAlgorithm? TryFromBitLength(int bitLength) => m_PublisherMerchant.TryByKey(bitLength, out var alg) ? alg : null;
+        public static SimpleHashAlgorithm? TryFromBitLength(int bitLength) => _byBitLength.TryByKey(bitLength, out var alg) ? alg : null;
 
         /// <summary>
         /// A byte length is the bit length over 8, so 32 bytes corresponds to SHA-256's 256 bits.
@@ -213,15 +213,15 @@ namespace GeneralCryptoShared
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static SimpleHashAlgorithm FromType(SimpleHashType hashType)
         {
-            return _FactoryMerchant.ByKey(hashType);
+            return _byHashType.ByKey(hashType);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static SimpleHashAlgorithm FromName(string algorithmName) => _BaseMerchant.ByKey(algorithmName);
+        public static SimpleHashAlgorithm FromName(string algorithmName) => _byHashName.ByKey(algorithmName);
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static SimpleHashAlgorithm FromBitLength(int bitLength)
         {
-            return m_PublisherMerchant.ByKey(bitLength);
+            return _byBitLength.ByKey(bitLength);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
