@@ -75,8 +75,7 @@
                 throw new InvalidOperationException(failMsg);
             }
 
-            var record = new SimpleAead256Key(key);
-            return record;
+            return new SimpleAead256Key(key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -142,9 +142,7 @@ namespace GeneralCryptoShared
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static SimpleHash ComputeFromFileInfo(FileInfo file, SimpleHashAlgorithm alg, SimpleHashOptions? hashOptions = default)
         {
-            var exception = new NotSupportedException("Method needs an update before it can be used.");
-
-            throw exception;
+            throw new NotSupportedException("Method needs an update before it can be used.");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -251,8 +249,7 @@ namespace GeneralCryptoShared
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override Boolean Equals(Object? obj)
         {
-            SimpleHash? objectAsHash = obj as SimpleHash;
-            return this.Equals(objectAsHash);
+            return this.Equals(obj as SimpleHash);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
