@@ -13,7 +13,7 @@ namespace GeneralCryptoShared;
 public class SimpleAeadDecryptor : ICryptoTransform
 {
 
-    private readonly EtM_DecryptTransform _Proxy;
+    private readonly EtM_DecryptTransform _Transform;
 
 
     public SimpleAeadInfo Info { get; }
@@ -26,27 +26,27 @@ public class SimpleAeadDecryptor : ICryptoTransform
     public SimpleAeadDecryptor(SimpleAeadInfo info, bool authenticateOnly = false)
     {
         this.Info   = info;
-        this._Proxy = new(info.KeyBytes, info.LabelBytes, authenticateOnly: authenticateOnly);
+        this._Transform = new(info.KeyBytes, info.LabelBytes, authenticateOnly: authenticateOnly);
     }
 
 
-    public bool CanReuseTransform => this._Proxy.CanReuseTransform;
+    public bool CanReuseTransform => this._Transform.CanReuseTransform;
 
     public bool CanTransformMultipleBlocks => true;
 
-    public int InputBlockSize => this._Proxy.InputBlockSize;
+    public int InputBlockSize => this._Transform.InputBlockSize;
 
-    public int OutputBlockSize => this._Proxy.OutputBlockSize;
+    public int OutputBlockSize => this._Transform.OutputBlockSize;
 
-    public int TransformBlock(byte[] inputBuffer, int inputOffset, int inputCount, byte[] outputBuffer, int outputOffset) => this._Proxy.TransformBlock(inputBuffer, inputOffset, inputCount, outputBuffer, outputOffset);
+    public int TransformBlock(byte[] inputBuffer, int inputOffset, int inputCount, byte[] outputBuffer, int outputOffset) => this._Transform.TransformBlock(inputBuffer, inputOffset, inputCount, outputBuffer, outputOffset);
 
-    public byte[] TransformFinalBlock(byte[] inputBuffer, int inputOffset, int inputCount) => this._Proxy.TransformFinalBlock(inputBuffer, inputOffset, inputCount);
+    public byte[] TransformFinalBlock(byte[] inputBuffer, int inputOffset, int inputCount) => this._Transform.TransformFinalBlock(inputBuffer, inputOffset, inputCount);
 
     
-    public bool IsComplete => this._Proxy.IsComplete;
+    public bool IsComplete => this._Transform.IsComplete;
 
-    public bool IsAuthenticateOnly => this._Proxy.IsAuthenticateOnly;
+    public bool IsAuthenticateOnly => this._Transform.IsAuthenticateOnly;
 
 
-    public void Dispose() => this._Proxy.Dispose();
+    public void Dispose() => this._Transform.Dispose();
 }

@@ -13,7 +13,7 @@ namespace GeneralCryptoShared;
 public class SimpleAeadEncryptor : ICryptoTransform
 {
 
-    private readonly EtM_EncryptTransform _Proxy;
+    private readonly EtM_EncryptTransform _Transform;
 
 
     public SimpleAeadInfo Info { get; }
@@ -22,22 +22,22 @@ public class SimpleAeadEncryptor : ICryptoTransform
     public SimpleAeadEncryptor(SimpleAeadInfo info)
     {
         this.Info   = info;
-        this._Proxy = new(info.KeyBytes, info.LabelBytes);
+        this._Transform = new(info.KeyBytes, info.LabelBytes);
     }
 
 
-    public bool CanReuseTransform => this._Proxy.CanReuseTransform;
+    public bool CanReuseTransform => this._Transform.CanReuseTransform;
 
     public bool CanTransformMultipleBlocks => true;
 
-    public int InputBlockSize => this._Proxy.InputBlockSize;
+    public int InputBlockSize => this._Transform.InputBlockSize;
 
-    public int OutputBlockSize => this._Proxy.OutputBlockSize;
+    public int OutputBlockSize => this._Transform.OutputBlockSize;
 
-    public int TransformBlock(byte[] inputBuffer, int inputOffset, int inputCount, byte[] outputBuffer, int outputOffset) => this._Proxy.TransformBlock(inputBuffer, inputOffset, inputCount, outputBuffer, outputOffset);
+    public int TransformBlock(byte[] inputBuffer, int inputOffset, int inputCount, byte[] outputBuffer, int outputOffset) => this._Transform.TransformBlock(inputBuffer, inputOffset, inputCount, outputBuffer, outputOffset);
 
-    public byte[] TransformFinalBlock(byte[] inputBuffer, int inputOffset, int inputCount) => this._Proxy.TransformFinalBlock(inputBuffer, inputOffset, inputCount);
+    public byte[] TransformFinalBlock(byte[] inputBuffer, int inputOffset, int inputCount) => this._Transform.TransformFinalBlock(inputBuffer, inputOffset, inputCount);
 
 
-    public void Dispose() => this._Proxy.Dispose();
+    public void Dispose() => this._Transform.Dispose();
 }

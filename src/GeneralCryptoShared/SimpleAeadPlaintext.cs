@@ -49,12 +49,12 @@ namespace GeneralCryptoShared
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static SimpleAeadPlaintext FromBytes(byte[] plainBytes)
         {
-            var s = FromBytesN(plainBytes);
+            var plaintext = FromBytesN(plainBytes);
 
             // Turns the null result of FromBytesN into an ArgumentNullException for the caller.
-            return s is null
+            return plaintext is null
                 ? throw new ArgumentNullException(nameof(plainBytes))
-                : s;
+                : plaintext;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
