@@ -12,7 +12,7 @@ public class DbConnInfoAndLock
     /// <summary>
     /// The one open connection that every transaction on this database shares.
     /// </summary>
-    public SqliteConnection DbConnMember { get; }
+    public SqliteConnection DbConn { get; }
 
     /// <summary>
     /// A plain monitor object, separate from the token lock of WaitForLockToken.
@@ -24,8 +24,8 @@ public class DbConnInfoAndLock
         Info = info;
         m_cancelToken = cancelToken;
         m_lockTokenSource = new GeneralShared.SimpleLockTokenSource();
-        DbConnMember = new SqliteConnection(info.DbConnString);
-        DbConnMember.Open();
+        DbConn = new SqliteConnection(info.DbConnString);
+        DbConn.Open();
     }
 
     /// <summary>
@@ -42,6 +42,6 @@ public class DbConnInfoAndLock
     public IDbReadTranOps GetReader()
     {
         var lockToken = WaitForLockToken();
-        return new DbReadTranOps(DbConnMember.BeginTransaction(deferred: true), DbConnMember, this, false, lockToken);
+        return new DbReadTranOps(DbConn.BeginTransaction(deferred: true), DbConn, this, false, lockToken);
     }
 }

@@ -2,11 +2,11 @@ namespace GeneralDatabaseShared;
 
 public class DbIdSequencers<T> where T : struct, Enum
 {
-    private readonly Dictionary<T, Worker> m_workersByObjId;
+    private readonly Dictionary<T, Worker> m_workersByTable;
 
     public DbIdSequencers(IDbReadTranOps dbOps, IEnumerable<DbIdSequencerInfo<T>> tables)
     {
-        var allRefs = tables.Select(info =>
+        var workers = tables.Select(info =>
         {
             // MAX yields NULL on an empty table, so numbering starts at 1.
             var maxId = dbOps.ExecuteScalar<long?>($"SELECT MAX(\"{info.ColumnName}\") FROM \"{info.TableName}\"");
@@ -14,17 +14,17 @@ public class DbIdSequencers<T> where T : struct, Enum
         }).ToArray();
 
         // ToDictionary throws if two entries share a Table value.
-        m_workersByObjId = allRefs.ToDictionary(x => x.Info.Table);
+        m_workersByTable = workers.ToDictionary(x => x.Info.Table);
     }
 
     public long GetNextId(T table)
     {
-        return m_workersByObjId[table].GetNextId();
+        return m_workersByTable[table].GetNextId();
     }
 
     public DbIdSequenceRangeIdRetriever GetNextIds(T table, int count)
     {
-        return m_workersByObjId[table].GetNextIds(count);
+        return m_workersByTable[table].GetNextIds(count);
     }
 
     private class Worker

@@ -29,8 +29,8 @@ public class DbReadTranOps : DbTranOpsBase, IDbReadTranOps, IDbReadOps
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public DbReadTranOps(SqliteTransaction directTran, SqliteConnection directConn,
-        DbConnInfoAndLock connectionInitiator, bool tranHasParent, SimpleLockToken lockToken)
-        : base(directTran, directConn, connectionInitiator, tranHasParent, lockToken)
+        DbConnInfoAndLock infoAndLock, bool tranHasParent, SimpleLockToken lockToken)
+        : base(directTran, directConn, infoAndLock, tranHasParent, lockToken)
     {
     }
 
@@ -72,7 +72,7 @@ public class DbReadTranOps : DbTranOpsBase, IDbReadTranOps, IDbReadOps
             get => throw NoneException();
         }
 
-        public DbConnInfoAndLock ConnectionInitiator
+        public DbConnInfoAndLock InfoAndLock
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             [Pure]

@@ -27,7 +27,7 @@ namespace GeneralDatabaseShared
             get;
         }
 
-        public DbConnInfoAndLock ConnectionInitiator
+        public DbConnInfoAndLock InfoAndLock
         { 
             get;
         }
@@ -53,14 +53,14 @@ namespace GeneralDatabaseShared
         protected DbTranOpsBase(
             SqliteTransaction directTran,
             SqliteConnection directConn,
-            DbConnInfoAndLock connectionInitiator,
+            DbConnInfoAndLock infoAndLock,
             bool tranHasParent,
             SimpleLockToken lockToken
         )
         {
             DirectTran = directTran;
             DirectConn = directConn;
-            ConnectionInitiator = connectionInitiator;
+            InfoAndLock = infoAndLock;
             LockToken = lockToken;
             HasParent = tranHasParent;
         }
@@ -78,8 +78,8 @@ namespace GeneralDatabaseShared
 
             // DirectTran must be passed here. Microsoft.Data.Sqlite refuses to run a command on a
             // connection with a pending transaction unless the command names that transaction.
-            var iEnumerable =
-                ConnectionInitiator.DbConnMember.Query<T>(
+            var rows =
+                InfoAndLock.DbConn.Query<T>(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
                     DirectTran
@@ -87,21 +87,21 @@ namespace GeneralDatabaseShared
 
             // Copying into a list reads every row now, so the caller gets an IReadOnlyList that no
             // longer depends on the reader.
-            return iEnumerable.ToList();
+            return rows.ToList();
         }
 
         public IReadOnlyList<dynamic> Query(DbSqlText sql)
         {
             var query = new DbRawSqlText(sql.SqlText);
 
-            var iEnumerable =
-                ConnectionInitiator.DbConnMember.Query(
+            var rows =
+                InfoAndLock.DbConn.Query(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
                     DirectTran
                 );
 
-            return iEnumerable.ToList();
+            return rows.ToList();
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace GeneralDatabaseShared
         {
             var query = new DbRawSqlText(sql.SqlText);
 
-            return ConnectionInitiator.DbConnMember
+            return InfoAndLock.DbConn
                 .QueryFirst<T>(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
@@ -123,7 +123,7 @@ namespace GeneralDatabaseShared
         {
             var query = new DbRawSqlText(sql.SqlText);
 
-            return ConnectionInitiator.DbConnMember
+            return InfoAndLock.DbConn
                 .QueryFirst(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
@@ -139,7 +139,7 @@ namespace GeneralDatabaseShared
         {
             var query = new DbRawSqlText(sql.SqlText);
 
-            return ConnectionInitiator.DbConnMember
+            return InfoAndLock.DbConn
                 .QueryFirstOrDefault<T>(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
@@ -151,7 +151,7 @@ namespace GeneralDatabaseShared
         {
             var query = new DbRawSqlText(sql.SqlText);
 
-            return ConnectionInitiator.DbConnMember
+            return InfoAndLock.DbConn
                 .QueryFirstOrDefault(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
@@ -166,7 +166,7 @@ namespace GeneralDatabaseShared
         {
             var query = new DbRawSqlText(sql.SqlText);
 
-            return ConnectionInitiator.DbConnMember
+            return InfoAndLock.DbConn
                 .QuerySingle<T>(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
@@ -178,7 +178,7 @@ namespace GeneralDatabaseShared
         {
             var query = new DbRawSqlText(sql.SqlText);
 
-            return ConnectionInitiator.DbConnMember
+            return InfoAndLock.DbConn
                 .QuerySingle(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
@@ -193,7 +193,7 @@ namespace GeneralDatabaseShared
         {
             var query = new DbRawSqlText(sql.SqlText);
 
-            return ConnectionInitiator.DbConnMember
+            return InfoAndLock.DbConn
                 .QuerySingleOrDefault<T>(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
@@ -205,7 +205,7 @@ namespace GeneralDatabaseShared
         {
             var query = new DbRawSqlText(sql.SqlText);
 
-            return ConnectionInitiator.DbConnMember
+            return InfoAndLock.DbConn
                 .QuerySingleOrDefault(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
@@ -220,28 +220,28 @@ namespace GeneralDatabaseShared
         {
             var query = new DbRawSqlText(sql.SqlText);
 
-            var iEnumerable =
-                await ConnectionInitiator.DbConnMember.QueryAsync<T>(
+            var rows =
+                await InfoAndLock.DbConn.QueryAsync<T>(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
                     DirectTran
                 );
 
-            return iEnumerable.ToList();
+            return rows.ToList();
         }
 
         public async Task<IReadOnlyList<dynamic>> QueryAsync(DbSqlText sql)
         {
             var query = new DbRawSqlText(sql.SqlText);
 
-            var iEnumerable =
-                await ConnectionInitiator.DbConnMember.QueryAsync(
+            var rows =
+                await InfoAndLock.DbConn.QueryAsync(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
                     DirectTran
                 );
 
-            return iEnumerable.ToList();
+            return rows.ToList();
         }
 
         /// <summary>
@@ -252,7 +252,7 @@ namespace GeneralDatabaseShared
         {
             var query = new DbRawSqlText(sql.SqlText);
 
-            return ConnectionInitiator.DbConnMember
+            return InfoAndLock.DbConn
                 .QueryFirstAsync<T>(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
@@ -264,7 +264,7 @@ namespace GeneralDatabaseShared
         {
             var query = new DbRawSqlText(sql.SqlText);
 
-            return ConnectionInitiator.DbConnMember
+            return InfoAndLock.DbConn
                 .QueryFirstAsync(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
@@ -276,7 +276,7 @@ namespace GeneralDatabaseShared
         {
             var query = new DbRawSqlText(sql.SqlText);
 
-            return ConnectionInitiator.DbConnMember
+            return InfoAndLock.DbConn
                 .QueryFirstOrDefaultAsync<T>(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
@@ -288,7 +288,7 @@ namespace GeneralDatabaseShared
         {
             var query = new DbRawSqlText(sql.SqlText);
 
-            return ConnectionInitiator.DbConnMember
+            return InfoAndLock.DbConn
                 .QueryFirstOrDefaultAsync(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
@@ -300,7 +300,7 @@ namespace GeneralDatabaseShared
         {
             var query = new DbRawSqlText(sql.SqlText);
 
-            return ConnectionInitiator.DbConnMember
+            return InfoAndLock.DbConn
                 .QuerySingleAsync<T>(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
@@ -312,7 +312,7 @@ namespace GeneralDatabaseShared
         {
             var query = new DbRawSqlText(sql.SqlText);
 
-            return ConnectionInitiator.DbConnMember
+            return InfoAndLock.DbConn
                 .QuerySingleAsync(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
@@ -324,7 +324,7 @@ namespace GeneralDatabaseShared
         {
             var query = new DbRawSqlText(sql.SqlText);
 
-            return ConnectionInitiator.DbConnMember
+            return InfoAndLock.DbConn
                 .QuerySingleOrDefaultAsync<T>(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
@@ -336,7 +336,7 @@ namespace GeneralDatabaseShared
         {
             var query = new DbRawSqlText(sql.SqlText);
 
-            return ConnectionInitiator.DbConnMember
+            return InfoAndLock.DbConn
                 .QuerySingleOrDefaultAsync(
                     query.RawSqlText,
                     sql.SqlArgsForDbDriver,
@@ -350,7 +350,7 @@ namespace GeneralDatabaseShared
         /// </summary>
         public IDbReadTranOps AddReadTran()
         {
-            return IDbReadOps.ExportMap(this, true);
+            return IDbReadOps.CreateReadTran(this, true);
         }
 
         public bool IsNone

@@ -56,12 +56,12 @@ namespace GeneralDatabaseShared
                 : (T?) converter();
         }
 
-        private T? NullOrClass<T>( Func<T> config )
+        private T? NullOrClass<T>( Func<T> converter )
             where T : class
         {
             return IsNull
                 ? null
-                : (T?) config();
+                : (T?) converter();
         }
 
 
@@ -274,9 +274,9 @@ namespace GeneralDatabaseShared
             return NullOrClass(
                 () =>
                 {
-                    var forSim = (string) (RawValue);
+                    var text = (string) (RawValue);
 
-                    return forSim.Length == 0 ? null : forSim;
+                    return text.Length == 0 ? null : text;
                 }
             );
         }

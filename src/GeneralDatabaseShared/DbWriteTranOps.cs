@@ -25,15 +25,15 @@ namespace GeneralDatabaseShared
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public DbWriteTranOps(SqliteTransaction directTran, SqliteConnection directConn,
-			DbConnInfoAndLock connectionInitiator, bool tranHasParent, SimpleLockToken lockToken)
-			: base(directTran, directConn, connectionInitiator, tranHasParent, lockToken) {
+			DbConnInfoAndLock infoAndLock, bool tranHasParent, SimpleLockToken lockToken)
+			: base(directTran, directConn, infoAndLock, tranHasParent, lockToken) {
 		}
 
 		/// <summary>
 		/// The nested transaction joins this one: its Commit and dispose leave the outcome to this one.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public IDbWriteTranOps AddWriteTran() => IDbWriteOps.CorrectionMap(this, true);
+		public IDbWriteTranOps AddWriteTran() => IDbWriteOps.CreateWriteTran(this, true);
 		public static IDbWriteOps None =>
 			noWriteOps;
 		
@@ -43,7 +43,7 @@ namespace GeneralDatabaseShared
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static DbWriteTranOps FirstLevelTran(DbConnInfoAndLock infoAndLock) {
 			var lockToken = infoAndLock.WaitForLockToken();
-			var conn = infoAndLock.DbConnMember;
+			var conn = infoAndLock.DbConn;
 			return new DbWriteTranOps(conn.BeginTransaction(), conn, infoAndLock, false, lockToken);
 		}
 
@@ -108,7 +108,7 @@ namespace GeneralDatabaseShared
 				throw NoDatabaseError();
 			public SqliteConnection DirectConn =>
 				throw NoDatabaseError();
-			public DbConnInfoAndLock ConnectionInitiator =>
+			public DbConnInfoAndLock InfoAndLock =>
 				throw NoDatabaseError();
 			public SimpleLockToken LockToken =>
 				throw NoDatabaseError();

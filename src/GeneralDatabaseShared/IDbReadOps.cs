@@ -65,7 +65,7 @@ namespace GeneralDatabaseShared
 
         SqliteConnection DirectConn { get; }
 
-        DbConnInfoAndLock ConnectionInitiator { get; }
+        DbConnInfoAndLock InfoAndLock { get; }
 
         SimpleLockToken LockToken { get; }
 
@@ -76,9 +76,9 @@ namespace GeneralDatabaseShared
         /// tranHasParent it joins parentTran and its dispose releases nothing; without, its dispose
         /// ends them.
         /// </summary>
-        static IDbReadTranOps ExportMap( IDbReadOps parentTran, bool tranHasParent ) =>
+        static IDbReadTranOps CreateReadTran( IDbReadOps parentTran, bool tranHasParent ) =>
             new DbReadTranOps(
-                parentTran.DirectTran, parentTran.DirectConn, parentTran.ConnectionInitiator,
+                parentTran.DirectTran, parentTran.DirectConn, parentTran.InfoAndLock,
                 tranHasParent, parentTran.LockToken );
     }
 }

@@ -35,11 +35,11 @@ namespace GeneralDatabaseShared
         void Commit();
 
         /// <summary>
-        /// The write side of IDbReadOps.ExportMap.
+        /// The write side of IDbReadOps.CreateReadTran.
         /// </summary>
-        static IDbWriteTranOps CorrectionMap(IDbWriteOps parentTran, bool tranHasParent) =>
+        static IDbWriteTranOps CreateWriteTran(IDbWriteOps parentTran, bool tranHasParent) =>
             new DbWriteTranOps(
-                parentTran.DirectTran, parentTran.DirectConn, parentTran.ConnectionInitiator,
+                parentTran.DirectTran, parentTran.DirectConn, parentTran.InfoAndLock,
                 tranHasParent, parentTran.LockToken);
     }
 }

@@ -25,7 +25,7 @@ namespace GeneralDatabaseShared
 		/// Takes the connection of the given transaction.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public InternalSettingDbOps(IDbReadOps db) : this(db.ConnectionInitiator) {
+		public InternalSettingDbOps(IDbReadOps db) : this(db.InfoAndLock) {
 		}
 
 		/// <summary>

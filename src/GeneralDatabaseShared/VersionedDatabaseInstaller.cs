@@ -69,7 +69,7 @@ namespace GeneralDatabaseShared
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		void Install() {
 			if (infoAndLock.Info.WalMode)
-				ApplyAndCheck(infoAndLock.DbConnMember, "PRAGMA journal_mode=WAL", "Setting WAL journal mode",
+				ApplyAndCheck(infoAndLock.DbConn, "PRAGMA journal_mode=WAL", "Setting WAL journal mode",
 					x => string.Equals(x as string, "wal", StringComparison.OrdinalIgnoreCase));
 			var settingOps = new InternalSettingDbOps<TEnum>(infoAndLock);
 			using var tran = DbWriteTranOps.FirstLevelTran(infoAndLock);
@@ -96,8 +96,8 @@ namespace GeneralDatabaseShared
 		/// Gives a version text all four parts, so "1.2" and "1.2.0.0" compare equal.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		static string Normalize(string key) {
-			var version = Version.Parse(key);
+		static string Normalize(string versionText) {
+			var version = Version.Parse(versionText);
 			return new Version(version.Major, version.Minor, Math.Max(version.Build, 0), Math.Max(version.Revision, 0)).ToString();
 		}
 	}

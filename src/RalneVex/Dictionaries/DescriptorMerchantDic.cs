@@ -41,13 +41,13 @@ internal class DescriptorMerchantDic
         // when this block ends.
         using (var db = this._CustomerModel.GetReader())
         {
-            this.getterModel = new InternalSettingDbOps<DbCasePackSettingId>(db.ConnectionInitiator);
+            this.getterModel = new InternalSettingDbOps<DbCasePackSettingId>(db.InfoAndLock);
         }
     }
 
-    internal IDbWriteTranOps SelectProperty(GeneralDatabaseShared.IDbWriteOps asset) => GeneralDatabaseShared.IDbWriteOps.CorrectionMap(asset, true);
+    internal IDbWriteTranOps SelectProperty(GeneralDatabaseShared.IDbWriteOps asset) => GeneralDatabaseShared.IDbWriteOps.CreateWriteTran(asset, true);
 
-    internal IDbReadTranOps SetupProperty(IDbReadOps init) => IDbReadOps.ExportMap(init, true);
+    internal IDbReadTranOps SetupProperty(IDbReadOps init) => IDbReadOps.CreateReadTran(init, true);
 
     /// <summary>
     /// Complete is reached only when the callback returns normally. An exception skips it, and the

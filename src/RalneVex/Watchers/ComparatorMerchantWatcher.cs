@@ -36,7 +36,7 @@ internal partial class ComparatorMerchantWatcher : DbReadTranOps, PublisherModel
     internal ComparatorMerchantWatcher(WatcherAttrComp key) : this(key, key.ReadAnnotation().GetReader()) { }
 
     private ComparatorMerchantWatcher(WatcherAttrComp key, IDbReadOps reader)
-        : base(reader.DirectTran, reader.DirectConn, reader.ConnectionInitiator, false, reader.LockToken) => this.m_CandidateModel = key;
+        : base(reader.DirectTran, reader.DirectConn, reader.InfoAndLock, false, reader.LockToken) => this.m_CandidateModel = key;
 
     /// <summary>
     /// The callback reads through this watcher's own transaction.

@@ -37,7 +37,7 @@ internal static class CaseListDbOps
     internal static void InstallSchema(string fullDatabasePath)
     {
         using var connection = VersionedDatabaseInstaller<InternalPrimitiveTypeE>.Setup(fullDatabasePath, InternalPrimitiveTypeE.DbVersion, true,
-            new IDatabaseVersionScript[] { new StatusTaskProperty(), new ProxyMappingPool() }, CancellationToken.None).InfoAndLock.DbConnMember;
+            new IDatabaseVersionScript[] { new StatusTaskProperty(), new ProxyMappingPool() }, CancellationToken.None).InfoAndLock.DbConn;
     }
 
     internal static DbConnInfoAndLock Open(string key)

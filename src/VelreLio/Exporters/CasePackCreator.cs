@@ -134,7 +134,7 @@ internal class CasePackCreator
         copy.Open();
         using (caseDb.WaitForLockToken())
         {
-            caseDb.DbConnMember.BackupDatabase(copy);
+            caseDb.DbConn.BackupDatabase(copy);
         }
 
         copy.Execute("DELETE FROM CaseFiles WHERE DeletionActionId IS NOT NULL");

@@ -182,7 +182,7 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// A top-level write transaction on the case's connection; disposing the mock ends it.
     /// </summary>
     private MockModel(WatcherAttrComp poolModel, DbWriteTranOps tran)
-        : base(tran.DirectTran, tran.DirectConn, tran.ConnectionInitiator, false, tran.LockToken) => _PoolModel = poolModel;
+        : base(tran.DirectTran, tran.DirectConn, tran.InfoAndLock, false, tran.LockToken) => _PoolModel = poolModel;
 
     /// <summary>
     /// Same one-time factory setup as the nested class, done before the first access to MockModel.

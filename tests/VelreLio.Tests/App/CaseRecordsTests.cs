@@ -30,7 +30,7 @@ static class TemporaryDataFolder
     internal static void Install(string key) =>
         VersionedDatabaseInstaller<InternalPrimitiveTypeE>.Setup(
             Path.Combine(AppSpecificGlobal.WRITE_PATH, "CasePack View Data Directory", key + ".db"), InternalPrimitiveTypeE.DbVersion, false,
-            new IDatabaseVersionScript[] { new ProxyMappingPool(), new StatusTaskProperty() }, CancellationToken.None).InfoAndLock.DbConnMember.Dispose();
+            new IDatabaseVersionScript[] { new ProxyMappingPool(), new StatusTaskProperty() }, CancellationToken.None).InfoAndLock.DbConn.Dispose();
 }
 
 public sealed class CaseRecordsTests : IDisposable

@@ -56,7 +56,7 @@ public class CasePackImportTests : IDisposable
         SqliteConnection.ClearAllPools();
         foreach (var db in m_CaseDbs.Values.Append(m_ProgramDb))
         {
-            db.DbConnMember.Dispose();
+            db.DbConn.Dispose();
         }
 
         Directory.Delete(m_Dir, true);

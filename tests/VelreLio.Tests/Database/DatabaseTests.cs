@@ -48,7 +48,7 @@ public class DatabaseTests : IDisposable
     public void Dispose()
     {
         foreach (var db in m_opened)
-            db.DbConnMember.Dispose();
+            db.DbConn.Dispose();
         SqliteConnection.ClearAllPools();
         File.Delete(m_file);
     }
@@ -263,7 +263,7 @@ public class DatabaseTests : IDisposable
 
         var db = Open(Step("1.1"), Step("1.0"));
         Assert.Equal(new[] { "1.0", "1.1" }, ran);
-        db.DbConnMember.Dispose();
+        db.DbConn.Dispose();
 
         ran.Clear();
         db = Open(Step("1.0"), Step("2.0"), Step("1.1.0.0"), Step("1.5"));

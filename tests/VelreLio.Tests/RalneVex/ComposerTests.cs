@@ -41,7 +41,7 @@ public sealed class ComposerTests : IDisposable
         var file = Path.Combine(_folder.FullName, "policy.db");
         var when = new DateTimeOffset(2024, 3, 9, 10, 30, 0, TimeSpan.Zero);
         using (VersionedDatabaseInstaller<InternalPrimitiveTypeE>.Setup(file, InternalPrimitiveTypeE.DbVersion, false,
-            new IDatabaseVersionScript[] { new PolicyManagerTask(when, true) }, CancellationToken.None).InfoAndLock.DbConnMember) { }
+            new IDatabaseVersionScript[] { new PolicyManagerTask(when, true) }, CancellationToken.None).InfoAndLock.DbConn) { }
 
         using var db = new SqliteConnection($"Data Source={file};Pooling=False");
         db.Open();

@@ -40,7 +40,7 @@ public sealed class ErrorMerchantWatcherTests : IDisposable
 
     public void Dispose()
     {
-        _conn.DbConnMember.Dispose();
+        _conn.DbConn.Dispose();
         File.Delete(_file);
     }
 

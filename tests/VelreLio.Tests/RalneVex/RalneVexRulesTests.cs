@@ -77,7 +77,7 @@ public sealed class RalneVexRulesTests
         }
         finally
         {
-            conn.DbConnMember.Dispose();
+            conn.DbConn.Dispose();
             File.Delete(file);
         }
     }

@@ -21,7 +21,7 @@ public class CaseListTests : IDisposable
 
     public void Dispose()
     {
-        m_db.DbConnMember.Dispose();
+        m_db.DbConn.Dispose();
         SqliteConnection.ClearAllPools();
         File.Delete(m_file);
     }

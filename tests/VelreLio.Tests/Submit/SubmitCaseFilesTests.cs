@@ -75,7 +75,7 @@ public sealed class SubmitCaseFilesTests : IDisposable
         }
         finally
         {
-            conn.DbConnMember.Dispose();
+            conn.DbConn.Dispose();
         }
     }
 }

@@ -44,7 +44,7 @@ public sealed class TagsFormTests : IDisposable
 
     public void Dispose()
     {
-        _conn.DbConnMember.Dispose();
+        _conn.DbConn.Dispose();
         File.Delete(_file);
     }
 
