@@ -53,7 +53,7 @@ namespace GeneralDatabaseShared
         {
             return IsNull
                 ? null
-                : (T?) converter();
+                : converter();
         }
 
         private T? NullOrClass<T>( Func<T> converter )
@@ -61,7 +61,7 @@ namespace GeneralDatabaseShared
         {
             return IsNull
                 ? null
-                : (T?) converter();
+                : converter();
         }
 
 
