@@ -15,7 +15,7 @@ namespace TelmeVik.Extensions
         /// <summary>
         /// Copies the rest of source with the optional hash; percent gets the bytes copied.
         /// </summary>
-        public static StreamTransferWithOptionalHashResults CopyTo2(this Stream source, Stream destination, out SimplePercent percent, SimpleHashAlgorithm? hashAlg)
+        public static StreamTransferWithOptionalHashResults CopyIntoPack(this Stream source, Stream destination, out SimplePercent percent, SimpleHashAlgorithm? hashAlg)
         {
             var result = source.CopyStreamWithOptionalHash(destination, hashAlg);
             percent = new(result.BytesRead, result.BytesRead);
@@ -27,7 +27,7 @@ namespace TelmeVik.Extensions
         /// the step gives no hash (the file already has one) the file is copied here as it is.
         /// progress gets the bytes copied so far as its first argument.
         /// </summary>
-        public static SimpleHash? CopyTo2(this Stream source, CryptoStream destination, out SimplePercent percent, ICasePackFile file,
+        public static SimpleHash? CopyIntoPack(this Stream source, CryptoStream destination, out SimplePercent percent, ICasePackFile file,
             Action<ulong, ulong> progress, Func<long> moved, Func<ICasePackFile, CryptoStream, StreamTransferOptions, SimpleHashAlgorithm?, SimpleHash?> hashStep)
         {
             long length = source.Length;
@@ -46,13 +46,13 @@ namespace TelmeVik.Extensions
         }
 
         /// <summary>
-        /// CopyTo2 over the file's own contents; progress gets the bytes copied as its second argument.
+        /// CopyIntoPack over the file's own contents; progress gets the bytes copied as its second argument.
         /// </summary>
-        public static SimpleHash? CopyTo2Parallel(this ICasePackFile source, CryptoStream destination, out SimplePercent percent, ICasePackFile file,
+        public static SimpleHash? CopySourceIntoPack(this ICasePackFile source, CryptoStream destination, out SimplePercent percent, ICasePackFile file,
             Action<ulong, ulong> progress, Func<long> moved, Func<ICasePackFile, CryptoStream, StreamTransferOptions, SimpleHashAlgorithm?, SimpleHash?> hashStep)
         {
             using Stream data = source.SourceData;
-            return data.CopyTo2(destination, out percent, file, (done, _) => progress(0, done), moved, hashStep);
+            return data.CopyIntoPack(destination, out percent, file, (done, _) => progress(0, done), moved, hashStep);
         }
 
         /// <summary>

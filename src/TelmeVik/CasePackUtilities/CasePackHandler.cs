@@ -60,7 +60,7 @@ public static class CasePackHandler
             using MemoryStream dbNoteContents = CasePackInternalInfo.NotesTo(options.Info, outFileStream);
 
             //hash values for note contents are not required, but other notes,files, and dbcore file are required to have hashes present in all cases
-            _ = Stopwatch.LogTask("note write time", () => dbNoteContents.CopyTo2(outFileStream, out filePercent, SimpleHashAlgorithm.FromExistingMetaData(options.Info.NoteContentsHash)));
+            _ = Stopwatch.LogTask("note write time", () => dbNoteContents.CopyIntoPack(outFileStream, out filePercent, SimpleHashAlgorithm.FromExistingMetaData(options.Info.NoteContentsHash)));
         }
 
         //write the dbCore source file + all files into the stream
@@ -75,35 +75,35 @@ public static class CasePackHandler
 
             //compute hash of db core, and store in DB
             _ = Stopwatch.LogTask("dbplain-stream write time + hash + toDB", () =>
-                                                                                       dbFileStream.CopyTo2(outCrypto, out dbPercent, dbFileAsCasePackFile,
-                                                                                                            (fileNumerator, dbDenom) =>
+                                                                                       dbFileStream.CopyIntoPack(outCrypto, out dbPercent, dbFileAsCasePackFile,
+                                                                                                            (dbBytesDone, fileBytesDone) =>
                                                                                                             {
-                                                                                                                // This is fileNumerator / dbDen + dbDenom / fileDen
-                                                                                                                // over a common denominator. With dbDen 100, fileDen
+                                                                                                                // This is dbBytesDone / dbTotal + fileBytesDone / filesTotal
+                                                                                                                // over a common denominator. With dbTotal 100, filesTotal
                                                                                                                 // 50 and arguments (10, 5): (10*50 + 5*100) / 5000 =
                                                                                                                 // 0.2.
-                                                                                                                ulong val = (fileNumerator * (ulong)filePercent.Total)
-                                                                                                                            + (dbDenom * (ulong)dbPercent.Total);
+                                                                                                                ulong val = (dbBytesDone * (ulong)filePercent.Total)
+                                                                                                                            + (fileBytesDone * (ulong)dbPercent.Total);
 
                                                                                                                 ulong denom = (ulong)dbPercent.Total * (ulong)filePercent.Total;
                                                                                                                 double progVal = (double)val / denom;
                                                                                                                 progress.Update(progVal);
                                                                                                             },
                                                                                                             () => Interlocked.Increment(ref fileMovedCount),
-                                                                                                            (def, ord, filt, forceHash) => ComputeConnection(def, ord, filt, forceHash)
+                                                                                                            (packFile, destination, transferOptions, forceHash) => CopyWithHash(packFile, destination, transferOptions, forceHash)
                                                                                                        ));
 
             // Attached files go into the same encrypted stream after the db core, one after another in
             // list order, which is the order the reader takes them back in.
             _ = Stopwatch.LogTask("filestream write time + hash + readcount + toDB", () =>
                                                                                            filesToStream.ToList().ForEach(file =>
-                                                                                                                               file.CopyTo2Parallel(outCrypto, out filePercent, file,
-                                                                                                                                                    (fileNumerator, dbDenom) =>
+                                                                                                                               file.CopySourceIntoPack(outCrypto, out filePercent, file,
+                                                                                                                                                    (dbBytesDone, fileBytesDone) =>
                                                                                                                                                     {
                                                                                                                                                         // The progress's token stops the packing here, between two pieces of a file.
                                                                                                                                                         progress.ThrowIfCanceled();
-                                                                                                                                                        ulong val = (fileNumerator * (ulong)filePercent.Total)
-                                                                                                                                                                    + (dbDenom * (ulong)dbPercent.Total);
+                                                                                                                                                        ulong val = (dbBytesDone * (ulong)filePercent.Total)
+                                                                                                                                                                    + (fileBytesDone * (ulong)dbPercent.Total);
 
                                                                                                                                                         ulong denom = (ulong)dbPercent.Total * (ulong)filePercent.Total;
 
@@ -111,22 +111,22 @@ public static class CasePackHandler
                                                                                                                                                         progress.Update(progVal);
                                                                                                                                                     },
                                                                                                                                                     () => Interlocked.Increment(ref fileMovedCount),
-                                                                                                                                                    (def, ord, filt, forceHash) =>
-                                                                                                                                                        ComputeConnection(def, ord, filt, forceHash))));
+                                                                                                                                                    (packFile, destination, transferOptions, forceHash) =>
+                                                                                                                                                        CopyWithHash(packFile, destination, transferOptions, forceHash))));
 
             // This writes the last padded cipher block. It must run before outFileStream.Length is
             // logged and before the header is rewritten, or the length leaves out the final block.
             outCrypto.FlushFinalBlock();
 
-            const string des = "SUCCESS_Done. CasePack contains #DbPlain#B + #AllFilesPlain#B of data, In-Written: #TotalAmt#B (#RatioNeeded#)... [#MovedFiles files moved using 2:3:2 {outboundOR+orderOP+orderOR}]";
-            ulong compressMovedFileCount = (ulong)fileMovedCount;
+            const string summary = "SUCCESS_Done. CasePack contains #DbPlain#B + #AllFilesPlain#B of data, In-Written: #TotalAmt#B (#RatioNeeded#)... [#MovedFiles files moved using 2:3:2 {outboundOR+orderOP+orderOR}]";
+            ulong movedFileCount = (ulong)fileMovedCount;
 
             //just a compression logger to take a note of all file sizes' ratios
-            _ = des.LogDebug();
+            _ = summary.LogDebug();
 
             // Logs output size against plain size. For example, 80 MB written for 100 MB of plain
             // data logs as 80.00 %.
-            _ = (new[] { dbPlainFileSize, allFilesPlainFileSize }, outFileStream.Length, ((double)(outFileStream.Length) / (dbPlainFileSize + allFilesPlainFileSize)).ToString("P"), compressMovedFileCount)
+            _ = (new[] { dbPlainFileSize, allFilesPlainFileSize }, outFileStream.Length, ((double)(outFileStream.Length) / (dbPlainFileSize + allFilesPlainFileSize)).ToString("P"), movedFileCount)
             .LogDebug();
         }
 
@@ -144,22 +144,22 @@ public static class CasePackHandler
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private static SimpleHash? ComputeConnection(ICasePackFile def, CryptoStream ord, StreamTransferOptions filter, SimpleHashAlgorithm? forceHash)
+    private static SimpleHash? CopyWithHash(ICasePackFile packFile, CryptoStream destination, StreamTransferOptions transferOptions, SimpleHashAlgorithm? forceHash)
     {
         //only if needed, essentially backup copy check to prevent duplicates
-        if (def.InternalHash?.Algorithm != SimpleHashAlgorithm.NONE && def.InternalHash.Direct.Length > 0)
+        if (packFile.InternalHash?.Algorithm != SimpleHashAlgorithm.NONE && packFile.InternalHash.Direct.Length > 0)
         {
             // A file that already carries a hash with a real algorithm is skipped, so it is not
             // hashed and copied twice.
             return null;
         }
 
-        using Stream stream = def.SourceData;
+        using Stream stream = packFile.SourceData;
         // The source is rewound because an earlier pass may have read it.
         stream.Position = 0;
 
-        SimpleHash? filehash = stream.CopyStreamWithHash(ord, forceHash ?? SimpleHashAlgorithm.Sha512, filter).Hash;
+        SimpleHash? fileHash = stream.CopyStreamWithHash(destination, forceHash ?? SimpleHashAlgorithm.Sha512, transferOptions).Hash;
 
-        return filehash;
+        return fileHash;
     }
 }
