@@ -104,7 +104,7 @@ public struct CasePackTempId : IFormattable, IEquatable<CasePackTempId>, ICompar
     /// <summary>
     /// Lifts a nullable long: null stays null, and any other value is wrapped.
     /// </summary>
-    public static CasePackTempId? MakeN(long? value) => value == null ? null : new(value.Value);
+    public static CasePackTempId? FromNullable(long? value) => value == null ? null : new(value.Value);
 
     public override bool Equals([System.Diagnostics.CodeAnalysis.NotNullWhen(true)] object? obj) => obj is CasePackTempId tid && this.Equals(tid);
 

@@ -85,7 +85,7 @@ public class CasePackReader : IDisposable
                 throw new PasswordTooManyIterationsException(encData.Iterations, maxAllowedIterations);
             }
 
-            byte[] keyPass = GeneralContentAccess.Covert(password, encData.PasswordSalt, encData.Iterations, encData.KeyLength);
+            byte[] keyPass = GeneralContentAccess.DeriveKey(password, encData.PasswordSalt, encData.Iterations, encData.KeyLength);
             // This is a fixed-time compare, so the time taken does not depend on where the bytes
             // first differ.
             if (CommonFixedTimeCheck.BytesAreEqual(SHA256.HashData(keyPass), encData.PasswordVerification) == false)
@@ -184,8 +184,7 @@ public class CasePackReader : IDisposable
         // info and enc data never pass through the decrypter.
         Stream dataAndFilesStream = new CryptoStream(cipheredStream, decrypter, CryptoStreamMode.Read, leaveOpen: leaveOpen);
 
-        var res = new CasePackReader(cipheredStream, header, encData, packInfo, decrypter, dataAndFilesStream, leaveOpen) { Notes = notes };
-        return res;
+        return new CasePackReader(cipheredStream, header, encData, packInfo, decrypter, dataAndFilesStream, leaveOpen) { Notes = notes };
     }
 
     public void Dispose()

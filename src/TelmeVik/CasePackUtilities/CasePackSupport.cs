@@ -38,7 +38,7 @@ namespace GeneralCrypto
         /// <summary>
         /// PBKDF2 with HMAC-SHA256: the key of keyLength bytes that the password and salt give.
         /// </summary>
-        public static byte[] Covert(string password, byte[] salt, int iterations, int keyLength)
+        public static byte[] DeriveKey(string password, byte[] salt, int iterations, int keyLength)
             => Rfc2898DeriveBytes.Pbkdf2(password, salt, iterations, HashAlgorithmName.SHA256, keyLength);
     }
 

@@ -6,7 +6,7 @@ namespace TelmeVik.CasePackUtilities;
 
 /// <summary>
 /// The pack's data is AES-256-CBC with PKCS7 padding, under a key derived from the password with
-/// PBKDF2 (GeneralContentAccess.Covert).
+/// PBKDF2 (GeneralContentAccess.DeriveKey).
 /// </summary>
 public static class CryptographyCasePack
 {
@@ -20,7 +20,7 @@ public static class CryptographyCasePack
     public static CryptoStream ApplyOutboundEncryption(Stream outStream, string password, int iterations, long dbPlainLength, long filesPlainLength)
     {
         byte[] salt = RandomNumberGenerator.GetBytes(CasePackEncData.SaltLength);
-        byte[] key = GeneralContentAccess.Covert(password, salt, iterations, KeyLength);
+        byte[] key = GeneralContentAccess.DeriveKey(password, salt, iterations, KeyLength);
         byte[] iv = RandomNumberGenerator.GetBytes(CasePackEncData.IvLength);
         // Padding always adds 1 to 16 bytes, so the cipher length is known before anything is written.
         long cipherLength = ((dbPlainLength + filesPlainLength) / 16 + 1) * 16;

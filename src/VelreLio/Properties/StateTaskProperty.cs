@@ -24,7 +24,7 @@ internal class StateTaskProperty : FixedHierarchicallySortedFlatList<CasePackTem
 			return init.Keys.Select(i => KeyValuePair.Create(i, new CasePackTempId(i)));
 		}
 
-		res.Stock(collectOptions(), init.Values.Select(x => new AuthenticationModel(new(x.Id), CasePackTempId.MakeN(x.ParentPackId), x.Info)));
+		res.Stock(collectOptions(), init.Values.Select(x => new AuthenticationModel(new(x.Id), CasePackTempId.FromNullable(x.ParentPackId), x.Info)));
 		return res;
 	}
 }
