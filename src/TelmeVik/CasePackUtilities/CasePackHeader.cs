@@ -78,11 +78,10 @@ public class CasePackHeader
     {
         // The header is always read as a fixed 32-byte block, whatever part of it the identifier,
         // version and flag actually use.
-        const int headerSize = HeaderSize;
-        byte[] headerSpan = new byte[headerSize];
-        _ = stream.ReadBytesForce(headerSpan);
+        byte[] headerBytes = new byte[HeaderSize];
+        _ = stream.ReadBytesForce(headerBytes);
 
-        return Read(new ByteSpanReader(headerSpan));
+        return Read(new ByteSpanReader(headerBytes));
     }
 
     public static CasePackHeader Read(ByteSpanReader headerSpanReader)
@@ -97,12 +96,12 @@ public class CasePackHeader
 
         // The four parts are read in the order ToByteArray writes them: Major, Minor, Build,
         // Revision.
-        ushort version_0 = headerSpanReader.ReadUint16();
-        ushort version_1 = headerSpanReader.ReadUint16();
-        ushort version_2 = headerSpanReader.ReadUint16();
-        ushort version_3 = headerSpanReader.ReadUint16();
+        ushort major = headerSpanReader.ReadUint16();
+        ushort minor = headerSpanReader.ReadUint16();
+        ushort build = headerSpanReader.ReadUint16();
+        ushort revision = headerSpanReader.ReadUint16();
 
-        var version = new Version(version_0, version_1, version_2, version_3);
+        var version = new Version(major, minor, build, revision);
         // Only versions below EarliestReadablePackVersion are refused; versions above
         // LatestPackVersion are accepted.
         if (version < EarliestReadablePackVersion)
@@ -112,8 +111,7 @@ public class CasePackHeader
 
         // Any non-zero byte counts as finished, not just 1.
         var finished = headerSpanReader.ReadByte() != 0;
-        var res = new CasePackHeader(version, finished);
-        return res;
+        return new CasePackHeader(version, finished);
     }
 
     #endregion
@@ -126,9 +124,9 @@ public class CasePackHeader
         // bytes the flag sits at N + 8, so N can be at most 23 to fit in 32. Bytes after the flag
         // stay zero.
         byte[] buffer = new byte[HeaderSize];
-        Span<byte> id = buffer;
+        Span<byte> span = buffer;
         int offset = 0;
-        HeaderIdentifier.CopyTo(id);
+        HeaderIdentifier.CopyTo(span);
         offset += HeaderIdentifier.Length;
         // Each part is narrowed to ushort. An undefined Build or Revision (-1, as in new
         // Version(1, 0)) is written as 65535, and parts above 65535 wrap.
@@ -136,17 +134,17 @@ public class CasePackHeader
         ushort minor = (ushort)(PackVersion.Minor);
         ushort build = (ushort)(PackVersion.Build);
         ushort revision = (ushort)(PackVersion.Revision);
-        BitConverter.TryWriteBytes(id[offset..], major);
+        BitConverter.TryWriteBytes(span[offset..], major);
         offset += sizeof(ushort);
-        BitConverter.TryWriteBytes(id[offset..], minor);
+        BitConverter.TryWriteBytes(span[offset..], minor);
         offset += sizeof(ushort);
-        BitConverter.TryWriteBytes(id[offset..], build);
+        BitConverter.TryWriteBytes(span[offset..], build);
         offset += sizeof(ushort);
-        BitConverter.TryWriteBytes(id[offset..], revision);
+        BitConverter.TryWriteBytes(span[offset..], revision);
         offset += sizeof(ushort);
         // CreatePack writes this byte as 0 first and rewrites the whole header with 1 only after
         // all data is out.
-        id[offset] = Finished ? (byte)1 : (byte)0;
+        span[offset] = Finished ? (byte)1 : (byte)0;
         offset += sizeof(byte);
         
         return buffer;
