@@ -47,10 +47,10 @@ namespace TelmeVik {
 
         /// <summary></summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static string GetEncryptionPassword(AppRuntimeModeInfo value) {
+        private static string GetEncryptionPassword(AppRuntimeModeInfo mode) {
             // The password includes RegistryLeaf, so a K value written under one leaf decrypts
             // only under that same leaf.
-            return "REGISTRY_KEY_PASSWORD_PLACEHOLDER" + value.RegistryLeaf;
+            return "REGISTRY_KEY_PASSWORD_PLACEHOLDER" + mode.RegistryLeaf;
         }
 
         /// <summary></summary>

@@ -15,7 +15,7 @@ namespace GeneralShared.Extensions
         /// A missing key or JSON null gives default without calling the converter.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static T? SafeTryGetSubstring<T>(this JsonElement parent, string key, Func<string, T> converter)
+        public static T? GetConvertedStringIfFound<T>(this JsonElement parent, string key, Func<string, T> converter)
             => parent.GetStringIfFound(key) is { } value ? converter(value) : default;
 
         /// <summary>
@@ -60,7 +60,7 @@ namespace TelmeVik.Helpers
     /// <summary>
     /// Messages of the storage settings checks.
     /// </summary>
-    public static class XX
+    public static class StorageSettingsMessages
     {
         public const string StorageDirMustBeSet = "The storage directory must be set.";
     }
@@ -68,7 +68,7 @@ namespace TelmeVik.Helpers
     /// <summary>
     /// Messages of the extension settings checks.
     /// </summary>
-    public static class AA
+    public static class ExtensionSettingsMessages
     {
         public const string ExtensionMustNotBeEmptyString = "An extension must not be an empty string.";
     }

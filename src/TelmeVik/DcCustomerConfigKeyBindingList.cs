@@ -18,10 +18,10 @@ namespace TelmeVik {
     /// <summary>
     /// One shared instance with no bindings, returned by Empty.
     /// </summary>
-    private static readonly DcCustomerConfigKeyBindingList _Val = new(new DcCustomerConfigKeyBinding[0]);
+    private static readonly DcCustomerConfigKeyBindingList _empty = new(new DcCustomerConfigKeyBinding[0]);
     
     public static DcCustomerConfigKeyBindingList Empty {
-      [MethodImpl(MethodImplOptions.AggressiveInlining)] get => _Val;
+      [MethodImpl(MethodImplOptions.AggressiveInlining)] get => _empty;
     }
     #endregion
     #region Instance

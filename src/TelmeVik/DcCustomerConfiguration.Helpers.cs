@@ -17,7 +17,7 @@ public partial class DcCustomerConfiguration
     /// A package type the configuration does not list gets DcCustomerCasePackConfiguration.Defaults.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private static DcCustomerCasePackConfiguration CasePackConfigurationCache(CasePackPackageType packageType, DcCustomerConfiguration cfg)
+    private static DcCustomerCasePackConfiguration FindCasePackConfiguration(CasePackPackageType packageType, DcCustomerConfiguration cfg)
         => cfg._casePacks.ByKeyOrDefault(packageType) ?? DcCustomerCasePackConfiguration.Defaults;
 
     /// <summary>

@@ -78,7 +78,7 @@ public partial class DcCustomerConfiguration
     {
         // Environment variables are expanded before the directory check, so a value like
         // "%X%\data" is resolved first. A blank value throws instead of falling back to a default.
-        StorageDirUnescaped = j.SafeTryGetSubstring("storageDirUnescaped", s => EnsureWritableDirectory(Environment.ExpandEnvironmentVariables(Ops.GetNonBlankOrNull(s) ?? throw new Exception(XX.StorageDirMustBeSet))));
+        StorageDirUnescaped = j.GetConvertedStringIfFound("storageDirUnescaped", s => EnsureWritableDirectory(Environment.ExpandEnvironmentVariables(Ops.GetNonBlankOrNull(s) ?? throw new Exception(StorageSettingsMessages.StorageDirMustBeSet))));
         Tags = new(j.GetArrayOrEmpty("tags", WhenEmptyCollection.Allow, TagTemplateConfiguration.FromJson));
         PlayVideoExtensions = ReadExtensions(j, "playVideoExtensions");
         PlayAudioExtensions = ReadExtensions(j, "playAudioExtensions");
@@ -102,10 +102,10 @@ public partial class DcCustomerConfiguration
         _casePacks = new(j.GetArrayOrEmpty("casePacks", WhenEmptyCollection.Allow, x => new DcCustomerCasePackConfiguration(x)), x => x.PackageType);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private static GeneralShared.Collections.FixedOrderedDictionary<string, string> ReadExtensionToFileType(JsonElement setup, string col) => setup.SafeGetFixedOrderedDictionary(col, x =>
+    private static GeneralShared.Collections.FixedOrderedDictionary<string, string> ReadExtensionToFileType(JsonElement j, string key) => j.SafeGetFixedOrderedDictionary(key, x =>
       {
           // An empty or blank extension throws rather than being skipped.
-          var extension = Ops.GetNonBlankOrNull(x) ?? throw new Exception(AA.ExtensionMustNotBeEmptyString);
+          var extension = Ops.GetNonBlankOrNull(x) ?? throw new Exception(ExtensionSettingsMessages.ExtensionMustNotBeEmptyString);
           // Extensions are stored with a leading dot. "mp4" becomes ".mp4", and ".mp4" stays as it
           // is, so the config may use either form.
           return extension.StartsWith('.') ? extension : "." + extension;
@@ -123,11 +123,11 @@ public partial class DcCustomerConfiguration
     /// This also depends on KeyBindings being filled first. The result may be null.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    DcCustomerKeyBindingActionConfiguration? ReadKeyBindingAction(JsonElement instance) => DcCustomerKeyBindingActionConfiguration.Parse(instance, KeyBindings);
+    DcCustomerKeyBindingActionConfiguration? ReadKeyBindingAction(JsonElement j) => DcCustomerKeyBindingActionConfiguration.Parse(j, KeyBindings);
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public DcCustomerCasePackConfiguration GetCasePackConfig(CasePackPackageType packageType)
     {
-        return CasePackConfigurationCache(packageType, this);
+        return FindCasePackConfiguration(packageType, this);
     }
 }

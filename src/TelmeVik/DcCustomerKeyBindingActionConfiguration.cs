@@ -24,5 +24,5 @@ public class DcCustomerKeyBindingActionConfiguration
         ActionType = actionType;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal static DcCustomerKeyBindingActionConfiguration? Parse(JsonElement res, DcCustomerConfigKeyBindingList attr) => attr.Select(in res, "key", "modifiers", "text", "keys", (keyBinding, text, keys, _) => new DcCustomerKeyBindingActionConfiguration(keyBinding, text.ToDcBindingActionType(StringComparison.OrdinalIgnoreCase) ?? throw new Exception($"Unknown key binding action '{text}'.")));
+    internal static DcCustomerKeyBindingActionConfiguration? Parse(JsonElement j, DcCustomerConfigKeyBindingList keyBindings) => keyBindings.Select(in j, "key", "modifiers", "text", "keys", (keyBinding, text, keys, _) => new DcCustomerKeyBindingActionConfiguration(keyBinding, text.ToDcBindingActionType(StringComparison.OrdinalIgnoreCase) ?? throw new Exception($"Unknown key binding action '{text}'.")));
 }

@@ -33,8 +33,8 @@ public class DcCustomerProcessConfiguration
         }
         // nameof makes the property name the JSON key, so renaming K or C changes the key that is
         // read.
-        K = j.SafeTryGetSubstring(nameof(K), t => Ops.GetNonBlankOrNull(t));
-        C = j.SafeTryGetSubstring(nameof(C), t => Ops.GetNonBlankOrNull(t));
+        K = j.GetConvertedStringIfFound(nameof(K), t => Ops.GetNonBlankOrNull(t));
+        C = j.GetConvertedStringIfFound(nameof(C), t => Ops.GetNonBlankOrNull(t));
         ProcessThreads = j.GetInt32IfFound(nameof(ProcessThreads)) ?? 1;
     }
 }
