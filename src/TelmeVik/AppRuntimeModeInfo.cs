@@ -159,11 +159,11 @@ public class AppRuntimeModeInfo {
         DcCustomerBasicInfo standaloneInfo = CreateBackupBasicInfo(
             "{\"Name\":\"STANDALONE_NAME_PLACEHOLDER\",\"Uuid\":\"00000000-0000-0000-0000-000000000000\",\"Cfg\":{}}",
             "{}",
-            new Guid("00000000-0000-0000-0000-000000000000"));
+            Guid.Empty);
         DcCustomerBasicInfo unregisteredInfo = CreateBackupBasicInfo(
             "{\"Name\":\"UNREGISTERED_NAME_PLACEHOLDER\",\"Uuid\":\"00000000-0000-0000-0000-000000000000\",\"Cfg\":{}}",
             "{}",
-            new Guid("00000000-0000-0000-0000-000000000000"));
+            Guid.Empty);
         // _registered must be assigned before _unregistered. The next statement reads Registered,
         // and while _registered is still null that throws, failing the type initializer.
         _standalone = new AppRuntimeModeInfo(AppRuntimeMode.Standalone, "STANDALONE_APP_NAME_PLACEHOLDER", "STANDALONE_INSTANCE_PLACEHOLDER", false,
