@@ -20,7 +20,7 @@ public static class JsonElementHelpers
     /// <summary>
     /// Default key comparer for dictionaries when the caller passes none.
     /// </summary>
-    private static readonly StringComparer m_RecordSpecification = StringComparer.Ordinal;
+    private static readonly StringComparer s_DefaultKeyComparer = StringComparer.Ordinal;
 
 
     #region strings
@@ -57,7 +57,7 @@ public static class JsonElementHelpers
         }
 
         JsonValueKind[] expected = new[] { JsonValueKind.String };
-        return element.SetStruct(nameof(String), x =>
+        return element.ConvertAs(nameof(String), x =>
         {
             x.ConfirmKinds(expected);
             var res = x.GetString();
@@ -81,7 +81,7 @@ public static class JsonElementHelpers
         }
 
         JsonValueKind[] expected = new[] { JsonValueKind.String };
-        return element.SetStruct(nameof(String), x =>
+        return element.ConvertAs(nameof(String), x =>
         {
             x.ConfirmKinds(expected);
             return x.GetString()!;   // Try assuming null won't be returned here
@@ -93,9 +93,9 @@ public static class JsonElementHelpers
         // TryGetProperty matches names case-sensitively. It throws InvalidOperationException when
         // parent is not a JSON object, so arrays and scalars fail before the message below is
         // built.
-        if (parent.TryGetProperty(key, out var h))
+        if (parent.TryGetProperty(key, out var property))
         {
-            return h;
+            return property;
         }
 
         throw new BasicException($"Property {key} not found in {parent.ToJsonString()}");
@@ -103,16 +103,16 @@ public static class JsonElementHelpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static JsonElement? GetPropertyIfFound(this JsonElement parent, string key)
     {
-        return parent.OrderStruct<JsonElement>(key, x => x);
+        return parent.ConvertIfFound<JsonElement>(key, x => x);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private static T? OrderStruct<T>(this JsonElement instance, string key, Func<JsonElement, T?> ifFound)
+    private static T? ConvertIfFound<T>(this JsonElement parent, string key, Func<JsonElement, T?> ifFound)
         where T : struct
     {
         // A missing key and a JSON null are treated alike: both give null without calling the
         // converter. Only present, non-null values reach the converter, and it may still return
         // null itself.
-        var found = instance.TryGetProperty(key, out var element);
+        var found = parent.TryGetProperty(key, out var element);
         if (found == false)
         {
             return null;
@@ -127,21 +127,21 @@ public static class JsonElementHelpers
         return ifFound(element);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private static T SetStruct<T>(this JsonElement value, string attr, Func<JsonElement, T> ifFound)
+    private static T ConvertAs<T>(this JsonElement element, string typeName, Func<JsonElement, T> converter)
     {
-        return ifFound(value);
+        return converter(element);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static string? GetStringIfFound(this JsonElement parent, string key)
     {
         // An absent key or a null value gives null. A present, non-null value goes through the
         // same checks as AsNonNullString.
-        return RemoveStruct(parent.GetPropertyIfFound(key), x => x.AsNonNullString());
+        return ConvertIfNotNull(parent.GetPropertyIfFound(key), x => x.AsNonNullString());
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static string? GetNonBlankStringIfFound(this JsonElement parent, string key)
     {
-        return RemoveStruct(parent.GetPropertyIfFound(key), x => x.AsNonBlankString());
+        return ConvertIfNotNull(parent.GetPropertyIfFound(key), x => x.AsNonBlankString());
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static string ToJsonString(this JsonElement element)
@@ -182,7 +182,7 @@ public static class JsonElementHelpers
     {
         // A missing key or a null value gives null. A present value that does not parse throws
         // rather than giving null.
-        return parent.OrderStruct<TEnum>(key, x =>
+        return parent.ConvertIfFound<TEnum>(key, x =>
         {
             var found = Enum.TryParse<TEnum>(x.AsNonBlankString(), true, out TEnum rets);
             if (found == false)
@@ -199,8 +199,8 @@ public static class JsonElementHelpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static int? AsInt32N(this JsonElement element) //just written this way for quick but uncommon case
     {
-        var m = element.ValueKind;
-        if (m == JsonValueKind.Null)
+        var kind = element.ValueKind;
+        if (kind == JsonValueKind.Null)
         {
             return null;
         }
@@ -210,8 +210,8 @@ public static class JsonElementHelpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static long? AsInt64N(this JsonElement element) //just written this way for quick but uncommon case
     {
-        var m = element.ValueKind;
-        if (m == JsonValueKind.Null)
+        var kind = element.ValueKind;
+        if (kind == JsonValueKind.Null)
         {
             return null;
         }
@@ -221,8 +221,8 @@ public static class JsonElementHelpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static bool? AsBooleanN(this JsonElement element)
     {
-        var m = element.ValueKind;
-        if (m == JsonValueKind.Null)
+        var kind = element.ValueKind;
+        if (kind == JsonValueKind.Null)
         {
             return null;
         }
@@ -232,8 +232,8 @@ public static class JsonElementHelpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static Guid? AsGuidN(this JsonElement element)
     {
-        var m = element.ValueKind;
-        if (m == JsonValueKind.Null)
+        var kind = element.ValueKind;
+        if (kind == JsonValueKind.Null)
         {
             return null;
         }
@@ -243,8 +243,8 @@ public static class JsonElementHelpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static byte[]? AsBytesFromBase64N(this JsonElement element) //its quick, only written it this way for the error handling
     {
-        var m = element.ValueKind;
-        if (m == JsonValueKind.Null)
+        var kind = element.ValueKind;
+        if (kind == JsonValueKind.Null)
         {
             return null;
         }
@@ -304,28 +304,28 @@ public static class JsonElementHelpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static int? GetInt32IfFound(this JsonElement parent, string key)
     {
-        return parent.OrderStruct<int>(key, x => x.AsInt32());
+        return parent.ConvertIfFound<int>(key, x => x.AsInt32());
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static long? GetInt64IfFound(this JsonElement parent, string key)
     {
-        return parent.OrderStruct<long>(key, x => x.AsInt64());
+        return parent.ConvertIfFound<long>(key, x => x.AsInt64());
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static bool? GetBooleanIfFound(this JsonElement parent, string key)
     {
-        return parent.OrderStruct<bool>(key, x => x.AsBoolean());
+        return parent.ConvertIfFound<bool>(key, x => x.AsBoolean());
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static Guid? GetGuidIfFound(this JsonElement parent, string key)
     {
-        return parent.OrderStruct<Guid>(key, x => x.AsGuid());
+        return parent.ConvertIfFound<Guid>(key, x => x.AsGuid());
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static byte[]? GetBytesFromBase64IfFound(this JsonElement parent, string key)
     {
         // A missing key or a null value gives null without decoding anything.
-        return RemoveStruct(parent.GetPropertyIfFound(key), x => x.AsBytesFromBase64());
+        return ConvertIfNotNull(parent.GetPropertyIfFound(key), x => x.AsBytesFromBase64());
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static int GetInt32(this JsonElement parent, string key)
@@ -361,47 +361,47 @@ public static class JsonElementHelpers
     /// among them, throws on empty or null.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private static T? ReflectStruct<T>(WhenEmptyCollection ident,
-        T? b) where T : class, IEnumerable
+    private static T? ApplyEmptyRule<T>(WhenEmptyCollection ifEmpty,
+        T? collection) where T : class, IEnumerable
     {
-        bool is_empty;
+        bool isEmpty;
 
-        if (b is null)
+        if (collection is null)
         {
-            is_empty = true;
+            isEmpty = true;
         }
         else
         {
             // One MoveNext is enough to tell empty from non-empty, so the collection is not walked
             // any further.
-            is_empty = b.GetEnumerator().MoveNext() == false;
+            isEmpty = collection.GetEnumerator().MoveNext() == false;
         }
 
         T? output;
 
-        if (ident == WhenEmptyCollection.ConvertToNull)
+        if (ifEmpty == WhenEmptyCollection.ConvertToNull)
         {
-            if (is_empty)
+            if (isEmpty)
             {
                 output = null;
             }
             else
             {
-                output = b!;
+                output = collection!;
             }
         }
-        else if (ident == WhenEmptyCollection.Allow)
+        else if (ifEmpty == WhenEmptyCollection.Allow)
         {
-            output = b;
+            output = collection;
         }
         else
         {
-            if (is_empty)
+            if (isEmpty)
             {
                 throw new BasicException("After list is calculated, is empty and this is unexpected");
             }
 
-            output = b!;
+            output = collection!;
         }
 
         return output;
@@ -411,7 +411,7 @@ public static class JsonElementHelpers
     {
         var len = element.GetArrayLength();
         // The length is checked before conversion, so an empty array with Fail throws without
-        // touching the converter. ReflectStruct then applies the same rule to the converted
+        // touching the converter. ApplyEmptyRule then applies the same rule to the converted
         // result. GetArrayLength throws InvalidOperationException when the element is not a JSON
         // array.
         if (len == 0 && ifEmpty == WhenEmptyCollection.Fail)
@@ -420,8 +420,8 @@ public static class JsonElementHelpers
         }
         var items = element.EnumerateArray();
         var rets = items.OutputArray(ToItem(converter));
-        var caller = ReflectStruct(ifEmpty, rets);
-        return caller!;
+        var result = ApplyEmptyRule(ifEmpty, rets);
+        return result!;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static T?[] AsArrayN<T>(this JsonElement element, WhenEmptyCollection ifEmpty, Func<JsonElement, T?>? converter = null)
@@ -442,36 +442,36 @@ public static class JsonElementHelpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static T[]? GetArrayIfFound<T>(this JsonElement parent, string key, WhenEmptyCollection ifEmpty, Func<JsonElement, T>? converter = null)
     {
-        return RemoveStruct(parent.GetPropertyIfFound(key), x => x.AsArray(ifEmpty, converter));
+        return ConvertIfNotNull(parent.GetPropertyIfFound(key), x => x.AsArray(ifEmpty, converter));
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static T?[]? GetArrayNIfFound<T>(this JsonElement parent, string key, WhenEmptyCollection ifEmpty, Func<JsonElement, T?>? converter = null)
     {
-        return RemoveStruct(parent.GetPropertyIfFound(key), x => x.AsArrayN(ifEmpty, converter));
+        return ConvertIfNotNull(parent.GetPropertyIfFound(key), x => x.AsArrayN(ifEmpty, converter));
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static T[] GetArrayOrEmpty<T>(this JsonElement parent, string key, WhenEmptyCollection ifFoundAndEmpty, Func<JsonElement, T>? converter = null)
     {
         // A missing key and a JSON null come back as null here. So does an empty array under
         // ConvertToNull. Each of these ends up as an empty array.
-        var itsrets = parent.GetArrayIfFound(key, ifFoundAndEmpty, converter);
-        if (itsrets is null)
+        var found = parent.GetArrayIfFound(key, ifFoundAndEmpty, converter);
+        if (found is null)
         {
             return Array.Empty<T>();
         }
 
-        return itsrets;
+        return found;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static T?[] GetArrayNOrEmpty<T>(this JsonElement parent, string key, WhenEmptyCollection ifFoundAndEmpty, Func<JsonElement, T?>? converter = null)
     {
-        var itsrets = parent.GetArrayNIfFound(key, ifFoundAndEmpty, converter);
-        if (itsrets is null)
+        var found = parent.GetArrayNIfFound(key, ifFoundAndEmpty, converter);
+        if (found is null)
         {
             return Array.Empty<T?>();
         }
 
-        return itsrets;
+        return found;
     }
     #endregion
 
@@ -479,8 +479,8 @@ public static class JsonElementHelpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static JsonElement? AsJsonObjectN(this JsonElement element)
     {
-        var m = element.ValueKind;
-        if (m == JsonValueKind.Null)
+        var kind = element.ValueKind;
+        if (kind == JsonValueKind.Null)
         {
             return null;
         }
@@ -490,10 +490,10 @@ public static class JsonElementHelpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static JsonElement AsJsonObject(this JsonElement element)
     {
-        return element.ReflectObject(x => x);
+        return element.ConvertObject(x => x);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public static T ReflectObject<T>(this JsonElement element, Func<JsonElement, T> ifObject)
+    public static T ConvertObject<T>(this JsonElement element, Func<JsonElement, T> ifObject)
     {
         element.ConfirmKinds(JsonValueKind.Object);
         return ifObject(element);
@@ -513,27 +513,27 @@ public static class JsonElementHelpers
     public static JsonElement? GetNonNullJsonObjectIfFound(this JsonElement parent, string key)
     {
         // A missing key or a null value gives null. A present value must pass AsJsonObject.
-        return parent.OrderStruct<JsonElement>(key, x => x.AsJsonObject());
+        return parent.ConvertIfFound<JsonElement>(key, x => x.AsJsonObject());
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static JsonElement? GetNullableJsonObjectIfFound(this JsonElement parent, string key)
     {
-        return parent.OrderStruct<JsonElement>(key, x => x.AsJsonObjectN());
+        return parent.ConvertIfFound<JsonElement>(key, x => x.AsJsonObjectN());
     }
     /// <summary>
-    /// Reference-type counterpart of OrderStruct. A null input gives null and the converter is not
+    /// Reference-type counterpart of ConvertIfFound. A null input gives null and the converter is not
     /// called.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private static T? RemoveStruct<T>(JsonElement? res, Func<JsonElement, T?> ifFound)
+    private static T? ConvertIfNotNull<T>(JsonElement? element, Func<JsonElement, T?> ifFound)
         where T : class
     {
-        if (res is null)
+        if (element is null)
         {
             return null;
         }
 
-        return ifFound(res.Value);
+        return ifFound(element.Value);
     }
     /// <summary>
     /// Without a converter, the value is read by JsonSerializer with its default options.
@@ -559,8 +559,8 @@ public static class JsonElementHelpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static T? AsConverterN<T>(this JsonElement element, Func<JsonElement, T?>? converter = null)
     {
-        var m = element.ValueKind;
-        if (m == JsonValueKind.Null)
+        var kind = element.ValueKind;
+        if (kind == JsonValueKind.Null)
         {
             return default;
         }
@@ -581,24 +581,24 @@ public static class JsonElementHelpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static T? GetNonNullObjectIfFound<T>(this JsonElement parent, string key, Func<JsonElement, T>? converter = null) where T : class
     {
-        return RemoveStruct(parent.GetPropertyIfFound(key), x => x.AsConverter(converter));
+        return ConvertIfNotNull(parent.GetPropertyIfFound(key), x => x.AsConverter(converter));
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static T? GetNullableObjectIfFound<T>(this JsonElement parent, string key, Func<JsonElement, T?>? converter = null) where T : class
     {
-        return RemoveStruct(parent.GetPropertyIfFound(key), x => x.AsConverterN(converter));
+        return ConvertIfNotNull(parent.GetPropertyIfFound(key), x => x.AsConverterN(converter));
     }
     #endregion
 
     #region dictionary
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private static IEqualityComparer<string> IncludeStruct(
+    private static IEqualityComparer<string> ComparerOrDefault(
         IEqualityComparer<string>? comparer)
     {
         // Without a comparer, keys are compared ordinally, so "Id" and "id" are distinct keys.
         if (comparer is null)
         {
-            return m_RecordSpecification;
+            return s_DefaultKeyComparer;
         }
 
         return comparer;
@@ -620,7 +620,7 @@ public static class JsonElementHelpers
         }
         var toItem = ToItem(converter);
         var pairs = element.EnumerateObject().Select(x => new KeyValuePair<string, T>(x.Name, toItem(x.Value)));
-        comparer = IncludeStruct(comparer);
+        comparer = ComparerOrDefault(comparer);
 
         // A repeated key throws instead of overwriting an earlier entry. This happens when the
         // JSON text repeats a name, and also when the comparer treats two names as equal, such as
@@ -663,7 +663,7 @@ public static class JsonElementHelpers
         Func<JsonElement, T>? converter = null,
         IEqualityComparer<string>? comparer = null)
     {
-        return RemoveStruct(parent.GetPropertyIfFound(key), x => x.AsDictionary(ifEmpty, converter, comparer));
+        return ConvertIfNotNull(parent.GetPropertyIfFound(key), x => x.AsDictionary(ifEmpty, converter, comparer));
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static FixedOrderedDictionary<string, T?>? GetDictionaryNIfFound<T>(this JsonElement parent,
@@ -671,7 +671,7 @@ public static class JsonElementHelpers
         Func<JsonElement, T?>? converter = null,
         IEqualityComparer<string>? comparer = null)
     {
-        return RemoveStruct(parent.GetPropertyIfFound(key), x => x.AsDictionaryN(ifEmpty, converter, comparer));
+        return ConvertIfNotNull(parent.GetPropertyIfFound(key), x => x.AsDictionaryN(ifEmpty, converter, comparer));
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static FixedOrderedDictionary<string, T> GetDictionaryOrEmpty<T>(this JsonElement parent,
@@ -679,19 +679,19 @@ public static class JsonElementHelpers
         Func<JsonElement, T>? converter = null,
         IEqualityComparer<string>? comparer = null)
     {
-        var its = parent.GetDictionaryIfFound(key, ifFoundAndEmpty, converter, comparer);
-        if (its is null)
+        var found = parent.GetDictionaryIfFound(key, ifFoundAndEmpty, converter, comparer);
+        if (found is null)
         {
             // A missing or null key gives an empty dictionary. It is built with the same comparer
             // a found one would use, so lookups behave the same either way.
-            return new FixedOrderedDictionary<string, T>(Array.Empty<KeyValuePair<string, T>>(), IncludeStruct(comparer), x => x.Key, x => x.Value,
+            return new FixedOrderedDictionary<string, T>(Array.Empty<KeyValuePair<string, T>>(), ComparerOrDefault(comparer), x => x.Key, x => x.Value,
                 (x, _) =>
                 {
                     throw new BasicException($"Duplicate found for key {x}");
                 });
         }
 
-        return its;
+        return found;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static FixedOrderedDictionary<string, T?> GetDictionaryNOrEmpty<T>(this JsonElement parent,
@@ -699,19 +699,19 @@ public static class JsonElementHelpers
         Func<JsonElement, T?>? converter = null,
         IEqualityComparer<string>? comparer = null)
     {
-        var its = parent.GetDictionaryNIfFound(key, ifFoundAndEmpty, converter, comparer);
-        if (its is null)
+        var found = parent.GetDictionaryNIfFound(key, ifFoundAndEmpty, converter, comparer);
+        if (found is null)
         {
             // A missing or null key gives an empty dictionary with the same comparer a found one
             // would use.
-            return new FixedOrderedDictionary<string, T?>(Array.Empty<KeyValuePair<string, T?>>(), IncludeStruct(comparer), x => x.Key, x => x.Value,
+            return new FixedOrderedDictionary<string, T?>(Array.Empty<KeyValuePair<string, T?>>(), ComparerOrDefault(comparer), x => x.Key, x => x.Value,
                 (x, _) =>
                 {
                     throw new BasicException($"Duplicate found for key {x}");
                 });
         }
 
-        return its;
+        return found;
     }
     #endregion
 
@@ -755,7 +755,7 @@ public static class JsonElementHelpers
         ActionIfKeyExists ifExists = ActionIfKeyExists.Fail,
         IEqualityComparer<TKey>? comparer = null)
     {
-        return RemoveStruct(parent.GetPropertyIfFound(key), x => x.ToKeyedList(keyRetriever, ifEmpty, converter, ifExists, comparer));
+        return ConvertIfNotNull(parent.GetPropertyIfFound(key), x => x.ToKeyedList(keyRetriever, ifEmpty, converter, ifExists, comparer));
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static FixedKeyedList<TKey, T> GetKeyedListOrEmpty<TKey, T>(this JsonElement parent,
@@ -766,15 +766,15 @@ public static class JsonElementHelpers
         ActionIfKeyExists ifExists = ActionIfKeyExists.Fail,
         IEqualityComparer<TKey>? comparer = null)
     {
-        var its = parent.GetKeyedListIfFound(key, keyRetriever, ifFoundAndEmpty, converter, ifExists, comparer);
-        if (its is null)
+        var found = parent.GetKeyedListIfFound(key, keyRetriever, ifFoundAndEmpty, converter, ifExists, comparer);
+        if (found is null)
         {
             // The empty list goes through the same key retriever and comparer as a filled one. An
             // identity converter is used because the source is already an array of T.
             return Array.Empty<T>().OutputFixedList(keyRetriever, x => x, comparer!);
         }
 
-        return its;
+        return found;
     }
     #endregion
 }

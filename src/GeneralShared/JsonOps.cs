@@ -11,33 +11,33 @@ namespace GeneralShared
     /// </summary>
     public static class JsonOps
     {
-        private static readonly JsonSerializerOptions _WatcherSpecification;
-        private static readonly JsonSerializerOptions _IssuerSpecification;
-        private static readonly JsonSerializerOptions globalSpecification;
-        private static readonly JsonDocumentOptions m_ThreadSpecification;
+        private static readonly JsonSerializerOptions s_IndentedSerializerOptions;
+        private static readonly JsonSerializerOptions s_NonIndentedSerializerOptions;
+        private static readonly JsonSerializerOptions s_DefaultSerializerOptions;
+        private static readonly JsonDocumentOptions s_DefaultDocumentOptions;
 
         public static JsonSerializerOptions DefaultJsonSerializerOptions
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => globalSpecification;
+            get => s_DefaultSerializerOptions;
         }
 
         public static JsonSerializerOptions IndentedJsonSerializerOptions
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => _WatcherSpecification;
+            get => s_IndentedSerializerOptions;
         }
 
         public static JsonSerializerOptions NonIndentedJsonSerializerOptions
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => _IssuerSpecification;
+            get => s_NonIndentedSerializerOptions;
         }
 
         public static JsonDocumentOptions DefaultJsonDocumentOptions
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => m_ThreadSpecification;
+            get => s_DefaultDocumentOptions;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -46,17 +46,17 @@ namespace GeneralShared
             // Web defaults give camelCase names and case-insensitive property matching. Each set
             // is prepared before first use, because options lock once used and adding converters
             // afterwards throws.
-            _WatcherSpecification = UpdateSerializerOptionsToDefaults(
+            s_IndentedSerializerOptions = UpdateSerializerOptionsToDefaults(
                 new JsonSerializerOptions(JsonSerializerDefaults.Web) { WriteIndented = true }, true);
-            _IssuerSpecification = UpdateSerializerOptionsToDefaults(
+            s_NonIndentedSerializerOptions = UpdateSerializerOptionsToDefaults(
                 new JsonSerializerOptions(JsonSerializerDefaults.Web) { WriteIndented = false }, false);
             // Passing null keeps the Web default of no indentation.
-            globalSpecification = UpdateSerializerOptionsToDefaults(
+            s_DefaultSerializerOptions = UpdateSerializerOptionsToDefaults(
                 new JsonSerializerOptions(JsonSerializerDefaults.Web), null);
 
             // Lets parsed documents carry comments and trailing commas, matching the serializer
             // sets.
-            m_ThreadSpecification = new JsonDocumentOptions()
+            s_DefaultDocumentOptions = new JsonDocumentOptions()
                 {AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip};
         }
 

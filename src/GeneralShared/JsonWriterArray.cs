@@ -11,47 +11,47 @@ namespace GeneralShared
     /// </summary>
     public class JsonWriterArray : IDisposable
     {
-        private readonly Utf8JsonWriter producerSpecification;
-        private bool m_ProcSpecification;
+        private readonly Utf8JsonWriter m_Writer;
+        private bool m_Disposed;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public JsonWriterArray( Utf8JsonWriter jsonWriter)
         {
-            producerSpecification = jsonWriter ?? throw new ArgumentNullException(nameof(jsonWriter));
-            producerSpecification.WriteStartArray();
+            m_Writer = jsonWriter ?? throw new ArgumentNullException(nameof(jsonWriter));
+            m_Writer.WriteStartArray();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public JsonWriterArray( Utf8JsonWriter jsonWriter, string propertyName)
         {
-            producerSpecification = jsonWriter ?? throw new ArgumentNullException(nameof(jsonWriter));
+            m_Writer = jsonWriter ?? throw new ArgumentNullException(nameof(jsonWriter));
             if (propertyName == null)
             {
                 throw new ArgumentNullException(nameof(propertyName));
             }
 
-            producerSpecification.WriteStartArray(propertyName);
+            m_Writer.WriteStartArray(propertyName);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public JsonWriterArray( Utf8JsonWriter jsonWriter, JsonEncodedText propertyName)
         {
-            producerSpecification = jsonWriter ?? throw new ArgumentNullException(nameof(jsonWriter));
-            producerSpecification.WriteStartArray(propertyName);
+            m_Writer = jsonWriter ?? throw new ArgumentNullException(nameof(jsonWriter));
+            m_Writer.WriteStartArray(propertyName);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void Dispose(bool disposing)
         {
             // Repeated Dispose calls write the end only once.
-            if (!m_ProcSpecification)
+            if (!m_Disposed)
             {
                 if (disposing)
                 {
-                    producerSpecification.WriteEndArray();
+                    m_Writer.WriteEndArray();
                 }
 
-                m_ProcSpecification = true;
+                m_Disposed = true;
             }
         }
 

@@ -11,47 +11,47 @@ namespace GeneralShared
     /// </summary>
     public class JsonWriterObject : IDisposable
     {
-        private readonly Utf8JsonWriter m_ParserSpecification;
-        private bool indexerSpecification;
+        private readonly Utf8JsonWriter m_Writer;
+        private bool m_Disposed;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public JsonWriterObject( Utf8JsonWriter jsonWriter)
         {
-            m_ParserSpecification = jsonWriter ?? throw new ArgumentNullException(nameof(jsonWriter));
-            m_ParserSpecification.WriteStartObject();
+            m_Writer = jsonWriter ?? throw new ArgumentNullException(nameof(jsonWriter));
+            m_Writer.WriteStartObject();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public JsonWriterObject( Utf8JsonWriter jsonWriter, string propertyName)
         {
-            m_ParserSpecification = jsonWriter ?? throw new ArgumentNullException(nameof(jsonWriter));
+            m_Writer = jsonWriter ?? throw new ArgumentNullException(nameof(jsonWriter));
             if (propertyName == null)
             {
                 throw new ArgumentNullException(nameof(propertyName));
             }
 
-            m_ParserSpecification.WriteStartObject(propertyName);
+            m_Writer.WriteStartObject(propertyName);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public JsonWriterObject( Utf8JsonWriter jsonWriter, JsonEncodedText propertyName)
         {
-            m_ParserSpecification = jsonWriter ?? throw new ArgumentNullException(nameof(jsonWriter));
-            m_ParserSpecification.WriteStartObject(propertyName);
+            m_Writer = jsonWriter ?? throw new ArgumentNullException(nameof(jsonWriter));
+            m_Writer.WriteStartObject(propertyName);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void Dispose(bool disposing)
         {
             // Repeated Dispose calls write the end only once.
-            if (!indexerSpecification)
+            if (!m_Disposed)
             {
                 if (disposing)
                 {
-                    m_ParserSpecification.WriteEndObject();
+                    m_Writer.WriteEndObject();
                 }
 
-                indexerSpecification = true;
+                m_Disposed = true;
             }
         }
 
