@@ -63,7 +63,7 @@ public class HttpClientWrapper
             foreach (HttpHeaderWrapper header in _defaultHeaders)
                 request.Headers.Add(header.NameString, header.Value);
 
-        extraHeaders?.ForEach(para => request.Headers.Add(para.NameString, para.Value));
+        extraHeaders?.ForEach(header => request.Headers.Add(header.NameString, header.Value));
 
         return request;
     }

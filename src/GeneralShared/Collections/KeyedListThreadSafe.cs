@@ -36,7 +36,7 @@ namespace GeneralShared.Collections
         /// The lock of the backing dictionary, which every member of the list goes through, so a
         /// locked action also holds off all the others.
         /// </summary>
-        private object _prv_Sentinal => ((OrderedDictionaryThreadSafe<TKey, T>)this.Backing).m_SyncRoot;
+        private object SyncRoot => ((OrderedDictionaryThreadSafe<TKey, T>)this.Backing).m_SyncRoot;
 
         /// <summary>
         /// Executes an action after locking the thread.
@@ -44,10 +44,10 @@ namespace GeneralShared.Collections
         /// <param name="action">Action to execute.</param>
         public void LockedAction(Action action)
         {
-            // Holds the lock on _prv_Sentinal for the whole action, so several calls made inside
+            // Holds the lock on SyncRoot for the whole action, so several calls made inside
             // it happen as one step for any other code that locks the same object. C# locks are
             // reentrant, so nested locking calls on this thread do not deadlock.
-            lock (this._prv_Sentinal)
+            lock (this.SyncRoot)
                 action();
         }
 
@@ -60,7 +60,7 @@ namespace GeneralShared.Collections
         {
             // The result is produced under the lock but used after the lock is released, so a
             // returned reference to shared state is no longer guarded.
-            lock (this._prv_Sentinal)
+            lock (this.SyncRoot)
                 return op();
         }
     }

@@ -21,12 +21,12 @@ namespace GeneralShared.Collections
         /// Pairs each item with the key that GetKey derives from it. The key is taken once, when
         /// the pair is built, not on each lookup.
         /// </summary>
-        private KeyValuePair<TKey, T> ResolveFilter(T setup) => new KeyValuePair<TKey, T>(this.GetKey(setup), setup);
+        private KeyValuePair<TKey, T> ToPair(T item) => new KeyValuePair<TKey, T>(this.GetKey(item), item);
         /// <summary>
-        /// Applies ResolveFilter to every item in the range, so the backing's AddRange receives
+        /// Applies ToPair to every item in the range, so the backing's AddRange receives
         /// key/value pairs rather than raw items.
         /// </summary>
-        private IEnumerable<KeyValuePair<TKey, T>> ManageFilter(IEnumerable<T> res) => res.Select(this.ResolveFilter);
+        private IEnumerable<KeyValuePair<TKey, T>> ToPairs(IEnumerable<T> items) => items.Select(this.ToPair);
 
         /// <summary>
         /// Adds a value to the list, providing expicit details if the key already exists in the list.
@@ -34,7 +34,7 @@ namespace GeneralShared.Collections
         /// <param name="value">The value to add.</param>
         /// <param name="ifExists">What to do if the key already exists. Can Return Added, Skipped, Updated or ReAdded; Fail throws ArgumentException.</param>
         /// <returns>The result of adding to the list.</returns>
-        public ListAddResult Add(T value, ActionIfKeyExists ifExists) => this.Backing.Add(this.ResolveFilter(value), ifExists);
+        public ListAddResult Add(T value, ActionIfKeyExists ifExists) => this.Backing.Add(this.ToPair(value), ifExists);
 
         /// <summary>
         /// Adds a value to the list.  Throws ArgumentException if key already exists in list.
@@ -70,7 +70,7 @@ namespace GeneralShared.Collections
         /// <param name="collection">The collection of items to add.</param>
         /// <param name="ifExists">What to do if the key already exists. Can Return Added, Skipped, Updated or ReAdded; Fail throws ArgumentException.</param>
         /// <returns>The result of adding to the list.</returns>
-        public void AddRange(IEnumerable<T> collection, ActionIfKeyExists ifExists) => this.Backing.AddRange(this.ManageFilter(collection), ifExists);
+        public void AddRange(IEnumerable<T> collection, ActionIfKeyExists ifExists) => this.Backing.AddRange(this.ToPairs(collection), ifExists);
 
         /// <summary>
         /// Adds a collection of values to the list.  Throws ArgumentException if any keys already exist in the list.
@@ -161,6 +161,6 @@ namespace GeneralShared.Collections
         /// <returns>The new fixed list.</returns>
         public FixedKeyedList<TKey, T> MakeFixedClone() => FixedKeyedList<TKey, T>.MakeClone(this);
 
-        private TKey CloneFilter(T ident) => this.GetKey(ident);
+        private TKey KeyOf(T item) => this.GetKey(item);
     }
 }

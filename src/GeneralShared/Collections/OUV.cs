@@ -33,7 +33,7 @@ namespace GeneralShared.Collections
         /// <summary>
         /// The object the derived dictionaries lock while they read or change the pairs.
         /// </summary>
-        protected readonly object _prv_Sentinal = new();
+        protected readonly object SyncRoot = new();
 
         /// <summary>
         /// Each derived class supplies its own enumeration; the non-generic IEnumerable version is

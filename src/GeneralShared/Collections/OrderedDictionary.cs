@@ -46,7 +46,7 @@ namespace GeneralShared.Collections
         {
             // Copies under the lock so the snapshot is consistent. The returned list is detached
             // from later adds and removes.
-            lock (this._prv_Sentinal)
+            lock (this.SyncRoot)
                 return this.MainList.ToList();
         }
 
@@ -59,7 +59,7 @@ namespace GeneralShared.Collections
             {
                 // Projects into a new list while locked, so callers can enumerate the keys while
                 // other threads change the dictionary.
-                lock (this._prv_Sentinal)
+                lock (this.SyncRoot)
                     return this.MainList.Select(x => x.Key).ToList();
             }
         }
@@ -73,7 +73,7 @@ namespace GeneralShared.Collections
             {
                 // Same snapshot rule as Keys: the values are copied under the lock, and later
                 // changes are not reflected.
-                lock (this._prv_Sentinal)
+                lock (this.SyncRoot)
                     return this.MainList.Select(x => x.Value).ToList();
             }
         }
@@ -86,7 +86,7 @@ namespace GeneralShared.Collections
         public bool ContainsKey(TKey key)
         {
             // Looks the key up through the comparer.
-            lock (this._prv_Sentinal)
+            lock (this.SyncRoot)
                 return this.ContainsKeyUnlocked(key);
         }
 
@@ -99,7 +99,7 @@ namespace GeneralShared.Collections
         {
             // Reads under the lock so a concurrent removal cannot shift positions during the read.
             // The index is the zero-based insertion position.
-            lock (this._prv_Sentinal)
+            lock (this.SyncRoot)
                 try
                 {
                     return this.MainList[index];
@@ -122,7 +122,7 @@ namespace GeneralShared.Collections
         {
             // A missing key throws KeyNotFoundException; the key is concatenated into the message,
             // so a null key gives a message that ends at the colon.
-            lock (this._prv_Sentinal)
+            lock (this.SyncRoot)
                 return this.GetPairByKeyUnlocked(key);
         }
 
@@ -136,7 +136,7 @@ namespace GeneralShared.Collections
         {
             // The key is found through the comparer, so a stored pair holding default values is
             // found like any other.
-            lock (this._prv_Sentinal)
+            lock (this.SyncRoot)
                 return this.TryGetPairByKeyUnlocked(key, out value);
         }
 
@@ -231,7 +231,7 @@ namespace GeneralShared.Collections
         {
             // The nullable index keeps position 0 distinct from not found. For keys [a, b, c], key
             // b gives 1 and key d gives null.
-            lock (this._prv_Sentinal)
+            lock (this.SyncRoot)
                 return this.GetIndexOfKeyOrDefaultUnlocked(key);
         }
         #endregion
@@ -244,7 +244,7 @@ namespace GeneralShared.Collections
         /// <returns>The result of adding to the list.</returns>
         public ListAddResult Add(KeyValuePair<TKey, TValue> pair, ActionIfKeyExists ifExists)
         {
-            lock (this._prv_Sentinal)
+            lock (this.SyncRoot)
                 return this.AddUnlocked(pair, ifExists);
         }
 
@@ -256,7 +256,7 @@ namespace GeneralShared.Collections
         /// <returns>The result of adding to the list.</returns>
         public void AddRange(IEnumerable<KeyValuePair<TKey, TValue>> collection, ActionIfKeyExists ifExists)
         {
-            lock (this._prv_Sentinal)
+            lock (this.SyncRoot)
                 this.AddRangeUnlocked(collection, ifExists);
         }
 
@@ -267,7 +267,7 @@ namespace GeneralShared.Collections
         /// <returns>True if the value was removed or false if it did not exist.</returns>
         public bool TryRemoveByKey(TKey key)
         {
-            lock (this._prv_Sentinal)
+            lock (this.SyncRoot)
                 return this.TryRemoveByKeyUnlocked(key);
         }
 
@@ -277,7 +277,7 @@ namespace GeneralShared.Collections
         /// <param name="keys">The key of the items to remove. Null is allowed within the set if null is a valid key value within the dictionary.</param>
         public void TryRemoveCollectionByKey(IEnumerable<TKey> keys)
         {
-            lock (this._prv_Sentinal)
+            lock (this.SyncRoot)
                 this.TryRemoveCollectionByKeyUnlocked(keys);
         }
 
@@ -286,7 +286,7 @@ namespace GeneralShared.Collections
         /// </summary>
         public void Clear()
         {
-            lock (this._prv_Sentinal)
+            lock (this.SyncRoot)
                 this.ClearUnlocked();
         }
         #endregion

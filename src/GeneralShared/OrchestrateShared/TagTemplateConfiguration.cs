@@ -48,10 +48,10 @@ public class TagTemplateConfiguration : ITagTemplateProperties
         var name = element.GetProperty("Name").GetString()!;
         // GetString throws if Display is present but neither a string nor null.
         var display = element.TryGetProperty("Display", out var displayElement) ? displayElement.GetString() : null;
-        var s_type = element.GetProperty("EntryType").GetString()!;
+        var entryTypeText = element.GetProperty("EntryType").GetString()!;
         // Enum.Parse is case-sensitive and throws on an unknown name. It also accepts numeric
         // strings.
-        var type = Enum.Parse<FormEntryType>(s_type);
+        var type = Enum.Parse<FormEntryType>(entryTypeText);
 
         var watermark = element.TryGetProperty("Watermark", out var watermarkElement) ? watermarkElement.GetString() : null;
         // Only a JSON true counts. The string "true" or the number 1 give false.
