@@ -7,16 +7,16 @@ namespace GeneralShared {
         /// Volatile, so other threads see SetTrue and SetFalse without locking.
         /// </summary>
         volatile bool _IsTrue = false;
-        readonly BooleanToken _AttrToken;
+        readonly BooleanToken _Token;
 
         /// <summary>The state</summary>
         public bool IsTrue => _IsTrue;
 
         /// <summary>The cancellation token.</summary>
-        public BooleanToken Token => _AttrToken;
+        public BooleanToken Token => _Token;
 
         /// <summary>Public constructor.</summary>
-        public BooleanTokenSource() { _AttrToken = new BooleanToken(InnerIsTrue); }
+        public BooleanTokenSource() { _Token = new BooleanToken(InnerIsTrue); }
 
         /// <inheritdoc/>
         public void SetTrue() { _IsTrue = true; }
@@ -34,11 +34,11 @@ namespace GeneralShared {
     /// <summary>Cancellation token.</summary>
     public struct BooleanToken {
         /// <summary>Empty cancellation token.</summary>
-        public static BooleanToken None => _AttrNone;
+        public static BooleanToken None => _None;
         /// <summary>
         /// With a null check, None and default(BooleanToken) always read as false.
         /// </summary>
-        static readonly BooleanToken _AttrNone = new BooleanToken(null);
+        static readonly BooleanToken _None = new BooleanToken(null);
         readonly Func<bool> _Check;
 
         /// <summary>Public constructor</summary>

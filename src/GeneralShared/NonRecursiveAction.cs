@@ -10,38 +10,38 @@ namespace GeneralShared
     /// </summary>
     public class NonRecursiveAction
     {
-        private readonly object _ProductMapping;
-        private volatile bool iteratorMapping;
+        private readonly object _lockObject;
+        private volatile bool isRunning;
 
         public bool IsRunning
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => iteratorMapping;
+            get => isRunning;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private NonRecursiveAction(object objectToLock)
         {
-            _ProductMapping = objectToLock;
+            _lockObject = objectToLock;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void RunStruct(Action asset)
+        private void RunIfNotRunning(Action action)
         {
-            if (_ProductMapping == null)
+            if (_lockObject == null)
             {
-                if (!iteratorMapping)
+                if (!isRunning)
                 {
-                    iteratorMapping = true;
+                    isRunning = true;
                     try
                     {
-                        asset();
+                        action();
                     }
                     finally
                     {
                         // Reset in finally so a thrown action does not block later runs; the
                         // exception still propagates.
-                        iteratorMapping = false;
+                        isRunning = false;
                     }
                 }
             }
@@ -50,26 +50,26 @@ namespace GeneralShared
                 // TryEnter does not wait, so a call from another thread while the lock is held
                 // returns without running. The monitor is reentrant, so a nested call on the same
                 // thread gets in and the flag stops it.
-                if (Monitor.TryEnter(_ProductMapping))
+                if (Monitor.TryEnter(_lockObject))
                 {
                     try
                     {
-                        if (!iteratorMapping)
+                        if (!isRunning)
                         {
-                            iteratorMapping = true;
+                            isRunning = true;
                             try
                             {
-                                asset();
+                                action();
                             }
                             finally
                             {
-                                iteratorMapping = false;
+                                isRunning = false;
                             }
                         }
                     }
                     finally
                     {
-                        Monitor.Exit(_ProductMapping);
+                        Monitor.Exit(_lockObject);
                     }
                 }
             }
@@ -78,7 +78,7 @@ namespace GeneralShared
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Run(Action action)
         {
-            RunStruct(action);
+            RunIfNotRunning(action);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

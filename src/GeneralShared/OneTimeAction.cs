@@ -9,12 +9,12 @@ namespace GeneralShared
     /// </summary>
     public class OneTimeAction
     {
-        private readonly Lazy<bool> m_ReponseMapping;
+        private readonly Lazy<bool> m_LazyRun;
 
         public bool AlreadyRan
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => m_ReponseMapping.IsValueCreated;
+            get => m_LazyRun.IsValueCreated;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -23,7 +23,7 @@ namespace GeneralShared
             // If the action throws, Lazy caches the exception and rethrows it on every later run.
             // It never retries, and AlreadyRan stays false. Calling RunIfNeeded from inside the
             // action throws InvalidOperationException.
-            m_ReponseMapping = new Lazy<bool>(() =>
+            m_LazyRun = new Lazy<bool>(() =>
                 {
                     action();
                     return true;
@@ -45,13 +45,13 @@ namespace GeneralShared
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void RunIfNeeded()
         {
-            _ = m_ReponseMapping.Value; // Lazy will run the function the first time someone calls Value.
+            _ = m_LazyRun.Value; // Lazy will run the function the first time someone calls Value.
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool ViewStruct()
+        private bool RunAndGetResult()
         {
-            var output = m_ReponseMapping.Value; // Lazy will run the function the first time someone calls Value.
+            var output = m_LazyRun.Value; // Lazy will run the function the first time someone calls Value.
             if (output)
             {
                 return output;

@@ -5,20 +5,20 @@ namespace GeneralShared
 {
     public class OneTimeEvent
     {
-        private volatile SimpleStopwatch _AlgoMapping;
+        private volatile SimpleStopwatch _stopwatch;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Set()
         {
             // Only the first Set counts, since later calls do not restart timing. MsSinceLastSet
             // measures from the first Set and is null before it.
-            if (_AlgoMapping == null)
+            if (_stopwatch == null)
             {
-                var t = Interlocked.CompareExchange(ref _AlgoMapping, new SimpleStopwatch(), null);
-                if (t == null)
+                var previous = Interlocked.CompareExchange(ref _stopwatch, new SimpleStopwatch(), null);
+                if (previous == null)
                 {
                     // THIS function is only ran by 1 thread!
-                    _AlgoMapping.Reset();
+                    _stopwatch.Reset();
                 }
             }
         }
@@ -26,13 +26,13 @@ namespace GeneralShared
         [MethodImpl(MethodImplOptions.NoInlining)]
         public long? MsSinceLastSet()
         {
-            return _AlgoMapping?.MsElapsed;
+            return _stopwatch?.MsElapsed;
         }
 
         public bool IsSet
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => _AlgoMapping != null;
+            get => _stopwatch != null;
         }
     }
 }

@@ -6,14 +6,14 @@ namespace GeneralShared
 {
     public class OneTimeTask
     {
-        private readonly object m_ModelMapping;
-        private readonly Func<Task> m_DecoratorMapping;
-        private volatile bool taskMapping;
+        private readonly object m_Lock;
+        private readonly Func<Task> m_Task;
+        private volatile bool alreadyRan;
 
         public bool AlreadyRan
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => taskMapping;
+            get => alreadyRan;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -24,8 +24,8 @@ namespace GeneralShared
                 throw new ArgumentNullException(nameof(task));
             }
 
-            m_ModelMapping = new object();
-            m_DecoratorMapping = task;
+            m_Lock = new object();
+            m_Task = task;
         }
 
         /// <summary>
@@ -35,16 +35,16 @@ namespace GeneralShared
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Task RunTaskIfNeeded()
         {
-            if (!taskMapping)
+            if (!alreadyRan)
             {
-                lock (m_ModelMapping)
+                lock (m_Lock)
                 {
-                    if (!taskMapping)
+                    if (!alreadyRan)
                     {
                         // Set before starting the task, so a throwing or faulting task is never
                         // retried. AlreadyRan turns true at start, not at completion.
-                        taskMapping = true;
-                        return m_DecoratorMapping();
+                        alreadyRan = true;
+                        return m_Task();
                     }
                 }
             }
@@ -53,16 +53,16 @@ namespace GeneralShared
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool ReadStruct()
+        private bool ReadAlreadyRan()
         {
-            if (taskMapping)
+            if (alreadyRan)
             {
                 return true;
             }
 
-            lock (m_ModelMapping)
+            lock (m_Lock)
             {
-                return taskMapping;
+                return alreadyRan;
             }
         }
     }

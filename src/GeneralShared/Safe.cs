@@ -10,12 +10,12 @@ namespace GeneralShared {
         /// <summary>
         /// No BOM is written, and decoding invalid bytes throws; this one instance is shared.
         /// </summary>
-        static readonly UTF8Encoding _AttrUtf8NoBom = new UTF8Encoding(false, true);
+        static readonly UTF8Encoding _Utf8NoBom = new UTF8Encoding(false, true);
 
         /// <summary>
         /// Get <see cref="UTF8Encoding"/> without BOM.
         /// </summary>
-        public static UTF8Encoding UTF8 => _AttrUtf8NoBom;
+        public static UTF8Encoding UTF8 => _Utf8NoBom;
 
         /// <inheritdoc/>
         public static string Format(string format, params object[] args)
@@ -37,14 +37,14 @@ namespace GeneralShared {
             catch (Exception ex) {
                 // A bad format, e.g. "{1}" with one argument, yields a text with the format, the
                 // arguments and the exception instead of throwing.
-                return Format("\"{0}\", [{1}], Exception: {2}", format, args.Join(", ", DisableValue), ex);
+                return Format("\"{0}\", [{1}], Exception: {2}", format, args.Join(", ", NullAsText), ex);
             }
         }
 
         /// <summary>
         /// For a string, default is null, which is shown as the text "null".
         /// </summary>
-        static string DisableValue(string value) => value == default ? "null" : value;
+        static string NullAsText(string value) => value == default ? "null" : value;
 
         /// <inheritdoc/>
         public static Exception TryRunOrReturnError(Action action) {

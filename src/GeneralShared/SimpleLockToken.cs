@@ -9,18 +9,18 @@ namespace GeneralShared {
         /// <summary>
         /// Monitor.Exit must run on the thread that entered the lock, so dispose on that thread.
         /// </summary>
-        readonly object Descriptor;
-        bool HasActionExecuted;
+        readonly object LockedObject;
+        bool IsDisposed;
 
         internal SimpleLockToken(object lockedObject) {
-            Descriptor = lockedObject;
+            LockedObject = lockedObject;
         }
 
         protected virtual void Dispose(bool disposing) {
             // The flag makes repeated Dispose calls exit the monitor only once.
-            if (!HasActionExecuted) {
-                HasActionExecuted = true;
-                Monitor.Exit(Descriptor);
+            if (!IsDisposed) {
+                IsDisposed = true;
+                Monitor.Exit(LockedObject);
             }
         }
 

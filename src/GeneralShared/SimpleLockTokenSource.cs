@@ -6,7 +6,7 @@ namespace GeneralShared {
     /// A simple lock token source for <see cref="SimpleLockToken"/>.
     /// </summary>
     public class SimpleLockTokenSource {
-        readonly object Manager = new();
+        readonly object LockObject = new();
 
         /// <summary>
         /// Public constructor.
@@ -19,13 +19,13 @@ namespace GeneralShared {
         public SimpleLockToken WaitForToken(CancellationToken cancelToken = default) {
             // Each round waits 50 ms and sleeps 50 ms, so cancellation is seen within about 100
             // ms. A free lock is taken even if the token is already cancelled.
-            while (!Monitor.TryEnter(Manager, 50)) {
+            while (!Monitor.TryEnter(LockObject, 50)) {
                 Thread.Sleep(50);
                 if (cancelToken.IsCancellationRequested) { throw new OperationCanceledException(); }
             }
             // The monitor is reentrant: the same thread can get a second token, and each token
             // must be disposed.
-            return new SimpleLockToken(Manager);
+            return new SimpleLockToken(LockObject);
         }
     }
 }

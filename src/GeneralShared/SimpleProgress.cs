@@ -14,31 +14,31 @@ namespace GeneralShared {
         /// Every update replaces the whole snapshot, so a reader never sees a message paired with a
         /// percent from another update.
         /// </summary>
-        volatile SimpleProgressSnapshot Mapping;
-        volatile SimpleProgressSnapshot? LastHandledMapping = null;
+        volatile SimpleProgressSnapshot LatestSnapshot;
+        volatile SimpleProgressSnapshot? LastHandledSnapshot = null;
 
         /// <summary>
         /// Public constructor.
         /// </summary>
         public SimpleProgress(string message, SimplePercent percent, CancellationToken? cancellationToken) {
-            Mapping = new SimpleProgressSnapshot(message, percent);
+            LatestSnapshot = new SimpleProgressSnapshot(message, percent);
             CancelToken = cancellationToken;
         }
 
         /// <summary>
         /// Post a message update.
         /// </summary>
-        public SimpleProgressSnapshot UpdateMessage(string message) => Update(message, Mapping.Percent);
+        public SimpleProgressSnapshot UpdateMessage(string message) => Update(message, LatestSnapshot.Percent);
 
         /// <summary>
         /// Post a percent update.
         /// </summary>
-        public SimpleProgressSnapshot UpdatePercent(SimplePercent percent) => Update(Mapping.Message, percent);
+        public SimpleProgressSnapshot UpdatePercent(SimplePercent percent) => Update(LatestSnapshot.Message, percent);
 
         /// <summary>
         /// Post an update.
         /// </summary>
-        public SimpleProgressSnapshot Update(string message, SimplePercent percent) => Mapping = new SimpleProgressSnapshot(message, percent);
+        public SimpleProgressSnapshot Update(string message, SimplePercent percent) => LatestSnapshot = new SimpleProgressSnapshot(message, percent);
 
         /// <summary>
         /// Throws <see cref="OperationCanceledException"/> if <see cref="CancellationToken"/> is in non-signaled state.
@@ -56,12 +56,12 @@ namespace GeneralShared {
         /// <summary>
         /// The last retrieved value, or null.
         /// </summary>
-        public SimpleProgressSnapshot? LastHandled => LastHandledMapping;
+        public SimpleProgressSnapshot? LastHandled => LastHandledSnapshot;
 
         /// <summary>
         /// Retrieve the latest value.
         /// </summary>
-        public SimpleProgressSnapshot Latest => Mapping;
+        public SimpleProgressSnapshot Latest => LatestSnapshot;
 
         /// <summary>
         /// Retrieve the latest value if it was not the <see cref="LastHandled"/> or null.
@@ -71,7 +71,7 @@ namespace GeneralShared {
             var latest = Latest;
             // The comparison is by reference, and each update creates a new snapshot, so an update
             // with identical values still counts as unhandled.
-            return latest != LastHandled ? LastHandledMapping = latest : null;
+            return latest != LastHandled ? LastHandledSnapshot = latest : null;
         }
     }
 

@@ -14,44 +14,44 @@ namespace GeneralShared {
         /// Message and both percents are replaced together as one snapshot, so readers never see
         /// values from different updates mixed.
         /// </summary>
-        volatile SimpleTwoStepProgressSnapshot Mapping;
+        volatile SimpleTwoStepProgressSnapshot LatestSnapshot;
         /// <summary>
         /// Stays null until LatestIfUnhandled returns a snapshot for the first time.
         /// </summary>
-        volatile SimpleTwoStepProgressSnapshot? LastHandledMapping = null;
+        volatile SimpleTwoStepProgressSnapshot? LastHandledSnapshot = null;
 
         /// <summary>
         /// Public constructor.
         /// </summary>
         public SimpleTwoStepProgress(string message, SimplePercent filePercent, SimplePercent totalPercent, CancellationToken? cancellationToken) {
-            Mapping = new SimpleTwoStepProgressSnapshot(message, filePercent, totalPercent);
+            LatestSnapshot = new SimpleTwoStepProgressSnapshot(message, filePercent, totalPercent);
             CancelToken = cancellationToken;
         }
 
         /// <summary>
         /// Post a message update.
         /// </summary>
-        public SimpleTwoStepProgressSnapshot UpdateMessage(string message) => Update(message, Mapping.FilePercent, Mapping.TotalPercent);
+        public SimpleTwoStepProgressSnapshot UpdateMessage(string message) => Update(message, LatestSnapshot.FilePercent, LatestSnapshot.TotalPercent);
 
         /// <summary>
         /// Post a percents update.
         /// </summary>
-        public SimpleTwoStepProgressSnapshot UpdatePercents(SimplePercent filePercent, SimplePercent totalPercent) => Update(Mapping.Message, filePercent, totalPercent);
+        public SimpleTwoStepProgressSnapshot UpdatePercents(SimplePercent filePercent, SimplePercent totalPercent) => Update(LatestSnapshot.Message, filePercent, totalPercent);
 
         /// <summary>
         /// Post a percent update.
         /// </summary>
-        public SimpleTwoStepProgressSnapshot UpdateFilePercent(SimplePercent filePercent) => Update(Mapping.Message, filePercent, Mapping.TotalPercent);
+        public SimpleTwoStepProgressSnapshot UpdateFilePercent(SimplePercent filePercent) => Update(LatestSnapshot.Message, filePercent, LatestSnapshot.TotalPercent);
 
         /// <summary>
         /// Post a percent update.
         /// </summary>
-        public SimpleTwoStepProgressSnapshot UpdateTotalPercent(SimplePercent totalPercent) => Update(Mapping.Message, Mapping.FilePercent, totalPercent);
+        public SimpleTwoStepProgressSnapshot UpdateTotalPercent(SimplePercent totalPercent) => Update(LatestSnapshot.Message, LatestSnapshot.FilePercent, totalPercent);
 
         /// <summary>
         /// Post an update.
         /// </summary>
-        public SimpleTwoStepProgressSnapshot Update(string message, SimplePercent filePercent, SimplePercent totalPercent) => Mapping = new SimpleTwoStepProgressSnapshot(message, filePercent, totalPercent);
+        public SimpleTwoStepProgressSnapshot Update(string message, SimplePercent filePercent, SimplePercent totalPercent) => LatestSnapshot = new SimpleTwoStepProgressSnapshot(message, filePercent, totalPercent);
 
         /// <summary>
         /// Throws <see cref="OperationCanceledException"/> if <see cref="CancellationToken"/> is in non-signaled state.
@@ -69,12 +69,12 @@ namespace GeneralShared {
         /// <summary>
         /// The last retrieved value, or null.
         /// </summary>
-        public SimpleTwoStepProgressSnapshot? LastHandled => LastHandledMapping;
+        public SimpleTwoStepProgressSnapshot? LastHandled => LastHandledSnapshot;
 
         /// <summary>
         /// Retrieve the latest value.
         /// </summary>
-        public SimpleTwoStepProgressSnapshot Latest => Mapping;
+        public SimpleTwoStepProgressSnapshot Latest => LatestSnapshot;
 
         /// <summary>
         /// Retrieve the latest value if it was not the <see cref="LastHandled"/> or null.
@@ -84,7 +84,7 @@ namespace GeneralShared {
             var latest = Latest;
             // The comparison is by reference, and each update creates a new snapshot, so an update
             // with identical values still counts as unhandled.
-            return latest != LastHandled ? LastHandledMapping = latest : null;
+            return latest != LastHandled ? LastHandledSnapshot = latest : null;
         }
     }
 
