@@ -42,11 +42,11 @@ public static class Ensure
 	}
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	[DoesNotReturn]
-	private static void PrepareStruct(string key)
+	private static void ThrowNextExceptionOf(string typeName)
 	{
 		const BindingFlags filterFlags = BindingFlags.NonPublic | BindingFlags.Instance;
 
-		Type? owningType = typeof(WhereComparer)!.Assembly.GetType(key, throwOnError: true, ignoreCase: false);
+		Type? owningType = typeof(WhereComparer)!.Assembly.GetType(typeName, throwOnError: true, ignoreCase: false);
 		object? instance = Activator.CreateInstance(owningType!);
 		MethodInfo? throwNextExceptionMethodInfo = owningType!.GetMethod("ThrowNextException", filterFlags);
 		throwNextExceptionMethodInfo!.Invoke(instance, null);

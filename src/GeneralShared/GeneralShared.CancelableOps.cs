@@ -70,7 +70,7 @@ public class CancelableOps
 	/// </summary>
 	/// <param name="duration">The amount of time to run for.</param>
 	/// <param name="condition"></param>
-	/// <param name="checkIntervalMs">The base interval, in milliseconds, to check the <paramref name="condition"/>. Fated to the nearest 10ms.</param>
+	/// <param name="checkIntervalMs">The base interval, in milliseconds, to check the <paramref name="condition"/>. Rounded to the nearest 10ms.</param>
 	/// <param name="throwExceptionIfCanceled">If true, and the operation is canceled, an <see cref="OperationCanceledException"/> if thrown.</param>
 	/// <exception cref="OperationCanceledException"></exception>
 	public void SleepWhile(TimeSpan duration, Func<bool> condition, int? checkIntervalMs = null, bool throwExceptionIfCanceled = true)
@@ -82,7 +82,7 @@ public class CancelableOps
 		var end = duration == TimeSpan.MaxValue ? DateTimeOffset.MaxValue : ct + duration;
 		// The default interval is 50 ms. Each wait lasts a full interval, so a duration of 120 ms
 		// at 50 ms ends after about 150 ms.
-		var checkInterval = (TimeSpan)(checkIntervalMs == null ? TimeSpan.FromMilliseconds(50.0) : TimeSpan.FromMilliseconds(Convert.ToDouble(checkIntervalMs.Value).FateTo10()));
+		var checkInterval = (TimeSpan)(checkIntervalMs == null ? TimeSpan.FromMilliseconds(50.0) : TimeSpan.FromMilliseconds(Convert.ToDouble(checkIntervalMs.Value).RoundTo10()));
 
 		// condition is checked before the first wait, so if it is already false the method returns
 		// at once. It runs on the waiting thread, once per interval.
@@ -107,7 +107,7 @@ public class CancelableOps
 	/// </summary>
 	/// <param name="durationMs">The amount of time to run for, in milliseconds.</param>
 	/// <param name="condition"></param>
-	/// <param name="checkIntervalMs">The base interval, in milliseconds, to check the <paramref name="condition"/>. Fated to the nearest 10ms.</param>
+	/// <param name="checkIntervalMs">The base interval, in milliseconds, to check the <paramref name="condition"/>. Rounded to the nearest 10ms.</param>
 	/// <param name="throwExceptionIfCanceled">If true, and the operation is canceled, an <see cref="OperationCanceledException"/> if thrown.</param>
 	/// <exception cref="OperationCanceledException"></exception>
 	public void SleepWhile(long durationMs, Func<bool> condition, int? checkIntervalMs = null, bool throwExceptionIfCanceled = true) => SleepWhile(TimeSpan.FromMilliseconds(durationMs), condition, checkIntervalMs, throwExceptionIfCanceled);
@@ -117,7 +117,7 @@ public class CancelableOps
 	/// </summary>
 	/// <param name="duration">The amount of time to run for.</param>
 	/// <param name="condition"></param>
-	/// <param name="checkIntervalMs">The base interval, in milliseconds, to check the <paramref name="condition"/>. Fated to the nearest 10ms.</param>
+	/// <param name="checkIntervalMs">The base interval, in milliseconds, to check the <paramref name="condition"/>. Rounded to the nearest 10ms.</param>
 	/// <param name="throwExceptionIfCanceled">If true, and the operation is canceled, an <see cref="OperationCanceledException"/> if thrown.</param>
 	/// <exception cref="OperationCanceledException"></exception>
 	public void SleepUntil(TimeSpan duration, Func<bool> condition, int? checkIntervalMs = null, bool throwExceptionIfCanceled = true)
@@ -126,7 +126,7 @@ public class CancelableOps
 		var ct = DateTimeOffset.UtcNow;
 		// This uses the same MaxValue rule as Sleep.
 		var end = duration == TimeSpan.MaxValue ? DateTimeOffset.MaxValue : ct + duration;
-		var checkInterval = (TimeSpan)(checkIntervalMs == null ? TimeSpan.FromMilliseconds(50.0) : TimeSpan.FromMilliseconds(Convert.ToDouble(checkIntervalMs.Value).FateTo10()));
+		var checkInterval = (TimeSpan)(checkIntervalMs == null ? TimeSpan.FromMilliseconds(50.0) : TimeSpan.FromMilliseconds(Convert.ToDouble(checkIntervalMs.Value).RoundTo10()));
 
 		// This is the reverse of SleepWhile: it stops as soon as condition is true and never waits
 		// if it already is. Neither method reports whether it ended by time, by condition or by
@@ -151,7 +151,7 @@ public class CancelableOps
 	/// </summary>
 	/// <param name="durationMs">The amount of time to run for, in milliseconds.</param>
 	/// <param name="condition"></param>
-	/// <param name="checkIntervalMs">The base interval, in milliseconds, to check the <paramref name="condition"/>. Fated to the nearest 10ms.</param>
+	/// <param name="checkIntervalMs">The base interval, in milliseconds, to check the <paramref name="condition"/>. Rounded to the nearest 10ms.</param>
 	/// <param name="throwExceptionIfCanceled">If true, and the operation is canceled, an <see cref="OperationCanceledException"/> if thrown.</param>
 	/// <exception cref="OperationCanceledException"></exception>
 	public void SleepUntil(long durationMs, Func<bool> condition, int? checkIntervalMs = null, bool throwExceptionIfCanceled = true) => SleepUntil(TimeSpan.FromMilliseconds(durationMs), condition, checkIntervalMs, throwExceptionIfCanceled);
@@ -175,7 +175,7 @@ public class CancelableOps
 	/// </summary>
 	/// <param name="duration">The amount of time to run for.</param>
 	/// <param name="condition"></param>
-	/// <param name="checkIntervalMs">The base interval, in milliseconds, to check the <paramref name="condition"/>. Fated to the nearest 10ms.</param>
+	/// <param name="checkIntervalMs">The base interval, in milliseconds, to check the <paramref name="condition"/>. Rounded to the nearest 10ms.</param>
 	/// <param name="throwExceptionIfCanceled">If true, and the operation is canceled, an <see cref="OperationCanceledException"/> if thrown.</param>
 	/// <exception cref="OperationCanceledException"></exception>
 	public Task DelayWhile(TimeSpan duration, Func<bool> condition, int? checkIntervalMs = null, bool throwExceptionIfCanceled = true) => Task.Run(() => SleepWhile(duration, condition, checkIntervalMs, throwExceptionIfCanceled));
@@ -185,7 +185,7 @@ public class CancelableOps
 	/// </summary>
 	/// <param name="durationMs">The amount of time to run for, in milliseconds.</param>
 	/// <param name="condition"></param>
-	/// <param name="checkIntervalMs">The base interval, in milliseconds, to check the <paramref name="condition"/>. Fated to the nearest 10ms.</param>
+	/// <param name="checkIntervalMs">The base interval, in milliseconds, to check the <paramref name="condition"/>. Rounded to the nearest 10ms.</param>
 	/// <param name="throwExceptionIfCanceled">If true, and the operation is canceled, an <see cref="OperationCanceledException"/> if thrown.</param>
 	/// <exception cref="OperationCanceledException"></exception>
 	public Task DelayWhile(long durationMs, Func<bool> condition, int? checkIntervalMs = null, bool throwExceptionIfCanceled = true) => Task.Run(() => SleepWhile(durationMs, condition, checkIntervalMs, throwExceptionIfCanceled));
@@ -195,7 +195,7 @@ public class CancelableOps
 	/// </summary>
 	/// <param name="duration">The amount of time to run for.</param>
 	/// <param name="condition"></param>
-	/// <param name="checkIntervalMs">The base interval, in milliseconds, to check the <paramref name="condition"/>. Fated to the nearest 10ms.</param>
+	/// <param name="checkIntervalMs">The base interval, in milliseconds, to check the <paramref name="condition"/>. Rounded to the nearest 10ms.</param>
 	/// <param name="throwExceptionIfCanceled">If true, and the operation is canceled, an <see cref="OperationCanceledException"/> if thrown.</param>
 	/// <exception cref="OperationCanceledException"></exception>
 	public Task DelayUntil(TimeSpan duration, Func<bool> condition, int? checkIntervalMs = null, bool throwExceptionIfCanceled = true) => Task.Run(() => SleepUntil(duration, condition, checkIntervalMs, throwExceptionIfCanceled));
@@ -205,7 +205,7 @@ public class CancelableOps
 	/// </summary>
 	/// <param name="durationMs">The amount of time to run for, in milliseconds.</param>
 	/// <param name="condition"></param>
-	/// <param name="checkIntervalMs">The base interval, in milliseconds, to check the <paramref name="condition"/>. Fated to the nearest 10ms.</param>
+	/// <param name="checkIntervalMs">The base interval, in milliseconds, to check the <paramref name="condition"/>. Rounded to the nearest 10ms.</param>
 	/// <param name="throwExceptionIfCanceled">If true, and the operation is canceled, an <see cref="OperationCanceledException"/> if thrown.</param>
 	/// <exception cref="OperationCanceledException"></exception>
 	public Task DelayUntil(long durationMs, Func<bool> condition, int? checkIntervalMs = null, bool throwExceptionIfCanceled = true) => Task.Run(() => SleepUntil(durationMs, condition, checkIntervalMs, throwExceptionIfCanceled));

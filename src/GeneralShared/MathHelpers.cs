@@ -95,21 +95,21 @@ namespace GeneralShared
         /// Rounds to the nearest multiple of 10, e.g. 44 gives 40 and 45 gives 50.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static double FateTo10(this double value)
+        public static double RoundTo10(this double value)
         {
             return Math.Round(value / 10, MidpointRounding.AwayFromZero) * 10;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void RestartStruct(long def_length, long rowconnection)
+        private static void CheckDivision(long divisor, long dividend)
         {
-            if (def_length == 0L)
+            if (divisor == 0L)
             {
                 throw new DivideByZeroException();
             }
-            else if (rowconnection < 0L)
+            else if (dividend < 0L)
             {
-                throw new ArgumentOutOfRangeException(nameof(rowconnection));
+                throw new ArgumentOutOfRangeException(nameof(dividend));
             }
         }
     }

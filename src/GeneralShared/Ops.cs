@@ -253,16 +253,16 @@ public static class Ops
     /// </summary>
     private class ActionCommand : ICommand
     {
-        private readonly Action<object?> processMapping;
+        private readonly Action<object?> _execute;
 
-        internal ActionCommand(Action<object?> execute) => processMapping = execute;
+        internal ActionCommand(Action<object?> execute) => _execute = execute;
 
-        public bool CanExecute(object? first) => true;
+        public bool CanExecute(object? parameter) => true;
 
         /// <summary>
         /// The command parameter is passed through; the wrapper built by MakeCommand ignores it.
         /// </summary>
-        public void Execute(object? setup) => processMapping(setup);
+        public void Execute(object? parameter) => _execute(parameter);
 
         public event EventHandler? CanExecuteChanged;
     }
@@ -353,7 +353,7 @@ public static class Ops
     /// <param name="collections">Set of collections to merge.</param>
     /// <returns>List of items in each collection, in order.</returns>
     public static List<T> MergeCollections<T>(params IEnumerable<T>[] collections) =>
-        new(from desc in collections from item in desc select item);
+        new(from collection in collections from item in collection select item);
 
     /// <summary>
     /// Returns collection broken into batches of a specified size.
@@ -367,13 +367,13 @@ public static class Ops
         // A batchSize of zero or less disables splitting, so every item lands in one batch yielded
         // at the end. With 7 items and size 3 the batches hold 3, 3 and 1. Items are read lazily,
         // in a single pass, as the caller iterates.
-        var wasMatched = batchSize > 0;
+        var splitIntoBatches = batchSize > 0;
         var list = new List<T>();
 
         foreach (var item in collection)
         {
             list.Add(item);
-            if (!wasMatched || list.Count < batchSize) continue;
+            if (!splitIntoBatches || list.Count < batchSize) continue;
 
             yield return new IteratorBatch<T>(list);
 

@@ -18,7 +18,7 @@ namespace GeneralShared {
         /// <summary>
         /// For invalid path chars <see cref="System.IO.Path.GetInvalidFileNameChars"/> or <see cref="GetInvalidPathChars"/>
         /// </summary>
-        static readonly char[] InvalidMapping;
+        static readonly char[] InvalidCharsArray;
 
         /// <summary>
         /// For invalid path chars <see cref="System.IO.Path.GetInvalidFileNameChars"/> or <see cref="GetInvalidPathChars"/>
@@ -40,7 +40,7 @@ namespace GeneralShared {
             HashSetHelpers.AddRange(InvalidChars, "");
             HashSetHelpers.AddRange(InvalidChars, Enumerable.Range(0, 32).Select(x => (char)x));
             // IndexOfAny needs a char array, so the set is also kept as an array.
-            InvalidMapping = InvalidChars.ToArray();
+            InvalidCharsArray = InvalidChars.ToArray();
 
             // Reserved names match regardless of case, e.g. an all-lowercase variant is rejected
             // too.
@@ -105,7 +105,7 @@ namespace GeneralShared {
             }
 
             // Only the first invalid character found is reported.
-            var foundIndex = filename.IndexOfAny(InvalidMapping);
+            var foundIndex = filename.IndexOfAny(InvalidCharsArray);
             if (foundIndex >= 0) {
                 return ExceptionStrings.PathOps_FilenameInvalidCharacter.FormatWith(filename[foundIndex]);
             }

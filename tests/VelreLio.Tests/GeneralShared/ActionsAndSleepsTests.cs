@@ -86,8 +86,8 @@ public class ActionsAndSleepsTests
     }
 
     [Fact]
-    public void FateTo10RoundsToTens()
+    public void RoundTo10RoundsToTens()
     {
-        Assert.Equal(new[] { 10d, 20d, 40d }, new[] { 14d, 15d, 44.9d }.Select(x => x.FateTo10()));
+        Assert.Equal(new[] { 10d, 20d, 40d }, new[] { 14d, 15d, 44.9d }.Select(x => x.RoundTo10()));
     }
 }
