@@ -82,7 +82,7 @@ public class CancelableOps
 		var end = duration == TimeSpan.MaxValue ? DateTimeOffset.MaxValue : ct + duration;
 		// The default interval is 50 ms. Each wait lasts a full interval, so a duration of 120 ms
 		// at 50 ms ends after about 150 ms.
-		var checkInterval = (TimeSpan)(checkIntervalMs == null ? TimeSpan.FromMilliseconds(50.0) : TimeSpan.FromMilliseconds(Convert.ToDouble(checkIntervalMs.Value).RoundTo10()));
+		var checkInterval = checkIntervalMs == null ? TimeSpan.FromMilliseconds(50.0) : TimeSpan.FromMilliseconds(Convert.ToDouble(checkIntervalMs.Value).RoundTo10());
 
 		// condition is checked before the first wait, so if it is already false the method returns
 		// at once. It runs on the waiting thread, once per interval.
@@ -126,7 +126,7 @@ public class CancelableOps
 		var ct = DateTimeOffset.UtcNow;
 		// This uses the same MaxValue rule as Sleep.
 		var end = duration == TimeSpan.MaxValue ? DateTimeOffset.MaxValue : ct + duration;
-		var checkInterval = (TimeSpan)(checkIntervalMs == null ? TimeSpan.FromMilliseconds(50.0) : TimeSpan.FromMilliseconds(Convert.ToDouble(checkIntervalMs.Value).RoundTo10()));
+		var checkInterval = checkIntervalMs == null ? TimeSpan.FromMilliseconds(50.0) : TimeSpan.FromMilliseconds(Convert.ToDouble(checkIntervalMs.Value).RoundTo10());
 
 		// This is the reverse of SleepWhile: it stops as soon as condition is true and never waits
 		// if it already is. Neither method reports whether it ended by time, by condition or by

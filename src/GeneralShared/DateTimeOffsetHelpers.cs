@@ -46,12 +46,11 @@ public static class DateTimeOffsetHelpers
 		// ignored.
 		var binData = BinaryPrimitives.ReadInt64BigEndian(bytes.Slice(startingIndex, 8));
 		binData = (long)((ulong)binData ^ 0x8000000000000000); // un-xor-ing the sign-bit: neg-values get pushed back down
-		var tickData = binData;
 
 		var tzData = BinaryPrimitives.ReadInt16BigEndian(bytes.Slice(startingIndex + 8));
 
 		// The constructor throws if the ticks or the offset are out of range.
-		return new(tickData, TimeSpan.FromMinutes(tzData));
+		return new(binData, TimeSpan.FromMinutes(tzData));
 	}
 
 	/// <summary>

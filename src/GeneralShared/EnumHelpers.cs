@@ -15,17 +15,13 @@ public static class EnumHelpers
 	public static int ToInt32<TEnum>(this TEnum enumValue)
 		where TEnum : struct, Enum
 	{
-		int result = Unsafe.As<TEnum, int>(ref enumValue);
-
-		return result;
+		return Unsafe.As<TEnum, int>(ref enumValue);
 	}
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static long ToInt64<TEnum>(this TEnum enumValue)
 		where TEnum : struct, Enum
 	{
-		long result = Convert.ToInt64(enumValue);
-
-		return result;
+		return Convert.ToInt64(enumValue);
 	}
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static int? ToInt32N<TEnum>(this TEnum? enumValue)
@@ -33,9 +29,7 @@ public static class EnumHelpers
 	{
 		if (enumValue is null) return null;
 
-		int result = Unsafe.As<TEnum, int>(ref Unsafe.AsRef(enumValue.Value));
-
-		return result;
+		return Unsafe.As<TEnum, int>(ref Unsafe.AsRef(enumValue.Value));
 	}
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static long? ToInt64N<TEnum>(this TEnum? enumValue)
@@ -43,8 +37,6 @@ public static class EnumHelpers
 	{
 		if (enumValue is null) return null;
 
-		long result = Convert.ToInt64(enumValue.Value);
-
-		return result;
+		return Convert.ToInt64(enumValue.Value);
 	}
 }

@@ -95,15 +95,11 @@ public static class ExceptionHelpers
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static IReadOnlyList<Exception> AllInnerExceptionsExceptSelf(this Exception originalException)
 	{
-		IReadOnlyList<Exception> output = originalException.AllInnerExceptions(false);
-
-		return output;
+		return originalException.AllInnerExceptions(false);
 	}
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static IReadOnlyList<Exception> AllInnerExceptionsAndSelf(this Exception originalException)
 	{
-		IReadOnlyList<Exception> output = originalException.AllInnerExceptions(true);
-
-		return output;
+		return originalException.AllInnerExceptions(true);
 	}
 }

@@ -91,18 +91,14 @@ public class HttpResponseWrapper : IDisposable
 
         readBytes.Wait();
 
-        byte[] result = readBytes.Result;
-
-        return result;
+        return readBytes.Result;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public string GetStringSync()
     {
-        byte[] result = GetBytesSync();
-
         // Always decodes as UTF-8 and ignores any charset in Content-Type, unlike GetStringAsync.
-        return Encoding.UTF8.GetString(result);
+        return Encoding.UTF8.GetString(GetBytesSync());
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -625,13 +625,11 @@ public static class JsonElementHelpers
         // A repeated key throws instead of overwriting an earlier entry. This happens when the
         // JSON text repeats a name, and also when the comparer treats two names as equal, such as
         // "Id" and "id" under a case-insensitive comparer.
-        var rets = new FixedOrderedDictionary<string, T>(pairs, comparer, x => x.Key, x => x.Value,
+        return new FixedOrderedDictionary<string, T>(pairs, comparer, x => x.Key, x => x.Value,
             (x, _) =>
             {
                 throw new BasicException($"Duplicate found for key {x}");
             });
-
-        return rets;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static FixedOrderedDictionary<string, T?> AsDictionaryN<T>(this JsonElement element,
@@ -732,8 +730,7 @@ public static class JsonElementHelpers
             throw new BasicException("Expected at least one entry");
         }
         var items = element.EnumerateArray();
-        var rets = items.OutputFixedList(keyRetriever, ToItem(converter), comparer!, ifExists);
-        return rets;
+        return items.OutputFixedList(keyRetriever, ToItem(converter), comparer!, ifExists);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static FixedKeyedList<TKey, T> GetKeyedList<TKey, T>(this JsonElement parent,

@@ -106,8 +106,7 @@ namespace GeneralShared
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static JsonDocument FromJsonTextToDoc(string jsonText)
         {
-            var doc = JsonDocument.Parse(jsonText, DefaultJsonDocumentOptions);
-            return doc;
+            return JsonDocument.Parse(jsonText, DefaultJsonDocumentOptions);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -57,11 +57,11 @@ namespace GeneralShared
         {
             if (value.GetValueOrDefault().CompareTo(max) >= 0)
             {
-                return new int?(max);
+                return max;
             }
             else
             {
-                return value.GetValueOrDefault().CompareTo(min) <= 0 ? new int?(min) : value;
+                return value.GetValueOrDefault().CompareTo(min) <= 0 ? min : value;
             }
         }
 
@@ -70,11 +70,11 @@ namespace GeneralShared
         {
             if (value.GetValueOrDefault().CompareTo(max) >= 0)
             {
-                return new long?(max);
+                return max;
             }
             else
             {
-                return value.GetValueOrDefault().CompareTo(min) <= 0 ? new long?(min) : value;
+                return value.GetValueOrDefault().CompareTo(min) <= 0 ? min : value;
             }
         }
 
@@ -83,11 +83,11 @@ namespace GeneralShared
         {
             if (value.GetValueOrDefault().CompareTo(max) >= 0)
             {
-                return new int?(max);
+                return max;
             }
             else
             {
-                return value.GetValueOrDefault().CompareTo(min) <= 0 ? new int?(min) : (int?) value;
+                return value.GetValueOrDefault().CompareTo(min) <= 0 ? min : (int?) value;
             }
         }
 

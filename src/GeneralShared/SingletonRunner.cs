@@ -18,7 +18,7 @@ namespace GeneralShared
 			m_RetryStopwatch = new SimpleStopwatch();
 			// A zero interval becomes one millisecond (10,000 ticks), so failed attempts are never
 			// retried back to back; other values are used as given.
-			m_RetryIntervalTicks = (long)Math.Ceiling( 1f * TimeSpan.TicksPerMillisecond );
+			m_RetryIntervalTicks = TimeSpan.TicksPerMillisecond;
 
 			if( retryInterval != TimeSpan.Zero )
 				m_RetryIntervalTicks = retryInterval.Ticks;

@@ -54,9 +54,7 @@ public static class TimeSpanHelpers
     {
         // Halves round away from zero, so 1.5 ms gives 2 and -1.5 ms gives -2.
         var result = Math.Round(value.TotalMilliseconds, MidpointRounding.AwayFromZero);
-        var returnValue = (long)result;
-
-        return returnValue;
+        return (long)result;
     }
 
     /// <summary>
@@ -82,9 +80,7 @@ public static class TimeSpanHelpers
         var result = Math.Round(value.TotalMilliseconds, MidpointRounding.AwayFromZero);
         // Spans longer than int.MaxValue ms, about 24.8 days, do not fit an int and throw
         // OverflowException.
-        var returnValue = checked((int)result);
-
-        return returnValue;
+        return checked((int)result);
     }
 
     /// <summary>

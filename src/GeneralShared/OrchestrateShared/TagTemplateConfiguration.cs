@@ -63,14 +63,12 @@ public class TagTemplateConfiguration : ITagTemplateProperties
             ? choicesElement.EnumerateArray().Select(static x => x.GetString()!).ToArray()
             : null;
 
-        var result = new TagTemplateConfiguration(uuid,
+        return new TagTemplateConfiguration(uuid,
             name,
             display,
             type,
             watermark,
             required,
             choices);
-
-        return result;
     }
 }
