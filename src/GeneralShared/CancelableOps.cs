@@ -34,10 +34,10 @@ public class CancelableOps
 	public void Sleep(TimeSpan duration, bool throwExceptionIfCanceled = true)
 	{
 		// get end time
-		var ct = DateTimeOffset.UtcNow;
+		var now = DateTimeOffset.UtcNow;
 		// TimeSpan.MaxValue means "until canceled", because adding it to the current time would go
 		// past DateTimeOffset.MaxValue and throw.
-		var end = duration == TimeSpan.MaxValue ? DateTimeOffset.MaxValue : ct + duration;
+		var end = duration == TimeSpan.MaxValue ? DateTimeOffset.MaxValue : now + duration;
 		// The do-while waits at least one 10 ms slice even for a zero or negative duration, and it
 		// may end up to about 10 ms past the end.
 		do
@@ -54,8 +54,8 @@ public class CancelableOps
 			}
 
 			// check exit condition
-			ct = DateTimeOffset.UtcNow;
-		} while (ct < end);
+			now = DateTimeOffset.UtcNow;
+		} while (now < end);
 	}
 
 	/// <summary>
@@ -76,17 +76,17 @@ public class CancelableOps
 	public void SleepWhile(TimeSpan duration, Func<bool> condition, int? checkIntervalMs = null, bool throwExceptionIfCanceled = true)
 	{
 		// get end time and basic stats
-		var ct = DateTimeOffset.UtcNow;
+		var now = DateTimeOffset.UtcNow;
 		// This uses the same MaxValue rule as Sleep, so the wait lasts until canceled or until the
 		// condition fails.
-		var end = duration == TimeSpan.MaxValue ? DateTimeOffset.MaxValue : ct + duration;
+		var end = duration == TimeSpan.MaxValue ? DateTimeOffset.MaxValue : now + duration;
 		// The default interval is 50 ms. Each wait lasts a full interval, so a duration of 120 ms
 		// at 50 ms ends after about 150 ms.
 		var checkInterval = checkIntervalMs == null ? TimeSpan.FromMilliseconds(50.0) : TimeSpan.FromMilliseconds(Convert.ToDouble(checkIntervalMs.Value).RoundTo10());
 
 		// condition is checked before the first wait, so if it is already false the method returns
 		// at once. It runs on the waiting thread, once per interval.
-		while (ct < end && condition())
+		while (now < end && condition())
 		{
 			// sleep
 			if (m_CancelToken.WaitHandle.WaitOne(checkInterval))
@@ -98,7 +98,7 @@ public class CancelableOps
 			}
 
 			// check exit condition
-			ct = DateTimeOffset.UtcNow;
+			now = DateTimeOffset.UtcNow;
 		}
 	}
 
@@ -123,15 +123,15 @@ public class CancelableOps
 	public void SleepUntil(TimeSpan duration, Func<bool> condition, int? checkIntervalMs = null, bool throwExceptionIfCanceled = true)
 	{
 		// get end time and basic stats
-		var ct = DateTimeOffset.UtcNow;
+		var now = DateTimeOffset.UtcNow;
 		// This uses the same MaxValue rule as Sleep.
-		var end = duration == TimeSpan.MaxValue ? DateTimeOffset.MaxValue : ct + duration;
+		var end = duration == TimeSpan.MaxValue ? DateTimeOffset.MaxValue : now + duration;
 		var checkInterval = checkIntervalMs == null ? TimeSpan.FromMilliseconds(50.0) : TimeSpan.FromMilliseconds(Convert.ToDouble(checkIntervalMs.Value).RoundTo10());
 
 		// This is the reverse of SleepWhile: it stops as soon as condition is true and never waits
 		// if it already is. Neither method reports whether it ended by time, by condition or by
 		// silent cancellation.
-		while (ct < end && !condition())
+		while (now < end && !condition())
 		{
 			// sleep
 			if (m_CancelToken.WaitHandle.WaitOne(checkInterval))
@@ -142,7 +142,7 @@ public class CancelableOps
 			}
 
 			// check exit condition
-			ct = DateTimeOffset.UtcNow;
+			now = DateTimeOffset.UtcNow;
 		}
 	}
 

@@ -39,39 +39,39 @@ namespace GeneralShared
 		[MethodImpl( MethodImplOptions.AggressiveInlining )]
 		public static byte[] ReadBytesForce( this Stream stream, int count )
 		{
-			byte[] array = new byte[count];
-			stream.ReadBytesForce( array );
-			return array;
+			byte[] buffer = new byte[count];
+			stream.ReadBytesForce( buffer );
+			return buffer;
 		}
 
 		[MethodImpl( MethodImplOptions.AggressiveInlining )]
 		public static ArraySegment<byte> ReadSegmentForce( this Stream stream, int count )
 		{
-			byte[] array = new byte[count];
-			int num = stream.ReadBytesForce( array );
-			return new ArraySegment<byte>( array, 0, num );
+			byte[] buffer = new byte[count];
+			int bytesRead = stream.ReadBytesForce( buffer );
+			return new ArraySegment<byte>( buffer, 0, bytesRead );
 		}
 
 		[MethodImpl( MethodImplOptions.AggressiveInlining )]
 		public static ArraySegment<byte> ReadSegmentOrEof( this Stream stream, int count )
 		{
-			byte[] array = new byte[count];
-			int num = stream.ReadBytesOrEof( array );
-			return new ArraySegment<byte>( array, 0, num );
+			byte[] buffer = new byte[count];
+			int bytesRead = stream.ReadBytesOrEof( buffer );
+			return new ArraySegment<byte>( buffer, 0, bytesRead );
 		}
 
 		[MethodImpl( MethodImplOptions.AggressiveInlining )]
 		public static ArraySegment<byte> ReadSegmentForce( this Stream stream, byte[] buffer, int offset = 0, int? count = null )
 		{
-			int num = stream.ReadBytesForce( buffer, offset, count );
-			return new ArraySegment<byte>( buffer, offset, num );
+			int bytesRead = stream.ReadBytesForce( buffer, offset, count );
+			return new ArraySegment<byte>( buffer, offset, bytesRead );
 		}
 
 		[MethodImpl( MethodImplOptions.AggressiveInlining )]
 		public static ArraySegment<byte> ReadSegmentOrEof( this Stream stream, byte[] buffer, int offset = 0, int? count = null )
 		{
-			int num = stream.ReadBytesOrEof( buffer, offset, count );
-			return new ArraySegment<byte>( buffer, offset, num );
+			int bytesRead = stream.ReadBytesOrEof( buffer, offset, count );
+			return new ArraySegment<byte>( buffer, offset, bytesRead );
 		}
 		
 		/// <summary>
