@@ -3,10 +3,10 @@ using RalneVex.Composer;
 namespace RalneVex.Authentication
 {
     /// <summary>
-    /// The only member is ResolveService, which returns a WatcherAttrComp.
+    /// The only member is GetComposition, which returns a WatcherAttrComp.
     /// </summary>
     internal interface ImporterPropertyAuth
     {
-        WatcherAttrComp ResolveService();
+        WatcherAttrComp GetComposition();
     }
 }

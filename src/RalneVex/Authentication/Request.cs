@@ -15,63 +15,63 @@ namespace RalneVex.Authentication
     /// </summary>
     internal class Request : IDisposable
     {
-        LongOpProgressWindow m_Tokenizer;
-        readonly CancellationTokenSource process = new();
-        readonly Window comparator;
-        readonly Test writer;
-        readonly SimpleProgress _Record;
+        LongOpProgressWindow m_ProgressWindow;
+        readonly CancellationTokenSource m_Cancellation = new();
+        readonly Window m_Owner;
+        readonly Test m_Test;
+        readonly SimpleProgress _Progress;
 
-        internal Test CalcReponse() => writer;
+        internal Test GetTest() => m_Test;
 
-        internal LongOpProgressWindow AwakeReponse { get => m_Tokenizer; private set => m_Tokenizer = value; }
+        internal LongOpProgressWindow ProgressWindow { get => m_ProgressWindow; private set => m_ProgressWindow = value; }
 
-        internal SimpleProgress ComputeReponse() => _Record;
+        internal SimpleProgress GetProgress() => _Progress;
 
         internal Request(Test param, Window owner)
         {
-            writer = param;
-            comparator = owner;
-            m_Tokenizer = null;
-            _Record = new SimpleProgress("", SimplePercent.Zero, process.Token);
+            m_Test = param;
+            m_Owner = owner;
+            m_ProgressWindow = null;
+            _Progress = new SimpleProgress("", SimplePercent.Zero, m_Cancellation.Token);
         }
 
-        internal SimpleProgressSnapshot VerifyReponse(string key) => key is null ? _Record.Latest : _Record.UpdateMessage(key);
+        internal SimpleProgressSnapshot UpdateMessage(string key) => key is null ? _Progress.Latest : _Progress.UpdateMessage(key);
 
-        internal SimpleProgressSnapshot FlushReponse(SimplePercent info) => _Record.UpdatePercent(info);
+        internal SimpleProgressSnapshot UpdatePercent(SimplePercent info) => _Progress.UpdatePercent(info);
 
         internal SimpleProgressSnapshot Update(string message, SimplePercent percent)
         {
             // The message is set later on the dispatcher, so the returned snapshot may not show it
             // yet.
-            Application.Current.Dispatcher.BeginInvoke(() => ComputeReponse().UpdateMessage(message));
-            return VerifyReponse(null);
+            Application.Current.Dispatcher.BeginInvoke(() => GetProgress().UpdateMessage(message));
+            return UpdateMessage(null);
         }
 
-        internal void TestReponse() => process.Cancel();
+        internal void Cancel() => m_Cancellation.Cancel();
 
-        internal Task DestroyReponse(Action<SimpleProgress> init)
+        internal Task RunThenShow(Action<SimpleProgress> init)
         {
             if (init is null)
                 throw new ArgumentNullException(nameof(init));
-            init(_Record);
+            init(_Progress);
             // The window is created on the calling thread, so this must be called from the UI
             // thread. Only Show is queued.
-            AwakeReponse = new(writer, _Record, process) { Owner = comparator };
-            return Application.Current.Dispatcher.BeginInvoke(AwakeReponse.Show).Task;
+            ProgressWindow = new(m_Test, _Progress, m_Cancellation) { Owner = m_Owner };
+            return Application.Current.Dispatcher.BeginInvoke(ProgressWindow.Show).Task;
         }
 
-        internal Task InsertReponse(Action<SimpleProgress> task)
+        internal Task RunInBackground(Action<SimpleProgress> task)
         {
             if (task is null)
                 throw new ArgumentNullException(nameof(task));
 
             // The job starts on the thread pool before the window exists, and the returned task
             // does not wait for the window.
-            Task setup = Task.Run(() => task(ComputeReponse()));
+            Task setup = Task.Run(() => task(GetProgress()));
 
             _ = Application.Current.Dispatcher.BeginInvoke(() =>
                 {
-                    AwakeReponse = new(writer, _Record, process) { Owner = comparator };
+                    ProgressWindow = new(m_Test, _Progress, m_Cancellation) { Owner = m_Owner };
 
                     return setup;
                 });
@@ -79,7 +79,7 @@ namespace RalneVex.Authentication
             return setup;
         }
 
-        internal Task QueryReponse(Action<SimpleProgress> reference, bool isresult)
+        internal Task RunThenComplete(Action<SimpleProgress> reference, bool isresult)
         {
             if (reference is null)
                 throw new ArgumentNullException(nameof(reference));
@@ -87,50 +87,50 @@ namespace RalneVex.Authentication
             // that step finishes.
             return Task.Run(() =>
             {
-                reference(ComputeReponse());
+                reference(GetProgress());
 
                 // With isresult a new window shows the result; otherwise the existing window is
                 // marked done, and it must already exist, because CompareSpecification binds to the
-                // current AwakeReponse before the dispatcher runs it.
-                comparator.Dispatcher.Invoke(isresult ?
+                // current ProgressWindow before the dispatcher runs it.
+                m_Owner.Dispatcher.Invoke(isresult ?
                     (Action)(() =>
                     {
-                        AwakeReponse = new(writer, _Record, process) { Owner = comparator };
+                        ProgressWindow = new(m_Test, _Progress, m_Cancellation) { Owner = m_Owner };
 
-                        AwakeReponse.ListSpecification();
+                        ProgressWindow.ListSpecification();
                     }) :
-                    AwakeReponse.CompareSpecification);
+                    ProgressWindow.CompareSpecification);
             });
         }
 
-        internal Task ValidateReponse(Task item)
+        internal Task CancelOnFault(Task item)
         {
             if (item is null)
                 throw new ArgumentNullException(nameof(item));
-            return MapReponse(item);
+            return ContinueCancelOnFault(item);
         }
 
         /// <summary>
         /// Must be called on a thread with a synchronization context. The returned task tracks the
         /// continuation, so it completes without the job's fault.
         /// </summary>
-        internal Task MapReponse(Task reference) => reference.ContinueWith(setting =>
+        internal Task ContinueCancelOnFault(Task reference) => reference.ContinueWith(setting =>
                                                     {
                                                         if (setting.IsFaulted)
-                                                            TestReponse();
+                                                            Cancel();
                                                     }, TaskScheduler.FromCurrentSynchronizationContext());
 
         /// <summary>
-        /// Calls MapReponse on the owner's dispatcher so the continuation is scheduled on the UI
+        /// Calls ContinueCancelOnFault on the owner's dispatcher so the continuation is scheduled on the UI
         /// context.
         /// </summary>
-        internal async Task CreateReponse(Task init, bool resultopen) => await comparator.Dispatcher.Invoke(() => MapReponse(init));
+        internal async Task ContinueCancelOnFaultOnOwner(Task init, bool resultopen) => await m_Owner.Dispatcher.Invoke(() => ContinueCancelOnFault(init));
 
         public void Dispose()
         {
             // Cancelling after this throws ObjectDisposedException.
-            process.Dispose();
-            m_Tokenizer = null;
+            m_Cancellation.Dispose();
+            m_ProgressWindow = null;
         }
     }
 }

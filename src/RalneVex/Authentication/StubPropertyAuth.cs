@@ -29,7 +29,7 @@ namespace RalneVex.Authentication
         /// <summary>
         /// Returns the hash given to the constructor, unchanged.
         /// </summary>
-        internal SimpleHash ViewMerchant()
+        internal SimpleHash FileHash()
         => _fileHash;
     }
 }

@@ -34,8 +34,8 @@ namespace RalneVex.Maps
         T EnumerateProperty<T>(System.Func<PublisherModel, T> res, string name) => LoginService(res);
 
         /// <summary>
-        /// The composition this mapping belongs to, as ResolveService gives it.
+        /// The composition this mapping belongs to, as GetComposition gives it.
         /// </summary>
-        RalneVex.Composer.WatcherAttrComp Context => ResolveService();
+        RalneVex.Composer.WatcherAttrComp Context => GetComposition();
     }
 }

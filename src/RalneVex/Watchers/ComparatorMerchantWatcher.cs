@@ -16,12 +16,12 @@ internal partial class ComparatorMerchantWatcher : DbReadTranOps, PublisherModel
     /// </summary>
     internal static RoleAnnotationMapping RunProperty(WatcherAttrComp value) => new ComparatorMerchantWatcher.ParameterSpecification(value);
 
-    public WatcherAttrComp ResolveService() => this.m_CandidateModel;
+    public WatcherAttrComp GetComposition() => this.m_CandidateModel;
 
     /// <summary>
     /// A read transaction over the case that init resolves.
     /// </summary>
-    internal static PublisherModel ViewProperty(ProcessMerchantWatcher init) => new ComparatorMerchantWatcher.ParameterSpecification(init.ResolveService()).PushService();
+    internal static PublisherModel ViewProperty(ProcessMerchantWatcher init) => new ComparatorMerchantWatcher.ParameterSpecification(init.GetComposition()).PushService();
 
     /// <summary>
     /// The watcher is itself a read transaction on the case, so it reads for its callers.
@@ -58,7 +58,7 @@ internal partial class ComparatorMerchantWatcher : DbReadTranOps, PublisherModel
     {
         private readonly WatcherAttrComp m_TokenSpecification;
 
-        public WatcherAttrComp ResolveService() => this.m_TokenSpecification;
+        public WatcherAttrComp GetComposition() => this.m_TokenSpecification;
 
         /// <summary>
         /// Each call opens a new read transaction on the case; LoginService and DeleteService end it.

@@ -95,7 +95,7 @@ namespace VelreLio.Expressions
             if (cfg2 != UserLoginOptionType.QueuePipelines)
                 return;
             var now = DateTimeOffset.UtcNow;
-            var pipeline = new AssetPipelineDbModel(new RalneVex.Polices.Context(setup.ResolveService().CaseId, pol.Id)) { StageNum = default, AddedAt = now, LatestUpdate = now, NextAttempt = now };
+            var pipeline = new AssetPipelineDbModel(new RalneVex.Polices.Context(setup.GetComposition().CaseId, pol.Id)) { StageNum = default, AddedAt = now, LatestUpdate = now, NextAttempt = now };
             var store = ManagerSpecificationDef.StartProperty;
             pipeline.Id = store.CancelProperty(DbPipelinesSequenceTable.AssetPipelines);
             store.DestroyProperty(store.CreateProperty, tran => tran.Execute(new DbSqlText(
@@ -111,7 +111,7 @@ namespace VelreLio.Expressions
                                             UserLoginOptionType control)
         {
             // Inserts the record under the next CaseFiles id of the case.
-            map.Id = info.ResolveService().CalcAnnotation(DbCaseSequenceTable.CaseFiles);
+            map.Id = info.GetComposition().CalcAnnotation(DbCaseSequenceTable.CaseFiles);
             info.MoveService(tran => tran.Execute(new DbSqlText(
                 "INSERT INTO CaseFiles (Id, LatestPackId, OriginalPackUuid, OriginalUuid, OriginalCustAbbrev, ParentFolderId, ParentFileId, Priority, FsoType, FileOrigin, FileExtension, FileSize, LocalPath, CreationTime, CreationActionId, DeletionActionId, Info) " +
                 "VALUES (@Id, @LatestPackId, @OriginalPackUuid, @OriginalUuid, @OriginalCustAbbrev, @ParentFolderId, @ParentFileId, @Priority, @FsoType, @FileOrigin, @FileExtension, @FileSize, @LocalPath, @CreationTime, @CreationActionId, @DeletionActionId, @Info)",

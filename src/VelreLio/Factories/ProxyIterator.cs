@@ -166,7 +166,7 @@ namespace VelreLio.Factories
             await m_ComposerIterator.InvokeAsync(() => ViewTask().Logger.SearchTask(new[] { m_InterceptorIterator }));
         }
         
-        internal BridgePropertyAuth MapTask() => BridgePropertyAuth.ConcatReponse(m_CaseFiles.Files());
+        internal BridgePropertyAuth MapTask() => BridgePropertyAuth.FromFiles(m_CaseFiles.Files());
 
         /// <summary>
         /// Order matters. All paths are imported concurrently, and InsertTask runs only after every
@@ -363,13 +363,13 @@ namespace VelreLio.Factories
                     // A case without files counts as missing. It is refreshed once through
                     // FlushTask and checked again.
                     var notSerialized =
-                        mapping.PatchReponse() == null || mapping.PatchReponse().Count == 0;
+                        mapping.BaseFiles() == null || mapping.BaseFiles().Count == 0;
                     if (notSerialized)
                     {
                         FlushTask();
                         mapping = MapTask();
                         notSerialized =
-                            mapping.PatchReponse() == null || mapping.PatchReponse().Count == 0;
+                            mapping.BaseFiles() == null || mapping.BaseFiles().Count == 0;
                     }
 
                     if (notSerialized)

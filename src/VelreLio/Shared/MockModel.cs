@@ -35,7 +35,7 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
         /// Resolves the service.
         /// </summary>
         /// <returns></returns>
-        public WatcherAttrComp ResolveService() => m_InterpreterSpecification;
+        public WatcherAttrComp GetComposition() => m_InterpreterSpecification;
 
         /// <summary>
         /// Stops the service.
@@ -122,7 +122,7 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// <summary>
     /// Resolves the service.
     /// </summary>
-    public WatcherAttrComp ResolveService() => _PoolModel;
+    public WatcherAttrComp GetComposition() => _PoolModel;
 
     /// <summary>
     /// Stops the service.

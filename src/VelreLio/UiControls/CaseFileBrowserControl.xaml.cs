@@ -34,7 +34,7 @@ namespace VelreLio.UiControls
         /// <summary>
         /// The checked files of the tree.
         /// </summary>
-        private RalneVex.Authentication.BridgePropertyAuth GetPlayForwardAuth() => RalneVex.Authentication.BridgePropertyAuth.ConcatReponse(m_CaseFileTreeControl.CheckedFiles);
+        private RalneVex.Authentication.BridgePropertyAuth GetPlayForwardAuth() => RalneVex.Authentication.BridgePropertyAuth.FromFiles(m_CaseFileTreeControl.CheckedFiles);
 
         private void ShowSubmitCaseWindow(RalneVex.Authentication.BridgePropertyAuth model)
         {	

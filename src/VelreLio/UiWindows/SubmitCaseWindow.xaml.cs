@@ -46,7 +46,7 @@ namespace VelreLio.UiWindows
 
             m_TwoStepProgress = new SimpleTwoStepProgress(this.ProgressUc);
             m_Model = model;
-            m_Files = files.PatchReponse().GetList();
+            m_Files = files.BaseFiles().GetList();
             m_CancellationTokenSource = new CancellationTokenSource();
             m_FolderBrowserDialog = new FolderBrowserDialog()
             {

@@ -32,7 +32,7 @@ public sealed class ComposerTests : IDisposable
         Assert.Equal([("txt", 3L, folders[0].TempId), ("json", 2L, folders[1].TempId)], files.Select(x => (x.FileExtension, x.FileSize, x.ParentFolderTempId!.Value)));
         Assert.Equal(folders.Concat(files).Select(x => (x.TempId, x.ParentFolderTempId)), utils.RunProduct().Select(x => (x.TempId, x.ParentTempId)));
         Assert.Equal(files.Select(x => (x.TempId, SimpleHash.ComputeFromUtf8Text(File.ReadAllText(x.LocalFilename), SimpleHashAlgorithm.Sha256))),
-            utils.IncludeProduct().Select(x => (x.FileTempId, x.ViewMerchant())));
+            utils.IncludeProduct().Select(x => (x.FileTempId, x.FileHash())));
     }
 
     [Fact]

@@ -33,13 +33,13 @@ public sealed class RalneVexRulesTests
     public void BridgePropertyAuthWithASelectionKeepsTheSelectionAsItsResultSet()
     {
         var files = new[] { new ImportedFileModel { Id = 1 }, new ImportedFileModel { Id = 2 }, new ImportedFileModel { Id = 3 } };
-        var cfg = BridgePropertyAuth.ConcatReponse(files);
+        var cfg = BridgePropertyAuth.FromFiles(files);
 
-        var made = BridgePropertyAuth.CustomizeReponse(files, cfg);
+        var made = BridgePropertyAuth.WithResultSetOf(files, cfg);
 
-        Assert.Equal(cfg.FindReponse().Keys, made.FindReponse().Keys);
-        Assert.Equal(cfg.FindReponse().Count, made.SearchReponse());
-        Assert.Equal(new long[] { 1, 2, 3 }, made.PatchReponse().Keys);
+        Assert.Equal(cfg.ResultFiles().Keys, made.ResultFiles().Keys);
+        Assert.Equal(cfg.ResultFiles().Count, made.StoredCount());
+        Assert.Equal(new long[] { 1, 2, 3 }, made.BaseFiles().Keys);
     }
 
     [Theory]
