@@ -66,30 +66,30 @@ internal static class Actions
 }
 
 /// <summary>
-/// The log of one job: StartTask opens it with its title, NewTask closes it with a blank line.
+/// The log of one job: Start opens it with its title, End closes it with a blank line.
 /// Each line is shown as written, files by their path in the case.
 /// </summary>
 internal class LogComposerLogger(ItemCollection lines)
 {
-    internal void StartTask(string title)
+    internal void Start(string title)
     {
         lines.Clear();
         lines.Add(title);
     }
 
-    internal void ReverseTask(string message, Actions.InvokeTask kind) => lines.Add(message);
+    internal void Write(string message, Actions.InvokeTask kind) => lines.Add(message);
 
-    internal void SearchTask(IEnumerable<string> messages, Actions.InvokeTask kind)
+    internal void WriteAll(IEnumerable<string> messages, Actions.InvokeTask kind)
     {
         foreach (var message in messages)
-            ReverseTask(message, kind);
+            Write(message, kind);
     }
 
-    internal void SearchTask(IEnumerable<ImportedFileModel> files)
+    internal void WriteAll(IEnumerable<ImportedFileModel> files)
     {
         foreach (var file in files)
             lines.Add(file.RelativePath);
     }
 
-    internal void NewTask() => lines.Add(string.Empty);
+    internal void End() => lines.Add(string.Empty);
 }

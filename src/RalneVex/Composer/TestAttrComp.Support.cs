@@ -13,7 +13,7 @@ namespace RalneVex.Composer
             /// <summary>
             /// Turns the paths the user picks into files.
             /// </summary>
-            internal static FileDecorator _FileDecorator => FileDecorator.Instance;
+            internal static FileDecorator PathToFile => FileDecorator.Instance;
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace RalneVex.Composer
         /// <summary>
         /// Null for a blank path.
         /// </summary>
-        internal FileInfo? MapReponse(string path) => string.IsNullOrWhiteSpace(path) ? null : new FileInfo(path);
+        internal FileInfo? ToFile(string path) => string.IsNullOrWhiteSpace(path) ? null : new FileInfo(path);
     }
 }
 
@@ -42,7 +42,7 @@ namespace VelreLio.Helpers
         /// <summary>
         /// Tells the user that loading failed.
         /// </summary>
-        internal static void ManageReponse(string message) => MessageBox.Show(message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+        internal static void ShowError(string message) => MessageBox.Show(message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
     }
 }
 
@@ -53,9 +53,9 @@ namespace VelreLio.Modules
         /// <summary>
         /// Raised for every notification, whichever service sends it.
         /// </summary>
-        internal static event System.Action<string>? Biomapping;
+        internal static event System.Action<string>? Notified;
 
-        internal void OnBiomapping(string message) => Biomapping?.Invoke(message);
+        internal void OnNotified(string message) => Notified?.Invoke(message);
     }
 
     /// <summary>
@@ -67,7 +67,7 @@ namespace VelreLio.Modules
 
         internal static List<Package> Packages { get; } = [];
 
-        internal static void ManageReponse(Package package)
+        internal static void Add(Package package)
         {
             lock (Packages)
                 Packages.Add(package);

@@ -7,31 +7,31 @@ namespace RalneVex.Composer;
 
 internal static class TestAttrComp
 {
-    internal static bool EnableReponse(string instance)
+    internal static bool TryOpenPack(string instance)
     {
-        var file = Serializer._FileDecorator.MapReponse(instance);
+        var file = Serializer.PathToFile.ToFile(instance);
 
         // The constant pattern compares ordinally, so only a lower-case ".cpak" passes. A null
         // result is rejected here as well.
         if (file is not { Extension: ".cpak" })
         {
-            VelreLio.Helpers.Loader.ManageReponse("Unzip.UnzipFile().Error.FileType".Translate(file?.Extension is null or { Length: 0 } ? string.Empty : file.Extension));
+            VelreLio.Helpers.Loader.ShowError("Unzip.UnzipFile().Error.FileType".Translate(file?.Extension is null or { Length: 0 } ? string.Empty : file.Extension));
 
             return false;
         }
 
-        InstantiateReponse(instance);
+        RegisterPack(instance);
 
         return true;
     }
 
-    private static void InstantiateReponse(string spec)
+    private static void RegisterPack(string spec)
     {
         // The package is registered before the notification is raised.
         var manager = new VelreLio.Modules.NotificationService();
 
-        VelreLio.Modules.OraSingleton.ManageReponse(new(spec, VelreLio.Compression.Composer.SequenceInstanceAttrComp.GetProvider()));
+        VelreLio.Modules.OraSingleton.Add(new(spec, VelreLio.Compression.Composer.SequenceInstanceAttrComp.GetProvider()));
 
-        manager.OnBiomapping("");
+        manager.OnNotified("");
     }
 }

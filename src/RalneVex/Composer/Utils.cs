@@ -21,16 +21,16 @@ namespace RalneVex.Composer
         readonly FixedKeyedList<CasePackTempId, FieldTaskProperty> _Folders;
         readonly FixedKeyedList<CasePackTempId, FieldTaskProperty> _Files;
 
-        internal FixedKeyedList<CasePackTempId, FieldTaskProperty> ReflectProduct() { return _Folders; }
+        internal FixedKeyedList<CasePackTempId, FieldTaskProperty> Folders() { return _Folders; }
 
-        internal FixedKeyedList<CasePackTempId, FieldTaskProperty> OrderProduct() { return _Files; }
+        internal FixedKeyedList<CasePackTempId, FieldTaskProperty> Files() { return _Files; }
 
-        internal IReadOnlyList<StubPropertyAuth> IncludeProduct() { return _Rules; }
+        internal IReadOnlyList<StubPropertyAuth> Rules() { return _Rules; }
 
         /// <summary>
         /// Each folder's and file's parent; the folder's entries come from no pack, so they carry no pack info.
         /// </summary>
-        internal FixedKeyedList<CasePackTempId, AuthenticationModel> RunProduct()
+        internal FixedKeyedList<CasePackTempId, AuthenticationModel> Parents()
             => _Folders.Concat(_Files).Select(static x => new AuthenticationModel(x.TempId, x.ParentFolderTempId, null!)).ToFixedKeyedList(static x => x.TempId);
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace RalneVex.Composer
         {
             var entries = directory.EnumerateFileSystemInfos(item ?? "*", SearchOption.AllDirectories).Prepend(directory).ToList();
             var ids = entries.Select(static (x, i) => (Path.TrimEndingDirectorySeparator(x.FullName), new CasePackTempId(i + 1))).ToDictionary();
-            var root = PopProduct(entries.Select(x => new FieldTaskProperty
+            var root = SplitEntries(entries.Select(x => new FieldTaskProperty
             {
                 TempId = ids[Path.TrimEndingDirectorySeparator(x.FullName)],
                 OriginalUuid = Guid.NewGuid(),
@@ -53,14 +53,14 @@ namespace RalneVex.Composer
                 FileSize = x is FileInfo file ? file.Length : 0,
                 LocalFilename = x.FullName,
             }), out _Folders, out _Files);
-            _Folders = InvokeProduct(root, _Folders);
+            _Folders = WithRootFirst(root, _Folders);
             _Rules = _Files.Select(static x => new StubPropertyAuth(x.TempId, SimpleHash.ComputeFromBytes(File.ReadAllBytes(x.LocalFilename), SimpleHashAlgorithm.Sha256))).ToList();
         }
 
         /// <summary>
         /// The root folder, when there is one, goes first in the list.
         /// </summary>
-        static FixedKeyedList<CasePackTempId, FieldTaskProperty> InvokeProduct(
+        static FixedKeyedList<CasePackTempId, FieldTaskProperty> WithRootFirst(
             FieldTaskProperty? init, FixedKeyedList<CasePackTempId, FieldTaskProperty> pol)
             => init == null ? pol : pol.Prepend(init).ToFixedKeyedList(static x => x.TempId);
 
@@ -68,7 +68,7 @@ namespace RalneVex.Composer
         /// C# requires both out lists to be assigned on every path before returning. Gives the root
         /// folder (the folder with no parent), the other folders in reg and the files in role.
         /// </summary>
-        static FieldTaskProperty? PopProduct(
+        static FieldTaskProperty? SplitEntries(
             IEnumerable<FieldTaskProperty> v,
             out FixedKeyedList<CasePackTempId, FieldTaskProperty> reg,
             out FixedKeyedList<CasePackTempId, FieldTaskProperty> role

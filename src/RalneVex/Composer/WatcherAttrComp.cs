@@ -22,13 +22,13 @@ namespace RalneVex.Composer
     /// </summary>
     internal class WatcherAttrComp
     {
-        private readonly RoleAnnotationMapping _StateModel;
-        private readonly MerchantSpecificationDef _InfoModel;
-        private readonly DbConnInfoAndLock m_StatusModel;
-        private readonly StructMerchantDic _ExporterModel;
-        private readonly InternalSettingDbOps<InternalPrimitiveTypeE> m_AttributeModel;
-        private readonly long mapperModel;
-        private readonly Guid dicModel;
+        private readonly RoleAnnotationMapping _ReadMapping;
+        private readonly MerchantSpecificationDef _WriteMapping;
+        private readonly DbConnInfoAndLock m_CaseDb;
+        private readonly StructMerchantDic _Sequences;
+        private readonly InternalSettingDbOps<InternalPrimitiveTypeE> m_InternalSettings;
+        private readonly long caseId;
+        private readonly Guid sessionId;
 
         /// <summary>
         /// Runs once, before the first instance is created or any static member is used.
@@ -41,41 +41,41 @@ namespace RalneVex.Composer
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal RoleAnnotationMapping IncludeAnnotation()
+        internal RoleAnnotationMapping ReadMapping()
         {
-            return _StateModel;
+            return _ReadMapping;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal MerchantSpecificationDef RunAnnotation()
+        internal MerchantSpecificationDef WriteMapping()
         {
-            return _InfoModel;
+            return _WriteMapping;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal DbConnInfoAndLock ReadAnnotation()
+        internal DbConnInfoAndLock CaseDb()
         {
-            return m_StatusModel;
+            return m_CaseDb;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal StructMerchantDic DisableAnnotation()
+        internal StructMerchantDic Sequences()
         {
-            return _ExporterModel;
+            return _Sequences;
         }
 
 
         internal InternalSettingDbOps<InternalPrimitiveTypeE> InternalSettings
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return m_AttributeModel; }
+            get { return m_InternalSettings; }
         }
 
 
         internal long CaseId
         { 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return mapperModel; }
+            get { return caseId; }
         }
 
         // What the case's new file records take: the acquiring action, the customer, the priority,
@@ -87,92 +87,92 @@ namespace RalneVex.Composer
         internal string? OverriddenDirName { get; init; }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal Guid LogoutAnnotation()
+        internal Guid SessionId()
         {
-            return dicModel;
+            return sessionId;
         }
 
         /// <summary>
         /// The constructor's argument order matches the field order below. paramID feeds both
-        /// m_StatusModel and mapperModel.
+        /// m_CaseDb and caseId.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal WatcherAttrComp(long paramID, Guid ord, bool forcec = true, bool excludeasset2 = true, DateTimeOffset? first3 = null)
         {
-            // These two constructors receive this before mapperModel and dicModel are assigned.
+            // These two constructors receive this before caseId and sessionId are assigned.
             // Reading those fields during their construction gives the defaults, not paramID and
             // ord.
-            _StateModel = ComparatorMerchantWatcher.RunProperty(this);
-            _InfoModel = MockModel.InterruptProperty(this);
-            m_StatusModel = StaticConnInfoAndLockPool.SeekProperty(paramID.ToString(), "CasePack View Data Directory");
-            _ExporterModel = StructMerchantDic.PopProperty(paramID, m_StatusModel.GetReader);
+            _ReadMapping = ComparatorMerchantWatcher.CreateReadMapping(this);
+            _WriteMapping = MockModel.InterruptProperty(this);
+            m_CaseDb = StaticConnInfoAndLockPool.SeekProperty(paramID.ToString(), "CasePack View Data Directory");
+            _Sequences = StructMerchantDic.PopProperty(paramID, m_CaseDb.GetReader);
 
-            m_AttributeModel =
-                new InternalSettingDbOps<InternalPrimitiveTypeE>(m_StatusModel);
+            m_InternalSettings =
+                new InternalSettingDbOps<InternalPrimitiveTypeE>(m_CaseDb);
             // Assigned after the members above that already hold this. Any code they run during
             // construction sees the old value.
-            mapperModel = paramID;
-            dicModel = ord;
+            caseId = paramID;
+            sessionId = ord;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal long CalcAnnotation(DbCaseSequenceTable def)
+        internal long NextId(DbCaseSequenceTable def)
         {
-            return _ExporterModel.OrderProperty(def);
+            return _Sequences.OrderProperty(def);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal DbIdSequenceRangeIdRetriever PrepareAnnotation(DbCaseSequenceTable value, int maxsecond)
+        internal DbIdSequenceRangeIdRetriever NextIds(DbCaseSequenceTable value, int maxsecond)
         {
-            return _ExporterModel.SetProperty(value, maxsecond);
+            return _Sequences.SetProperty(value, maxsecond);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal string ComputeAnnotation(InvocationModel first)
+        internal string DeletionCondition(InvocationModel first)
         {
-            return FactoryModel.RemoveProperty(first);
+            return FactoryModel.DeletionCondition(first);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public ProcessMerchantWatcher StartAnnotation(MerchantSpecificationDef asset)
+        public ProcessMerchantWatcher OpenWrite(MerchantSpecificationDef asset)
         {
             return asset.StopService();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public PublisherModel InvokeAnnotation(RoleAnnotationMapping first)
+        public PublisherModel OpenRead(RoleAnnotationMapping first)
         {
-            return first.PushService();
+            return first.OpenRead();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public T PopAnnotation<T>(MerchantSpecificationDef instance, Func<ProcessMerchantWatcher, T> second)
+        public T Write<T>(MerchantSpecificationDef instance, Func<ProcessMerchantWatcher, T> second)
         {
             return instance.WriteService(second);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void OrderAnnotation(MerchantSpecificationDef init, Action<ProcessMerchantWatcher> counter)
+        public void Execute(MerchantSpecificationDef init, Action<ProcessMerchantWatcher> counter)
         {
             init.MoveService(counter);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public T SetAnnotation<T>(RoleAnnotationMapping asset, Func<PublisherModel, T> ivk)
+        public T Read<T>(RoleAnnotationMapping asset, Func<PublisherModel, T> ivk)
         {
-            return asset.LoginService(ivk);
+            return asset.Read(ivk);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public Task<T> ReflectAnnotation<T>(RoleAnnotationMapping mapping, Func<PublisherModel, Task<T>> result)
+        public Task<T> ReadAsync<T>(RoleAnnotationMapping mapping, Func<PublisherModel, Task<T>> result)
         {
-            return mapping.DeleteService(result);
+            return mapping.ReadAsync(result);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private IDbReadTranOps RemoveAnnotation()
+        private IDbReadTranOps GetReader()
         {
-            return m_StatusModel.GetReader();
+            return m_CaseDb.GetReader();
         }
     }
 }

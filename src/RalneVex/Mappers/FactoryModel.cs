@@ -11,7 +11,7 @@ internal static class FactoryModel
         AccountIteratorFactory.SetDatabase();
     }
 
-    internal static string RemoveProperty(
+    internal static string DeletionCondition(
       InvocationModel def,
       string cont = "and",
       string helper = "DeletionActionId")

@@ -8,8 +8,8 @@ namespace RalneVex.Maps
     internal interface PublisherModel : IDbReadTranOps, RoleAnnotationMapping
     {
         /// <summary>
-        /// The rows of query, under the name it is labelled with (as EnumerateProperty takes it).
+        /// The rows of query, under the name it is labelled with (as ReadLabelled takes it).
         /// </summary>
-        System.Collections.Generic.IReadOnlyList<object> CallProperty(string query, string name) => Query(new DbSqlText(query));
+        System.Collections.Generic.IReadOnlyList<object> QueryLabelled(string query, string name) => Query(new DbSqlText(query));
     }
 }

@@ -14,24 +14,24 @@ namespace RalneVex.Maps
     /// </summary>
     internal interface RoleAnnotationMapping : ImporterPropertyAuth, GeneralDatabaseShared.IDbReadOps, System.IDisposable
     {
-        PublisherModel PushService();
+        PublisherModel OpenRead();
 
         /// <summary>
         /// The callback receives a PublisherModel, and its result type T becomes this method's
         /// return type.
         /// </summary>
-        T LoginService<T>(System.Func<PublisherModel, T> res);
+        T Read<T>(System.Func<PublisherModel, T> res);
 
         /// <summary>
-        /// Same shape as LoginService, but the callback returns Task&lt;T&gt;, so the result must
+        /// Same shape as Read, but the callback returns Task&lt;T&gt;, so the result must
         /// be awaited.
         /// </summary>
-        Task<T> DeleteService<T>(System.Func<PublisherModel, Task<T>> asset);
+        Task<T> ReadAsync<T>(System.Func<PublisherModel, Task<T>> asset);
 
         /// <summary>
-        /// LoginService under the name its queries are labelled with.
+        /// Read under the name its queries are labelled with.
         /// </summary>
-        T EnumerateProperty<T>(System.Func<PublisherModel, T> res, string name) => LoginService(res);
+        T ReadLabelled<T>(System.Func<PublisherModel, T> res, string name) => Read(res);
 
         /// <summary>
         /// The composition this mapping belongs to, as GetComposition gives it.

@@ -22,22 +22,22 @@ internal static class ComposerDecorators
     /// file of the root, a folder as a child node with its subfolders and files. Then reports every
     /// file of the tree in the order it is packed.
     /// </summary>
-    internal static Composer RemoveDecorator(this FileInfo working, IEnumerable<string> paths, Action<(long I, long N, FileInfo File)> scanCallback)
+    internal static Composer Build(this FileInfo working, IEnumerable<string> paths, Action<(long I, long N, FileInfo File)> scanCallback)
     {
         var root = new Composer(working.DirectoryName, Directory.CreateDirectory(working.DirectoryName), null);
         foreach (var path in paths)
         {
             if (Directory.Exists(path))
             {
-                AddDecorator(root, new DirectoryInfo(path));
+                AddFolder(root, new DirectoryInfo(path));
             }
             else
             {
-                root.SetupReponse(new FileInfo(path));
+                root.AddFile(new FileInfo(path));
             }
         }
 
-        var files = AllDecorator(root).ToList();
+        var files = AllFiles(root).ToList();
         for (var i = 0; i < files.Count; i++)
         {
             scanCallback((i, files.Count, files[i]));
@@ -51,10 +51,10 @@ internal static class ComposerDecorators
     /// reports each file with its offset in the pack's data, and packs the database and the files
     /// into a .cpak beside the root folder.
     /// </summary>
-    internal static Composer MapDecorator(this Composer root, bool includePackInfo, Action<(int I, int N, FileInfo File), long> packCallback, string password, out FileInfo cpakFile)
+    internal static Composer Pack(this Composer root, bool includePackInfo, Action<(int I, int N, FileInfo File), long> packCallback, string password, out FileInfo cpakFile)
     {
-        var files = AllDecorator(root).Select(static (x, i) => new PackedFile { Id = i + 1, Uuid = Guid.NewGuid().ToString(), FileExtension = x.Extension, FileSize = x.Length, LocalPath = x.FullName }).ToList();
-        var dbFile = Path.Combine(root.StopReponse(), DatabaseName);
+        var files = AllFiles(root).Select(static (x, i) => new PackedFile { Id = i + 1, Uuid = Guid.NewGuid().ToString(), FileExtension = x.Extension, FileSize = x.Length, LocalPath = x.FullName }).ToList();
+        var dbFile = Path.Combine(root.DirectoryName(), DatabaseName);
         using (var db = new SqliteConnection($"Data Source={dbFile};Pooling=False"))
         {
             db.Execute("CREATE TABLE CaseFiles (Id INTEGER PRIMARY KEY, Uuid TEXT, FileExtension TEXT, FileSize INTEGER, LocalPath TEXT); CREATE TABLE ImportedCasePacks (Uuid TEXT, Info TEXT)");
@@ -68,27 +68,27 @@ internal static class ComposerDecorators
             offset += files[i].FileSize;
         }
 
-        cpakFile = new FileInfo(root.StopReponse() + CasePackHeader.DefaultFileExtensionWithDot);
-        var info = new CasePackInternalInfo(Guid.NewGuid(), CasePackPackageType.Standard, root.ResolveReponse.Name, Guid.Empty, string.Empty, Guid.Empty, string.Empty, string.Empty);
+        cpakFile = new FileInfo(root.DirectoryName() + CasePackHeader.DefaultFileExtensionWithDot);
+        var info = new CasePackInternalInfo(Guid.NewGuid(), CasePackPackageType.Standard, root.Directory.Name, Guid.Empty, string.Empty, Guid.Empty, string.Empty, string.Empty);
         CasePackHandler.CreatePack(new CasePackCreatorOptions(info, false, password, CasePackCreator.PasswordIterations, includePackInfo, cpakFile.FullName, true, true),
             dbFile, files, new SimpleTwoStepProgress(), (_, _) => { });
         return root;
     }
 
-    private static void AddDecorator(Composer parent, DirectoryInfo directory)
+    private static void AddFolder(Composer parent, DirectoryInfo directory)
     {
         var node = new Composer(directory.Name, directory, parent);
-        parent.SelectReponse(node);
+        parent.AddChild(node);
         foreach (var child in directory.GetDirectories())
         {
-            AddDecorator(node, child);
+            AddFolder(node, child);
         }
 
         foreach (var file in directory.GetFiles())
         {
-            node.SetupReponse(file);
+            node.AddFile(file);
         }
     }
 
-    private static IEnumerable<FileInfo> AllDecorator(Composer node) => node.CheckReponse().Concat(node.ManageReponse().SelectMany(AllDecorator));
+    private static IEnumerable<FileInfo> AllFiles(Composer node) => node.Files().Concat(node.Children().SelectMany(AllFiles));
 }

@@ -8,72 +8,72 @@ namespace RalneVex.Structs;
 /// </summary>
 internal class Composer
 {
-    private readonly List<Composer> client;
-    private readonly List<FileInfo> @object;
-    private readonly Composer m_Consumer;
-    private readonly string m_Class;
-    private readonly DirectoryInfo order;
-    private readonly IReadOnlyList<Composer> tests;
-    private readonly IReadOnlyList<FileInfo> _Server;
+    private readonly List<Composer> children;
+    private readonly List<FileInfo> files;
+    private readonly Composer m_Parent;
+    private readonly string m_DirectoryName;
+    private readonly DirectoryInfo directory;
+    private readonly IReadOnlyList<Composer> childrenView;
+    private readonly IReadOnlyList<FileInfo> _FilesView;
 
-    internal Composer DeleteReponse => m_Consumer;
+    internal Composer Parent => m_Parent;
 
-    internal string StopReponse() => m_Class;
+    internal string DirectoryName() => m_DirectoryName;
 
-    internal DirectoryInfo ResolveReponse => order;
+    internal DirectoryInfo Directory => directory;
 
-    internal IReadOnlyList<Composer> ManageReponse() => tests;
+    internal IReadOnlyList<Composer> Children() => childrenView;
 
-    internal IReadOnlyList<FileInfo> PrintReponse() => _Server;
+    internal IReadOnlyList<FileInfo> FileList() => _FilesView;
 
     internal Composer(string directoryName, DirectoryInfo vis, Composer helper)
     {
-        client = [];
-        this.@object = [];
+        children = [];
+        this.files = [];
 
-        m_Consumer = helper;
-        m_Class = directoryName;
+        m_Parent = helper;
+        m_DirectoryName = directoryName;
 
-        order = vis;
+        directory = vis;
 
         // These are live read-only views over the lists, so later adds show up through them.
-        tests = this.client.AsReadOnly();
+        childrenView = this.children.AsReadOnly();
 
-        _Server = this.@object.AsReadOnly();
+        _FilesView = this.files.AsReadOnly();
     }
 
-    internal void SelectReponse(Composer i) => client.Add(i);
+    internal void AddChild(Composer i) => children.Add(i);
 
-    internal void SetupReponse(FileInfo res) => @object.Add(res);
+    internal void AddFile(FileInfo res) => files.Add(res);
 
     /// <summary>
     /// Sorts this node's children and files, then recurses, so the whole subtree ends up ordered by
     /// the same comparer.
     /// </summary>
-    internal void CallReponse(IComparer<string> def, bool calcb = true)
+    internal void SortAll(IComparer<string> def, bool calcb = true)
     {
-        SortReponse(new(def));
-        foreach (var init in tests)
+        SortOwn(new(def));
+        foreach (var init in childrenView)
         {
-            init.CallReponse(def, false);
+            init.SortAll(def, false);
         }
     }
 
     /// <summary>
     /// List.Sort is unstable, so entries the comparer ranks equal may change order.
     /// </summary>
-    private void SortReponse(AnnotationSpecificationDef asset)
+    private void SortOwn(AnnotationSpecificationDef asset)
     {
-        client.Sort(asset);
-        @object.Sort(asset);
+        children.Sort(asset);
+        files.Sort(asset);
     }
 
-    internal IReadOnlyList<FileInfo> CheckReponse() => _Server;
+    internal IReadOnlyList<FileInfo> Files() => _FilesView;
 
     /// <summary>
-    /// Unlike CheckReponse, this returns a copied snapshot of the paths.
+    /// Unlike Files, this returns a copied snapshot of the paths.
     /// </summary>
-    internal IReadOnlyList<string> PushReponse() => _Server.Select(static c => c.FullName).ToList().AsReadOnly();
+    internal IReadOnlyList<string> FilePaths() => _FilesView.Select(static c => c.FullName).ToList().AsReadOnly();
 
     private class AnnotationSpecificationDef(IComparer<string> config) : IComparer<FileSystemInfo>, IComparer<Composer>
     {
@@ -82,6 +82,6 @@ internal class Composer
         /// <summary>
         /// Child nodes are ordered by their stored directory name.
         /// </summary>
-        public int Compare(Composer instance, Composer b) => config.Compare(instance.m_Class, b.m_Class);
+        public int Compare(Composer instance, Composer b) => config.Compare(instance.m_DirectoryName, b.m_DirectoryName);
     }
 }

@@ -64,7 +64,7 @@ internal static class ServiceAttrStruct
     /// The hashes of the case files that are kept or deleted, as b asks.
     /// </summary>
     internal static IReadOnlyList<ParameterModel> PublishProperty(RoleAnnotationMapping key, InvocationModel b)
-        => key.LoginService(db => db.Query(new DbSqlText($"SELECT * FROM FileHashes WHERE FileId IN (SELECT Id FROM CaseFiles WHERE {key.Context.ComputeAnnotation(b)} 1) ORDER BY Id")).Select(static x => ToModel(x)).ToList());
+        => key.Read(db => db.Query(new DbSqlText($"SELECT * FROM FileHashes WHERE FileId IN (SELECT Id FROM CaseFiles WHERE {key.Context.DeletionCondition(b)} 1) ORDER BY Id")).Select(static x => ToModel(x)).ToList());
 
 
 
@@ -75,13 +75,13 @@ internal static class ServiceAttrStruct
     /// <param name="selection">The selection.</param>
     /// <returns></returns>
     internal static ParameterModel AssetProperty(RoleAnnotationMapping value, long selection)
-        => value.LoginService(db => db.QuerySingleOrDefault(new DbSqlText("SELECT * FROM FileHashes WHERE Id = @Id", new { Id = selection })) is object row ? ToModel(row) : null);
+        => value.Read(db => db.QuerySingleOrDefault(new DbSqlText("SELECT * FROM FileHashes WHERE Id = @Id", new { Id = selection })) is object row ? ToModel(row) : null);
 
     /// <summary>
     /// Every hash of the file token.
     /// </summary>
     internal static IReadOnlyList<ParameterModel> LogoutProperty(RoleAnnotationMapping key, long token)
-        => key.LoginService(db => db.Query(new DbSqlText("SELECT * FROM FileHashes WHERE FileId = @FileId ORDER BY Id", new { FileId = token })).Select(static x => ToModel(x)).ToList());
+        => key.Read(db => db.Query(new DbSqlText("SELECT * FROM FileHashes WHERE FileId = @FileId ORDER BY Id", new { FileId = token })).Select(static x => ToModel(x)).ToList());
 
 
     /// <summary>

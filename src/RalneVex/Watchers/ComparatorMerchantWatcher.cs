@@ -9,41 +9,41 @@ namespace RalneVex.Watchers;
 
 internal partial class ComparatorMerchantWatcher : DbReadTranOps, PublisherModel, IDbReadTranOps, IDbReadOps, IDisposable, RoleAnnotationMapping, ImporterPropertyAuth
 {
-    private readonly WatcherAttrComp m_CandidateModel;
+    private readonly WatcherAttrComp m_Composition;
 
     /// <summary>
     /// Returns a small ParameterSpecification that holds only the settings, not a full watcher.
     /// </summary>
-    internal static RoleAnnotationMapping RunProperty(WatcherAttrComp value) => new ComparatorMerchantWatcher.ParameterSpecification(value);
+    internal static RoleAnnotationMapping CreateReadMapping(WatcherAttrComp value) => new ComparatorMerchantWatcher.ParameterSpecification(value);
 
-    public WatcherAttrComp GetComposition() => this.m_CandidateModel;
+    public WatcherAttrComp GetComposition() => this.m_Composition;
 
     /// <summary>
     /// A read transaction over the case that init resolves.
     /// </summary>
-    internal static PublisherModel ViewProperty(ProcessMerchantWatcher init) => new ComparatorMerchantWatcher.ParameterSpecification(init.GetComposition()).PushService();
+    internal static PublisherModel OpenReadFor(ProcessMerchantWatcher init) => new ComparatorMerchantWatcher.ParameterSpecification(init.GetComposition()).OpenRead();
 
     /// <summary>
     /// The watcher is itself a read transaction on the case, so it reads for its callers.
     /// </summary>
-    public PublisherModel PushService() => this;
+    public PublisherModel OpenRead() => this;
 
-    internal static ComparatorMerchantWatcher ReadProperty(WatcherAttrComp key) => new ComparatorMerchantWatcher(key);
+    internal static ComparatorMerchantWatcher Open(WatcherAttrComp key) => new ComparatorMerchantWatcher(key);
 
     /// <summary>
     /// A top-level read transaction on the case's connection; disposing the watcher ends it.
     /// </summary>
-    internal ComparatorMerchantWatcher(WatcherAttrComp key) : this(key, key.ReadAnnotation().GetReader()) { }
+    internal ComparatorMerchantWatcher(WatcherAttrComp key) : this(key, key.CaseDb().GetReader()) { }
 
     private ComparatorMerchantWatcher(WatcherAttrComp key, IDbReadOps reader)
-        : base(reader.DirectTran, reader.DirectConn, reader.ConnectionInitiator, false, reader.LockToken) => this.m_CandidateModel = key;
+        : base(reader.DirectTran, reader.DirectConn, reader.ConnectionInitiator, false, reader.LockToken) => this.m_Composition = key;
 
     /// <summary>
     /// The callback reads through this watcher's own transaction.
     /// </summary>
-    public T LoginService<T>(Func<PublisherModel, T> i) => i(this.PushService());
+    public T Read<T>(Func<PublisherModel, T> i) => i(this.OpenRead());
 
-    public Task<T> DeleteService<T>(Func<PublisherModel, Task<T>> spec) => spec(this.PushService());
+    public Task<T> ReadAsync<T>(Func<PublisherModel, Task<T>> spec) => spec(this.OpenRead());
 
     static ComparatorMerchantWatcher()
     {
@@ -56,20 +56,20 @@ internal partial class ComparatorMerchantWatcher : DbReadTranOps, PublisherModel
     /// </summary>
     private class ParameterSpecification : DbReadTranOps.NoReadOps, RoleAnnotationMapping, IDbReadOps, IDisposable, ImporterPropertyAuth
     {
-        private readonly WatcherAttrComp m_TokenSpecification;
+        private readonly WatcherAttrComp m_Composition;
 
-        public WatcherAttrComp GetComposition() => this.m_TokenSpecification;
+        public WatcherAttrComp GetComposition() => this.m_Composition;
 
         /// <summary>
-        /// Each call opens a new read transaction on the case; LoginService and DeleteService end it.
+        /// Each call opens a new read transaction on the case; Read and ReadAsync end it.
         /// </summary>
-        public PublisherModel PushService() => new ComparatorMerchantWatcher(this.m_TokenSpecification);
+        public PublisherModel OpenRead() => new ComparatorMerchantWatcher(this.m_Composition);
 
-        public T LoginService<T>(Func<PublisherModel, T> res) { using var tran = this.PushService(); return res(tran); }
+        public T Read<T>(Func<PublisherModel, T> res) { using var tran = this.OpenRead(); return res(tran); }
 
-        public async Task<T> DeleteService<T>(Func<PublisherModel, Task<T>> param) { using var tran = this.PushService(); return await param(tran); }
+        public async Task<T> ReadAsync<T>(Func<PublisherModel, Task<T>> param) { using var tran = this.OpenRead(); return await param(tran); }
 
-        internal ParameterSpecification(WatcherAttrComp i) => this.m_TokenSpecification = i;
+        internal ParameterSpecification(WatcherAttrComp i) => this.m_Composition = i;
 
         static ParameterSpecification()
         {

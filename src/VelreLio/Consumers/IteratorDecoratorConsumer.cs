@@ -16,11 +16,11 @@ internal static class IteratorDecoratorConsumer
     internal static Composer LogoutIterator(IEnumerable<string> info, SimpleProgress pol, out FileInfo cpakFile)
     {
         var sequence = new FileInfo(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), ComposerDecorators.DatabaseName));
-        var mask = sequence.RemoveDecorator(info, repo => pol.Update(new IterationData((int)repo.I, (int)repo.N, repo.File.Name, repo.File.Extension, 0, Versionizer.PassIterator, false)));
+        var mask = sequence.Build(info, repo => pol.Update(new IterationData((int)repo.I, (int)repo.N, repo.File.Name, repo.File.Extension, 0, Versionizer.PassIterator, false)));
         (FileInfo CpakFile, bool Created) dir = (sequence, false);
         try
         {
-            var casePak = mask.MapDecorator(true, (repo, ptr) => pol.Update(new IterationData(repo.I, repo.N, repo.File.Name, repo.File.Extension, ptr, Versionizer.ExecuteIterator, false)), "", out cpakFile);
+            var casePak = mask.Pack(true, (repo, ptr) => pol.Update(new IterationData(repo.I, repo.N, repo.File.Name, repo.File.Extension, ptr, Versionizer.ExecuteIterator, false)), "", out cpakFile);
             dir = (cpakFile, true);
             return casePak;
         }
@@ -45,7 +45,7 @@ internal static class IteratorDecoratorConsumer
                 {
                     break;
                 }
-                Directory.Delete(filter.StopReponse());
+                Directory.Delete(filter.DirectoryName());
                 break;
             }
             catch when (validation < 9)

@@ -139,11 +139,11 @@ internal static class CaseListDbOps
     {
         var pool = ProccesorMappingPool.FindProperty;
         var action = pool.PatchProperty.CollectAnnotation(pool.ForgotProperty, ActionTypeId.RemoveFiles, null, caseComp.CaseId);
-        var caseFiles = new CaseFileImporter(caseComp.ReadAnnotation(), caseComp.CaseId).Files();
+        var caseFiles = new CaseFileImporter(caseComp.CaseDb(), caseComp.CaseId).Files();
         var ids = files.Select(static x => x.Id).ToHashSet();
         var folders = caseFiles.Where(x => x.FileSize == null && ids.Contains(x.Id)).Select(static x => x.RelativePath + "\\").ToList();
         foreach (var file in caseFiles.Where(x => ids.Contains(x.Id) || folders.Any(f => x.RelativePath.StartsWith(f, StringComparison.Ordinal))))
-            ResolverModelExpression.DeleteFile(caseComp.RunAnnotation(), ResolverModelExpression.FlushAnnotation(caseComp.RunAnnotation(), file.Id, InvocationModel.Existing), action.Id);
+            ResolverModelExpression.DeleteFile(caseComp.WriteMapping(), ResolverModelExpression.FlushAnnotation(caseComp.WriteMapping(), file.Id, InvocationModel.Existing), action.Id);
     }
 
     /// <summary>
@@ -153,9 +153,9 @@ internal static class CaseListDbOps
     {
         foreach (var file in files)
         {
-            var model = ResolverModelExpression.FlushAnnotation(caseComp.RunAnnotation(), file.Id, InvocationModel.Existing);
+            var model = ResolverModelExpression.FlushAnnotation(caseComp.WriteMapping(), file.Id, InvocationModel.Existing);
             model.Priority = priority;
-            ResolverModelExpression.Update(caseComp.RunAnnotation(), model, new[] { ThreadAccess.Priority }, UserLoginOptionType.None);
+            ResolverModelExpression.Update(caseComp.WriteMapping(), model, new[] { ThreadAccess.Priority }, UserLoginOptionType.None);
         }
     }
 }

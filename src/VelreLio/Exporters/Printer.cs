@@ -96,7 +96,7 @@ internal class Printer
 
         var caseDb = m_CaseDb(caseId);
         Func<DbCaseSequenceTable, long> nextId = target.PrepareIterator is { } existing
-            ? existing.Dir.CalcAnnotation
+            ? existing.Dir.NextId
             : StructMerchantDic.PopProperty(caseId, caseDb.GetReader).OrderProperty;
 
         var written = new List<string>();
@@ -116,7 +116,7 @@ internal class Printer
             }
 
             var state = target.ComputeIterator();
-            var mapping = target.PrepareIterator?.Dir.IncludeAnnotation();
+            var mapping = target.PrepareIterator?.Dir.ReadMapping();
             // The folders keep the tree under their new ids.
             var ids = files.ToDictionary(x => x.Id, _ => nextId(DbCaseSequenceTable.CaseFiles));
             for (var i = 0; i < files.Count; i++)

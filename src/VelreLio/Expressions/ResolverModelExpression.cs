@@ -111,7 +111,7 @@ namespace VelreLio.Expressions
                                             UserLoginOptionType control)
         {
             // Inserts the record under the next CaseFiles id of the case.
-            map.Id = info.GetComposition().CalcAnnotation(DbCaseSequenceTable.CaseFiles);
+            map.Id = info.GetComposition().NextId(DbCaseSequenceTable.CaseFiles);
             info.MoveService(tran => tran.Execute(new DbSqlText(
                 "INSERT INTO CaseFiles (Id, LatestPackId, OriginalPackUuid, OriginalUuid, OriginalCustAbbrev, ParentFolderId, ParentFileId, Priority, FsoType, FileOrigin, FileExtension, FileSize, LocalPath, CreationTime, CreationActionId, DeletionActionId, Info) " +
                 "VALUES (@Id, @LatestPackId, @OriginalPackUuid, @OriginalUuid, @OriginalCustAbbrev, @ParentFolderId, @ParentFileId, @Priority, @FsoType, @FileOrigin, @FileExtension, @FileSize, @LocalPath, @CreationTime, @CreationActionId, @DeletionActionId, @Info)",
@@ -136,21 +136,21 @@ namespace VelreLio.Expressions
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static DbSqlText CancelAnnotation(InvocationModel reference)
         {
-            return new DbSqlText("SELECT * FROM CaseFiles WHERE " + FactoryModel.RemoveProperty(reference) + " 1 ORDER BY Id");
+            return new DbSqlText("SELECT * FROM CaseFiles WHERE " + FactoryModel.DeletionCondition(reference) + " 1 ORDER BY Id");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static IReadOnlyList<CaseFileDbModel> ConnectAnnotation(RoleAnnotationMapping instance,
                                                                                 InvocationModel pred)
         {
-            return instance.LoginService(tran => tran.Query(CancelAnnotation(pred)).Select(ToModel).ToList());
+            return instance.Read(tran => tran.Query(CancelAnnotation(pred)).Select(ToModel).ToList());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static async Task<IReadOnlyList<CaseFileDbModel>> VerifyAnnotation(RoleAnnotationMapping mapping,
                                                                                                       InvocationModel second)
         {
-            return await mapping.DeleteService(async tran => (IReadOnlyList<CaseFileDbModel>)(await tran.QueryAsync(CancelAnnotation(second))).Select(ToModel).ToList());
+            return await mapping.ReadAsync(async tran => (IReadOnlyList<CaseFileDbModel>)(await tran.QueryAsync(CancelAnnotation(second))).Select(ToModel).ToList());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -158,7 +158,7 @@ namespace VelreLio.Expressions
                                                           long pred_High,
                                                           InvocationModel c)
         {
-            var row = setup.LoginService(tran => tran.QueryFirstOrDefault(new DbSqlText("SELECT * FROM CaseFiles WHERE " + FactoryModel.RemoveProperty(c) + " Id = @pred_High", new { pred_High })));
+            var row = setup.Read(tran => tran.QueryFirstOrDefault(new DbSqlText("SELECT * FROM CaseFiles WHERE " + FactoryModel.DeletionCondition(c) + " Id = @pred_High", new { pred_High })));
             return row == null ? null : ToModel(row);
         }
 
@@ -168,7 +168,7 @@ namespace VelreLio.Expressions
                                                               InvocationModel third)
         {
             // The paths of the records in the folder given.
-            return reference.LoginService(tran => tran.Query<string>(new DbSqlText("SELECT LocalPath FROM CaseFiles WHERE " + FactoryModel.RemoveProperty(third) + " ParentFolderId = @previouscounter ORDER BY Id", new { previouscounter })));
+            return reference.Read(tran => tran.Query<string>(new DbSqlText("SELECT LocalPath FROM CaseFiles WHERE " + FactoryModel.DeletionCondition(third) + " ParentFolderId = @previouscounter ORDER BY Id", new { previouscounter })));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -177,7 +177,7 @@ namespace VelreLio.Expressions
                                                  long? helper)
         {
             // The id of the record at path col in folder helper (null: at the top), or null.
-            return first.LoginService(tran => tran.QueryFirstOrDefault<long?>(new DbSqlText("SELECT Id FROM CaseFiles WHERE DeletionActionId IS NULL AND LocalPath = @col AND ParentFolderId IS @helper", new { col, helper })));
+            return first.Read(tran => tran.QueryFirstOrDefault<long?>(new DbSqlText("SELECT Id FROM CaseFiles WHERE DeletionActionId IS NULL AND LocalPath = @col AND ParentFolderId IS @helper", new { col, helper })));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -163,7 +163,7 @@ namespace VelreLio.Factories
 
         internal async Task ValidateTask()
         {
-            await m_ComposerIterator.InvokeAsync(() => ViewTask().Logger.SearchTask(new[] { m_InterceptorIterator }));
+            await m_ComposerIterator.InvokeAsync(() => ViewTask().Logger.WriteAll(new[] { m_InterceptorIterator }));
         }
         
         internal BridgePropertyAuth MapTask() => BridgePropertyAuth.FromFiles(m_CaseFiles.Files());
@@ -266,7 +266,7 @@ namespace VelreLio.Factories
             {
                 await m_ComposerIterator.InvokeAsync(() =>
                 {
-                    ViewTask().Logger.ReverseTask(
+                    ViewTask().Logger.Write(
                         $"There was a problem retrieving the file mapping for model \"{m_InterceptorIterator.RelativePath}\". Please contact your administrator.",
                         Actions.InvokeTask.IntegratorTask);
                 });
@@ -317,7 +317,7 @@ namespace VelreLio.Factories
                         {
                             warning
                         };
-                        m_ComposerIterator.Invoke(() => ViewTask().Logger.SearchTask(warnings, Actions.InvokeTask.IntegratorTask));
+                        m_ComposerIterator.Invoke(() => ViewTask().Logger.WriteAll(warnings, Actions.InvokeTask.IntegratorTask));
                     }
                     // For C:\m\sub\a.sp this records "\a.sp" in the case.
                     m_InterceptorIterator = m_CaseFiles.Import(fileInfo.FullName)[0];
@@ -336,14 +336,14 @@ namespace VelreLio.Factories
         internal async Task RenameFile()
         {
             var view = ViewTask();
-            view.Logger.StartTask("Retrieving file mapping...");
+            view.Logger.Start("Retrieving file mapping...");
 
             // Logs success and the mapping of the last imported file only after every file has
             // been processed.
             await AwakeTask(() =>
             {
-                view.Logger.ReverseTask("Synchronization of mappings successful.", Actions.InvokeTask.IntegratorTask);
-                view.Logger.SearchTask(new[] { m_InterceptorIterator });
+                view.Logger.Write("Synchronization of mappings successful.", Actions.InvokeTask.IntegratorTask);
+                view.Logger.WriteAll(new[] { m_InterceptorIterator });
             });
         }
         
@@ -451,13 +451,13 @@ namespace VelreLio.Factories
 
                 async Task ImportFiles(string warning)
                 {
-                    view.Logger.SearchTask(differences);
-                    view.Logger.ReverseTask(warning, Actions.InvokeTask.IntegratorTask);
+                    view.Logger.WriteAll(differences);
+                    view.Logger.Write(warning, Actions.InvokeTask.IntegratorTask);
                     // The selection is read on the dispatcher thread. Mismatched and unresolved
                     // files are excluded from the import.
                     var selectedFiles = await m_ComposerIterator.InvokeAsync(() => ViewTask().ImportsListView.SelectedItems.Cast<ImportedFileModel>().Except(differences).Except(localDifferences).ToList());
                     await CreateTask(selectedFiles.Select(x => x.ComparedPath).ToList(), FlushTask());
-                    view.Logger.ReverseTask("Import completed", Actions.InvokeTask.IntegratorTask);
+                    view.Logger.Write("Import completed", Actions.InvokeTask.IntegratorTask);
                 }
                 
                 if (localDifferences.Any())
@@ -470,40 +470,40 @@ namespace VelreLio.Factories
                 }
                 else if (differences.Any())
                 {                    
-                    view.Logger.SearchTask(differences);
+                    view.Logger.WriteAll(differences);
                     
                     if (await m_ComposerIterator.InvokeAsync(() => WindowHelpers.ShowMessageAsync(caption: "Merge conflict",
                             message: $"The SPs and SPF files of the case package do not match to the import file of the customer.{Environment.NewLine}" +
                                      $"Should I take the new values from the app for the app import?",
                             contentFurther: () =>
                             {
-                                view.Logger.ReverseTask($"No files have been imported yet.", Actions.InvokeTask.IntegratorTask);
+                                view.Logger.Write($"No files have been imported yet.", Actions.InvokeTask.IntegratorTask);
                             },
                             number: 450))== MessageBoxResult.Yes)
                         await ImportFiles("Complete import has been executed.");
                 }
                 else if (selected.Any() && m_CaseFiles.Contains(selected))
                 {
-                    view.Logger.ReverseTask($"SP and SPF files already present in app with equivalent values.", Actions.InvokeTask.IntegratorTask);
+                    view.Logger.Write($"SP and SPF files already present in app with equivalent values.", Actions.InvokeTask.IntegratorTask);
                 }
                 else if (await m_ComposerIterator.InvokeAsync(() => WindowHelpers.ShowMessageAsync("Import", "Do you want to import the selected files?")) != MessageBoxResult.Yes)
-                    view.Logger.ReverseTask("You canceled the import.", Actions.InvokeTask.IntegratorTask);
+                    view.Logger.Write("You canceled the import.", Actions.InvokeTask.IntegratorTask);
                 else if (selected.Any())
                 {
                     var carriers = selected.Select(x => x.ComparedPath).ToList();
                     await CreateTask(carriers, FlushTask());
-                    view.Logger.ReverseTask($"Import of problem-free files has been executed.", Actions.InvokeTask.IntegratorTask);
+                    view.Logger.Write($"Import of problem-free files has been executed.", Actions.InvokeTask.IntegratorTask);
                 }
                 else
-                    view.Logger.ReverseTask("No file selected.", Actions.InvokeTask.IntegratorTask);
+                    view.Logger.Write("No file selected.", Actions.InvokeTask.IntegratorTask);
             }
             catch(Exception ex)
             {
-                view.Logger.ReverseTask(ex.Message, Actions.InvokeTask.IntegratorTask);
+                view.Logger.Write(ex.Message, Actions.InvokeTask.IntegratorTask);
             }
             finally
             {
-                view.Logger.NewTask();
+                view.Logger.End();
             }
         }
     }

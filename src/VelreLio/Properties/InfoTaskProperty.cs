@@ -42,7 +42,7 @@ internal static class InfoTaskProperty
             AccountIteratorFactory.InterruptDatabase(-149359429 ^ -149374891), 
             AccountIteratorFactory.InterruptDatabase(865212946 ^ 865226336)
         };
-        // Built from a further key and all five entries. SetupAttr passes it to CallProperty as
+        // Built from a further key and all five entries. SetupAttr passes it to QueryLabelled as
         // the query.
         _ParamsModel = ProccesorMethod.DisableSetter(AccountIteratorFactory.InterruptDatabase(-1173264767 ^ -1173279303), _TemplateModel, ProccesorMethod.CompareContainer);
     }
@@ -54,11 +54,11 @@ internal static class InfoTaskProperty
     }
 
     /// <summary>
-    /// The query runs inside init.EnumerateProperty; the mapped rows are keyed by their Id.
+    /// The query runs inside init.ReadLabelled; the mapped rows are keyed by their Id.
     /// </summary>
-    internal static ClassListenerObject SetupAttr(RoleAnnotationMapping init) => new(init.EnumerateProperty(dbReadOps =>
+    internal static ClassListenerObject SetupAttr(RoleAnnotationMapping init) => new(init.ReadLabelled(dbReadOps =>
         {
-            var startColumn = dbReadOps.CallProperty(_ParamsModel, AccountIteratorFactory.InterruptDatabase(713576391 ^ 713595104));
+            var startColumn = dbReadOps.QueryLabelled(_ParamsModel, AccountIteratorFactory.InterruptDatabase(713576391 ^ 713595104));
             // A null result becomes an empty list, so ClassListenerObject never receives null.
             return startColumn == null ? new List<BroadcasterModel>() : startColumn.Select(ToModel).ToList();
         }, AccountIteratorFactory.Prototype().AssignDatabase(AccountIteratorFactory.SetDatabase().InterruptDatabase(1997998941 ^ 1997994985), AccountIteratorFactory.MapDatabase().InterruptDatabase(795972805 ^ 795996652))));

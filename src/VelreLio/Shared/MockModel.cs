@@ -76,7 +76,7 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
         /// Pushes the service.
         /// </summary>
         /// <returns></returns>
-        public PublisherModel PushService() => MockModel.DisableProperty(m_InterpreterSpecification);
+        public PublisherModel OpenRead() => MockModel.DisableProperty(m_InterpreterSpecification);
 
         /// <summary>
         /// Logins the service.
@@ -84,9 +84,9 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
         /// <typeparam name="T"></typeparam>
         /// <param name="task">The task.</param>
         /// <returns></returns>
-        public T LoginService<T>(Func<PublisherModel, T> task)
+        public T Read<T>(Func<PublisherModel, T> task)
         {
-            using var tran = PushService();
+            using var tran = OpenRead();
             return task(tran);
         }
 
@@ -96,9 +96,9 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
         /// <typeparam name="T"></typeparam>
         /// <param name="task">The task.</param>
         /// <returns></returns>
-        public async Task<T> DeleteService<T>(Func<PublisherModel, Task<T>> task)
+        public async Task<T> ReadAsync<T>(Func<PublisherModel, Task<T>> task)
         {
-            using var tran = PushService();
+            using var tran = OpenRead();
             return await task(tran);
         }
 
@@ -160,7 +160,7 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// Pushes the service.
     /// </summary>
     /// <returns></returns>
-    public PublisherModel PushService() => this;
+    public PublisherModel OpenRead() => this;
 
     /// <summary>
     /// Logins the service.
@@ -168,7 +168,7 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// <typeparam name="T"></typeparam>
     /// <param name="last">The last.</param>
     /// <returns></returns>
-    public T LoginService<T>(Func<PublisherModel, T> last) => last(this);
+    public T Read<T>(Func<PublisherModel, T> last) => last(this);
 
     /// <summary>
     /// Deletes the service.
@@ -176,7 +176,7 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// <typeparam name="T"></typeparam>
     /// <param name="v">The value.</param>
     /// <returns></returns>
-    public Task<T> DeleteService<T>(Func<PublisherModel, Task<T>> v) => v(this);
+    public Task<T> ReadAsync<T>(Func<PublisherModel, Task<T>> v) => v(this);
 
     /// <summary>
     /// A top-level write transaction on the case's connection; disposing the mock ends it.
@@ -198,6 +198,6 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// NoInlining keeps each of these as its own call frame. DisableProperty opens a write
     /// transaction on the case; InterruptProperty's mapping opens one per write.
     /// </summary>
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MockModel DisableProperty(WatcherAttrComp init) => new MockModel(init, DbWriteTranOps.FirstLevelTran(init.ReadAnnotation()));
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MockModel DisableProperty(WatcherAttrComp init) => new MockModel(init, DbWriteTranOps.FirstLevelTran(init.CaseDb()));
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MerchantSpecificationDef InterruptProperty(WatcherAttrComp i) => new MockDecoratorExporter(i);
 }

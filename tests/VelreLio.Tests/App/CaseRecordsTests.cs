@@ -57,7 +57,7 @@ public sealed class CaseRecordsTests : IDisposable
         File.WriteAllText(Path.Combine(_folder.FullName, "Notes.TXT"), "abc");
         File.WriteAllText(Path.Combine(_folder.FullName, "data.json.gz"), "abcdef");
         var watcher = NewCase(101);
-        var files = watcher.RunAnnotation();
+        var files = watcher.WriteMapping();
 
         var folder = CaseFileDbModel.RegisterManager(_folder, 9, watcher);
         ResolverModelExpression.SearchAnnotation(files, folder, UserLoginOptionType.None);
@@ -114,9 +114,9 @@ public sealed class CaseRecordsTests : IDisposable
 
         var watcher = NewCase(106);
         var file = CaseFileDbModel.RegisterManager(_folder, 0, watcher);
-        ResolverModelExpression.DefineAnnotation(watcher.RunAnnotation(), file, new CollectionReponse { Id = second.Id }, UserLoginOptionType.QueuePipelines, out var pipeline);
-        ResolverModelExpression.DefineAnnotation(watcher.RunAnnotation(), CaseFileDbModel.RegisterManager(_folder, 0, watcher), new CollectionReponse { Id = second.Id }, UserLoginOptionType.QueuePipelines, out var next);
-        ResolverModelExpression.DefineAnnotation(watcher.RunAnnotation(), CaseFileDbModel.RegisterManager(_folder, 0, watcher), new CollectionReponse { Id = second.Id }, UserLoginOptionType.None, out var none);
+        ResolverModelExpression.DefineAnnotation(watcher.WriteMapping(), file, new CollectionReponse { Id = second.Id }, UserLoginOptionType.QueuePipelines, out var pipeline);
+        ResolverModelExpression.DefineAnnotation(watcher.WriteMapping(), CaseFileDbModel.RegisterManager(_folder, 0, watcher), new CollectionReponse { Id = second.Id }, UserLoginOptionType.QueuePipelines, out var next);
+        ResolverModelExpression.DefineAnnotation(watcher.WriteMapping(), CaseFileDbModel.RegisterManager(_folder, 0, watcher), new CollectionReponse { Id = second.Id }, UserLoginOptionType.None, out var none);
 
         Assert.Null(none);
         Assert.Equal(pipeline.Id + 1, next.Id);
@@ -124,7 +124,7 @@ public sealed class CaseRecordsTests : IDisposable
         Assert.Equal((5L, (long)ActionTypeId.RenameCase, first.Id), db.QuerySingle<(long, long, long)>(new DbSqlText("SELECT CaseId, ActionType, ParentId FROM Actions WHERE Id = @Id", new { second.Id })));
         Assert.Equal("\"Case A\"", db.QuerySingle<string>(new DbSqlText("SELECT Info FROM ActionDetails WHERE ActionId = @Id", new { first.Id })));
         Assert.Equal((106L, file.Id, "Handling", 0L), db.QuerySingle<(long, long, string, long)>(new DbSqlText("SELECT CaseId, FileId, StageStatus, FailedAttempts FROM AssetPipelines WHERE Id = @Id", new { pipeline.Id })));
-        Assert.Equal(second.Id, ResolverModelExpression.FlushAnnotation(watcher.RunAnnotation(), file.Id, InvocationModel.Existing).CreationActionId);
+        Assert.Equal(second.Id, ResolverModelExpression.FlushAnnotation(watcher.WriteMapping(), file.Id, InvocationModel.Existing).CreationActionId);
     }
 
     [Fact]
@@ -132,8 +132,8 @@ public sealed class CaseRecordsTests : IDisposable
     {
         var watcher = NewCase(107);
         var folder = CaseFileDbModel.RegisterManager(_folder, 0, watcher);
-        ResolverModelExpression.SearchAnnotation(watcher.RunAnnotation(), folder, UserLoginOptionType.None);
+        ResolverModelExpression.SearchAnnotation(watcher.WriteMapping(), folder, UserLoginOptionType.None);
 
-        Assert.Equal(folder.Id, Assert.Single(ResolverModelExpression.ConnectAnnotation(watcher.IncludeAnnotation(), InvocationModel.Existing)).Id);
+        Assert.Equal(folder.Id, Assert.Single(ResolverModelExpression.ConnectAnnotation(watcher.ReadMapping(), InvocationModel.Existing)).Id);
     }
 }

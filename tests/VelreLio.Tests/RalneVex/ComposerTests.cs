@@ -25,14 +25,14 @@ public sealed class ComposerTests : IDisposable
         File.WriteAllText(Path.Combine(sub.FullName, "b.json"), "{}");
         var utils = new Utils(null, _folder, null);
 
-        var folders = utils.ReflectProduct().ToList();
+        var folders = utils.Folders().ToList();
         Assert.Equal([_folder.FullName, sub.FullName], folders.Select(x => Path.TrimEndingDirectorySeparator(x.LocalFilename)));
         Assert.Equal([(CasePackTempId?)null, folders[0].TempId], folders.Select(x => x.ParentFolderTempId));
-        var files = utils.OrderProduct().ToList();
+        var files = utils.Files().ToList();
         Assert.Equal([("txt", 3L, folders[0].TempId), ("json", 2L, folders[1].TempId)], files.Select(x => (x.FileExtension, x.FileSize, x.ParentFolderTempId!.Value)));
-        Assert.Equal(folders.Concat(files).Select(x => (x.TempId, x.ParentFolderTempId)), utils.RunProduct().Select(x => (x.TempId, x.ParentTempId)));
+        Assert.Equal(folders.Concat(files).Select(x => (x.TempId, x.ParentFolderTempId)), utils.Parents().Select(x => (x.TempId, x.ParentTempId)));
         Assert.Equal(files.Select(x => (x.TempId, SimpleHash.ComputeFromUtf8Text(File.ReadAllText(x.LocalFilename), SimpleHashAlgorithm.Sha256))),
-            utils.IncludeProduct().Select(x => (x.FileTempId, x.FileHash())));
+            utils.Rules().Select(x => (x.FileTempId, x.FileHash())));
     }
 
     [Fact]
