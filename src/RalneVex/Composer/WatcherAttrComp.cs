@@ -104,8 +104,8 @@ namespace RalneVex.Composer
             // ord.
             _ReadMapping = ComparatorMerchantWatcher.CreateReadMapping(this);
             _WriteMapping = MockModel.InterruptProperty(this);
-            m_CaseDb = StaticConnInfoAndLockPool.SeekProperty(paramID.ToString(), "CasePack View Data Directory");
-            _Sequences = StructMerchantDic.PopProperty(paramID, m_CaseDb.GetReader);
+            m_CaseDb = StaticConnInfoAndLockPool.Get(paramID.ToString(), "CasePack View Data Directory");
+            _Sequences = StructMerchantDic.Load(paramID, m_CaseDb.GetReader);
 
             m_InternalSettings =
                 new InternalSettingDbOps<InternalPrimitiveTypeE>(m_CaseDb);
@@ -118,13 +118,13 @@ namespace RalneVex.Composer
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal long NextId(DbCaseSequenceTable def)
         {
-            return _Sequences.OrderProperty(def);
+            return _Sequences.NextId(def);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal DbIdSequenceRangeIdRetriever NextIds(DbCaseSequenceTable value, int maxsecond)
         {
-            return _Sequences.SetProperty(value, maxsecond);
+            return _Sequences.NextIds(value, maxsecond);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

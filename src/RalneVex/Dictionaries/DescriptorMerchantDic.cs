@@ -12,19 +12,19 @@ namespace RalneVex.Dictionaries;
 /// </summary>
 internal class DescriptorMerchantDic
 {
-    private readonly string m_ValueModel;
-    private readonly DbConnInfoAndLock _CustomerModel;
-    private readonly InternalSettingDbOps<DbCasePackSettingId> getterModel;
+    private readonly string m_Key;
+    private readonly DbConnInfoAndLock _Db;
+    private readonly InternalSettingDbOps<DbCasePackSettingId> settings;
 
-    internal IDbReadOps LoginProperty => this._CustomerModel.GetReader();
+    internal IDbReadOps Reader => this._Db.GetReader();
 
-    internal IDbWriteOps StopProperty => DbWriteTranOps.FirstLevelTran(this._CustomerModel);
+    internal IDbWriteOps Writer => DbWriteTranOps.FirstLevelTran(this._Db);
 
-    internal string MoveProperty => this.m_ValueModel;
+    internal string Key => this.m_Key;
 
-    internal InternalSettingDbOps<DbCasePackSettingId> InternalSettings => this.getterModel;
+    internal InternalSettingDbOps<DbCasePackSettingId> InternalSettings => this.settings;
 
-    internal RepositoryModel CloneProperty => new RepositoryModel(this);
+    internal RepositoryModel Rules => new RepositoryModel(this);
 
     static DescriptorMerchantDic()
     {
@@ -34,28 +34,28 @@ internal class DescriptorMerchantDic
 
     internal DescriptorMerchantDic(string key)
     {
-        this.m_ValueModel = key;
+        this.m_Key = key;
         // The read and write views both open their transactions on this one connection object.
-        this._CustomerModel = StaticConnInfoAndLockPool.SeekProperty(key, "CasePack View Data Directory");
+        this._Db = StaticConnInfoAndLockPool.Get(key, "CasePack View Data Directory");
         // The settings object gets the reader only while it is being built. The reader is disposed
         // when this block ends.
-        using (var db = this._CustomerModel.GetReader())
+        using (var db = this._Db.GetReader())
         {
-            this.getterModel = new InternalSettingDbOps<DbCasePackSettingId>(db.ConnectionInitiator);
+            this.settings = new InternalSettingDbOps<DbCasePackSettingId>(db.ConnectionInitiator);
         }
     }
 
-    internal IDbWriteTranOps SelectProperty(GeneralDatabaseShared.IDbWriteOps asset) => GeneralDatabaseShared.IDbWriteOps.CorrectionMap(asset, true);
+    internal IDbWriteTranOps BeginWrite(GeneralDatabaseShared.IDbWriteOps asset) => GeneralDatabaseShared.IDbWriteOps.CorrectionMap(asset, true);
 
-    internal IDbReadTranOps SetupProperty(IDbReadOps init) => IDbReadOps.ExportMap(init, true);
+    internal IDbReadTranOps BeginRead(IDbReadOps init) => IDbReadOps.ExportMap(init, true);
 
     /// <summary>
     /// Complete is reached only when the callback returns normally. An exception skips it, and the
     /// transaction is disposed without being completed.
     /// </summary>
-    internal T CallProperty<T>(IDbWriteOps asset, Func<IDbWriteTranOps, T> result)
+    internal T WriteResult<T>(IDbWriteOps asset, Func<IDbWriteTranOps, T> result)
     {
-      using (IDbWriteTranOps tranOps = this.SelectProperty(asset))
+      using (IDbWriteTranOps tranOps = this.BeginWrite(asset))
       {
         try
         {
@@ -71,20 +71,20 @@ internal class DescriptorMerchantDic
     }
 
     /// <summary>
-    /// The 0 is only there to reuse CallProperty and is thrown away.
+    /// The 0 is only there to reuse WriteResult and is thrown away.
     /// </summary>
-    internal void SortProperty(IDbWriteOps init, Action<IDbWriteTranOps> caller)
+    internal void Write(IDbWriteOps init, Action<IDbWriteTranOps> caller)
     {
-      this.CallProperty<int>(init, x =>
+      this.WriteResult<int>(init, x =>
       {
         caller(x);
         return 0;
       });
     }
 
-    internal T CheckProperty<T>(IDbReadOps def, Func<IDbReadTranOps, T> pred)
+    internal T Read<T>(IDbReadOps def, Func<IDbReadTranOps, T> pred)
     {
-      using (IDbReadTranOps dbReadTranOps = this.SetupProperty(def))
+      using (IDbReadTranOps dbReadTranOps = this.BeginRead(def))
         return pred(dbReadTranOps);
     }
 
@@ -93,9 +93,9 @@ internal class DescriptorMerchantDic
     /// or at once when the callback throws before returning a task.
     /// A fault comes back from Result wrapped in an AggregateException.
     /// </summary>
-    internal Task<T> PushProperty<T>(IDbReadOps config, Func<IDbReadTranOps, Task<T>> connection)
+    internal Task<T> ReadAsync<T>(IDbReadOps config, Func<IDbReadTranOps, Task<T>> connection)
     {
-      IDbReadTranOps tranOps = this.SetupProperty(config);
+      IDbReadTranOps tranOps = this.BeginRead(config);
       Task<T> pending;
       try
       {

@@ -27,43 +27,43 @@ namespace RalneVex.Dictionaries
 {
     internal partial class MethodIterator
     {
-        private readonly ParameterIterator _IteratorProperty;
-        private readonly TokenIterator _InterpreterProperty;
-        private readonly Queue<AssetPipelineDbModel> _MergerProperty;
-        private readonly HashSet<RalneVex.Polices.Context> _EvaluatorProperty;
-        private readonly Thread _WorkerProperty;
-        private readonly Thread _ValidatorProperty;
-        private readonly Task[] _IteratorTask;
-        private readonly CancellationToken _InterpreterTask;
-        private readonly Dispatcher _MergerTask;
-        private readonly DirectoryInfo _EvaluatorTask;
-        private readonly PropertySpecificationDef _WorkerTask;
+        private readonly ParameterIterator _Pipelines;
+        private readonly TokenIterator _CaseFiles;
+        private readonly Queue<AssetPipelineDbModel> _Queue;
+        private readonly HashSet<RalneVex.Polices.Context> _InWork;
+        private readonly Thread _FeedThread;
+        private readonly Thread _ProcessThread;
+        private readonly Task[] _Slots;
+        private readonly CancellationToken _Token;
+        private readonly Dispatcher _Dispatcher;
+        private readonly DirectoryInfo _ExportDir;
+        private readonly PropertySpecificationDef _Program;
         /// <summary>
         /// Marked volatile so that each read sees the latest write from another thread without
         /// taking a lock.
         /// </summary>
-        private volatile bool m_ValidatorTask;
+        private volatile bool m_Running;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal MethodIterator(FileInfo policy, CancellationToken filter, Dispatcher spec, DirectoryInfo spec2, DcCustomerProcessConfiguration last3)
         {
-            SortDecorator(policy, last3, false);
-            _IteratorProperty = new ParameterIterator(StaticConnInfoAndLockPool.SeekProperty("CasePack View Data Directory", "CasePack View Data Directory"), new CustomerPackConfig(Path.GetFileNameWithoutExtension(policy.Name), last3));
-            _InterpreterProperty = new TokenIterator();
-            _MergerProperty = new Queue<AssetPipelineDbModel>();
-            _EvaluatorProperty = new HashSet<RalneVex.Polices.Context>();
-            _WorkerProperty = new Thread(LoginDecorator) { IsBackground = true, Name = nameof(LoginDecorator) };
-            _ValidatorProperty = new Thread(DeleteDecorator) { IsBackground = true, Name = nameof(DeleteDecorator) };
+            CheckProgram(policy, last3, false);
+            _Pipelines = new ParameterIterator(StaticConnInfoAndLockPool.Get("CasePack View Data Directory", "CasePack View Data Directory"), new CustomerPackConfig(Path.GetFileNameWithoutExtension(policy.Name), last3));
+            _CaseFiles = new TokenIterator();
+            _Queue = new Queue<AssetPipelineDbModel>();
+            _InWork = new HashSet<RalneVex.Polices.Context>();
+            _FeedThread = new Thread(FeedLoop) { IsBackground = true, Name = nameof(FeedLoop) };
+            _ProcessThread = new Thread(ProcessLoop) { IsBackground = true, Name = nameof(ProcessLoop) };
             // One slot for each process thread the configuration allows.
-            _IteratorTask = new Task[Math.Max(1, last3.ProcessThreads)];
-            _InterpreterTask = filter;
-            _MergerTask = spec;
-            _EvaluatorTask = spec2;
-            _WorkerTask = new PropertySpecificationDef(policy, last3.C, last3.K);
+            _Slots = new Task[Math.Max(1, last3.ProcessThreads)];
+            _Token = filter;
+            _Dispatcher = spec;
+            _ExportDir = spec2;
+            _Program = new PropertySpecificationDef(policy, last3.C, last3.K);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SortDecorator(
+        internal static void CheckProgram(
             FileInfo last,
             DcCustomerProcessConfiguration selection,
             bool isserv
@@ -77,62 +77,62 @@ namespace RalneVex.Dictionaries
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal void CheckDecorator()
+        internal void Start()
         {
             // Starts the feeding and the processing threads; both run until the token is cancelled.
-            m_ValidatorTask = true;
-            _WorkerProperty.Start();
-            _ValidatorProperty.Start();
+            m_Running = true;
+            _FeedThread.Start();
+            _ProcessThread.Start();
         }
 
         /// <summary>
         /// Queues the pipelines that are due and neither queued nor in work; true when it queued any.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool PushDecorator()
+        private bool QueueDue()
         {
-            IReadOnlyList<AssetPipelineDbModel> due = _IteratorProperty.QueuedPipelines(DateTimeOffset.Now);
-            lock (_MergerProperty)
+            IReadOnlyList<AssetPipelineDbModel> due = _Pipelines.QueuedPipelines(DateTimeOffset.Now);
+            lock (_Queue)
             {
-                HashSet<long> queued = _MergerProperty.Select(static x => x.Id).ToHashSet();
-                List<AssetPipelineDbModel> added = due.Where(x => !queued.Contains(x.Id) && !_EvaluatorProperty.Contains(x.ExcludeMapping)).ToList();
-                added.ForEach(_MergerProperty.Enqueue);
+                HashSet<long> queued = _Queue.Select(static x => x.Id).ToHashSet();
+                List<AssetPipelineDbModel> added = due.Where(x => !queued.Contains(x.Id) && !_InWork.Contains(x.ExcludeMapping)).ToList();
+                added.ForEach(_Queue.Enqueue);
                 return added.Count > 0;
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void LoginDecorator()
+        private void FeedLoop()
         {
             // When nothing is due, it looks again after a second.
-            while (EnableDecorator())
-                if (!PushDecorator())
-                    _InterpreterTask.WaitHandle.WaitOne(TimeSpan.FromSeconds(1));
+            while (IsRunning())
+                if (!QueueDue())
+                    _Token.WaitHandle.WaitOne(TimeSpan.FromSeconds(1));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void DeleteDecorator()
+        private void ProcessLoop()
         {
             Dictionary<Task, AssetPipelineDbModel> running = new();
-            while (EnableDecorator())
+            while (IsRunning())
             {
                 // Each free slot takes the next queued pipeline.
-                for (int i = 0; i < _IteratorTask.Length; i++)
+                for (int i = 0; i < _Slots.Length; i++)
                 {
-                    if (_IteratorTask[i] is { IsCompleted: false })
+                    if (_Slots[i] is { IsCompleted: false })
                         continue;
-                    if (_IteratorTask[i] is not null)
-                        running.Remove(_IteratorTask[i]);
-                    AssetPipelineDbModel? pipeline = MoveDecorator();
+                    if (_Slots[i] is not null)
+                        running.Remove(_Slots[i]);
+                    AssetPipelineDbModel? pipeline = TakeNext();
                     if (pipeline is null)
                         break;
-                    _IteratorTask[i] = Task.Run(() => CloneDecorator(pipeline.Id));
-                    running[_IteratorTask[i]] = pipeline;
+                    _Slots[i] = Task.Run(() => ProcessPipeline(pipeline.Id));
+                    running[_Slots[i]] = pipeline;
                 }
-                _InterpreterTask.WaitHandle.WaitOne(TimeSpan.FromMilliseconds(200));
+                _Token.WaitHandle.WaitOne(TimeSpan.FromMilliseconds(200));
             }
             // On stopping, the files still in work are given their minute each to pass.
-            StopDecorator(new KeyedList<RalneVex.Polices.Context, AssetPipelineDbModel>(static x => x.ExcludeMapping, running.Where(static x => !x.Key.IsCompleted).Select(static x => x.Value)));
+            WaitForInWork(new KeyedList<RalneVex.Polices.Context, AssetPipelineDbModel>(static x => x.ExcludeMapping, running.Where(static x => !x.Key.IsCompleted).Select(static x => x.Value)));
         }
 
         /// <summary>
@@ -146,9 +146,9 @@ namespace RalneVex.Dictionaries
             do
             {
                 bool working;
-                lock (_MergerProperty)
-                    working = _EvaluatorProperty.Contains(context);
-                if (!working && (_IteratorProperty.Status(context) is PipelineStatus.Succeeded or PipelineStatus.Skipped ? DcWorkflowState.Pass : DcWorkflowState.Fail) == state)
+                lock (_Queue)
+                    working = _InWork.Contains(context);
+                if (!working && (_Pipelines.Status(context) is PipelineStatus.Succeeded or PipelineStatus.Skipped ? DcWorkflowState.Pass : DcWorkflowState.Fail) == state)
                     return true;
                 Thread.Sleep(250);
             } while (DateTime.UtcNow < until);
@@ -156,7 +156,7 @@ namespace RalneVex.Dictionaries
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void StopDecorator(KeyedList<RalneVex.Polices.Context, AssetPipelineDbModel> value)
+        private void WaitForInWork(KeyedList<RalneVex.Polices.Context, AssetPipelineDbModel> value)
         {
             // Keys are copied into a list first, so the loop walks a fixed set taken before any
             // waiting starts. An empty list returns at once and logs nothing.
@@ -177,7 +177,7 @@ namespace RalneVex.Dictionaries
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool WriteDecorator(
+        internal static bool IsProcessed(
             CaseFileDbModel? spec,
             DcCustomerProcessConfiguration cfg
         )
@@ -191,14 +191,14 @@ namespace RalneVex.Dictionaries
         /// there is none.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private AssetPipelineDbModel? MoveDecorator()
+        private AssetPipelineDbModel? TakeNext()
         {
-            lock (_MergerProperty)
+            lock (_Queue)
             {
-                while (_MergerProperty.TryDequeue(out AssetPipelineDbModel? pipeline))
+                while (_Queue.TryDequeue(out AssetPipelineDbModel? pipeline))
                 {
-                    pipeline.ExcludeMapping.CustomerPackConfig = _IteratorProperty.Config;
-                    if (_EvaluatorProperty.Add(pipeline.ExcludeMapping))
+                    pipeline.ExcludeMapping.CustomerPackConfig = _Pipelines.Config;
+                    if (_InWork.Add(pipeline.ExcludeMapping))
                         return pipeline;
                 }
                 return null;
@@ -206,12 +206,12 @@ namespace RalneVex.Dictionaries
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ResolveDecorator(
+        private void Log(
             ImportedFileModel file,
             string ord
         )
         {
-            _MergerTask.InvokeAsync(() => Proxies.Logger.Info($"{file.RelativePath ?? file.Id.ToString()}: {ord}"));
+            _Dispatcher.InvokeAsync(() => Proxies.Logger.Info($"{file.RelativePath ?? file.Id.ToString()}: {ord}"));
         }
 
         /// <summary>
@@ -219,7 +219,7 @@ namespace RalneVex.Dictionaries
         /// its next attempt put off by the pipeline's interval, a minute without one.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ManageDecorator(AssetPipelineDbModel pipeline, ImportedFileModel visitor, PipelineStatus proc, Exception? ivk2)
+        private void Finish(AssetPipelineDbModel pipeline, ImportedFileModel visitor, PipelineStatus proc, Exception? ivk2)
         {
             DateTimeOffset now = DateTimeOffset.Now;
             pipeline.StageStatus = proc;
@@ -233,41 +233,41 @@ namespace RalneVex.Dictionaries
                 pipeline.LatestFailureTime = now;
                 pipeline.NextAttempt = now + (pipeline.MapMapping() ?? TimeSpan.FromMinutes(1));
             }
-            _IteratorProperty.Update(pipeline);
-            lock (_MergerProperty)
-                _EvaluatorProperty.Remove(pipeline.ExcludeMapping);
-            ResolveDecorator(visitor, proc.ToString());
+            _Pipelines.Update(pipeline);
+            lock (_Queue)
+                _InWork.Remove(pipeline.ExcludeMapping);
+            Log(visitor, proc.ToString());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private async Task CloneDecorator(long pipelineId)
+        private async Task ProcessPipeline(long pipelineId)
         {
-            AssetPipelineDbModel pipeline = _IteratorProperty.Pipeline(pipelineId)!;
-            CaseFileDbModel? file = _InterpreterProperty.CaseFile(pipeline.ExcludeMapping);
-            ImportedFileModel visitor = _InterpreterProperty.Imported(pipeline.ExcludeMapping, file);
+            AssetPipelineDbModel pipeline = _Pipelines.Pipeline(pipelineId)!;
+            CaseFileDbModel? file = _CaseFiles.CaseFile(pipeline.ExcludeMapping);
+            ImportedFileModel visitor = _CaseFiles.Imported(pipeline.ExcludeMapping, file);
             if (file is null)
             {
-                ManageDecorator(pipeline, visitor, PipelineStatus.Missing, null);
+                Finish(pipeline, visitor, PipelineStatus.Missing, null);
                 return;
             }
-            if (!WriteDecorator(file, _IteratorProperty.Config.Process))
+            if (!IsProcessed(file, _Pipelines.Config.Process))
             {
-                ManageDecorator(pipeline, visitor, PipelineStatus.Skipped, null);
+                Finish(pipeline, visitor, PipelineStatus.Skipped, null);
                 return;
             }
             try
             {
-                int exitCode = await ChangeDecorator(file, _EvaluatorTask.FullName);
-                ManageDecorator(pipeline, visitor, exitCode == 0 ? PipelineStatus.Succeeded : PipelineStatus.Failed, exitCode == 0 ? null : new InvalidOperationException($"The process program ended with {exitCode}."));
+                int exitCode = await RunProgram(file, _ExportDir.FullName);
+                Finish(pipeline, visitor, exitCode == 0 ? PipelineStatus.Succeeded : PipelineStatus.Failed, exitCode == 0 ? null : new InvalidOperationException($"The process program ended with {exitCode}."));
             }
             catch (Exception ex)
             {
-                ManageDecorator(pipeline, visitor, PipelineStatus.Failed, ex);
+                Finish(pipeline, visitor, PipelineStatus.Failed, ex);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static bool PrintDecorator(
+        private static bool HasExtension(
             FileInfo instance,
             string attr
         )
@@ -277,31 +277,31 @@ namespace RalneVex.Dictionaries
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private async Task<int> ChangeDecorator(
+        private async Task<int> RunProgram(
             CaseFileDbModel? file,
             string exportDir
         )
         {
             // -1 when there is no file to give the program.
-            if (file is null || !PrintDecorator(new FileInfo(file.LocalPath), file.FileExtension))
+            if (file is null || !HasExtension(new FileInfo(file.LocalPath), file.FileExtension))
                 return -1;
-            _WorkerTask.RestartListener(out FileInfo program, out string c, out string k);
-            _WorkerTask.ViewListener(new FileInfo(file.LocalPath));
+            _Program.GetCommand(out FileInfo program, out string c, out string k);
+            _Program.LogCommand(new FileInfo(file.LocalPath));
             System.Diagnostics.ProcessStartInfo start = new(program.FullName) { UseShellExecute = false, CreateNoWindow = true };
             foreach (string arg in new[] { c, k, file.LocalPath, exportDir }.Where(static x => x is not null))
                 start.ArgumentList.Add(arg);
             using System.Diagnostics.Process process = System.Diagnostics.Process.Start(start)!;
-            await process.WaitForExitAsync(_InterpreterTask);
+            await process.WaitForExitAsync(_Token);
             return process.ExitCode;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool EnableDecorator()
+        private bool IsRunning()
         {
             // A cancelled token stops the iterator for good.
-            if (_InterpreterTask.IsCancellationRequested)
-                m_ValidatorTask = false;
-            return m_ValidatorTask;
+            if (_Token.IsCancellationRequested)
+                m_Running = false;
+            return m_Running;
         }
 
         /// <summary>
@@ -320,9 +320,9 @@ namespace RalneVex.Dictionaries
         /// </summary>
         private record PropertySpecificationDef
         {
-            private readonly FileInfo _InvocationTask;
-            private readonly string m_SpecTask;
-            private readonly string m_OptionTask;
+            private readonly FileInfo _Program;
+            private readonly string m_C;
+            private readonly string m_K;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public PropertySpecificationDef(
@@ -330,24 +330,24 @@ namespace RalneVex.Dictionaries
                 string ord,
                 string consumer)
             {
-                _InvocationTask = last;
-                m_SpecTask = ord;
-                m_OptionTask = consumer;
+                _Program = last;
+                m_C = ord;
+                m_K = consumer;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public FileInfo RunListener()
+            public FileInfo Program()
             {
-                return _InvocationTask;
+                return _Program;
             }
 
             /// <summary>
             /// Logs the command the program runs for the item.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void ViewListener(FileInfo item)
+            public void LogCommand(FileInfo item)
             {
-                Proxies.Logger.Info($"{_InvocationTask.FullName} {m_SpecTask} {m_OptionTask} {item.FullName}");
+                Proxies.Logger.Info($"{_Program.FullName} {m_C} {m_K} {item.FullName}");
             }
 
             public string C
@@ -355,12 +355,12 @@ namespace RalneVex.Dictionaries
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return m_SpecTask;
+                    return m_C;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 init
                 {
-                    m_SpecTask = value;
+                    m_C = value;
                 }
             }
 
@@ -369,23 +369,23 @@ namespace RalneVex.Dictionaries
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return m_OptionTask;
+                    return m_K;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 init
                 {
-                    m_OptionTask = value;
+                    m_K = value;
                 }
             }
 
             /// <summary>
-            /// Returns the file, C and K as out values. They are read in that order, so RunListener
+            /// Returns the file, C and K as out values. They are read in that order, so Program
             /// runs before either property getter.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void RestartListener(out FileInfo v, out string second, out string dic)
+            public void GetCommand(out FileInfo v, out string second, out string dic)
             {
-                v = RunListener();
+                v = Program();
                 second = C;
                 dic = K;
             }

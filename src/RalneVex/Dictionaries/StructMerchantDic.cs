@@ -10,10 +10,10 @@ namespace RalneVex.Dictionaries;
 /// </summary>
 internal class StructMerchantDic
 {
-    private readonly DbIdSequencers<DbCaseSequenceTable> serializerModel;
-    private readonly long m_PredicateModel;
+    private readonly DbIdSequencers<DbCaseSequenceTable> sequencers;
+    private readonly long m_CaseId;
 
-    internal long CaseId => this.m_PredicateModel;
+    internal long CaseId => this.m_CaseId;
 
     static StructMerchantDic()
     {
@@ -24,24 +24,24 @@ internal class StructMerchantDic
     private StructMerchantDic(IDbReadTranOps asset, long counter_length)
     {
         // One sequence per case table, each named as its table and numbered by its Id column.
-        this.serializerModel = new(asset, Enum.GetValues<DbCaseSequenceTable>().Select(static x => new DbIdSequencerInfo<DbCaseSequenceTable>(x, x.ToString(), "Id")));
-        this.m_PredicateModel = counter_length;
+        this.sequencers = new(asset, Enum.GetValues<DbCaseSequenceTable>().Select(static x => new DbIdSequencerInfo<DbCaseSequenceTable>(x, x.ToString(), "Id")));
+        this.m_CaseId = counter_length;
     }
 
     /// <summary>
     /// The reader from pol is opened and disposed inside this call. The instance keeps the item ID
     /// and the sequencer it read.
     /// </summary>
-    internal static StructMerchantDic PopProperty(long item, Func<IDbReadTranOps> pol)
+    internal static StructMerchantDic Load(long item, Func<IDbReadTranOps> pol)
     {
         using var db = pol();
         return new StructMerchantDic(db, item);
     }
 
-    internal long OrderProperty(DbCaseSequenceTable config) => this.serializerModel.GetNextId(config);
+    internal long NextId(DbCaseSequenceTable config) => this.sequencers.GetNextId(config);
 
     /// <summary>
     /// Gets a retriever for resultcount IDs in one call.
     /// </summary>
-    internal DbIdSequenceRangeIdRetriever SetProperty(DbCaseSequenceTable setup, int resultcount) => this.serializerModel.GetNextIds(setup, resultcount);
+    internal DbIdSequenceRangeIdRetriever NextIds(DbCaseSequenceTable setup, int resultcount) => this.sequencers.GetNextIds(setup, resultcount);
 }

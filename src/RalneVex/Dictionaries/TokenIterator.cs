@@ -17,7 +17,7 @@ internal class TokenIterator
     /// </summary>
     internal CaseFileDbModel? CaseFile(Context context)
     {
-        using IDbReadTranOps tran = StaticConnInfoAndLockPool.SeekProperty(context.CaseId.ToString(), "CasePack View Data Directory").GetReader();
+        using IDbReadTranOps tran = StaticConnInfoAndLockPool.Get(context.CaseId.ToString(), "CasePack View Data Directory").GetReader();
         object? row = tran.QuerySingleOrDefault(new DbSqlText("SELECT Id, FsoType, FileExtension, FileSize, LocalPath FROM CaseFiles WHERE Id = @Id", new { Id = context.FileId }));
         return row is null ? null : new CaseFileDbModel
         {

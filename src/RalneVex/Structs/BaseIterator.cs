@@ -11,21 +11,21 @@ namespace RalneVex.Structs
         {
             _directory = directory;
             _fileName = fileName;
-            // FilePath is fixed here; ManageAlgo later changes only the directory that ResolveAlgo
+            // FilePath is fixed here; SetDirectory later changes only the directory that CurrentPath
             // uses.
             FilePath = Path.Combine(directory, fileName);
         }
 
-        public string ResolveAlgo() => Path.Combine(_directory, _fileName);
+        public string CurrentPath() => Path.Combine(_directory, _fileName);
 
         /// <summary>
-        /// Null becomes empty, so ResolveAlgo then yields the bare file name.
+        /// Null becomes empty, so CurrentPath then yields the bare file name.
         /// </summary>
-        public void ManageAlgo(string directory) => _directory = directory ?? "";
+        public void SetDirectory(string directory) => _directory = directory ?? "";
 
         public string FilePath { get; init; }
 
-        public void MoveAlgo(out string directory, out string fileName)
+        public void GetParts(out string directory, out string fileName)
         {
             directory = _directory;
             fileName = _fileName;

@@ -28,7 +28,7 @@ internal static class ServiceAttrStruct
     /// </summary>
     /// <param name="ident">The ident.</param>
     /// <param name="counter">The counter.</param>
-    internal static void CountProperty(MerchantSpecificationDef ident, ParameterModel counter)
+    internal static void Insert(MerchantSpecificationDef ident, ParameterModel counter)
     {
         ident.MoveService(tran => tran.Execute(new DbSqlText("INSERT INTO FileHashes (Id, FileId, FileHash) VALUES (@Id, @FileId, @FileHash)", new { counter.Id, counter.FileId, FileHash = counter.CountMerchant().ToString() })));
     }
@@ -63,7 +63,7 @@ internal static class ServiceAttrStruct
     /// <summary>
     /// The hashes of the case files that are kept or deleted, as b asks.
     /// </summary>
-    internal static IReadOnlyList<ParameterModel> PublishProperty(RoleAnnotationMapping key, InvocationModel b)
+    internal static IReadOnlyList<ParameterModel> ForCaseFiles(RoleAnnotationMapping key, InvocationModel b)
         => key.Read(db => db.Query(new DbSqlText($"SELECT * FROM FileHashes WHERE FileId IN (SELECT Id FROM CaseFiles WHERE {key.Context.DeletionCondition(b)} 1) ORDER BY Id")).Select(static x => ToModel(x)).ToList());
 
 
@@ -74,21 +74,21 @@ internal static class ServiceAttrStruct
     /// <param name="value">The value.</param>
     /// <param name="selection">The selection.</param>
     /// <returns></returns>
-    internal static ParameterModel AssetProperty(RoleAnnotationMapping value, long selection)
+    internal static ParameterModel ById(RoleAnnotationMapping value, long selection)
         => value.Read(db => db.QuerySingleOrDefault(new DbSqlText("SELECT * FROM FileHashes WHERE Id = @Id", new { Id = selection })) is object row ? ToModel(row) : null);
 
     /// <summary>
     /// Every hash of the file token.
     /// </summary>
-    internal static IReadOnlyList<ParameterModel> LogoutProperty(RoleAnnotationMapping key, long token)
+    internal static IReadOnlyList<ParameterModel> ForFile(RoleAnnotationMapping key, long token)
         => key.Read(db => db.Query(new DbSqlText("SELECT * FROM FileHashes WHERE FileId = @FileId ORDER BY Id", new { FileId = token })).Select(static x => ToModel(x)).ToList());
 
 
     /// <summary>
     /// The hash of the file cfg_count of the given type; null when it has none.
     /// </summary>
-    internal static ParameterModel RevertProperty(RoleAnnotationMapping setup, long cfg_count, SimpleHashType template)
-    => LogoutProperty(setup, cfg_count).FirstOrDefault(x => x.CountMerchant().HashType == template);
+    internal static ParameterModel ForFileOfType(RoleAnnotationMapping setup, long cfg_count, SimpleHashType template)
+    => ForFile(setup, cfg_count).FirstOrDefault(x => x.CountMerchant().HashType == template);
 
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] private static ParameterModel ToModel(object rawRow)

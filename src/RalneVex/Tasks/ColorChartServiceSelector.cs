@@ -13,12 +13,12 @@ internal static class ColorChartServiceSelector
 
     internal class ColorChart
     {
-        internal Brush _ThresholdModel = Brushes.SeaGreen;
-        internal Brush _ValidationModel = Brushes.SteelBlue;
-        internal Brush ColorField = Brushes.DimGray;
-        internal Brush _VectorModel = Brushes.IndianRed;
-        internal Brush _PathIterator = Brushes.DarkOrange;
-        internal Brush _OrderPrototype = Brushes.SlateBlue;
-        internal Brush NodeIterator = Brushes.CornflowerBlue;
+        internal Brush SendPlusBrush = Brushes.SeaGreen;
+        internal Brush ReceiptBrush = Brushes.SteelBlue;
+        internal Brush SearchBrush = Brushes.DimGray;
+        internal Brush SendDashBrush = Brushes.IndianRed;
+        internal Brush UserPenBrush = Brushes.DarkOrange;
+        internal Brush DatabaseBrush = Brushes.SlateBlue;
+        internal Brush JournalsBrush = Brushes.CornflowerBlue;
     }
 }

@@ -5,7 +5,7 @@ namespace RalneVex.Tasks;
 
 /// <summary>
 /// Each instance holds a factory rather than an icon. A WPF element can have only one parent, so
-/// every place that shows an icon needs a new control from ChangeProduct.
+/// every place that shows an icon needs a new control from CreateIcon.
 /// </summary>
 class ConfigManagerTask
 {
@@ -17,7 +17,7 @@ class ConfigManagerTask
     {
         _controlCreator = controlCreator;
     }
-    internal PackIconControlBase ChangeProduct()
+    internal PackIconControlBase CreateIcon()
     {
         return _controlCreator();
     }
@@ -27,64 +27,64 @@ class ConfigManagerTask
     /// </summary>
     private static readonly ConfigManagerTask _sendPlus = new(() => new PackIconBootstrapIcons
     {
-        Foreground = ColorChartServiceSelector.ColorChartService._ThresholdModel,
+        Foreground = ColorChartServiceSelector.ColorChartService.SendPlusBrush,
         Kind = BootstrapIconsKind.SendPlusFill
     });
-    internal static ConfigManagerTask EnableProduct()
+    internal static ConfigManagerTask SendPlus()
     {
         return _sendPlus;
     }
     private static readonly ConfigManagerTask _receipt = new(() => new PackIconBootstrapIcons
     {
-        Foreground = ColorChartServiceSelector.ColorChartService._ValidationModel,
+        Foreground = ColorChartServiceSelector.ColorChartService.ReceiptBrush,
         Kind = BootstrapIconsKind.ReceiptCutoff
     });
-    internal static ConfigManagerTask PostProduct()
+    internal static ConfigManagerTask Receipt()
     {
         return _receipt;
     }
     private static readonly ConfigManagerTask _search = new(() => new PackIconPicolIcons
     {
-        Foreground = ColorChartServiceSelector.ColorChartService.ColorField,
+        Foreground = ColorChartServiceSelector.ColorChartService.SearchBrush,
         Kind = PicolIconsKind.Search
     });
-    internal static ConfigManagerTask UpdateProduct()
+    internal static ConfigManagerTask Search()
     {
         return _search;
     }
     private static readonly ConfigManagerTask _sendDash = new(() => new PackIconBootstrapIcons
     {
-        Foreground = ColorChartServiceSelector.ColorChartService._VectorModel,
+        Foreground = ColorChartServiceSelector.ColorChartService.SendDashBrush,
         Kind = BootstrapIconsKind.SendDashFill
     });
-    internal static ConfigManagerTask RateProduct()
+    internal static ConfigManagerTask SendDash()
     {
         return _sendDash;
     }
     private static readonly ConfigManagerTask _userPen = new(() => new PackIconFontAwesome
     {
-        Foreground = ColorChartServiceSelector.ColorChartService._PathIterator,
+        Foreground = ColorChartServiceSelector.ColorChartService.UserPenBrush,
         Kind = PackIconFontAwesomeKind.UserPenSolid
     });
-    internal static ConfigManagerTask FillProduct()
+    internal static ConfigManagerTask UserPen()
     {
         return _userPen;
     }
     private static readonly ConfigManagerTask _database = new(() => new PackIconFontAwesome
     {
-        Foreground = ColorChartServiceSelector.ColorChartService._OrderPrototype,
+        Foreground = ColorChartServiceSelector.ColorChartService.DatabaseBrush,
         Kind = PackIconFontAwesomeKind.Database
     });
-    internal static ConfigManagerTask GetProduct()
+    internal static ConfigManagerTask Database()
     {
         return _database;
     }
     private static readonly ConfigManagerTask _journals = new(() => new PackIconBootstrapIcons
     {
         Kind = BootstrapIconsKind.Journals,
-        Foreground = ColorChartServiceSelector.ColorChartService.NodeIterator
+        Foreground = ColorChartServiceSelector.ColorChartService.JournalsBrush
     });
-    internal static ConfigManagerTask ConcatProduct()
+    internal static ConfigManagerTask Journals()
     {
         return _journals;
     }

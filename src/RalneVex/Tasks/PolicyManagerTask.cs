@@ -8,30 +8,30 @@ using VelreLio.Factories;
 namespace RalneVex.Tasks;
 
 /// <summary>
-/// Upgrade step built from a time and a flag: its version is the time's date, CallAttr gives the
-/// time and CheckAttr the flag.
+/// Upgrade step built from a time and a flag: its version is the time's date, Time gives the
+/// time and Flag the flag.
 /// </summary>
 internal class PolicyManagerTask : IDatabaseVersionScript
 {
-    private readonly Version initializerModel;
-    private readonly DateTimeOffset m_ExceptionModel;
-    private readonly bool requestModel;
+    private readonly Version dbVersion;
+    private readonly DateTimeOffset m_Time;
+    private readonly bool flag;
 
     #region Implementation of IDatabaseVersionScript
 
-    public Version DbVersion => initializerModel;
+    public Version DbVersion => dbVersion;
 
-    public DateTimeOffset CallAttr() => m_ExceptionModel;
+    public DateTimeOffset Time() => m_Time;
 
-    public bool CheckAttr() => requestModel;
+    public bool Flag() => flag;
 
     #endregion
 
     internal PolicyManagerTask(DateTimeOffset var1, bool iscont)
     {
-        initializerModel = new Version(var1.Year, var1.Month, var1.Day, 0);
-        m_ExceptionModel = var1;
-        requestModel = iscont;
+        dbVersion = new Version(var1.Year, var1.Month, var1.Day, 0);
+        m_Time = var1;
+        flag = iscont;
     }
 
     /// <summary>
@@ -40,8 +40,8 @@ internal class PolicyManagerTask : IDatabaseVersionScript
     public void Run(IDbWriteTranOps res)
     {
         var settings = new InternalSettingDbOps<InternalPrimitiveTypeE>(res);
-        settings.SetSetting(res, InternalPrimitiveTypeE.UpgradeTime, CallAttr().ToString("O"));
-        settings.SetSetting(res, InternalPrimitiveTypeE.UpgradeFlag, CheckAttr() ? 1 : 0);
+        settings.SetSetting(res, InternalPrimitiveTypeE.UpgradeTime, Time().ToString("O"));
+        settings.SetSetting(res, InternalPrimitiveTypeE.UpgradeFlag, Flag() ? 1 : 0);
     }
 
     /// <summary>

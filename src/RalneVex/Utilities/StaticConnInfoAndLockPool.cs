@@ -14,7 +14,7 @@ internal static class StaticConnInfoAndLockPool
 {
     private static readonly ConcurrentDictionary<string, DbConnInfoAndLock> _Pool = new();
 
-    internal static DbConnInfoAndLock SeekProperty(string key, string directory)
+    internal static DbConnInfoAndLock Get(string key, string directory)
     {
         string file = Path.Combine(AppSpecificGlobal.WRITE_PATH, directory, key + ".db");
         return _Pool.GetOrAdd(file, static x =>

@@ -20,23 +20,23 @@ internal partial class ComparatorReponse :
 
     /// <summary>
     /// First throws on an empty collection, and the cast throws InvalidCastException if
-    /// IsSameTemplate holds another type.
+    /// AllById holds another type.
     /// </summary>
-    internal FixedKeyedList<long, CaseFileDbModel> ViewManager() => (FixedKeyedList<long, CaseFileDbModel>)_.First().Value.IsSameTemplate;
+    internal FixedKeyedList<long, CaseFileDbModel> FilesById() => (FixedKeyedList<long, CaseFileDbModel>)_.First().Value.AllById;
 
     internal ComparatorReponse(IEnumerable<CaseFileDbModel> files) {
-        this._ = AssignCollectionRequest(files);
+        this._ = NumberFiles(files);
     }
 
-    internal CaseFileDbModel ReflectManager(long id) => _.Values.First(x => x.Id == id);
+    internal CaseFileDbModel ById(long id) => _.Values.First(x => x.Id == id);
 
-    internal CaseFileDbModel RemoveManager(long? id) => _.Values.FirstOrDefault(x => x.Id == id);
+    internal CaseFileDbModel ByIdOrDefault(long? id) => _.Values.FirstOrDefault(x => x.Id == id);
 
-    internal CasePackTempId? IncludeManager(long? id) => _.Where(x => x.Value.File.Id == id).Select(static x => (CasePackTempId?)x.Key).FirstOrDefault();
+    internal CasePackTempId? TempIdOrDefault(long? id) => _.Where(x => x.Value.File.Id == id).Select(static x => (CasePackTempId?)x.Key).FirstOrDefault();
 
-    internal CasePackTempId RestartManager(long id) => _.First(x => x.Value.File.Id == id).Key;
+    internal CasePackTempId TempIdOf(long id) => _.First(x => x.Value.File.Id == id).Key;
 
-    internal CaseFileDbModel RunManager(CasePackTempId tempId) => _[tempId];
+    internal CaseFileDbModel ByTempId(CasePackTempId tempId) => _[tempId];
 
     /// <summary>
     /// The files under temp ids 1, 2, 3… in the order given; every entry holds the same files keyed
@@ -44,13 +44,13 @@ internal partial class ComparatorReponse :
     /// </summary>
     private readonly TempIdFiles _;
 
-    private static TempIdFiles AssignCollectionRequest(IEnumerable<CaseFileDbModel> files)
+    private static TempIdFiles NumberFiles(IEnumerable<CaseFileDbModel> files)
     {
         FixedKeyedList<long, CaseFileDbModel> byId = files.ToFixedKeyedList(static x => x.Id);
         return new(byId.Select((x, i) => KeyValuePair.Create(new CasePackTempId(i + 1), new TempIdFile(x, byId))));
     }
 
-    private sealed record TempIdFile(CaseFileDbModel File, IKeyedListBase<long, CaseFileDbModel> IsSameTemplate);
+    private sealed record TempIdFile(CaseFileDbModel File, IKeyedListBase<long, CaseFileDbModel> AllById);
 
     private sealed class TempIdFiles(IEnumerable<KeyValuePair<CasePackTempId, TempIdFile>> files) : FixedOrderedDictionary<CasePackTempId, TempIdFile>(files)
     {

@@ -15,7 +15,7 @@ using ComponentsLocal.Extensions;
 internal partial class ErrorMerchantWatcher : AdapterModelExpression<ManagerSpecificationDef>
 {
 	// The table, its key columns, and the statement that creates it when it is missing.
-	private static readonly string[] m_RefModel =
+	private static readonly string[] m_Table =
 	{
 		"ManagerTable", Const.Id, Const.Reference, Const.Stage, Const.LastHandled,
 		"CREATE TABLE IF NOT EXISTS ManagerTable (Id INTEGER PRIMARY KEY, Reference INTEGER NOT NULL, Description TEXT, GLCode INTEGER, CasePakRuleSet TEXT, Stage TEXT, LastHandled TEXT NOT NULL, AmountOfAssetsAllocated INTEGER NOT NULL)"
@@ -23,22 +23,22 @@ internal partial class ErrorMerchantWatcher : AdapterModelExpression<ManagerSpec
 
 	internal ErrorMerchantWatcher(ManagerSpecificationDef key) : base(key) { }
 
-	internal void RateAnnotation(IDbWriteOps db, AssetPipelineDbModel model)
+	internal void QueueAdmissions(IDbWriteOps db, AssetPipelineDbModel model)
 	{
 		IncludeProperty.DestroyProperty(db, tran =>
 		{
 			// Only a model without a stage pulls in the Admission rows. Those rows all carry a
 			// stage, so the recursive call stops after one level.
-			FixedKeyedList<Context, AssetPipelineDbModel> courses = model.Stage == null ? InitAnnotation(db, PipelineStage.Admission, DateTimeOffset.Now) : null;
-			courses?.IterateListOuter(c => RateAnnotation(db, c));
+			FixedKeyedList<Context, AssetPipelineDbModel> courses = model.Stage == null ? ByStage(db, PipelineStage.Admission, DateTimeOffset.Now) : null;
+			courses?.IterateListOuter(c => QueueAdmissions(db, c));
 		});
 	}
 
 	internal void Update(IDbWriteOps parentTran, AssetPipelineDbModel model, IEnumerable<ThemeType> fields, DateTimeOffset now)
 	{
-		string qry = GeneralDatabaseQueryAssist.CreateUpdateQry(m_RefModel[0], Const.Id, fields);
+		string qry = GeneralDatabaseQueryAssist.CreateUpdateQry(m_Table[0], Const.Id, fields);
 		// This is a non parametrized SQL because the log doesn't handle parameterization of SQL statements.
-		DbSqlText st = VisitAnnotation(model.Id, model.Stage);
+		DbSqlText st = StageStatement(model.Id, model.Stage);
 		// The stage statement goes to the journal together with the update query, so the logged
 		// message covers both.
 		string msg = parentTran.LogModelChanges(model, fields, now, new[] { (RefDatabaseTypes.EventJournalStageChange, $"{qry}", st) });
@@ -49,7 +49,7 @@ internal partial class ErrorMerchantWatcher : AdapterModelExpression<ManagerSpec
 				});
 	}
 
-	private static DbSqlText VisitAnnotation(long id, PipelineStage? stage)
+	private static DbSqlText StageStatement(long id, PipelineStage? stage)
 	{
 		// NULL stays unquoted; any other stage is written as its quoted enum name.
 		string stageValue = stage == null ? "NULL" : $"'{stage}'";
@@ -58,28 +58,28 @@ internal partial class ErrorMerchantWatcher : AdapterModelExpression<ManagerSpec
 		return new($"UPDATE ManagerTable SET Stage = {stageValue} WHERE Id = {id} AND NOT (Stage IS {stageValue})");
 	}
 
-	private static FixedKeyedList<Context, AssetPipelineDbModel> FillAnnotation(IEnumerable<object> rows, string keyColumn) => rows.TransformToFixedKeyedList(ToModel, p => p.ExcludeMapping);
+	private static FixedKeyedList<Context, AssetPipelineDbModel> KeyedByContext(IEnumerable<object> rows, string keyColumn) => rows.TransformToFixedKeyedList(ToModel, p => p.ExcludeMapping);
 
-	private static FixedKeyedList<long, AssetPipelineDbModel> AddAnnotation(IEnumerable<object> rows, string keyColumn) => rows.TransformToFixedKeyedList(ToModel, p => p.Id);
+	private static FixedKeyedList<long, AssetPipelineDbModel> KeyedById(IEnumerable<object> rows, string keyColumn) => rows.TransformToFixedKeyedList(ToModel, p => p.Id);
 
-	internal FixedKeyedList<long, AssetPipelineDbModel> GetAnnotation(IDbReadOps db, long reference, PipelineStage? stage)
+	internal FixedKeyedList<long, AssetPipelineDbModel> ByReference(IDbReadOps db, long reference, PipelineStage? stage)
 	{
 		// "= NULL" never matches in SQL, so a null stage has to be compared with IS.
 		string statementTerm = stage == null ? "IS @Stage" : "= @Stage";
 		DbSqlText qry = new($"SELECT * FROM ManagerTable WHERE Reference = @Reference AND Stage {statementTerm}");
 		IReadOnlyList<object> rows = IncludeProperty.InsertProperty(db, tran => tran.Query(new DbSqlText(qry.SqlText, new { Reference = reference, Stage = stage?.ToString() })));
-		return AddAnnotation(rows, Const.Reference);
+		return KeyedById(rows, Const.Reference);
 	}
 
-	internal async Task<FixedKeyedList<long, AssetPipelineDbModel>> ForgotAnnotation(IDbReadOps db, long reference, PipelineStage? stage)
+	internal async Task<FixedKeyedList<long, AssetPipelineDbModel>> ByReferenceAsync(IDbReadOps db, long reference, PipelineStage? stage)
 	{
 		string statementTerm = stage == null ? "IS @Stage" : "= @Stage";
 		DbSqlText qry = new($"SELECT * FROM ManagerTable WHERE Reference = @Reference AND Stage {statementTerm}");
 		IReadOnlyList<object> rows = await IncludeProperty.QueryProperty(db, tran => tran.QueryAsync(new DbSqlText(qry.SqlText, new { Reference = reference, Stage = stage?.ToString() })));
-		return AddAnnotation(rows, Const.Reference);
+		return KeyedById(rows, Const.Reference);
 	}
 
-	internal AssetPipelineDbModel ConcatAnnotation(IDbReadOps db, long id)
+	internal AssetPipelineDbModel ById(IDbReadOps db, long id)
 	{
 		string qry = "SELECT * FROM ManagerTable WHERE Id = @Id";
 		object row = IncludeProperty.InsertProperty(db, tran => tran.QuerySingleOrDefault(new DbSqlText(qry, new { Id = id })));
@@ -87,19 +87,19 @@ internal partial class ErrorMerchantWatcher : AdapterModelExpression<ManagerSpec
 		return row == null ? default : ToModel(row);
 	}
 
-	internal FixedKeyedList<Context, AssetPipelineDbModel> InitAnnotation(IDbReadOps db, PipelineStage stage, DateTimeOffset now)
+	internal FixedKeyedList<Context, AssetPipelineDbModel> ByStage(IDbReadOps db, PipelineStage stage, DateTimeOffset now)
 	{
 		// Rows come oldest LastHandled first.
 		DbSqlText qry = new("SELECT * FROM ManagerTable WHERE Stage = @Stage ORDER BY LastHandled ASC");
 		IReadOnlyList<object> rows = IncludeProperty.InsertProperty(db, tran => tran.Query(new DbSqlText(qry.SqlText, new { Stage = stage.ToString() })));
-		return FillAnnotation(rows, Const.Reference);
+		return KeyedByContext(rows, Const.Reference);
 	}
 
-	internal void CustomizeAnnotation(IDbWriteOps db)
+	internal void CreateTable(IDbWriteOps db)
 	{
 		IncludeProperty.DestroyProperty(db, tran =>
 		{
-			DbSqlText qry = new(m_RefModel[5]);
+			DbSqlText qry = new(m_Table[5]);
 			tran.Execute(qry);
 		});
 	}

@@ -42,7 +42,7 @@ internal static class CaseListDbOps
 
     internal static DbConnInfoAndLock Open(string key)
     {
-        var db = StaticConnInfoAndLockPool.SeekProperty(key, DataDirectory);
+        var db = StaticConnInfoAndLockPool.Get(key, DataDirectory);
         InstallSchema(db.Info.DbFile);
         return db;
     }

@@ -36,7 +36,7 @@ internal class ManagerSpecificationDef
 
     private ManagerSpecificationDef()
     {
-        this._ObjectModel = StaticConnInfoAndLockPool.SeekProperty("CasePack View Data Directory", "CasePack View Data Directory");
+        this._ObjectModel = StaticConnInfoAndLockPool.Get("CasePack View Data Directory", "CasePack View Data Directory");
         // The sequences and settings get this reader only while they are built. It is disposed at
         // the end of the block.
         using (IDbReadTranOps dbReadTranOps = DbWriteTranOps.FirstLevelTran(this._ObjectModel))

@@ -97,7 +97,7 @@ internal class Printer
         var caseDb = m_CaseDb(caseId);
         Func<DbCaseSequenceTable, long> nextId = target.PrepareIterator is { } existing
             ? existing.Dir.NextId
-            : StructMerchantDic.PopProperty(caseId, caseDb.GetReader).OrderProperty;
+            : StructMerchantDic.Load(caseId, caseDb.GetReader).NextId;
 
         var written = new List<string>();
         try

@@ -116,7 +116,7 @@ namespace VelreLio.Factories
         internal async Task ConnectTask(CaseModel caseModel)
         {
             _SetterIterator = caseModel;
-            await Task.Run(() => m_CaseFiles = new CaseFileImporter(StaticConnInfoAndLockPool.SeekProperty(caseModel.CaseId.ToString(), "CasePack View Data Directory"), caseModel.CaseId));
+            await Task.Run(() => m_CaseFiles = new CaseFileImporter(StaticConnInfoAndLockPool.Get(caseModel.CaseId.ToString(), "CasePack View Data Directory"), caseModel.CaseId));
         }
         
         internal ImportedFileModel VerifyTask() => m_InterceptorIterator;

@@ -40,7 +40,7 @@ internal class ProccesorMappingPool
 
     private ProccesorMappingPool()
     {
-        this._InterceptorModel = StaticConnInfoAndLockPool.SeekProperty("CasePack View Data Directory", "CasePack View Data Directory");
+        this._InterceptorModel = StaticConnInfoAndLockPool.Get("CasePack View Data Directory", "CasePack View Data Directory");
         // The sequences and settings get this reader only during construction. It is disposed
         // right after.
         using (var db = DbWriteTranOps.FirstLevelTran(this._InterceptorModel))

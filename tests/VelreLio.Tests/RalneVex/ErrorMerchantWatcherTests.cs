@@ -25,7 +25,7 @@ public sealed class ErrorMerchantWatcherTests : IDisposable
     {
         _conn = new DbConnInfoAndLock(new DbConnInfo(_file, $"Data Source={_file};Pooling=False", false), CancellationToken.None);
         using var db = DbWriteTranOps.FirstLevelTran(_conn);
-        _watcher.CustomizeAnnotation(db);
+        _watcher.CreateTable(db);
         Insert(db, 1, 7, "Upload", T0.AddHours(2), "first");
         Insert(db, 2, 7, null, T0.AddHours(1), null);
         Insert(db, 3, 8, "Admission", T0.AddHours(3), null);
@@ -49,12 +49,12 @@ public sealed class ErrorMerchantWatcherTests : IDisposable
     {
         using var db = _conn.GetReader();
 
-        AssetPipelineDbModel model = _watcher.ConcatAnnotation(db, 1);
+        AssetPipelineDbModel model = _watcher.ById(db, 1);
 
         Assert.Equal((1L, 7L, "first", (long?)null, "rules", (PipelineStage?)PipelineStage.Upload, T0.AddHours(2), 3),
             (model.Id, model.Reference, model.Description, model.GLCode, model.RuleSet, model.Stage, model.LastHandled, model.AmountOfAssets));
         Assert.Equal(new Context(7, 1), model.ExcludeMapping);
-        Assert.Null(_watcher.ConcatAnnotation(db, 99));
+        Assert.Null(_watcher.ById(db, 99));
     }
 
     [Theory]
@@ -64,8 +64,8 @@ public sealed class ErrorMerchantWatcherTests : IDisposable
     {
         using var db = _conn.GetReader();
 
-        Assert.Equal(new[] { expectedId }, _watcher.GetAnnotation(db, 7, stage).Select(x => x.Id));
-        Assert.Equal(new[] { expectedId }, _watcher.ForgotAnnotation(db, 7, stage).Result.Select(x => x.Id));
+        Assert.Equal(new[] { expectedId }, _watcher.ByReference(db, 7, stage).Select(x => x.Id));
+        Assert.Equal(new[] { expectedId }, _watcher.ByReferenceAsync(db, 7, stage).Result.Select(x => x.Id));
     }
 
     [Fact]
@@ -73,7 +73,7 @@ public sealed class ErrorMerchantWatcherTests : IDisposable
     {
         using var db = _conn.GetReader();
 
-        var rows = _watcher.InitAnnotation(db, PipelineStage.Admission, T0);
+        var rows = _watcher.ByStage(db, PipelineStage.Admission, T0);
 
         Assert.Equal(new[] { 4L, 3L }, rows.Select(x => x.Id));
         Assert.Equal(3L, rows[new Context(8, 3)].Id);
@@ -84,7 +84,7 @@ public sealed class ErrorMerchantWatcherTests : IDisposable
     {
         using (var db = DbWriteTranOps.FirstLevelTran(_conn))
         {
-            AssetPipelineDbModel model = _watcher.ConcatAnnotation(db, 2);
+            AssetPipelineDbModel model = _watcher.ById(db, 2);
             model.Description = "moved";
             model.AmountOfAssets = 5;
             model.Stage = PipelineStage.MediaInfo;
@@ -93,8 +93,8 @@ public sealed class ErrorMerchantWatcherTests : IDisposable
         }
 
         using var read = _conn.GetReader();
-        AssetPipelineDbModel row = _watcher.ConcatAnnotation(read, 2);
+        AssetPipelineDbModel row = _watcher.ById(read, 2);
         Assert.Equal(("moved", 5, (PipelineStage?)PipelineStage.MediaInfo), (row.Description, row.AmountOfAssets, row.Stage));
-        Assert.Equal(("first", 3), (_watcher.ConcatAnnotation(read, 1).Description, _watcher.ConcatAnnotation(read, 1).AmountOfAssets));
+        Assert.Equal(("first", 3), (_watcher.ById(read, 1).Description, _watcher.ById(read, 1).AmountOfAssets));
     }
 }

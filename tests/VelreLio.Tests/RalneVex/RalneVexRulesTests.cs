@@ -21,12 +21,12 @@ public sealed class RalneVexRulesTests
     {
         var files = new ComparatorReponse(new[] { new CaseFileDbModel { Id = 40 }, new CaseFileDbModel { Id = 7 } });
 
-        Assert.Equal(new CasePackTempId(2), files.RestartManager(7));
-        Assert.Same(files[1], files.RunManager(new CasePackTempId(2)));
-        Assert.Same(files[0], files.ReflectManager(40));
-        Assert.Null(files.RemoveManager(8));
-        Assert.Null(files.IncludeManager(null));
-        Assert.Equal(new long[] { 40, 7 }, files.ViewManager().Keys);
+        Assert.Equal(new CasePackTempId(2), files.TempIdOf(7));
+        Assert.Same(files[1], files.ByTempId(new CasePackTempId(2)));
+        Assert.Same(files[0], files.ById(40));
+        Assert.Null(files.ByIdOrDefault(8));
+        Assert.Null(files.TempIdOrDefault(null));
+        Assert.Equal(new long[] { 40, 7 }, files.FilesById().Keys);
     }
 
     [Fact]
@@ -51,8 +51,8 @@ public sealed class RalneVexRulesTests
     {
         var cfg = new DcCustomerProcessConfiguration(JsonDocument.Parse(config).RootElement);
 
-        Assert.Equal(expected, MethodIterator.WriteDecorator(new CaseFileDbModel { FsoType = type, FileExtension = extension }, cfg));
-        Assert.False(MethodIterator.WriteDecorator(null, cfg));
+        Assert.Equal(expected, MethodIterator.IsProcessed(new CaseFileDbModel { FsoType = type, FileExtension = extension }, cfg));
+        Assert.False(MethodIterator.IsProcessed(null, cfg));
     }
 
     [Fact]
