@@ -24,9 +24,9 @@ namespace RalneVex.Authentication
 
         internal int StoredCount() => storedCount;
 
-        BridgePropertyAuth(FixedKeyedList<long, ImportedFileModel> setup, FixedKeyedList<long, ImportedFileModel> selection)
+        BridgePropertyAuth(FixedKeyedList<long, ImportedFileModel> baseFiles, FixedKeyedList<long, ImportedFileModel> selection)
         {
-            _BaseSet = new Lazy<SingletonAttrStruct>(() => CopyOf(setup));
+            _BaseSet = new Lazy<SingletonAttrStruct>(() => CopyOf(baseFiles));
             m_ResultSet = selection is not null ? new Lazy<SingletonAttrStruct>(() => CopyOf(selection)) : new Lazy<SingletonAttrStruct>(DroppedFromBaseSet);
             // With no selection, the base set is built now so its count can be stored. With a
             // selection, the selection is the result set and its count is stored.
@@ -34,21 +34,21 @@ namespace RalneVex.Authentication
                             selection.Count : _BaseSet.Value.Files(null).Count);
         }
 
-        internal static BridgePropertyAuth FromFiles(IEnumerable<ImportedFileModel> setup) => new BridgePropertyAuth(CopyOf(setup).Files(null).ToFixedKeyedList(static x => x.Id), (FixedKeyedList<long, ImportedFileModel>)null);
+        internal static BridgePropertyAuth FromFiles(IEnumerable<ImportedFileModel> files) => new BridgePropertyAuth(CopyOf(files).Files(null).ToFixedKeyedList(static x => x.Id), null);
 
-        internal static BridgePropertyAuth FromSerializerSelection(IEnumerable<ImportedFileModel> first, Serializer reg) => new BridgePropertyAuth(CopyOf(first).Files(null).ToFixedKeyedList(static x => x.Id), CopyOf(reg.IndexedFiles().Select(static x => x.Download)).Files(null).ToFixedKeyedList(static x => x.Id));
+        internal static BridgePropertyAuth FromSerializerSelection(IEnumerable<ImportedFileModel> files, Serializer serializer) => new BridgePropertyAuth(CopyOf(files).Files(null).ToFixedKeyedList(static x => x.Id), CopyOf(serializer.IndexedFiles().Select(static x => x.File)).Files(null).ToFixedKeyedList(static x => x.Id));
 
         /// <summary>
-        /// The result set comes from cfg, which forces cfg's result set to be built.
+        /// The result set comes from other, which forces other's result set to be built.
         /// </summary>
-        internal static BridgePropertyAuth WithResultSetOf(IEnumerable<ImportedFileModel> res, BridgePropertyAuth cfg) => new BridgePropertyAuth(CopyOf(res).Files(null).ToFixedKeyedList(static x => x.Id), cfg.ResultFiles());
+        internal static BridgePropertyAuth WithResultSetOf(IEnumerable<ImportedFileModel> files, BridgePropertyAuth other) => new BridgePropertyAuth(CopyOf(files).Files(null).ToFixedKeyedList(static x => x.Id), other.ResultFiles());
 
         /// <summary>
         /// Copies the input into a new list, so later changes to the source do not reach this set.
         /// </summary>
-        static SingletonAttrStruct CopyOf(IEnumerable<ImportedFileModel> config)
+        static SingletonAttrStruct CopyOf(IEnumerable<ImportedFileModel> files)
         {
-            List<ImportedFileModel> result = config.Where(static x => true).ToList();
+            List<ImportedFileModel> result = files.ToList();
             var dict = result.ToFixedOrderedDictionary(static x => x.Id);
             return new(dict, result);
         }
@@ -72,17 +72,17 @@ namespace RalneVex.Authentication
         {
             readonly List<ImportedFileModel> m_Files;
 
-            internal SingletonAttrStruct(FixedOrderedDictionary<long, List<ImportedFileModel>> param, List<ImportedFileModel> result) => this.m_Files = result;
+            internal SingletonAttrStruct(FixedOrderedDictionary<long, List<ImportedFileModel>> byId, List<ImportedFileModel> files) => this.m_Files = files;
 
             /// <summary>
             /// The argument is ignored, so every caller gets the same list.
             /// </summary>
-            public IReadOnlyList<ImportedFileModel> Files(long? res) => m_Files;
+            public IReadOnlyList<ImportedFileModel> Files(long? id) => m_Files;
 
             /// <summary>
             /// A null argument removes nothing, because a long Id never equals null.
             /// </summary>
-            public IReadOnlyList<ImportedFileModel> WithoutId(long? last) => m_Files.Where(x => x.Id != last).ToArray();
+            public IReadOnlyList<ImportedFileModel> WithoutId(long? id) => m_Files.Where(x => x.Id != id).ToArray();
         }
     }
 }

@@ -27,17 +27,17 @@ namespace RalneVex.Authentication
 
         internal SimpleProgress GetProgress() => _Progress;
 
-        internal Request(Test param, Window owner)
+        internal Request(Test test, Window owner)
         {
-            m_Test = param;
+            m_Test = test;
             m_Owner = owner;
             m_ProgressWindow = null;
             _Progress = new SimpleProgress("", SimplePercent.Zero, m_Cancellation.Token);
         }
 
-        internal SimpleProgressSnapshot UpdateMessage(string key) => key is null ? _Progress.Latest : _Progress.UpdateMessage(key);
+        internal SimpleProgressSnapshot UpdateMessage(string message) => message is null ? _Progress.Latest : _Progress.UpdateMessage(message);
 
-        internal SimpleProgressSnapshot UpdatePercent(SimplePercent info) => _Progress.UpdatePercent(info);
+        internal SimpleProgressSnapshot UpdatePercent(SimplePercent percent) => _Progress.UpdatePercent(percent);
 
         internal SimpleProgressSnapshot Update(string message, SimplePercent percent)
         {
@@ -49,50 +49,50 @@ namespace RalneVex.Authentication
 
         internal void Cancel() => m_Cancellation.Cancel();
 
-        internal Task RunThenShow(Action<SimpleProgress> init)
+        internal Task RunThenShow(Action<SimpleProgress> job)
         {
-            if (init is null)
-                throw new ArgumentNullException(nameof(init));
-            init(_Progress);
+            if (job is null)
+                throw new ArgumentNullException(nameof(job));
+            job(_Progress);
             // The window is created on the calling thread, so this must be called from the UI
             // thread. Only Show is queued.
             ProgressWindow = new(m_Test, _Progress, m_Cancellation) { Owner = m_Owner };
             return Application.Current.Dispatcher.BeginInvoke(ProgressWindow.Show).Task;
         }
 
-        internal Task RunInBackground(Action<SimpleProgress> task)
+        internal Task RunInBackground(Action<SimpleProgress> job)
         {
-            if (task is null)
-                throw new ArgumentNullException(nameof(task));
+            if (job is null)
+                throw new ArgumentNullException(nameof(job));
 
             // The job starts on the thread pool before the window exists, and the returned task
             // does not wait for the window.
-            Task setup = Task.Run(() => task(GetProgress()));
+            Task running = Task.Run(() => job(GetProgress()));
 
             _ = Application.Current.Dispatcher.BeginInvoke(() =>
                 {
                     ProgressWindow = new(m_Test, _Progress, m_Cancellation) { Owner = m_Owner };
 
-                    return setup;
+                    return running;
                 });
 
-            return setup;
+            return running;
         }
 
-        internal Task RunThenComplete(Action<SimpleProgress> reference, bool isresult)
+        internal Task RunThenComplete(Action<SimpleProgress> job, bool showResult)
         {
-            if (reference is null)
-                throw new ArgumentNullException(nameof(reference));
+            if (job is null)
+                throw new ArgumentNullException(nameof(job));
             // The window step runs only after the job returns, and Invoke blocks the worker until
             // that step finishes.
             return Task.Run(() =>
             {
-                reference(GetProgress());
+                job(GetProgress());
 
-                // With isresult a new window shows the result; otherwise the existing window is
+                // With showResult a new window shows the result; otherwise the existing window is
                 // marked done, and it must already exist, because CompareSpecification binds to the
                 // current ProgressWindow before the dispatcher runs it.
-                m_Owner.Dispatcher.Invoke(isresult ?
+                m_Owner.Dispatcher.Invoke(showResult ?
                     (Action)(() =>
                     {
                         ProgressWindow = new(m_Test, _Progress, m_Cancellation) { Owner = m_Owner };
@@ -103,20 +103,20 @@ namespace RalneVex.Authentication
             });
         }
 
-        internal Task CancelOnFault(Task item)
+        internal Task CancelOnFault(Task job)
         {
-            if (item is null)
-                throw new ArgumentNullException(nameof(item));
-            return ContinueCancelOnFault(item);
+            if (job is null)
+                throw new ArgumentNullException(nameof(job));
+            return ContinueCancelOnFault(job);
         }
 
         /// <summary>
         /// Must be called on a thread with a synchronization context. The returned task tracks the
         /// continuation, so it completes without the job's fault.
         /// </summary>
-        internal Task ContinueCancelOnFault(Task reference) => reference.ContinueWith(setting =>
+        internal Task ContinueCancelOnFault(Task job) => job.ContinueWith(task =>
                                                     {
-                                                        if (setting.IsFaulted)
+                                                        if (task.IsFaulted)
                                                             Cancel();
                                                     }, TaskScheduler.FromCurrentSynchronizationContext());
 
@@ -124,7 +124,7 @@ namespace RalneVex.Authentication
         /// Calls ContinueCancelOnFault on the owner's dispatcher so the continuation is scheduled on the UI
         /// context.
         /// </summary>
-        internal async Task ContinueCancelOnFaultOnOwner(Task init, bool resultopen) => await m_Owner.Dispatcher.Invoke(() => ContinueCancelOnFault(init));
+        internal async Task ContinueCancelOnFaultOnOwner(Task job, bool showResult) => await m_Owner.Dispatcher.Invoke(() => ContinueCancelOnFault(job));
 
         public void Dispose()
         {

@@ -11,7 +11,7 @@ namespace RalneVex.Authentication
         /// The serializer's files as they stand now, each with its position. The list is a copy,
         /// so later changes to the serializer do not reach it.
         /// </summary>
-        internal static IReadOnlyList<(int Index, ImportedFileModel Download)> IndexedFiles(this Serializer serializer)
+        internal static IReadOnlyList<(int Index, ImportedFileModel File)> IndexedFiles(this Serializer serializer)
             => serializer.Select(static (x, i) => (i, x)).ToList();
     }
 }

@@ -7,9 +7,9 @@ namespace RalneVex.Composer;
 
 internal static class TestAttrComp
 {
-    internal static bool TryOpenPack(string instance)
+    internal static bool TryOpenPack(string path)
     {
-        var file = Serializer.PathToFile.ToFile(instance);
+        var file = Serializer.PathToFile.ToFile(path);
 
         // The constant pattern compares ordinally, so only a lower-case ".cpak" passes. A null
         // result is rejected here as well.
@@ -20,18 +20,18 @@ internal static class TestAttrComp
             return false;
         }
 
-        RegisterPack(instance);
+        RegisterPack(path);
 
         return true;
     }
 
-    private static void RegisterPack(string spec)
+    private static void RegisterPack(string path)
     {
         // The package is registered before the notification is raised.
-        var manager = new VelreLio.Modules.NotificationService();
+        var notifications = new VelreLio.Modules.NotificationService();
 
-        VelreLio.Modules.OraSingleton.Add(new(spec, VelreLio.Compression.Composer.SequenceInstanceAttrComp.GetProvider()));
+        VelreLio.Modules.OraSingleton.Add(new(path, VelreLio.Compression.Composer.SequenceInstanceAttrComp.GetProvider()));
 
-        manager.OnNotified("");
+        notifications.OnNotified("");
     }
 }

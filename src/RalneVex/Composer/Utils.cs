@@ -34,12 +34,12 @@ namespace RalneVex.Composer
             => _Folders.Concat(_Files).Select(static x => new AuthenticationModel(x.TempId, x.ParentFolderTempId, null!)).ToFixedKeyedList(static x => x.TempId);
 
         /// <summary>
-        /// The folder and every entry under it (item narrows them by name) in order, the folder first, with
+        /// The folder and every entry under it (pattern narrows them by name) in order, the folder first, with
         /// temp ids from 1; the existing case gives the customer and the priority. Each file's rule is its hash.
         /// </summary>
-        internal Utils(string? item, DirectoryInfo directory, WatcherAttrComp? existingCaseDb)
+        internal Utils(string? pattern, DirectoryInfo directory, WatcherAttrComp? existingCaseDb)
         {
-            var entries = directory.EnumerateFileSystemInfos(item ?? "*", SearchOption.AllDirectories).Prepend(directory).ToList();
+            var entries = directory.EnumerateFileSystemInfos(pattern ?? "*", SearchOption.AllDirectories).Prepend(directory).ToList();
             var ids = entries.Select(static (x, i) => (Path.TrimEndingDirectorySeparator(x.FullName), new CasePackTempId(i + 1))).ToDictionary();
             var root = SplitEntries(entries.Select(x => new FieldTaskProperty
             {
@@ -61,23 +61,23 @@ namespace RalneVex.Composer
         /// The root folder, when there is one, goes first in the list.
         /// </summary>
         static FixedKeyedList<CasePackTempId, FieldTaskProperty> WithRootFirst(
-            FieldTaskProperty? init, FixedKeyedList<CasePackTempId, FieldTaskProperty> pol)
-            => init == null ? pol : pol.Prepend(init).ToFixedKeyedList(static x => x.TempId);
+            FieldTaskProperty? root, FixedKeyedList<CasePackTempId, FieldTaskProperty> list)
+            => root == null ? list : list.Prepend(root).ToFixedKeyedList(static x => x.TempId);
 
         /// <summary>
         /// C# requires both out lists to be assigned on every path before returning. Gives the root
-        /// folder (the folder with no parent), the other folders in reg and the files in role.
+        /// folder (the folder with no parent), the other folders in folders and the files in files.
         /// </summary>
         static FieldTaskProperty? SplitEntries(
-            IEnumerable<FieldTaskProperty> v,
-            out FixedKeyedList<CasePackTempId, FieldTaskProperty> reg,
-            out FixedKeyedList<CasePackTempId, FieldTaskProperty> role
+            IEnumerable<FieldTaskProperty> entries,
+            out FixedKeyedList<CasePackTempId, FieldTaskProperty> folders,
+            out FixedKeyedList<CasePackTempId, FieldTaskProperty> files
             )
         {
-            var all = v.ToList();
+            var all = entries.ToList();
             var root = all.FirstOrDefault(static x => x.FsoType == FsObjectType.Folder && x.ParentFolderTempId == null);
-            reg = all.Where(x => x.FsoType == FsObjectType.Folder && x != root).ToFixedKeyedList(static x => x.TempId);
-            role = all.Where(static x => x.FsoType == FsObjectType.File).ToFixedKeyedList(static x => x.TempId);
+            folders = all.Where(x => x.FsoType == FsObjectType.Folder && x != root).ToFixedKeyedList(static x => x.TempId);
+            files = all.Where(static x => x.FsoType == FsObjectType.File).ToFixedKeyedList(static x => x.TempId);
             return root;
         }
 

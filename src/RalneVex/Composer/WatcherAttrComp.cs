@@ -27,8 +27,8 @@ namespace RalneVex.Composer
         private readonly DbConnInfoAndLock m_CaseDb;
         private readonly StructMerchantDic _Sequences;
         private readonly InternalSettingDbOps<InternalPrimitiveTypeE> m_InternalSettings;
-        private readonly long caseId;
-        private readonly Guid sessionId;
+        private readonly long m_CaseId;
+        private readonly Guid m_SessionId;
 
         /// <summary>
         /// Runs once, before the first instance is created or any static member is used.
@@ -75,7 +75,7 @@ namespace RalneVex.Composer
         internal long CaseId
         { 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return caseId; }
+            get { return m_CaseId; }
         }
 
         // What the case's new file records take: the acquiring action, the customer, the priority,
@@ -89,84 +89,84 @@ namespace RalneVex.Composer
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Guid SessionId()
         {
-            return sessionId;
+            return m_SessionId;
         }
 
         /// <summary>
-        /// The constructor's argument order matches the field order below. paramID feeds both
-        /// m_CaseDb and caseId.
+        /// The constructor's argument order matches the field order below. caseId feeds both
+        /// m_CaseDb and m_CaseId.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal WatcherAttrComp(long paramID, Guid ord, bool forcec = true, bool excludeasset2 = true, DateTimeOffset? first3 = null)
+        internal WatcherAttrComp(long caseId, Guid sessionId, bool forcec = true, bool excludeasset2 = true, DateTimeOffset? first3 = null)
         {
-            // These two constructors receive this before caseId and sessionId are assigned.
-            // Reading those fields during their construction gives the defaults, not paramID and
-            // ord.
+            // These two constructors receive this before m_CaseId and m_SessionId are assigned.
+            // Reading those fields during their construction gives the defaults, not caseId and
+            // sessionId.
             _ReadMapping = ComparatorMerchantWatcher.CreateReadMapping(this);
             _WriteMapping = MockModel.InterruptProperty(this);
-            m_CaseDb = StaticConnInfoAndLockPool.Get(paramID.ToString(), "CasePack View Data Directory");
-            _Sequences = StructMerchantDic.Load(paramID, m_CaseDb.GetReader);
+            m_CaseDb = StaticConnInfoAndLockPool.Get(caseId.ToString(), "CasePack View Data Directory");
+            _Sequences = StructMerchantDic.Load(caseId, m_CaseDb.GetReader);
 
             m_InternalSettings =
                 new InternalSettingDbOps<InternalPrimitiveTypeE>(m_CaseDb);
             // Assigned after the members above that already hold this. Any code they run during
             // construction sees the old value.
-            caseId = paramID;
-            sessionId = ord;
+            m_CaseId = caseId;
+            m_SessionId = sessionId;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal long NextId(DbCaseSequenceTable def)
+        internal long NextId(DbCaseSequenceTable table)
         {
-            return _Sequences.NextId(def);
+            return _Sequences.NextId(table);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal DbIdSequenceRangeIdRetriever NextIds(DbCaseSequenceTable value, int maxsecond)
+        internal DbIdSequenceRangeIdRetriever NextIds(DbCaseSequenceTable table, int count)
         {
-            return _Sequences.NextIds(value, maxsecond);
+            return _Sequences.NextIds(table, count);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal string DeletionCondition(InvocationModel first)
+        internal string DeletionCondition(InvocationModel filter)
         {
-            return FactoryModel.DeletionCondition(first);
+            return FactoryModel.DeletionCondition(filter);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public ProcessMerchantWatcher OpenWrite(MerchantSpecificationDef asset)
+        public ProcessMerchantWatcher OpenWrite(MerchantSpecificationDef mapping)
         {
-            return asset.StopService();
+            return mapping.StopService();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public PublisherModel OpenRead(RoleAnnotationMapping first)
+        public PublisherModel OpenRead(RoleAnnotationMapping mapping)
         {
-            return first.OpenRead();
+            return mapping.OpenRead();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public T Write<T>(MerchantSpecificationDef instance, Func<ProcessMerchantWatcher, T> second)
+        public T Write<T>(MerchantSpecificationDef mapping, Func<ProcessMerchantWatcher, T> write)
         {
-            return instance.WriteService(second);
+            return mapping.WriteService(write);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Execute(MerchantSpecificationDef init, Action<ProcessMerchantWatcher> counter)
+        public void Execute(MerchantSpecificationDef mapping, Action<ProcessMerchantWatcher> write)
         {
-            init.MoveService(counter);
+            mapping.MoveService(write);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public T Read<T>(RoleAnnotationMapping asset, Func<PublisherModel, T> ivk)
+        public T Read<T>(RoleAnnotationMapping mapping, Func<PublisherModel, T> read)
         {
-            return asset.Read(ivk);
+            return mapping.Read(read);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public Task<T> ReadAsync<T>(RoleAnnotationMapping mapping, Func<PublisherModel, Task<T>> result)
+        public Task<T> ReadAsync<T>(RoleAnnotationMapping mapping, Func<PublisherModel, Task<T>> read)
         {
-            return mapping.ReadAsync(result);
+            return mapping.ReadAsync(read);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

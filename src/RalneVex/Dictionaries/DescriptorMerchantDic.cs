@@ -45,47 +45,40 @@ internal class DescriptorMerchantDic
         }
     }
 
-    internal IDbWriteTranOps BeginWrite(GeneralDatabaseShared.IDbWriteOps asset) => GeneralDatabaseShared.IDbWriteOps.CorrectionMap(asset, true);
+    internal IDbWriteTranOps BeginWrite(GeneralDatabaseShared.IDbWriteOps ops) => GeneralDatabaseShared.IDbWriteOps.CorrectionMap(ops, true);
 
-    internal IDbReadTranOps BeginRead(IDbReadOps init) => IDbReadOps.ExportMap(init, true);
+    internal IDbReadTranOps BeginRead(IDbReadOps ops) => IDbReadOps.ExportMap(ops, true);
 
     /// <summary>
     /// Complete is reached only when the callback returns normally. An exception skips it, and the
     /// transaction is disposed without being completed.
     /// </summary>
-    internal T WriteResult<T>(IDbWriteOps asset, Func<IDbWriteTranOps, T> result)
+    internal T WriteResult<T>(IDbWriteOps ops, Func<IDbWriteTranOps, T> write)
     {
-      using (IDbWriteTranOps tranOps = this.BeginWrite(asset))
+      using (IDbWriteTranOps tranOps = this.BeginWrite(ops))
       {
-        try
-        {
-          T obj = result(tranOps);
-          tranOps.Complete();
-          return obj;
-        }
-        catch (Exception ex)
-        {
-          throw;
-        }
+        T obj = write(tranOps);
+        tranOps.Complete();
+        return obj;
       }
     }
 
     /// <summary>
     /// The 0 is only there to reuse WriteResult and is thrown away.
     /// </summary>
-    internal void Write(IDbWriteOps init, Action<IDbWriteTranOps> caller)
+    internal void Write(IDbWriteOps ops, Action<IDbWriteTranOps> write)
     {
-      this.WriteResult<int>(init, x =>
+      this.WriteResult<int>(ops, x =>
       {
-        caller(x);
+        write(x);
         return 0;
       });
     }
 
-    internal T Read<T>(IDbReadOps def, Func<IDbReadTranOps, T> pred)
+    internal T Read<T>(IDbReadOps ops, Func<IDbReadTranOps, T> read)
     {
-      using (IDbReadTranOps dbReadTranOps = this.BeginRead(def))
-        return pred(dbReadTranOps);
+      using (IDbReadTranOps dbReadTranOps = this.BeginRead(ops))
+        return read(dbReadTranOps);
     }
 
     /// <summary>
@@ -93,13 +86,13 @@ internal class DescriptorMerchantDic
     /// or at once when the callback throws before returning a task.
     /// A fault comes back from Result wrapped in an AggregateException.
     /// </summary>
-    internal Task<T> ReadAsync<T>(IDbReadOps config, Func<IDbReadTranOps, Task<T>> connection)
+    internal Task<T> ReadAsync<T>(IDbReadOps ops, Func<IDbReadTranOps, Task<T>> read)
     {
-      IDbReadTranOps tranOps = this.BeginRead(config);
+      IDbReadTranOps tranOps = this.BeginRead(ops);
       Task<T> pending;
       try
       {
-        pending = connection(tranOps);
+        pending = read(tranOps);
       }
       catch
       {

@@ -45,35 +45,35 @@ namespace RalneVex.Dictionaries
         private volatile bool m_Running;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal MethodIterator(FileInfo policy, CancellationToken filter, Dispatcher spec, DirectoryInfo spec2, DcCustomerProcessConfiguration last3)
+        internal MethodIterator(FileInfo program, CancellationToken token, Dispatcher dispatcher, DirectoryInfo exportDir, DcCustomerProcessConfiguration config)
         {
-            CheckProgram(policy, last3, false);
-            _Pipelines = new ParameterIterator(StaticConnInfoAndLockPool.Get("CasePack View Data Directory", "CasePack View Data Directory"), new CustomerPackConfig(Path.GetFileNameWithoutExtension(policy.Name), last3));
+            CheckProgram(program, config, false);
+            _Pipelines = new ParameterIterator(StaticConnInfoAndLockPool.Get("CasePack View Data Directory", "CasePack View Data Directory"), new CustomerPackConfig(Path.GetFileNameWithoutExtension(program.Name), config));
             _CaseFiles = new TokenIterator();
             _Queue = new Queue<AssetPipelineDbModel>();
             _InWork = new HashSet<RalneVex.Polices.Context>();
             _FeedThread = new Thread(FeedLoop) { IsBackground = true, Name = nameof(FeedLoop) };
             _ProcessThread = new Thread(ProcessLoop) { IsBackground = true, Name = nameof(ProcessLoop) };
             // One slot for each process thread the configuration allows.
-            _Slots = new Task[Math.Max(1, last3.ProcessThreads)];
-            _Token = filter;
-            _Dispatcher = spec;
-            _ExportDir = spec2;
-            _Program = new PropertySpecificationDef(policy, last3.C, last3.K);
+            _Slots = new Task[Math.Max(1, config.ProcessThreads)];
+            _Token = token;
+            _Dispatcher = dispatcher;
+            _ExportDir = exportDir;
+            _Program = new PropertySpecificationDef(program, config.C, config.K);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void CheckProgram(
-            FileInfo last,
-            DcCustomerProcessConfiguration selection,
-            bool isserv
+            FileInfo program,
+            DcCustomerProcessConfiguration config,
+            bool asService
         )
         {
             // The program must exist; run as a service, it also needs its C and K settings.
-            if (!last.Exists)
-                throw new FileNotFoundException("The process program does not exist.", last.FullName);
-            if (isserv && (selection.C is null || selection.K is null))
-                throw new ArgumentException("The process configuration has no C or no K.", nameof(selection));
+            if (!program.Exists)
+                throw new FileNotFoundException("The process program does not exist.", program.FullName);
+            if (asService && (config.C is null || config.K is null))
+                throw new ArgumentException("The process configuration has no C or no K.", nameof(config));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -156,11 +156,11 @@ namespace RalneVex.Dictionaries
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void WaitForInWork(KeyedList<RalneVex.Polices.Context, AssetPipelineDbModel> value)
+        private void WaitForInWork(KeyedList<RalneVex.Polices.Context, AssetPipelineDbModel> inWork)
         {
             // Keys are copied into a list first, so the loop walks a fixed set taken before any
             // waiting starts. An empty list returns at once and logs nothing.
-            List<Polices.Context> active = value.GetKeys().ToList();
+            List<Polices.Context> active = inWork.GetKeys().ToList();
 
             foreach (Polices.Context? context in active)
             {
@@ -178,12 +178,12 @@ namespace RalneVex.Dictionaries
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool IsProcessed(
-            CaseFileDbModel? spec,
-            DcCustomerProcessConfiguration cfg
+            CaseFileDbModel? file,
+            DcCustomerProcessConfiguration config
         )
         {
             // Only files are processed: all of them, or only those with a listed extension.
-            return spec is { FsoType: FsObjectType.File } && (cfg.ProcessAllExtensions || cfg.ProcessExtensionExceptions.Contains(spec.FileExtension));
+            return file is { FsoType: FsObjectType.File } && (config.ProcessAllExtensions || config.ProcessExtensionExceptions.Contains(file.FileExtension));
         }
 
         /// <summary>
@@ -208,10 +208,10 @@ namespace RalneVex.Dictionaries
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Log(
             ImportedFileModel file,
-            string ord
+            string message
         )
         {
-            _Dispatcher.InvokeAsync(() => Proxies.Logger.Info($"{file.RelativePath ?? file.Id.ToString()}: {ord}"));
+            _Dispatcher.InvokeAsync(() => Proxies.Logger.Info($"{file.RelativePath ?? file.Id.ToString()}: {message}"));
         }
 
         /// <summary>
@@ -219,24 +219,24 @@ namespace RalneVex.Dictionaries
         /// its next attempt put off by the pipeline's interval, a minute without one.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void Finish(AssetPipelineDbModel pipeline, ImportedFileModel visitor, PipelineStatus proc, Exception? ivk2)
+        private void Finish(AssetPipelineDbModel pipeline, ImportedFileModel imported, PipelineStatus status, Exception? error)
         {
             DateTimeOffset now = DateTimeOffset.Now;
-            pipeline.StageStatus = proc;
+            pipeline.StageStatus = status;
             pipeline.LatestUpdate = now;
-            if (ivk2 is not null)
+            if (error is not null)
             {
                 pipeline.FailedAttempts++;
-                pipeline.FirstFailureMsg ??= ivk2.Message;
+                pipeline.FirstFailureMsg ??= error.Message;
                 pipeline.FirstFailureTime ??= now;
-                pipeline.LatestFailureMsg = ivk2.Message;
+                pipeline.LatestFailureMsg = error.Message;
                 pipeline.LatestFailureTime = now;
                 pipeline.NextAttempt = now + (pipeline.MapMapping() ?? TimeSpan.FromMinutes(1));
             }
             _Pipelines.Update(pipeline);
             lock (_Queue)
                 _InWork.Remove(pipeline.ExcludeMapping);
-            Log(visitor, proc.ToString());
+            Log(imported, status.ToString());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -244,36 +244,36 @@ namespace RalneVex.Dictionaries
         {
             AssetPipelineDbModel pipeline = _Pipelines.Pipeline(pipelineId)!;
             CaseFileDbModel? file = _CaseFiles.CaseFile(pipeline.ExcludeMapping);
-            ImportedFileModel visitor = _CaseFiles.Imported(pipeline.ExcludeMapping, file);
+            ImportedFileModel imported = _CaseFiles.Imported(pipeline.ExcludeMapping, file);
             if (file is null)
             {
-                Finish(pipeline, visitor, PipelineStatus.Missing, null);
+                Finish(pipeline, imported, PipelineStatus.Missing, null);
                 return;
             }
             if (!IsProcessed(file, _Pipelines.Config.Process))
             {
-                Finish(pipeline, visitor, PipelineStatus.Skipped, null);
+                Finish(pipeline, imported, PipelineStatus.Skipped, null);
                 return;
             }
             try
             {
                 int exitCode = await RunProgram(file, _ExportDir.FullName);
-                Finish(pipeline, visitor, exitCode == 0 ? PipelineStatus.Succeeded : PipelineStatus.Failed, exitCode == 0 ? null : new InvalidOperationException($"The process program ended with {exitCode}."));
+                Finish(pipeline, imported, exitCode == 0 ? PipelineStatus.Succeeded : PipelineStatus.Failed, exitCode == 0 ? null : new InvalidOperationException($"The process program ended with {exitCode}."));
             }
             catch (Exception ex)
             {
-                Finish(pipeline, visitor, PipelineStatus.Failed, ex);
+                Finish(pipeline, imported, PipelineStatus.Failed, ex);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool HasExtension(
-            FileInfo instance,
-            string attr
+            FileInfo file,
+            string extension
         )
         {
             // The extension is compared without regard to case.
-            return instance.Exists && instance.Name.EndsWith("." + attr, StringComparison.OrdinalIgnoreCase);
+            return file.Exists && file.Name.EndsWith("." + extension, StringComparison.OrdinalIgnoreCase);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -326,13 +326,13 @@ namespace RalneVex.Dictionaries
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public PropertySpecificationDef(
-                FileInfo last,
-                string ord,
-                string consumer)
+                FileInfo program,
+                string c,
+                string k)
             {
-                _Program = last;
-                m_C = ord;
-                m_K = consumer;
+                _Program = program;
+                m_C = c;
+                m_K = k;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -383,11 +383,11 @@ namespace RalneVex.Dictionaries
             /// runs before either property getter.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void GetCommand(out FileInfo v, out string second, out string dic)
+            public void GetCommand(out FileInfo program, out string c, out string k)
             {
-                v = Program();
-                second = C;
-                dic = K;
+                program = Program();
+                c = C;
+                k = K;
             }
 
             /// <summary>

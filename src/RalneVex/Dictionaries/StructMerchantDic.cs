@@ -21,27 +21,27 @@ internal class StructMerchantDic
         AccountIteratorFactory.SetDatabase();
     }
 
-    private StructMerchantDic(IDbReadTranOps asset, long counter_length)
+    private StructMerchantDic(IDbReadTranOps reader, long caseId)
     {
         // One sequence per case table, each named as its table and numbered by its Id column.
-        this.sequencers = new(asset, Enum.GetValues<DbCaseSequenceTable>().Select(static x => new DbIdSequencerInfo<DbCaseSequenceTable>(x, x.ToString(), "Id")));
-        this.m_CaseId = counter_length;
+        this.sequencers = new(reader, Enum.GetValues<DbCaseSequenceTable>().Select(static x => new DbIdSequencerInfo<DbCaseSequenceTable>(x, x.ToString(), "Id")));
+        this.m_CaseId = caseId;
     }
 
     /// <summary>
-    /// The reader from pol is opened and disposed inside this call. The instance keeps the item ID
+    /// The reader from openReader is opened and disposed inside this call. The instance keeps the case ID
     /// and the sequencer it read.
     /// </summary>
-    internal static StructMerchantDic Load(long item, Func<IDbReadTranOps> pol)
+    internal static StructMerchantDic Load(long caseId, Func<IDbReadTranOps> openReader)
     {
-        using var db = pol();
-        return new StructMerchantDic(db, item);
+        using var db = openReader();
+        return new StructMerchantDic(db, caseId);
     }
 
-    internal long NextId(DbCaseSequenceTable config) => this.sequencers.GetNextId(config);
+    internal long NextId(DbCaseSequenceTable table) => this.sequencers.GetNextId(table);
 
     /// <summary>
-    /// Gets a retriever for resultcount IDs in one call.
+    /// Gets a retriever for count IDs in one call.
     /// </summary>
-    internal DbIdSequenceRangeIdRetriever NextIds(DbCaseSequenceTable setup, int resultcount) => this.sequencers.GetNextIds(setup, resultcount);
+    internal DbIdSequenceRangeIdRetriever NextIds(DbCaseSequenceTable table, int count) => this.sequencers.GetNextIds(table, count);
 }

@@ -12,12 +12,12 @@ internal static class FactoryModel
     }
 
     internal static string DeletionCondition(
-      InvocationModel def,
-      string cont = "and",
-      string helper = "DeletionActionId")
+      InvocationModel filter,
+      string connector = "and",
+      string column = "DeletionActionId")
     {
       // For example, with the defaults and a ConsumerModel text of "= 3" this gives
       // "DeletionActionId = 3 and". The connector is left at the end.
-      return $"{helper} {def.ConsumerModel} {cont}";
+      return $"{column} {filter.ConsumerModel} {connector}";
     }
 }

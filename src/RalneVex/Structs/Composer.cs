@@ -26,15 +26,15 @@ internal class Composer
 
     internal IReadOnlyList<FileInfo> FileList() => _FilesView;
 
-    internal Composer(string directoryName, DirectoryInfo vis, Composer helper)
+    internal Composer(string directoryName, DirectoryInfo folder, Composer parent)
     {
         children = [];
         this.files = [];
 
-        m_Parent = helper;
+        m_Parent = parent;
         m_DirectoryName = directoryName;
 
-        directory = vis;
+        directory = folder;
 
         // These are live read-only views over the lists, so later adds show up through them.
         childrenView = this.children.AsReadOnly();
@@ -42,30 +42,30 @@ internal class Composer
         _FilesView = this.files.AsReadOnly();
     }
 
-    internal void AddChild(Composer i) => children.Add(i);
+    internal void AddChild(Composer child) => children.Add(child);
 
-    internal void AddFile(FileInfo res) => files.Add(res);
+    internal void AddFile(FileInfo file) => files.Add(file);
 
     /// <summary>
     /// Sorts this node's children and files, then recurses, so the whole subtree ends up ordered by
     /// the same comparer.
     /// </summary>
-    internal void SortAll(IComparer<string> def, bool calcb = true)
+    internal void SortAll(IComparer<string> comparer, bool isRoot = true)
     {
-        SortOwn(new(def));
-        foreach (var init in childrenView)
+        SortOwn(new(comparer));
+        foreach (var child in childrenView)
         {
-            init.SortAll(def, false);
+            child.SortAll(comparer, false);
         }
     }
 
     /// <summary>
     /// List.Sort is unstable, so entries the comparer ranks equal may change order.
     /// </summary>
-    private void SortOwn(AnnotationSpecificationDef asset)
+    private void SortOwn(AnnotationSpecificationDef comparer)
     {
-        children.Sort(asset);
-        files.Sort(asset);
+        children.Sort(comparer);
+        files.Sort(comparer);
     }
 
     internal IReadOnlyList<FileInfo> Files() => _FilesView;
@@ -75,13 +75,13 @@ internal class Composer
     /// </summary>
     internal IReadOnlyList<string> FilePaths() => _FilesView.Select(static c => c.FullName).ToList().AsReadOnly();
 
-    private class AnnotationSpecificationDef(IComparer<string> config) : IComparer<FileSystemInfo>, IComparer<Composer>
+    private class AnnotationSpecificationDef(IComparer<string> names) : IComparer<FileSystemInfo>, IComparer<Composer>
     {
-        public int Compare(FileSystemInfo setup, FileSystemInfo connection) => config.Compare(setup.Name, connection.Name);
+        public int Compare(FileSystemInfo x, FileSystemInfo y) => names.Compare(x.Name, y.Name);
 
         /// <summary>
         /// Child nodes are ordered by their stored directory name.
         /// </summary>
-        public int Compare(Composer instance, Composer b) => config.Compare(instance.m_DirectoryName, b.m_DirectoryName);
+        public int Compare(Composer x, Composer y) => names.Compare(x.m_DirectoryName, y.m_DirectoryName);
     }
 }

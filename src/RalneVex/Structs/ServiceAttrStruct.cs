@@ -24,13 +24,13 @@ internal static class ServiceAttrStruct
 {
     private static readonly string[] _TagModel;
     /// <summary>
-    /// Counts the process.
+    /// Stores the hash in FileHashes.
     /// </summary>
-    /// <param name="ident">The ident.</param>
-    /// <param name="counter">The counter.</param>
-    internal static void Insert(MerchantSpecificationDef ident, ParameterModel counter)
+    /// <param name="mapping">The mapping.</param>
+    /// <param name="hash">The hash.</param>
+    internal static void Insert(MerchantSpecificationDef mapping, ParameterModel hash)
     {
-        ident.MoveService(tran => tran.Execute(new DbSqlText("INSERT INTO FileHashes (Id, FileId, FileHash) VALUES (@Id, @FileId, @FileHash)", new { counter.Id, counter.FileId, FileHash = counter.CountMerchant().ToString() })));
+        mapping.MoveService(tran => tran.Execute(new DbSqlText("INSERT INTO FileHashes (Id, FileId, FileHash) VALUES (@Id, @FileId, @FileHash)", new { hash.Id, hash.FileId, FileHash = hash.CountMerchant().ToString() })));
     }
 
     private static readonly string _ContainerModel;
@@ -61,34 +61,34 @@ internal static class ServiceAttrStruct
 
 
     /// <summary>
-    /// The hashes of the case files that are kept or deleted, as b asks.
+    /// The hashes of the case files that are kept or deleted, as filter asks.
     /// </summary>
-    internal static IReadOnlyList<ParameterModel> ForCaseFiles(RoleAnnotationMapping key, InvocationModel b)
-        => key.Read(db => db.Query(new DbSqlText($"SELECT * FROM FileHashes WHERE FileId IN (SELECT Id FROM CaseFiles WHERE {key.Context.DeletionCondition(b)} 1) ORDER BY Id")).Select(static x => ToModel(x)).ToList());
+    internal static IReadOnlyList<ParameterModel> ForCaseFiles(RoleAnnotationMapping mapping, InvocationModel filter)
+        => mapping.Read(db => db.Query(new DbSqlText($"SELECT * FROM FileHashes WHERE FileId IN (SELECT Id FROM CaseFiles WHERE {mapping.Context.DeletionCondition(filter)} 1) ORDER BY Id")).Select(static x => ToModel(x)).ToList());
 
 
 
     /// <summary>
-    /// Assets the process.
+    /// The hash with this id; null when there is none.
     /// </summary>
-    /// <param name="value">The value.</param>
-    /// <param name="selection">The selection.</param>
+    /// <param name="mapping">The mapping.</param>
+    /// <param name="id">The id.</param>
     /// <returns></returns>
-    internal static ParameterModel ById(RoleAnnotationMapping value, long selection)
-        => value.Read(db => db.QuerySingleOrDefault(new DbSqlText("SELECT * FROM FileHashes WHERE Id = @Id", new { Id = selection })) is object row ? ToModel(row) : null);
+    internal static ParameterModel ById(RoleAnnotationMapping mapping, long id)
+        => mapping.Read(db => db.QuerySingleOrDefault(new DbSqlText("SELECT * FROM FileHashes WHERE Id = @Id", new { Id = id })) is object row ? ToModel(row) : null);
 
     /// <summary>
-    /// Every hash of the file token.
+    /// Every hash of the file fileId.
     /// </summary>
-    internal static IReadOnlyList<ParameterModel> ForFile(RoleAnnotationMapping key, long token)
-        => key.Read(db => db.Query(new DbSqlText("SELECT * FROM FileHashes WHERE FileId = @FileId ORDER BY Id", new { FileId = token })).Select(static x => ToModel(x)).ToList());
+    internal static IReadOnlyList<ParameterModel> ForFile(RoleAnnotationMapping mapping, long fileId)
+        => mapping.Read(db => db.Query(new DbSqlText("SELECT * FROM FileHashes WHERE FileId = @FileId ORDER BY Id", new { FileId = fileId })).Select(static x => ToModel(x)).ToList());
 
 
     /// <summary>
-    /// The hash of the file cfg_count of the given type; null when it has none.
+    /// The hash of the file fileId of the given type; null when it has none.
     /// </summary>
-    internal static ParameterModel ForFileOfType(RoleAnnotationMapping setup, long cfg_count, SimpleHashType template)
-    => ForFile(setup, cfg_count).FirstOrDefault(x => x.CountMerchant().HashType == template);
+    internal static ParameterModel ForFileOfType(RoleAnnotationMapping mapping, long fileId, SimpleHashType hashType)
+    => ForFile(mapping, fileId).FirstOrDefault(x => x.CountMerchant().HashType == hashType);
 
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] private static ParameterModel ToModel(object rawRow)

@@ -27,21 +27,21 @@ internal class PolicyManagerTask : IDatabaseVersionScript
 
     #endregion
 
-    internal PolicyManagerTask(DateTimeOffset var1, bool iscont)
+    internal PolicyManagerTask(DateTimeOffset time, bool upgradeFlag)
     {
-        dbVersion = new Version(var1.Year, var1.Month, var1.Day, 0);
-        m_Time = var1;
-        flag = iscont;
+        dbVersion = new Version(time.Year, time.Month, time.Day, 0);
+        m_Time = time;
+        flag = upgradeFlag;
     }
 
     /// <summary>
     /// Records the step's time and flag in the internal settings, in the installer's transaction.
     /// </summary>
-    public void Run(IDbWriteTranOps res)
+    public void Run(IDbWriteTranOps tran)
     {
-        var settings = new InternalSettingDbOps<InternalPrimitiveTypeE>(res);
-        settings.SetSetting(res, InternalPrimitiveTypeE.UpgradeTime, Time().ToString("O"));
-        settings.SetSetting(res, InternalPrimitiveTypeE.UpgradeFlag, Flag() ? 1 : 0);
+        var settings = new InternalSettingDbOps<InternalPrimitiveTypeE>(tran);
+        settings.SetSetting(tran, InternalPrimitiveTypeE.UpgradeTime, Time().ToString("O"));
+        settings.SetSetting(tran, InternalPrimitiveTypeE.UpgradeFlag, Flag() ? 1 : 0);
     }
 
     /// <summary>

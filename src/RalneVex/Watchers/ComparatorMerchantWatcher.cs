@@ -14,36 +14,36 @@ internal partial class ComparatorMerchantWatcher : DbReadTranOps, PublisherModel
     /// <summary>
     /// Returns a small ParameterSpecification that holds only the settings, not a full watcher.
     /// </summary>
-    internal static RoleAnnotationMapping CreateReadMapping(WatcherAttrComp value) => new ComparatorMerchantWatcher.ParameterSpecification(value);
+    internal static RoleAnnotationMapping CreateReadMapping(WatcherAttrComp composition) => new ComparatorMerchantWatcher.ParameterSpecification(composition);
 
     public WatcherAttrComp GetComposition() => this.m_Composition;
 
     /// <summary>
-    /// A read transaction over the case that init resolves.
+    /// A read transaction over the case that tran resolves.
     /// </summary>
-    internal static PublisherModel OpenReadFor(ProcessMerchantWatcher init) => new ComparatorMerchantWatcher.ParameterSpecification(init.GetComposition()).OpenRead();
+    internal static PublisherModel OpenReadFor(ProcessMerchantWatcher tran) => new ComparatorMerchantWatcher.ParameterSpecification(tran.GetComposition()).OpenRead();
 
     /// <summary>
     /// The watcher is itself a read transaction on the case, so it reads for its callers.
     /// </summary>
     public PublisherModel OpenRead() => this;
 
-    internal static ComparatorMerchantWatcher Open(WatcherAttrComp key) => new ComparatorMerchantWatcher(key);
+    internal static ComparatorMerchantWatcher Open(WatcherAttrComp composition) => new ComparatorMerchantWatcher(composition);
 
     /// <summary>
     /// A top-level read transaction on the case's connection; disposing the watcher ends it.
     /// </summary>
-    internal ComparatorMerchantWatcher(WatcherAttrComp key) : this(key, key.CaseDb().GetReader()) { }
+    internal ComparatorMerchantWatcher(WatcherAttrComp composition) : this(composition, composition.CaseDb().GetReader()) { }
 
-    private ComparatorMerchantWatcher(WatcherAttrComp key, IDbReadOps reader)
-        : base(reader.DirectTran, reader.DirectConn, reader.ConnectionInitiator, false, reader.LockToken) => this.m_Composition = key;
+    private ComparatorMerchantWatcher(WatcherAttrComp composition, IDbReadOps reader)
+        : base(reader.DirectTran, reader.DirectConn, reader.ConnectionInitiator, false, reader.LockToken) => this.m_Composition = composition;
 
     /// <summary>
     /// The callback reads through this watcher's own transaction.
     /// </summary>
-    public T Read<T>(Func<PublisherModel, T> i) => i(this.OpenRead());
+    public T Read<T>(Func<PublisherModel, T> read) => read(this.OpenRead());
 
-    public Task<T> ReadAsync<T>(Func<PublisherModel, Task<T>> spec) => spec(this.OpenRead());
+    public Task<T> ReadAsync<T>(Func<PublisherModel, Task<T>> read) => read(this.OpenRead());
 
     static ComparatorMerchantWatcher()
     {
@@ -65,11 +65,11 @@ internal partial class ComparatorMerchantWatcher : DbReadTranOps, PublisherModel
         /// </summary>
         public PublisherModel OpenRead() => new ComparatorMerchantWatcher(this.m_Composition);
 
-        public T Read<T>(Func<PublisherModel, T> res) { using var tran = this.OpenRead(); return res(tran); }
+        public T Read<T>(Func<PublisherModel, T> read) { using var tran = this.OpenRead(); return read(tran); }
 
-        public async Task<T> ReadAsync<T>(Func<PublisherModel, Task<T>> param) { using var tran = this.OpenRead(); return await param(tran); }
+        public async Task<T> ReadAsync<T>(Func<PublisherModel, Task<T>> read) { using var tran = this.OpenRead(); return await read(tran); }
 
-        internal ParameterSpecification(WatcherAttrComp i) => this.m_Composition = i;
+        internal ParameterSpecification(WatcherAttrComp composition) => this.m_Composition = composition;
 
         static ParameterSpecification()
         {
