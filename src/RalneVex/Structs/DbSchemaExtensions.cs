@@ -14,9 +14,9 @@ namespace RalneVex.Structs
 		/// Every object whose name passes the filter is made again from its stored CREATE statement
 		/// after rewrite. A table keeps its rows: they are copied over from the old table.
 		/// </summary>
-		internal static void Execute(this IDbWriteTranOps spec, Func<string, string> rewrite, Func<string, bool> names)
+		internal static void Execute(this IDbWriteTranOps tran, Func<string, string> rewrite, Func<string, bool> names)
 		{
-			var found = spec.Query(new DbSqlText("SELECT type, name, sql FROM sqlite_master WHERE sql IS NOT NULL")).Cast<object>()
+			var found = tran.Query(new DbSqlText("SELECT type, name, sql FROM sqlite_master WHERE sql IS NOT NULL")).Cast<object>()
 				.Select(static x => (Type: (string)x.Get("type")!, Name: (string)x.Get("name")!, Sql: (string)x.Get("sql")!))
 				.Where(x => names(x.Name))
 				.ToList();
@@ -24,15 +24,15 @@ namespace RalneVex.Structs
 			{
 				if (type == "table")
 				{
-					spec.Execute(new DbSqlText($"ALTER TABLE [{name}] RENAME TO [{name}_old]"));
-					spec.Execute(new DbSqlText(rewrite(sql)));
-					spec.Execute(new DbSqlText($"INSERT INTO [{name}] SELECT * FROM [{name}_old]"));
-					spec.Execute(new DbSqlText($"DROP TABLE [{name}_old]"));
+					tran.Execute(new DbSqlText($"ALTER TABLE [{name}] RENAME TO [{name}_old]"));
+					tran.Execute(new DbSqlText(rewrite(sql)));
+					tran.Execute(new DbSqlText($"INSERT INTO [{name}] SELECT * FROM [{name}_old]"));
+					tran.Execute(new DbSqlText($"DROP TABLE [{name}_old]"));
 				}
 				else
 				{
-					spec.Execute(new DbSqlText($"DROP {type} [{name}]"));
-					spec.Execute(new DbSqlText(rewrite(sql)));
+					tran.Execute(new DbSqlText($"DROP {type} [{name}]"));
+					tran.Execute(new DbSqlText(rewrite(sql)));
 				}
 			}
 		}

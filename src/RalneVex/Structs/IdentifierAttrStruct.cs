@@ -14,9 +14,9 @@ namespace RalneVex.Structs
 
 		public Version DbVersion => m_DbVersion;
 
-		public void Run(IDbWriteTranOps spec)
+		public void Run(IDbWriteTranOps tran)
 		{
-			spec.Execute(
+			tran.Execute(
 				x => x.Replace("[cv_Term]", "[cp_Term]"),
 				x => x == "Content_2_DT" || x == "Content_2_ST");
 		}

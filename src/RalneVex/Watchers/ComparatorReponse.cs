@@ -22,27 +22,27 @@ internal partial class ComparatorReponse :
     /// First throws on an empty collection, and the cast throws InvalidCastException if
     /// AllById holds another type.
     /// </summary>
-    internal FixedKeyedList<long, CaseFileDbModel> FilesById() => (FixedKeyedList<long, CaseFileDbModel>)_.First().Value.AllById;
+    internal FixedKeyedList<long, CaseFileDbModel> FilesById() => (FixedKeyedList<long, CaseFileDbModel>)_Files.First().Value.AllById;
 
     internal ComparatorReponse(IEnumerable<CaseFileDbModel> files) {
-        this._ = NumberFiles(files);
+        this._Files = NumberFiles(files);
     }
 
-    internal CaseFileDbModel ById(long id) => _.Values.First(x => x.Id == id);
+    internal CaseFileDbModel ById(long id) => _Files.Values.First(x => x.Id == id);
 
-    internal CaseFileDbModel ByIdOrDefault(long? id) => _.Values.FirstOrDefault(x => x.Id == id);
+    internal CaseFileDbModel ByIdOrDefault(long? id) => _Files.Values.FirstOrDefault(x => x.Id == id);
 
-    internal CasePackTempId? TempIdOrDefault(long? id) => _.Where(x => x.Value.File.Id == id).Select(static x => (CasePackTempId?)x.Key).FirstOrDefault();
+    internal CasePackTempId? TempIdOrDefault(long? id) => _Files.Where(x => x.Value.File.Id == id).Select(static x => (CasePackTempId?)x.Key).FirstOrDefault();
 
-    internal CasePackTempId TempIdOf(long id) => _.First(x => x.Value.File.Id == id).Key;
+    internal CasePackTempId TempIdOf(long id) => _Files.First(x => x.Value.File.Id == id).Key;
 
-    internal CaseFileDbModel ByTempId(CasePackTempId tempId) => _[tempId];
+    internal CaseFileDbModel ByTempId(CasePackTempId tempId) => _Files[tempId];
 
     /// <summary>
     /// The files under temp ids 1, 2, 3… in the order given; every entry holds the same files keyed
     /// by Id.
     /// </summary>
-    private readonly TempIdFiles _;
+    private readonly TempIdFiles _Files;
 
     private static TempIdFiles NumberFiles(IEnumerable<CaseFileDbModel> files)
     {
@@ -65,14 +65,14 @@ internal partial class ComparatorReponse :
     /// <summary>
     /// Counts the same values the indexer and the enumerator walk.
     /// </summary>
-    public int Count => _.Count;
+    public int Count => _Files.Count;
 
     /// <summary>
     /// Order follows the underlying values; an index outside 0..Count-1 throws.
     /// </summary>
-    public CaseFileDbModel this[int index] => _.Values[index];
+    public CaseFileDbModel this[int index] => _Files.Values[index];
 
-    public IEnumerator<CaseFileDbModel> GetEnumerator() => _.Values.GetEnumerator();
+    public IEnumerator<CaseFileDbModel> GetEnumerator() => _Files.Values.GetEnumerator();
 
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 

@@ -23,14 +23,14 @@ internal partial class ErrorMerchantWatcher : AdapterModelExpression<ManagerSpec
 
 	internal ErrorMerchantWatcher(ManagerSpecificationDef key) : base(key) { }
 
-	internal void QueueAdmissions(IDbWriteOps db, AssetPipelineDbModel model)
+	internal void VisitAdmissions(IDbWriteOps db, AssetPipelineDbModel model)
 	{
 		IncludeProperty.DestroyProperty(db, tran =>
 		{
 			// Only a model without a stage pulls in the Admission rows. Those rows all carry a
 			// stage, so the recursive call stops after one level.
-			FixedKeyedList<Context, AssetPipelineDbModel> courses = model.Stage == null ? ByStage(db, PipelineStage.Admission, DateTimeOffset.Now) : null;
-			courses?.IterateListOuter(c => QueueAdmissions(db, c));
+			FixedKeyedList<Context, AssetPipelineDbModel> admissions = model.Stage == null ? ByStage(db, PipelineStage.Admission, DateTimeOffset.Now) : null;
+			admissions?.IterateListOuter(c => VisitAdmissions(db, c));
 		});
 	}
 
@@ -41,7 +41,7 @@ internal partial class ErrorMerchantWatcher : AdapterModelExpression<ManagerSpec
 		DbSqlText st = StageStatement(model.Id, model.Stage);
 		// The stage statement goes to the journal together with the update query, so the logged
 		// message covers both.
-		string msg = parentTran.LogModelChanges(model, fields, now, new[] { (RefDatabaseTypes.EventJournalStageChange, $"{qry}", st) });
+		string msg = parentTran.LogModelChanges(model, fields, now, new[] { (RefDatabaseTypes.EventJournalStageChange, qry, st) });
 		parentTran.UpdateStruct(qry, model, wtran =>
 				{
 					wtran.Write(msg);
