@@ -12,19 +12,19 @@ namespace RalneVex.Dictionaries;
 /// </summary>
 internal class DescriptorMerchantDic
 {
-    private readonly string m_ValueModel;
-    private readonly DbConnInfoAndLock _CustomerModel;
-    private readonly InternalSettingDbOps<DbCasePackSettingId> getterModel;
+    private readonly string m_Key;
+    private readonly DbConnInfoAndLock _Db;
+    private readonly InternalSettingDbOps<DbCasePackSettingId> settings;
 
-    internal IDbReadOps LoginProperty => this._CustomerModel.GetReader();
+    internal IDbReadOps Reader => this._Db.GetReader();
 
-    internal IDbWriteOps StopProperty => DbWriteTranOps.FirstLevelTran(this._CustomerModel);
+    internal IDbWriteOps Writer => DbWriteTranOps.FirstLevelTran(this._Db);
 
-    internal string MoveProperty => this.m_ValueModel;
+    internal string Key => this.m_Key;
 
-    internal InternalSettingDbOps<DbCasePackSettingId> InternalSettings => this.getterModel;
+    internal InternalSettingDbOps<DbCasePackSettingId> InternalSettings => this.settings;
 
-    internal RepositoryModel CloneProperty => new RepositoryModel(this);
+    internal RepositoryModel Rules => new RepositoryModel(this);
 
     static DescriptorMerchantDic()
     {
@@ -34,58 +34,51 @@ internal class DescriptorMerchantDic
 
     internal DescriptorMerchantDic(string key)
     {
-        this.m_ValueModel = key;
+        this.m_Key = key;
         // The read and write views both open their transactions on this one connection object.
-        this._CustomerModel = StaticConnInfoAndLockPool.SeekProperty(key, "CasePack View Data Directory");
+        this._Db = StaticConnInfoAndLockPool.Get(key, "CasePack View Data Directory");
         // The settings object gets the reader only while it is being built. The reader is disposed
         // when this block ends.
-        using (var db = this._CustomerModel.GetReader())
+        using (var db = this._Db.GetReader())
         {
-            this.getterModel = new InternalSettingDbOps<DbCasePackSettingId>(db.InfoAndLock);
+            this.settings = new InternalSettingDbOps<DbCasePackSettingId>(db.InfoAndLock);
         }
     }
 
-    internal IDbWriteTranOps SelectProperty(GeneralDatabaseShared.IDbWriteOps asset) => GeneralDatabaseShared.IDbWriteOps.CreateWriteTran(asset, true);
+    internal IDbWriteTranOps BeginWrite(GeneralDatabaseShared.IDbWriteOps ops) => GeneralDatabaseShared.IDbWriteOps.CreateWriteTran(ops, true);
 
-    internal IDbReadTranOps SetupProperty(IDbReadOps init) => IDbReadOps.CreateReadTran(init, true);
+    internal IDbReadTranOps BeginRead(IDbReadOps ops) => IDbReadOps.CreateReadTran(ops, true);
 
     /// <summary>
     /// Complete is reached only when the callback returns normally. An exception skips it, and the
     /// transaction is disposed without being completed.
     /// </summary>
-    internal T CallProperty<T>(IDbWriteOps asset, Func<IDbWriteTranOps, T> result)
+    internal T WriteResult<T>(IDbWriteOps ops, Func<IDbWriteTranOps, T> write)
     {
-      using (IDbWriteTranOps tranOps = this.SelectProperty(asset))
+      using (IDbWriteTranOps tranOps = this.BeginWrite(ops))
       {
-        try
-        {
-          T obj = result(tranOps);
-          tranOps.Complete();
-          return obj;
-        }
-        catch (Exception ex)
-        {
-          throw;
-        }
+        T obj = write(tranOps);
+        tranOps.Complete();
+        return obj;
       }
     }
 
     /// <summary>
-    /// The 0 is only there to reuse CallProperty and is thrown away.
+    /// The 0 is only there to reuse WriteResult and is thrown away.
     /// </summary>
-    internal void SortProperty(IDbWriteOps init, Action<IDbWriteTranOps> caller)
+    internal void Write(IDbWriteOps ops, Action<IDbWriteTranOps> write)
     {
-      this.CallProperty<int>(init, x =>
+      this.WriteResult<int>(ops, x =>
       {
-        caller(x);
+        write(x);
         return 0;
       });
     }
 
-    internal T CheckProperty<T>(IDbReadOps def, Func<IDbReadTranOps, T> pred)
+    internal T Read<T>(IDbReadOps ops, Func<IDbReadTranOps, T> read)
     {
-      using (IDbReadTranOps dbReadTranOps = this.SetupProperty(def))
-        return pred(dbReadTranOps);
+      using (IDbReadTranOps dbReadTranOps = this.BeginRead(ops))
+        return read(dbReadTranOps);
     }
 
     /// <summary>
@@ -93,13 +86,13 @@ internal class DescriptorMerchantDic
     /// or at once when the callback throws before returning a task.
     /// A fault comes back from Result wrapped in an AggregateException.
     /// </summary>
-    internal Task<T> PushProperty<T>(IDbReadOps config, Func<IDbReadTranOps, Task<T>> connection)
+    internal Task<T> ReadAsync<T>(IDbReadOps ops, Func<IDbReadTranOps, Task<T>> read)
     {
-      IDbReadTranOps tranOps = this.SetupProperty(config);
+      IDbReadTranOps tranOps = this.BeginRead(ops);
       Task<T> pending;
       try
       {
-        pending = connection(tranOps);
+        pending = read(tranOps);
       }
       catch
       {

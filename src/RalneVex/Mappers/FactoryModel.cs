@@ -11,13 +11,13 @@ internal static class FactoryModel
         AccountIteratorFactory.SetDatabase();
     }
 
-    internal static string RemoveProperty(
-      InvocationModel def,
-      string cont = "and",
-      string helper = "DeletionActionId")
+    internal static string DeletionCondition(
+      InvocationModel filter,
+      string connector = "and",
+      string column = "DeletionActionId")
     {
       // For example, with the defaults and a ConsumerModel text of "= 3" this gives
       // "DeletionActionId = 3 and". The connector is left at the end.
-      return $"{helper} {def.ConsumerModel} {cont}";
+      return $"{column} {filter.ConsumerModel} {connector}";
     }
 }

@@ -8,40 +8,40 @@ using VelreLio.Factories;
 namespace RalneVex.Tasks;
 
 /// <summary>
-/// Upgrade step built from a time and a flag: its version is the time's date, CallAttr gives the
-/// time and CheckAttr the flag.
+/// Upgrade step built from a time and a flag: its version is the time's date, Time gives the
+/// time and Flag the flag.
 /// </summary>
 internal class PolicyManagerTask : IDatabaseVersionScript
 {
-    private readonly Version initializerModel;
-    private readonly DateTimeOffset m_ExceptionModel;
-    private readonly bool requestModel;
+    private readonly Version dbVersion;
+    private readonly DateTimeOffset m_Time;
+    private readonly bool flag;
 
     #region Implementation of IDatabaseVersionScript
 
-    public Version DbVersion => initializerModel;
+    public Version DbVersion => dbVersion;
 
-    public DateTimeOffset CallAttr() => m_ExceptionModel;
+    public DateTimeOffset Time() => m_Time;
 
-    public bool CheckAttr() => requestModel;
+    public bool Flag() => flag;
 
     #endregion
 
-    internal PolicyManagerTask(DateTimeOffset var1, bool iscont)
+    internal PolicyManagerTask(DateTimeOffset time, bool upgradeFlag)
     {
-        initializerModel = new Version(var1.Year, var1.Month, var1.Day, 0);
-        m_ExceptionModel = var1;
-        requestModel = iscont;
+        dbVersion = new Version(time.Year, time.Month, time.Day, 0);
+        m_Time = time;
+        flag = upgradeFlag;
     }
 
     /// <summary>
     /// Records the step's time and flag in the internal settings, in the installer's transaction.
     /// </summary>
-    public void Run(IDbWriteTranOps res)
+    public void Run(IDbWriteTranOps tran)
     {
-        var settings = new InternalSettingDbOps<InternalPrimitiveTypeE>(res);
-        settings.SetSetting(res, InternalPrimitiveTypeE.UpgradeTime, CallAttr().ToString("O"));
-        settings.SetSetting(res, InternalPrimitiveTypeE.UpgradeFlag, CheckAttr() ? 1 : 0);
+        var settings = new InternalSettingDbOps<InternalPrimitiveTypeE>(tran);
+        settings.SetSetting(tran, InternalPrimitiveTypeE.UpgradeTime, Time().ToString("O"));
+        settings.SetSetting(tran, InternalPrimitiveTypeE.UpgradeFlag, Flag() ? 1 : 0);
     }
 
     /// <summary>

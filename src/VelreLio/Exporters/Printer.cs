@@ -96,8 +96,8 @@ internal class Printer
 
         var caseDb = m_CaseDb(caseId);
         Func<DbCaseSequenceTable, long> nextId = target.PrepareIterator is { } existing
-            ? existing.Dir.CalcAnnotation
-            : StructMerchantDic.PopProperty(caseId, caseDb.GetReader).OrderProperty;
+            ? existing.Dir.NextId
+            : StructMerchantDic.Load(caseId, caseDb.GetReader).NextId;
 
         var written = new List<string>();
         try
@@ -116,7 +116,7 @@ internal class Printer
             }
 
             var state = target.ComputeIterator();
-            var mapping = target.PrepareIterator?.Dir.IncludeAnnotation();
+            var mapping = target.PrepareIterator?.Dir.ReadMapping();
             // The folders keep the tree under their new ids.
             var ids = files.ToDictionary(x => x.Id, _ => nextId(DbCaseSequenceTable.CaseFiles));
             for (var i = 0; i < files.Count; i++)
