@@ -53,18 +53,18 @@ namespace VelreLio
 
             // The data folder's database gets its schema before the pools open it.
             CaseListDbOps.Open(CaseListDbOps.DataDirectory);
-            m_ProxyIterator.SearchTask(new CustomerMappingPool(() => this, model => m_CurrentCase = model, SetCaseAsync, null, () => m_ProxyIterator.TestTask()) { MachineFolderPath = m_CustomerInfo.Cfg.StorageDirUnescaped }, Dispatcher);
-            m_ProxyIterator.CancelTask(this);
+            m_ProxyIterator.SetCustomerPool(new CustomerMappingPool(() => this, model => m_CurrentCase = model, SetCaseAsync, null, () => m_ProxyIterator.CaseFiles()) { MachineFolderPath = m_CustomerInfo.Cfg.StorageDirUnescaped }, Dispatcher);
+            m_ProxyIterator.SetAccount(this);
             m_ProxyIterator.ExtensionToFileType = m_CustomerInfo.Cfg.ExtensionToFileType;
             m_Browser = new CaseFileBrowserControl(m_ProxyIterator);
             BrowserHost.Content = m_Browser;
             Loaded += async (_, _) => await RefreshAllCasesAsync(null);
             WatcherComposer.ImportButton.Click += async (_, _) =>
             {
-                await m_ProxyIterator.CalcTask(() => WatcherComposer.ImportsListView.SelectedItems.Cast<ImportedFileModel>());
+                await m_ProxyIterator.ImportSelected(() => WatcherComposer.ImportsListView.SelectedItems.Cast<ImportedFileModel>());
                 // Without an open case the import only logs its failure.
                 if (m_CurrentCase != null)
-                    WatcherComposer.RemoveImported(m_ProxyIterator.TestTask());
+                    WatcherComposer.RemoveImported(m_ProxyIterator.CaseFiles());
             };
         }
 
@@ -74,8 +74,8 @@ namespace VelreLio
         private async Task SetCaseAsync(CaseModel model)
         {
             m_CurrentCase = model;
-            await m_ProxyIterator.ConnectTask(model);
-            m_Browser.TreeControl.Fill(m_ProxyIterator.TestTask());
+            await m_ProxyIterator.OpenCase(model);
+            m_Browser.TreeControl.Fill(m_ProxyIterator.CaseFiles());
         }
 
         private async void LstCases_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -115,7 +115,7 @@ namespace VelreLio
             return Task.CompletedTask;
         }
 
-        public void SubmitCase(CaseModel item) => new SubmitCaseWindow(item, m_ProxyIterator.MapTask()) { Owner = this }.ShowDialog();
+        public void SubmitCase(CaseModel item) => new SubmitCaseWindow(item, m_ProxyIterator.FileMapping()) { Owner = this }.ShowDialog();
 
         public void ShareCase(CaseModel spec) => new CasePackCreatorWindow(spec, m_CustomerInfo) { Owner = this }.ShowDialog();
 
@@ -166,8 +166,8 @@ namespace VelreLio
 
         private async void CreateFolder_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            await m_ProxyIterator.CreateFolder(_ => m_Browser.TreeControl.Fill(m_ProxyIterator.TestTask()));
-            WatcherComposer.RemoveImported(m_ProxyIterator.TestTask());
+            await m_ProxyIterator.CreateFolder(_ => m_Browser.TreeControl.Fill(m_ProxyIterator.CaseFiles()));
+            WatcherComposer.RemoveImported(m_ProxyIterator.CaseFiles());
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace VelreLio
             if (files.Count == 0 || await this.ShowConfirmMessage("Delete", $"Delete {files.Count} file(s) from the case?") != MessageBoxResult.Yes)
                 return;
             CaseListDbOps.DeleteFiles(CurrentCaseComp(), files);
-            m_Browser.TreeControl.Fill(m_ProxyIterator.TestTask());
+            m_Browser.TreeControl.Fill(m_ProxyIterator.CaseFiles());
         }
 
         private async void AddNotes_Executed(object sender, ExecutedRoutedEventArgs e) => await m_ProxyIterator.AddNotes();
@@ -193,7 +193,7 @@ namespace VelreLio
             var files = CommandFiles();
             var comp = CurrentCaseComp();
             if (TextInputWindow.IncludeSpecification(new States.UtilsAlgoState { ActionName = "Change" }, this, (text, _, _) => IssuerRule.Attempt(x => CaseListDbOps.ChangePriority(comp, files, x), text, "Change")).IsValid)
-                m_Browser.TreeControl.Fill(m_ProxyIterator.TestTask());
+                m_Browser.TreeControl.Fill(m_ProxyIterator.CaseFiles());
         }
 
         private async void ViewFileInternally_Executed(object sender, ExecutedRoutedEventArgs e) => await PlayFileAsync(m_Browser.TreeControl.SelectedFile);

@@ -97,9 +97,9 @@ namespace RalneVex.Authentication
                     {
                         AwakeReponse = new(writer, _Record, process) { Owner = comparator };
 
-                        AwakeReponse.ListSpecification();
+                        AwakeReponse.Run();
                     }) :
-                    AwakeReponse.CompareSpecification);
+                    AwakeReponse.Finish);
             });
         }
 

@@ -38,38 +38,38 @@ namespace VelreLio.Factories
     internal partial class ProxyIterator
     {
         /// <summary>
-        /// The file model of the most recent import. NewTask and AwakeTask overwrite it;
-        /// ValidateTask, AddNotes and RenameFile read it.
+        /// The file model of the most recent import. MapIntoFolder and ImportMachineFolder overwrite it;
+        /// LogLastImportedFile, AddNotes and RenameFile read it.
         /// </summary>
-        private ImportedFileModel m_InterceptorIterator;
+        private ImportedFileModel m_LastImportedFile;
 
         private CaseFileImporter m_CaseFiles;
 
-        internal ImportedFileModel RemoveTask { get; private set; }
+        internal ImportedFileModel ImportFolder { get; private set; }
 
         #region Constructors
-        private CaseModel _SetterIterator;
-        private Account roleIterator;
-        private CustomerMappingPool _ConfigurationIterator;
-        private Dispatcher m_ComposerIterator;
+        private CaseModel m_Case;
+        private Account m_Account;
+        private CustomerMappingPool m_CustomerPool;
+        private Dispatcher m_UiDispatcher;
 
-        private Dispatcher IncludeTask()
+        private Dispatcher MainWindowDispatcher()
         {
-            return DefineTask().Dispatcher;
+            return MainMetroWindow().Dispatcher;
         }
 
-        internal CaseModel PatchTask() => _SetterIterator;
+        internal CaseModel CurrentCase() => m_Case;
 
-        internal Account ResetTask() => roleIterator;
+        internal Account CurrentAccount() => m_Account;
 
         /// <summary>
         /// Looks up the log composer in the main window's visual tree, so it has to run on that
         /// window's dispatcher thread. Throws when there is no main window, when the child is
         /// missing, or when it is not yet initialized.
         /// </summary>
-        internal LogComposerControl ViewTask()
+        internal LogComposerControl FindLogComposer()
         {
-            var window = FindTask();
+            var window = MainWindow();
             if (window is null)
                 throw new Exception("Main window could not be found!");
             if (window.FindVisualChild("WatcherComposer") is LogComposerControl findLogComposer)
@@ -81,57 +81,57 @@ namespace VelreLio.Factories
             throw new Exception("LogComposer could not be found");
         }
 
-        private Window FindTask () => Application.Current.MainWindow;
+        private Window MainWindow () => Application.Current.MainWindow;
 
         /// <summary>
         /// Throws unless the main window is a MetroWindow.
         /// </summary>
-        private MetroWindow DefineTask()
+        private MetroWindow MainMetroWindow()
         {
-            if (!(FindTask() is MetroWindow result))
+            if (!(MainWindow() is MetroWindow result))
                 throw new Exception("Current Application Main window is no window object");
             return result;
         }
         
-        /// <param name="spec">Correct case database connection</param>
-        /// <param name="visitor">Main UI thread. Currently only used for UI callbacks</param>
-        internal void SearchTask(CustomerMappingPool spec, Dispatcher visitor)
+        /// <param name="customerPool">Correct case database connection</param>
+        /// <param name="uiDispatcher">Main UI thread. Currently only used for UI callbacks</param>
+        internal void SetCustomerPool(CustomerMappingPool customerPool, Dispatcher uiDispatcher)
         {
-            _ConfigurationIterator = spec;
-            m_ComposerIterator = visitor;
+            m_CustomerPool = customerPool;
+            m_UiDispatcher = uiDispatcher;
         }
 
-        internal void CancelTask(Account reference)
+        internal void SetAccount(Account account)
         {
-            roleIterator = reference;
+            m_Account = account;
         }
         #endregion
 
         #region CasePackageReader
 
         /// <summary>
-        /// The case must be set before its files are opened, because later steps read _SetterIterator.
+        /// The case must be set before its files are opened, because later steps read m_Case.
         /// The case's database is opened off the calling thread.
         /// </summary>
-        internal async Task ConnectTask(CaseModel caseModel)
+        internal async Task OpenCase(CaseModel caseModel)
         {
-            _SetterIterator = caseModel;
+            m_Case = caseModel;
             await Task.Run(() => m_CaseFiles = new CaseFileImporter(StaticConnInfoAndLockPool.SeekProperty(caseModel.CaseId.ToString(), "CasePack View Data Directory"), caseModel.CaseId));
         }
         
-        internal ImportedFileModel VerifyTask() => m_InterceptorIterator;
+        internal ImportedFileModel LastImportedFile() => m_LastImportedFile;
 
         /// <summary>
-        /// Every call overwrites RemoveTask with a fresh lookup: the case's first folder, the one
+        /// Every call overwrites ImportFolder with a fresh lookup: the case's first folder, the one
         /// imports go into; null when the case has none.
         /// </summary>
-        internal ImportedFileModel FlushTask()
+        internal ImportedFileModel FindImportFolder()
         {
-            RemoveTask = m_CaseFiles.Files().FirstOrDefault(x => x.FileSize == null);
-            return RemoveTask;
+            ImportFolder = m_CaseFiles.Files().FirstOrDefault(x => x.FileSize == null);
+            return ImportFolder;
         }
 
-        internal IReadOnlyList<ImportedFileModel> TestTask() => m_CaseFiles.Files();
+        internal IReadOnlyList<ImportedFileModel> CaseFiles() => m_CaseFiles.Files();
 
         /// <summary>
         /// The file types of the case's files: the customer configuration's type of the extension,
@@ -145,72 +145,72 @@ namespace VelreLio.Factories
         /// </summary>
         internal GeneralShared.Collections.FixedOrderedDictionary<string, string> ExtensionToFileType { get; set; }
 
-        internal void DestroyTask()
+        internal void SaveOldCaseInfo()
         {
-            _ConfigurationIterator.LogoutTask(_SetterIterator);
+            m_CustomerPool.SaveOldCase(m_Case);
         }
         
-        internal Task InsertTask()
+        internal Task RefreshAllCases()
         {
-            return roleIterator.RefreshAllCasesAsync(_SetterIterator.CaseId);
+            return m_Account.RefreshAllCasesAsync(m_Case.CaseId);
         }
         #endregion
 
-        internal async Task QueryTask(ImportedFileModel file)
+        internal async Task ShowDropMessage(ImportedFileModel file)
         {
             await Dispatcher.CurrentDispatcher.InvokeAsync(() => WindowHelpers.ShowMessageAsync("src", "drop", "ok"));
         }
 
-        internal async Task ValidateTask()
+        internal async Task LogLastImportedFile()
         {
-            await m_ComposerIterator.InvokeAsync(() => ViewTask().Logger.SearchTask(new[] { m_InterceptorIterator }));
+            await m_UiDispatcher.InvokeAsync(() => FindLogComposer().Logger.SearchTask(new[] { m_LastImportedFile }));
         }
         
-        internal BridgePropertyAuth MapTask() => BridgePropertyAuth.ConcatReponse(m_CaseFiles.Files());
+        internal BridgePropertyAuth FileMapping() => BridgePropertyAuth.ConcatReponse(m_CaseFiles.Files());
 
         /// <summary>
-        /// Order matters. All paths are imported concurrently, and InsertTask runs only after every
+        /// Order matters. All paths are imported concurrently, and RefreshAllCases runs only after every
         /// import has finished. Paths are made absolute first.
-        /// With concurrent imports, m_InterceptorIterator ends up holding whichever import finished
+        /// With concurrent imports, m_LastImportedFile ends up holding whichever import finished
         /// last.
         /// </summary>
-        internal async Task CreateTask(IReadOnlyList<string> instance, ImportedFileModel map)
+        internal async Task ImportPaths(IReadOnlyList<string> paths, ImportedFileModel folder)
         {
-            await Task.WhenAll(instance.Select(async path => await NewTask(m_CaseFiles.Import(new FileInfo(path).FullName), map)));
-            await InsertTask();
+            await Task.WhenAll(paths.Select(async path => await MapIntoFolder(m_CaseFiles.Import(new FileInfo(path).FullName), folder)));
+            await RefreshAllCases();
         }
         
         /// <summary>
-        /// Maps the imported entries into the folder cont when cont is a folder of the case: each
+        /// Maps the imported entries into the given folder when it is a folder of the case: each
         /// entry that lies beside it moves below it.
         /// </summary>
-        internal async Task<bool> NewTask(IReadOnlyList<ImportedFileModel> instance, ImportedFileModel cont)
+        internal async Task<bool> MapIntoFolder(IReadOnlyList<ImportedFileModel> files, ImportedFileModel folder)
         {
-            var SwapRequest = new ConnectionPatchPollRequest();
-            m_InterceptorIterator = cont;
-            SwapRequest.Strings.AddRange(instance.Select(item => new ConnectionMockReceiver
+            var request = new ConnectionPatchPollRequest();
+            m_LastImportedFile = folder;
+            request.Strings.AddRange(files.Select(item => new ConnectionMockReceiver
             {
                 Path = item.RelativePath,
                 IsFolder = item.FileSize == null,
-                Target = cont != null && cont.FileSize == null && !item.RelativePath.StartsWith(cont.RelativePath + "\\") && item.RelativePath != cont.RelativePath ? cont.RelativePath + item.RelativePath : null
+                Target = folder != null && folder.FileSize == null && !item.RelativePath.StartsWith(folder.RelativePath + "\\") && item.RelativePath != folder.RelativePath ? folder.RelativePath + item.RelativePath : null
             }));
-            await CalculateTask(JsonSerializer.Serialize(SwapRequest));
-            // True only when cont is one of the mapped entries.
-            return SwapRequest.Strings.Any(reference => reference.Path == cont?.RelativePath);
+            await ApplyMapping(JsonSerializer.Serialize(request));
+            // True only when the folder is one of the mapped entries.
+            return request.Strings.Any(entry => entry.Path == folder?.RelativePath);
         }
 
         /// <summary>
         /// A null or empty payload returns without work. A failed step ends the sync and its
         /// exception reaches the caller; the steps before it stay done. The order is folder
-        /// renames, then file moves, then InsertTask.
+        /// renames, then file moves, then RefreshAllCases.
         /// </summary>
-        internal async Task CalculateTask(string predefinedValue)
+        internal async Task ApplyMapping(string mappingJson)
         {
-            if (string.IsNullOrEmpty(predefinedValue))
+            if (string.IsNullOrEmpty(mappingJson))
                 return;
-            var exception = JsonSerializer.Deserialize<ConnectionPatchPollRequest>(predefinedValue);
+            var mappingRequest = JsonSerializer.Deserialize<ConnectionPatchPollRequest>(mappingJson);
             var dic = new Dictionary<string, ConnectionMockReceiver>();
-            if (exception is ConnectionPatchPollRequest connectionPatchPollRequest)
+            if (mappingRequest is ConnectionPatchPollRequest connectionPatchPollRequest)
             {
                 foreach (var request in connectionPatchPollRequest.Strings)
                 {
@@ -221,16 +221,16 @@ namespace VelreLio.Factories
                 var existingFolderNames = m_CaseFiles.Files().Where(x => x.FileSize == null)
                     .Select(x => x.RelativePath).ToList();
                 var folderMappings = dic.Where(x => x.Value.IsFolder);
-                var modelMockValuePairs = folderMappings as KeyValuePair<string, ConnectionMockReceiver>[] ?? folderMappings.ToArray();
-                foreach (var value in modelMockValuePairs)
+                var folderMappingPairs = folderMappings as KeyValuePair<string, ConnectionMockReceiver>[] ?? folderMappings.ToArray();
+                foreach (var value in folderMappingPairs)
                 {
-                    var applicationConstants = value.Value;
-                    var neIdentifierTask = applicationConstants.Path;
-                    var newIdentifierTask = applicationConstants.Target;
-                    var folder = existingFolderNames.FirstOrDefault(x => x == neIdentifierTask);
+                    var folderMapping = value.Value;
+                    var oldPath = folderMapping.Path;
+                    var newPath = folderMapping.Target;
+                    var folder = existingFolderNames.FirstOrDefault(x => x == oldPath);
                     if (folder != null)
                     {
-                        m_CaseFiles.RenameFolder(folder, newIdentifierTask);
+                        m_CaseFiles.RenameFolder(folder, newPath);
                         // A folder is renamed at most once. A second mapping with the same old
                         // name finds nothing left to rename.
                         existingFolderNames.Remove(folder);
@@ -246,7 +246,7 @@ namespace VelreLio.Factories
                         m_CaseFiles.MoveFile(file.RelativePath, model.Target);
                     }
                 }
-                await InsertTask();
+                await RefreshAllCases();
             }
         }
 
@@ -258,16 +258,16 @@ namespace VelreLio.Factories
         {
             try
             {
-                var response = await NewTask(new[] { m_InterceptorIterator }, m_InterceptorIterator);
+                var response = await MapIntoFolder(new[] { m_LastImportedFile }, m_LastImportedFile);
                 if (!response)
                     throw new Exception();
             }
             catch
             {
-                await m_ComposerIterator.InvokeAsync(() =>
+                await m_UiDispatcher.InvokeAsync(() =>
                 {
-                    ViewTask().Logger.ReverseTask(
-                        $"There was a problem retrieving the file mapping for model \"{m_InterceptorIterator.RelativePath}\". Please contact your administrator.",
+                    FindLogComposer().Logger.ReverseTask(
+                        $"There was a problem retrieving the file mapping for model \"{m_LastImportedFile.RelativePath}\". Please contact your administrator.",
                         Actions.InvokeTask.IntegratorTask);
                 });
             }
@@ -275,10 +275,10 @@ namespace VelreLio.Factories
         
         /// <summary>
         /// Imports every file under MachineFolderPath recursively, one at a time, so
-        /// m_InterceptorIterator always matches the file being processed. first runs only if no
+        /// m_LastImportedFile always matches the file being processed. onDone runs only if no
         /// import throws.
         /// </summary>
-        internal async Task AwakeTask(Action first)
+        internal async Task ImportMachineFolder(Action onDone)
         {
             async Task ImportFile(string file, List<string> postCreation)
             {
@@ -301,8 +301,8 @@ namespace VelreLio.Factories
                         "Please contact your administrator.");
                     return;
                 }
-                m_InterceptorIterator = caseFile;
-                await NewTask(new[] { m_InterceptorIterator }, m_InterceptorIterator);
+                m_LastImportedFile = caseFile;
+                await MapIntoFolder(new[] { m_LastImportedFile }, m_LastImportedFile);
                 postCreation.Add(caseFile.RelativePath);
                 return;
 
@@ -317,33 +317,33 @@ namespace VelreLio.Factories
                         {
                             warning
                         };
-                        m_ComposerIterator.Invoke(() => ViewTask().Logger.SearchTask(warnings, Actions.InvokeTask.IntegratorTask));
+                        m_UiDispatcher.Invoke(() => FindLogComposer().Logger.SearchTask(warnings, Actions.InvokeTask.IntegratorTask));
                     }
                     // For C:\m\sub\a.sp this records "\a.sp" in the case.
-                    m_InterceptorIterator = m_CaseFiles.Import(fileInfo.FullName)[0];
+                    m_LastImportedFile = m_CaseFiles.Import(fileInfo.FullName)[0];
                     // Awaited, so the calling thread (the UI thread for RenameFile) is not blocked.
-                    await NewTask(new[] { m_InterceptorIterator }, m_InterceptorIterator);
+                    await MapIntoFolder(new[] { m_LastImportedFile }, m_LastImportedFile);
                 }
             }
-            var filesInValidDir = Directory.GetFiles(_ConfigurationIterator.MachineFolderPath, "*.*", SearchOption.AllDirectories).Where(x => x[^1] != '\\').ToList(); // remove folders that end with '\'
+            var filesInValidDir = Directory.GetFiles(m_CustomerPool.MachineFolderPath, "*.*", SearchOption.AllDirectories).Where(x => x[^1] != '\\').ToList(); // remove folders that end with '\'
             var postCreationImport = new List<string>();
             foreach (var file in filesInValidDir)
                 await ImportFile(file, postCreationImport);
 
-            first();
+            onDone();
         }
 
         internal async Task RenameFile()
         {
-            var view = ViewTask();
+            var view = FindLogComposer();
             view.Logger.StartTask("Retrieving file mapping...");
 
             // Logs success and the mapping of the last imported file only after every file has
             // been processed.
-            await AwakeTask(() =>
+            await ImportMachineFolder(() =>
             {
                 view.Logger.ReverseTask("Synchronization of mappings successful.", Actions.InvokeTask.IntegratorTask);
-                view.Logger.SearchTask(new[] { m_InterceptorIterator });
+                view.Logger.SearchTask(new[] { m_LastImportedFile });
             });
         }
         
@@ -356,18 +356,18 @@ namespace VelreLio.Factories
                 try
                 {
                     // one should see, to which folder a file is mapped to
-                    var mapping = MapTask();
+                    var mapping = FileMapping();
                     // Cleared once the mapping call succeeds, so the default question text
-                    // survives only if MapTask throws.
+                    // survives only if FileMapping throws.
                     selectedFilesMessage = "";
                     // A case without files counts as missing. It is refreshed once through
-                    // FlushTask and checked again.
+                    // FindImportFolder and checked again.
                     var notSerialized =
                         mapping.PatchReponse() == null || mapping.PatchReponse().Count == 0;
                     if (notSerialized)
                     {
-                        FlushTask();
-                        mapping = MapTask();
+                        FindImportFolder();
+                        mapping = FileMapping();
                         notSerialized =
                             mapping.PatchReponse() == null || mapping.PatchReponse().Count == 0;
                     }
@@ -379,7 +379,7 @@ namespace VelreLio.Factories
                         var counts = new Dictionary<string, int>(); // key: target folder, value: nr of selected files. For the statistics in the dialog below
                         foreach (var file in retrieveDirectlySelectedFiles())
                         {
-                            var target = FlushTask()?.RelativePath ?? "";
+                            var target = FindImportFolder()?.RelativePath ?? "";
                             if (counts.TryGetValue(target, out var currentCount))
                             {
                                 counts[target]++;
@@ -394,7 +394,7 @@ namespace VelreLio.Factories
                         foreach (var count in counts.ToList().OrderBy(x => x.Key))
                         {
                             selectedFilesMessage +=
-                                $"{count.Value} file(s) → {count.Key}\\{_SetterIterator.CaseCustomer}{Environment.NewLine}";
+                                $"{count.Value} file(s) → {count.Key}\\{m_Case.CaseCustomer}{Environment.NewLine}";
                         }
                     }
                 }
@@ -405,7 +405,7 @@ namespace VelreLio.Factories
                 finally
                 {
                     // Runs even when building the message failed, so the user is always asked.
-                    var askResult = await m_ComposerIterator.InvokeAsync(() =>
+                    var askResult = await m_UiDispatcher.InvokeAsync(() =>
                             WindowHelpers.ShowMessageAsync("Import past case ",
                                 "" + selectedFilesMessage,
                                 $"{Environment.NewLine}{Environment.NewLine}Do you want to import the case now?",
@@ -425,14 +425,14 @@ namespace VelreLio.Factories
                         // Imports only when files are selected.
                         if (result.Count > 0)
                         {
-                            await CreateTask(result, FlushTask());
-                            postCreation(m_InterceptorIterator);
+                            await ImportPaths(result, FindImportFolder());
+                            postCreation(m_LastImportedFile);
                         }
                     }
                 }
             }
 
-            await m_ComposerIterator.InvokeAsync(() => ConfirmImport(() => ViewTask().ImportsListView.SelectedItems.Cast<ImportedFileModel>().ToList())).Task.Unwrap();
+            await m_UiDispatcher.InvokeAsync(() => ConfirmImport(() => FindLogComposer().ImportsListView.SelectedItems.Cast<ImportedFileModel>().ToList())).Task.Unwrap();
         }
 
         /// <summary>
@@ -440,12 +440,12 @@ namespace VelreLio.Factories
         /// already-present check, then the user's confirmation. The logger is finalized in every
         /// case.
         /// </summary>
-        internal async Task CalcTask(Func<IEnumerable<ImportedFileModel>> def)
+        internal async Task ImportSelected(Func<IEnumerable<ImportedFileModel>> selectedFiles)
         {
-            var view = ViewTask();
+            var view = FindLogComposer();
             try
             {
-                var selected = m_ComposerIterator.Invoke(() => def().ToList());
+                var selected = m_UiDispatcher.Invoke(() => selectedFiles().ToList());
                 // Runs the comparison off the UI thread.
                 var (localDifferences, differences) = await Task.Run(() => m_CaseFiles.Compare(selected));
 
@@ -455,14 +455,14 @@ namespace VelreLio.Factories
                     view.Logger.ReverseTask(warning, Actions.InvokeTask.IntegratorTask);
                     // The selection is read on the dispatcher thread. Mismatched and unresolved
                     // files are excluded from the import.
-                    var selectedFiles = await m_ComposerIterator.InvokeAsync(() => ViewTask().ImportsListView.SelectedItems.Cast<ImportedFileModel>().Except(differences).Except(localDifferences).ToList());
-                    await CreateTask(selectedFiles.Select(x => x.ComparedPath).ToList(), FlushTask());
+                    var selectedFiles = await m_UiDispatcher.InvokeAsync(() => FindLogComposer().ImportsListView.SelectedItems.Cast<ImportedFileModel>().Except(differences).Except(localDifferences).ToList());
+                    await ImportPaths(selectedFiles.Select(x => x.ComparedPath).ToList(), FindImportFolder());
                     view.Logger.ReverseTask("Import completed", Actions.InvokeTask.IntegratorTask);
                 }
                 
                 if (localDifferences.Any())
                 {
-                    if (await m_ComposerIterator.InvokeAsync(() => WindowHelpers.ShowMessageAsync(caption: "UI task Error",
+                    if (await m_UiDispatcher.InvokeAsync(() => WindowHelpers.ShowMessageAsync(caption: "UI task Error",
                             message: $"Some local files we want to import could not be resolved in the system.{Environment.NewLine}" +
                                      $"Please contact your system administrator for assistance."
                     ))== MessageBoxResult.Yes)
@@ -472,7 +472,7 @@ namespace VelreLio.Factories
                 {                    
                     view.Logger.SearchTask(differences);
                     
-                    if (await m_ComposerIterator.InvokeAsync(() => WindowHelpers.ShowMessageAsync(caption: "Merge conflict",
+                    if (await m_UiDispatcher.InvokeAsync(() => WindowHelpers.ShowMessageAsync(caption: "Merge conflict",
                             message: $"The SPs and SPF files of the case package do not match to the import file of the customer.{Environment.NewLine}" +
                                      $"Should I take the new values from the app for the app import?",
                             contentFurther: () =>
@@ -486,12 +486,12 @@ namespace VelreLio.Factories
                 {
                     view.Logger.ReverseTask($"SP and SPF files already present in app with equivalent values.", Actions.InvokeTask.IntegratorTask);
                 }
-                else if (await m_ComposerIterator.InvokeAsync(() => WindowHelpers.ShowMessageAsync("Import", "Do you want to import the selected files?")) != MessageBoxResult.Yes)
+                else if (await m_UiDispatcher.InvokeAsync(() => WindowHelpers.ShowMessageAsync("Import", "Do you want to import the selected files?")) != MessageBoxResult.Yes)
                     view.Logger.ReverseTask("You canceled the import.", Actions.InvokeTask.IntegratorTask);
                 else if (selected.Any())
                 {
                     var carriers = selected.Select(x => x.ComparedPath).ToList();
-                    await CreateTask(carriers, FlushTask());
+                    await ImportPaths(carriers, FindImportFolder());
                     view.Logger.ReverseTask($"Import of problem-free files has been executed.", Actions.InvokeTask.IntegratorTask);
                 }
                 else

@@ -8,7 +8,7 @@ using System.Windows;
 namespace VelreLio.Pools
 {
     /// <summary>
-    /// Record equality also compares the private delegate field, so replacing it with LoginAlgo
+    /// Record equality also compares the private delegate field, so replacing it with SetImportedFilesGetter
     /// changes equality.
     /// </summary>
     internal record CustomerMappingPool
@@ -16,25 +16,25 @@ namespace VelreLio.Pools
         private Func<IReadOnlyList<ImportedFileModel>> _importedFiles;
 
         /// <summary>
-        /// Parameters map onto differently named members: SaveOldCaseInfo to LogoutTask,
-        /// CaseSetterAsync to SetupAlgo, CheckedFilesUpdated to CheckAlgo.
+        /// Parameters map onto differently named members: SaveOldCaseInfo to SaveOldCase,
+        /// CaseSetterAsync to SetCaseAsync, CheckedFilesUpdated to OnCheckedFilesUpdated.
         /// </summary>
         public CustomerMappingPool(Func<Window> GetWindow, Action<CaseModel> SaveOldCaseInfo, Func<CaseModel, Task> CaseSetterAsync, Action<BridgePropertyAuth> CheckedFilesUpdated, Func<IReadOnlyList<ImportedFileModel>> GetImportedFiles)
         {
             this.GetWindow = GetWindow;
-            LogoutTask = SaveOldCaseInfo;
-            SetupAlgo = CaseSetterAsync;
-            CheckAlgo = CheckedFilesUpdated;
+            SaveOldCase = SaveOldCaseInfo;
+            SetCaseAsync = CaseSetterAsync;
+            OnCheckedFilesUpdated = CheckedFilesUpdated;
             _importedFiles = GetImportedFiles;
         }
 
         public Func<Window> GetWindow { get; init; }
 
-        public Action<CaseModel> LogoutTask { get; init; }
+        public Action<CaseModel> SaveOldCase { get; init; }
 
-        public Func<CaseModel, Task> SetupAlgo { get; init; }
+        public Func<CaseModel, Task> SetCaseAsync { get; init; }
 
-        public Action<BridgePropertyAuth> CheckAlgo { get; init; }
+        public Action<BridgePropertyAuth> OnCheckedFilesUpdated { get; init; }
 
         /// <summary>
         /// The folder on this machine whose files ProxyIterator.RenameFile imports into the case.
@@ -44,16 +44,16 @@ namespace VelreLio.Pools
         /// <summary>
         /// Returns the delegate, not a list; callers invoke it to read the current imported files.
         /// </summary>
-        public Func<IReadOnlyList<ImportedFileModel>> PushAlgo() => _importedFiles;
+        public Func<IReadOnlyList<ImportedFileModel>> ImportedFilesGetter() => _importedFiles;
 
-        public void LoginAlgo(Func<IReadOnlyList<ImportedFileModel>> instance) => _importedFiles = instance;
+        public void SetImportedFilesGetter(Func<IReadOnlyList<ImportedFileModel>> importedFiles) => _importedFiles = importedFiles;
 
-        public void InterruptTask(out Func<Window> GetWindow, out Action<CaseModel> SaveOldCaseInfo, out Func<CaseModel, Task> CaseSetterAsync, out Action<BridgePropertyAuth> CheckedFilesUpdated, out Func<IReadOnlyList<ImportedFileModel>> GetImportedFiles)
+        public void Deconstruct(out Func<Window> GetWindow, out Action<CaseModel> SaveOldCaseInfo, out Func<CaseModel, Task> CaseSetterAsync, out Action<BridgePropertyAuth> CheckedFilesUpdated, out Func<IReadOnlyList<ImportedFileModel>> GetImportedFiles)
         {
             GetWindow = this.GetWindow;
-            SaveOldCaseInfo = LogoutTask;
-            CaseSetterAsync = SetupAlgo;
-            CheckedFilesUpdated = CheckAlgo;
+            SaveOldCaseInfo = SaveOldCase;
+            CaseSetterAsync = SetCaseAsync;
+            CheckedFilesUpdated = OnCheckedFilesUpdated;
             GetImportedFiles = _importedFiles;
         }
     }

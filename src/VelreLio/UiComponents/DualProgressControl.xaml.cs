@@ -46,9 +46,9 @@ internal void Update
 /// Takes the live SimpleTwoStepProgress, unlike Update, which takes a snapshot.
 /// </summary>
 [MethodImpl(MethodImplOptions.NoInlining)]internal  void
-  InitSpecification (SimpleTwoStepProgress info   ,bool
-             isconnection = true    )    {
-    ProgressDisplay.RefreshOnTimer(this, info.LatestIfUnhandled, p => Update(p, isconnection));
+  Follow (SimpleTwoStepProgress progress   ,bool
+             appendTime = true    )    {
+    ProgressDisplay.RefreshOnTimer(this, progress.LatestIfUnhandled, p => Update(p, appendTime));
 }
 /// <summary>
 /// False once the run is over, so late snapshots leave the final values showing.

@@ -36,11 +36,11 @@ internal void Update(GeneralShared.SimpleTwoStepProgressSnapshot p, bool appendT
 
   [MethodImpl(
  MethodImplOptions.NoInlining)]   internal void
- CustomizeSpecification(GeneralShared.
-           SimpleTwoStepProgress           ident,
-           bool                            iscfg = true)
+ Follow(GeneralShared.
+           SimpleTwoStepProgress           progress,
+           bool                            appendTime = true)
        {
-    ProgressDisplay.RefreshOnTimer(this, ident.LatestIfUnhandled, p => Update(p, iscfg));
+    ProgressDisplay.RefreshOnTimer(this, progress.LatestIfUnhandled, p => Update(p, appendTime));
 }
 
 }

@@ -20,25 +20,25 @@ public
 
   partial class LongOpProgressWindow : MetroWindow {
   private readonly
-           Test m_DescriptorReponse;
+           Test m_Options;
   private readonly
-    CancellationTokenSource structReponse;
+    CancellationTokenSource m_Canceler;
   private readonly
       GeneralShared.
-      SimpleProgress m_FilterReponse;
+      SimpleProgress m_Progress;
   /// <summary>
   /// A DispatcherTimer ticks on the UI thread, so its handler may touch the controls directly.
   /// </summary>
   private readonly
         DispatcherTimer
-  m_ConnectionReponse;
+  m_Timer;
 /// <summary>
 /// Volatile because it is read and written from more than one thread without a lock, so each read
 /// sees the latest write.
 /// </summary>
 private volatile
         bool
-  m_DispatcherReponse;
+  m_Finished;
 
 [MethodImpl(
 MethodImplOptions.NoInlining)] internal LongOpProgressWindow(Test longOpOptions,
@@ -46,81 +46,81 @@ MethodImplOptions.NoInlining)] internal LongOpProgressWindow(Test longOpOptions,
    CancellationTokenSource canceler   )
     {
     InitializeComponent();
-    m_DescriptorReponse = longOpOptions;
-    structReponse = canceler;
-    m_FilterReponse = operationProgress;
+    m_Options = longOpOptions;
+    m_Canceler = canceler;
+    m_Progress = operationProgress;
     Title = longOpOptions.Title;
-    FindSpecification(operationProgress.Latest);
-    m_ConnectionReponse = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(250) };
-    m_ConnectionReponse.Tick += DefineSpecification;
-    m_ConnectionReponse.Start();
+    ShowProgress(operationProgress.Latest);
+    m_Timer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(250) };
+    m_Timer.Tick += Timer_Tick;
+    m_Timer.Start();
      }
 [MethodImpl(
 MethodImplOptions.NoInlining)] internal   void
-ListSpecification()      {
-    // Runs the window: shows it until CompareSpecification; the timer refreshes its progress.
+Run()      {
+    // Runs the window: shows it until Finish; the timer refreshes its progress.
     if (!IsVisible)
         Show();
 }
 
  [MethodImpl(
 MethodImplOptions.NoInlining)]    internal void
-   CompareSpecification() {
+   Finish() {
     // The operation has ended; may be called from any thread.
-    m_DispatcherReponse = true;
+    m_Finished = true;
     Dispatcher.InvokeAsync(Close);
         }
 [MethodImpl(MethodImplOptions.NoInlining)]    void
-ExcludeSpecification() {
-    structReponse.Cancel();
+CancelOperation() {
+    m_Canceler.Cancel();
     BtnCancel.IsEnabled = false;
                    }
 /// <summary>
 /// Signature matches a Click handler.
 /// </summary>
 [MethodImpl(MethodImplOptions.NoInlining)] void
-PatchSpecification(object i, RoutedEventArgs counter)   {
-    ExcludeSpecification();
+PatchSpecification(object sender, RoutedEventArgs e)   {
+    CancelOperation();
        }
 
 /// <summary>
 /// Signature matches Window.Closing; setting Cancel on the arguments keeps the window open.
 /// </summary>
 [MethodImpl(MethodImplOptions.NoInlining)] void
-ResetSpecification(object value, CancelEventArgs connection)   {
+ResetSpecification(object sender, CancelEventArgs e)   {
     // While the operation runs, closing asks it to stop; the next tick closes the window.
-    if (!m_DispatcherReponse)
+    if (!m_Finished)
     {
-        connection.Cancel = true;
-        ExcludeSpecification();
+        e.Cancel = true;
+        CancelOperation();
         return;
     }
-    m_ConnectionReponse.Stop();
+    m_Timer.Stop();
         }
 [MethodImpl(MethodImplOptions.NoInlining)]     void
-FindSpecification(GeneralShared.SimpleProgressSnapshot spec)
+ShowProgress(GeneralShared.SimpleProgressSnapshot snapshot)
 {
-    SearchSpecification(spec.Message);
-    MainProgressBar.IsIndeterminate = spec.Percent.Percent is null;
-    MainProgressBar.Value = spec.Percent.PercentOrZero;
+    SetMessage(snapshot.Message);
+    MainProgressBar.IsIndeterminate = snapshot.Percent.Percent is null;
+    MainProgressBar.Value = snapshot.Percent.PercentOrZero;
 }
  /// <summary>
  /// Signature matches DispatcherTimer.Tick.
  /// </summary>
  [MethodImpl(MethodImplOptions.NoInlining)]   void
-DefineSpecification(object sender, EventArgs cont) {
-    if (m_FilterReponse.LatestIfUnhandled() is GeneralShared.SimpleProgressSnapshot spec)
-        FindSpecification(spec);
+Timer_Tick(object sender, EventArgs e) {
+    if (m_Progress.LatestIfUnhandled() is GeneralShared.SimpleProgressSnapshot snapshot)
+        ShowProgress(snapshot);
     // A cancelled operation no longer holds the window open.
-    if (structReponse.IsCancellationRequested)
-        CompareSpecification();
+    if (m_Canceler.IsCancellationRequested)
+        Finish();
         }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
-void SearchSpecification(
-               string key)
+void SetMessage(
+               string message)
 {
-    TbMessage.Text = key;
+    TbMessage.Text = message;
 }
 
 

@@ -25,136 +25,136 @@ public     partial class   LongOpWindow:MetroWindow{
   /// Unlike LongOpProgressWindow, this window receives the operation itself as a delegate and keeps
   /// its own Thread and CancellationTokenSource.
   /// </summary>
-  private readonly Test        prototypeReponse;
+  private readonly Test        m_Options;
 /// <summary>
 /// The operation receives this window and a SimpleProgress to report into.
 /// </summary>
 private readonly Action<LongOpWindow, SimpleProgress>
-                 m_ServiceReponse;
+                 m_LongOperation;
 /// <summary>
 /// Receives an Exception after the operation.
 /// </summary>
 private readonly Action<Exception>
-                      _IdentifierReponse;
-private readonly CancellationTokenSource m_SingletonReponse;
-private readonly SimpleProgress _MethodReponse;
+                      m_PostOp;
+private readonly CancellationTokenSource m_Canceler;
+private readonly SimpleProgress m_Progress;
 /// <summary>
 /// The operation runs on this separate thread, which is why the flag below is volatile.
 /// </summary>
-private readonly Thread m_ParameterReponse;
-private readonly DispatcherTimer _TokenReponse;
-private readonly DispatcherTimer m_InterpreterReponse;
+private readonly Thread m_Thread;
+private readonly DispatcherTimer m_ProgressTimer;
+private readonly DispatcherTimer m_CloseTimer;
 /// <summary>
 /// Volatile so a write on one thread is seen by reads on the other without a lock.
 /// </summary>
-private volatile bool      readerReponse;
+private volatile bool      m_Finished;
 
 /// <summary>
 /// Private, so instances are only created from inside this class, for example by
-/// ConnectSpecification, which takes the same three arguments.
+/// Run, which takes the same three arguments.
 /// </summary>
 [MethodImpl(MethodImplOptions.NoInlining)]
 private LongOpWindow(Test longOpOptions,
   Action<LongOpWindow, SimpleProgress>
   longOperation,Action<Exception> postOp) {
     InitializeComponent();
-    prototypeReponse = longOpOptions;
-    m_ServiceReponse = longOperation;
-    _IdentifierReponse = postOp;
+    m_Options = longOpOptions;
+    m_LongOperation = longOperation;
+    m_PostOp = postOp;
     Title = longOpOptions.Title;
     // The caller's canceller, when the options carry one, is the one the Cancel button signals.
-    m_SingletonReponse = longOpOptions.CountReponse() ?? new CancellationTokenSource();
-    _MethodReponse = new SimpleProgress(longOpOptions.RunReponse(), SimplePercent.Unknown, m_SingletonReponse.Token);
-    DestroySpecification(_MethodReponse.Latest);
-    m_ParameterReponse = new Thread(VerifySpecification) { IsBackground = true, Name = nameof(LongOpWindow) };
-    _TokenReponse = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(250) };
-    _TokenReponse.Tick += InsertSpecification;
-    m_InterpreterReponse = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(100) };
-    m_InterpreterReponse.Tick += QuerySpecification;
-    m_ParameterReponse.Start();
-    _TokenReponse.Start();
-    m_InterpreterReponse.Start();
+    m_Canceler = longOpOptions.CountReponse() ?? new CancellationTokenSource();
+    m_Progress = new SimpleProgress(longOpOptions.RunReponse(), SimplePercent.Unknown, m_Canceler.Token);
+    ShowProgress(m_Progress.Latest);
+    m_Thread = new Thread(RunOperation) { IsBackground = true, Name = nameof(LongOpWindow) };
+    m_ProgressTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(250) };
+    m_ProgressTimer.Tick += ProgressTimer_Tick;
+    m_CloseTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(100) };
+    m_CloseTimer.Tick += CloseTimer_Tick;
+    m_Thread.Start();
+    m_ProgressTimer.Start();
+    m_CloseTimer.Start();
             }
 [MethodImpl(MethodImplOptions.NoInlining)]private    void
-  CancelSpecification() {
-    m_SingletonReponse.Cancel();
+  CancelOperation() {
+    m_Canceler.Cancel();
     BtnCancel.IsEnabled = false;
                                       }
 [MethodImpl(MethodImplOptions.NoInlining)]
 internal static  void
- ConnectSpecification(Test info,
+ Run(Test longOpOptions,
                     Action<LongOpWindow, SimpleProgress>
-                    vis    ,Action<Exception>
+                    longOperation    ,Action<Exception>
                     postOp )
  {
-    new LongOpWindow(info, vis, postOp).ShowDialog();
+    new LongOpWindow(longOpOptions, longOperation, postOp).ShowDialog();
                     }
 [MethodImpl(MethodImplOptions.NoInlining)]
-private void VerifySpecification()
+private void RunOperation()
   {
     Exception error = null;
     try
     {
-        m_ServiceReponse(this, _MethodReponse);
+        m_LongOperation(this, m_Progress);
     }
     catch (Exception ex)
     {
         error = ex;
     }
     // postOp runs on the UI thread and gets null when the operation succeeded.
-    Dispatcher.Invoke(() => _IdentifierReponse?.Invoke(error));
-    readerReponse = true;
+    Dispatcher.Invoke(() => m_PostOp?.Invoke(error));
+    m_Finished = true;
    }
- [MethodImpl(MethodImplOptions.NoInlining)] private void FlushSpecification(object v,
-   RoutedEventArgs pol)
+ [MethodImpl(MethodImplOptions.NoInlining)] private void FlushSpecification(object sender,
+   RoutedEventArgs e)
         {
-    CancelSpecification();
+    CancelOperation();
         }
  /// <summary>
  /// Signature matches Window.Closing, whose CancelEventArgs can keep the window open.
  /// </summary>
- [MethodImpl(MethodImplOptions.NoInlining)] private void TestSpecification(object v, CancelEventArgs cust) {
+ [MethodImpl(MethodImplOptions.NoInlining)] private void TestSpecification(object sender, CancelEventArgs e) {
     // While the operation runs, closing only asks it to stop; the window closes when it ends.
-    if (!readerReponse)
+    if (!m_Finished)
     {
-        cust.Cancel = true;
-        CancelSpecification();
+        e.Cancel = true;
+        CancelOperation();
         return;
     }
-    _TokenReponse.Stop();
-    m_InterpreterReponse.Stop();
+    m_ProgressTimer.Stop();
+    m_CloseTimer.Stop();
                 }
 
  [MethodImpl(MethodImplOptions.NoInlining)] private void
- DestroySpecification(SimpleProgressSnapshot res)     {
-    ValidateSpecification(res.Message);
-    MainProgressBar.IsIndeterminate = res.Percent.Percent is null;
-    MainProgressBar.Value = res.Percent.PercentOrZero;
+ ShowProgress(SimpleProgressSnapshot snapshot)     {
+    SetMessage(snapshot.Message);
+    MainProgressBar.IsIndeterminate = snapshot.Percent.Percent is null;
+    MainProgressBar.Value = snapshot.Percent.PercentOrZero;
  }
  /// <summary>
- /// This handler and QuerySpecification both have the DispatcherTimer.Tick signature, one for each
+ /// This handler and CloseTimer_Tick both have the DispatcherTimer.Tick signature, one for each
  /// of the two timers.
  /// </summary>
  [MethodImpl(MethodImplOptions.NoInlining)] private
-   void InsertSpecification(object sender,EventArgs vis)
+   void ProgressTimer_Tick(object sender,EventArgs e)
       {
-    if (_MethodReponse.LatestIfUnhandled() is SimpleProgressSnapshot snapshot)
-        DestroySpecification(snapshot);
+    if (m_Progress.LatestIfUnhandled() is SimpleProgressSnapshot snapshot)
+        ShowProgress(snapshot);
 }
 
    [MethodImpl(MethodImplOptions.NoInlining)]   private void
-    QuerySpecification(        object sender,EventArgs counter)
+    CloseTimer_Tick(        object sender,EventArgs e)
       {
-    if (!readerReponse)
+    if (!m_Finished)
         return;
-    DestroySpecification(_MethodReponse.Latest);
+    ShowProgress(m_Progress.Latest);
     Close();
                                     }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
-void ValidateSpecification(string value)
+void SetMessage(string message)
 {
-    TbMessage.Text = value;
+    TbMessage.Text = message;
 }
 
  }

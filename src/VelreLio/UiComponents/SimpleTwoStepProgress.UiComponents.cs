@@ -13,7 +13,7 @@ namespace GeneralShared {
         /// <summary>
         /// An empty progress that the control shows from now on.
         /// </summary>
-        internal SimpleTwoStepProgress(DualProgressControl control) : this() => control.InitSpecification(this);
+        internal SimpleTwoStepProgress(DualProgressControl control) : this() => control.Follow(this);
 
         /// <summary>
         /// True once the run has reported how it ended.

@@ -28,11 +28,11 @@ internal void Update(GeneralShared.SimpleProgressSnapshot p, bool appendTime = t
     ProgressDisplay.Show(TotalProgressBar, p.Percent);
                             }
 [MethodImpl(MethodImplOptions.NoInlining)]
-internal void MapSpecification(GeneralShared
-.SimpleProgress      instance,
-       bool          ispred = true)
+internal void Follow(GeneralShared
+.SimpleProgress      progress,
+       bool          appendTime = true)
      {
-    ProgressDisplay.RefreshOnTimer(this, instance.LatestIfUnhandled, p => Update(p, ispred));
+    ProgressDisplay.RefreshOnTimer(this, progress.LatestIfUnhandled, p => Update(p, appendTime));
                }
 
 }

@@ -21,29 +21,29 @@ public static readonly
 private                       bool
 resolverReponse;
 private Func<Task>
-        m_AdapterReponse;
+        m_StartTask;
 private Action
-         _SystemReponse;
+         m_CloseAction;
 private Func<Task<bool>>
-       contextReponse;
+       m_CancelFunction;
 
 /// <summary>
 /// The private setter means code outside this class changes the delegate only through
-/// CreateSpecification.
+/// Init.
 /// </summary>
 public   Func<Task>           StartTask    {[MethodImpl(MethodImplOptions.NoInlining)]
-                                              get{return m_AdapterReponse;}
-[MethodImpl(MethodImplOptions.NoInlining)]private set{m_AdapterReponse = value;}}
+                                              get{return m_StartTask;}
+[MethodImpl(MethodImplOptions.NoInlining)]private set{m_StartTask = value;}}
 public   Action CloseAction  {
                       [MethodImpl(MethodImplOptions.NoInlining)]
-                                               get{return _SystemReponse;}
+                                               get{return m_CloseAction;}
  [MethodImpl(MethodImplOptions.NoInlining)]   private                 set
-                                         {_SystemReponse = value;}}
+                                         {m_CloseAction = value;}}
 public   Func<Task<bool>>     CancelFunction {
                       [MethodImpl(MethodImplOptions.NoInlining)]
-                      get {return contextReponse;}
+                      get {return m_CancelFunction;}
                                     [MethodImpl(
-              MethodImplOptions.NoInlining)]private set{contextReponse = value;}}
+              MethodImplOptions.NoInlining)]private set{m_CancelFunction = value;}}
 [MethodImpl(MethodImplOptions.NoInlining)]public StartCloseCancelControl()
 {
     InitializeComponent();
@@ -64,14 +64,14 @@ internal Button Cancel => BtnCancel;
 internal bool IsStartEnabled { get => BtnStart.IsEnabled; set => BtnStart.IsEnabled = value; }
 internal bool IsCloseEnabled { get => BtnClose.IsEnabled; set => BtnClose.IsEnabled = value; }
 /// <summary>
-/// Shows or collapses the Cancel button, as AwakeSpecification does.
+/// Shows or collapses the Cancel button, as ShowCancel does.
 /// </summary>
-internal bool IsCancelEnabled { get => BtnCancel.Visibility == Visibility.Visible; set => AwakeSpecification(value); }
+internal bool IsCancelEnabled { get => BtnCancel.Visibility == Visibility.Visible; set => ShowCancel(value); }
 
 /// <summary>
 /// The state of a started task: Start disabled, Close enabled.
 /// </summary>
-internal void DisableStart() => CalculateSpecification();
+internal void DisableStart() => SetStarted();
 
 /// <summary>
 /// Raised by a click on the Start button, after its own handler.
@@ -83,48 +83,48 @@ public event RoutedEventHandler StartClick { add => BtnStart.Click += value; rem
 
 
 /// <summary>
-/// isspec2 selects the initial state: true means Start is disabled and Close enabled; false means
+/// isStarted selects the initial state: true means Start is disabled and Close enabled; false means
 /// the reverse. Any of the three delegates may be null, because each click handler checks for null
 /// before calling.
 /// </summary>
 [MethodImpl(MethodImplOptions.NoInlining)]internal void
-CreateSpecification      (Func<Task> first  ,Action closeAction,
+Init      (Func<Task> startTask  ,Action closeAction,
   Func<Task<bool>>
   cancelFunction             ,
-                         bool isspec2 )
+                         bool isStarted )
     {
 
 (( UIElement)BtnStart )   .
-            IsEnabled = !isspec2;
+            IsEnabled = !isStarted;
 
-                  BtnClose.IsEnabled                 =isspec2;
+                  BtnClose.IsEnabled                 =isStarted;
                                                     StartTask=
-                        first;
+                        startTask;
                                                     CloseAction=
                         closeAction;
                                                     CancelFunction=
                         cancelFunction;
                }
 [MethodImpl(MethodImplOptions.NoInlining)]internal void
-NewSpecification() {
+SetNotStarted() {
 
 
 
-       // Sets the same state as CreateSpecification with isspec2 false.
+       // Sets the same state as Init with isStarted false.
        BtnStart       .IsEnabled=true;      BtnClose
                                                 .IsEnabled=false;     }
 /// <summary>
-/// Sets the same state as CreateSpecification with isspec2 true.
+/// Sets the same state as Init with isStarted true.
 /// </summary>
 [MethodImpl(MethodImplOptions.NoInlining)]internal
-void CalculateSpecification() {BtnStart.IsEnabled      =false;BtnClose.
+void SetStarted() {BtnStart.IsEnabled      =false;BtnClose.
 IsEnabled=true;}
 /// <summary>
 /// Collapsed rather than Hidden, so the hidden Cancel button takes no layout space.
 /// </summary>
 [MethodImpl(MethodImplOptions.NoInlining)]
-internal void AwakeSpecification( bool appendspec) {BtnCancel.Visibility=
-appendspec?Visibility.Visible:Visibility
+internal void ShowCancel( bool visible) {BtnCancel.Visibility=
+visible?Visibility.Visible:Visibility
                           .Collapsed;}
 
 /// <summary>
@@ -133,14 +133,14 @@ appendspec?Visibility.Visible:Visibility
 /// re-enables the button afterwards.
 /// </summary>
 [MethodImpl(MethodImplOptions.NoInlining)]
-async void CalcSpecification(object task, RoutedEventArgs pol ) {
-      (( Button)task).IsEnabled=false;if
+async void CalcSpecification(object sender, RoutedEventArgs e ) {
+      (( Button)sender).IsEnabled=false;if
                 (StartTask!=null)
       {
        await
        StartTask
        ();}
-                      (( Button)task).
+                      (( Button)sender).
 
                                IsEnabled = true;
          }
@@ -149,22 +149,22 @@ async void CalcSpecification(object task, RoutedEventArgs pol ) {
 /// </summary>
 [MethodImpl(MethodImplOptions.NoInlining)]async void
 PrepareSpecification(object
-                                        task,
-                         RoutedEventArgs pred) {
-     (( Button) task   ).IsEnabled  =false;if( CloseAction != null)
-     {     CloseAction();}(( Button)task).IsEnabled  =   true;}
+                                        sender,
+                         RoutedEventArgs e) {
+     (( Button) sender   ).IsEnabled  =false;if( CloseAction != null)
+     {     CloseAction();}(( Button)sender).IsEnabled  =   true;}
 
 /// <summary>
 /// The Cancel button is collapsed only when CancelFunction returns true. On false it stays visible,
 /// so the user can cancel again. The clicked button is re-enabled either way.
 /// </summary>
 [MethodImpl(MethodImplOptions.NoInlining)]
-    async void ComputeSpecification(object task   ,     RoutedEventArgs
-  ord    ){( (Button)task)
+    async void ComputeSpecification(object sender   ,     RoutedEventArgs
+  e    ){( (Button)sender)
    .IsEnabled=false;if (CancelFunction!=null
-  ){    bool p=await  CancelFunction();if(p)
+  ){    bool cancelled=await  CancelFunction();if(cancelled)
        {BtnCancel.Visibility=
                                                          Visibility.Collapsed;}}
-(     (Button)task).IsEnabled=true;}
+(     (Button)sender).IsEnabled=true;}
 
 }

@@ -38,7 +38,7 @@ namespace VelreLio.UiControls
 
         private void ShowSubmitCaseWindow(RalneVex.Authentication.BridgePropertyAuth model)
         {	
-			var @m = new SubmitCaseWindow(m_ProxyIterator.PatchTask(), model);
+			var @m = new SubmitCaseWindow(m_ProxyIterator.CurrentCase(), model);
             // Modal: the calling handler waits here until the submission window closes.
             @m.ShowDialog();
         }

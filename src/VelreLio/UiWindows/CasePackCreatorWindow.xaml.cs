@@ -76,7 +76,7 @@ namespace VelreLio.UiWindows
                 }
             };
             // Close closes (RegisterDecorator asks while a run goes on); Cancel stops the run.
-            StartCloseCancelUc.CreateSpecification(null, Close, async () =>
+            StartCloseCancelUc.Init(null, Close, async () =>
             {
                 PostDecorator(false);
                 return true;

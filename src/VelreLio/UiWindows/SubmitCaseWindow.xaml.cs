@@ -64,7 +64,7 @@ namespace VelreLio.UiWindows
             BtnPickDestination.Click += this.Handle_ButtonPickDestinationClick;
             StartCloseCancelUc.StartClick += this.Handle_ButtonStartClick;
             // Cancel stops the copy only once the user confirms it.
-            StartCloseCancelUc.CreateSpecification(null, this.Close, async () =>
+            StartCloseCancelUc.Init(null, this.Close, async () =>
             {
                 if (await ConfirmPipelineCancellation())
                     return false;

@@ -59,10 +59,10 @@ public class ProxyIteratorImportTests : IDisposable
             tran.Commit();
         }
         CaseListDbOps.Open(m_CaseId.ToString());
-        m_Proxy.CancelTask(m_Account);
+        m_Proxy.SetAccount(m_Account);
         m_Proxy.ExtensionToFileType = DcCustomerBasicInfo.FromConfigFile(
             JsonDocument.Parse("""{"Name":"C1","Uuid":"00000000-0000-0000-0000-000000000000","Cfg":{"extensionToFileType":{"bcbxf":"BCA"}}}""").RootElement).Cfg.ExtensionToFileType;
-        await m_Proxy.ConnectTask(new CaseModel { CaseId = m_CaseId, CaseCustomer = "C1" });
+        await m_Proxy.OpenCase(new CaseModel { CaseId = m_CaseId, CaseCustomer = "C1" });
     }
 
     private string Make(string relative, int size)
@@ -78,14 +78,14 @@ public class ProxyIteratorImportTests : IDisposable
     {
         await OpenCase();
         Directory.CreateDirectory(Path.Combine(m_Source.FullName, "Evidence"));
-        await m_Proxy.CreateTask([Path.Combine(m_Source.FullName, "Evidence")], null);
+        await m_Proxy.ImportPaths([Path.Combine(m_Source.FullName, "Evidence")], null);
         Make(Path.Combine("Import", "a.txt"), 3);
         Make(Path.Combine("Import", "sub", "b.rim"), 5);
         Make(Path.Combine("Import", "sub", "c.bcbxf"), 6);
 
-        await m_Proxy.CreateTask([Path.Combine(m_Source.FullName, "Import")], m_Proxy.FlushTask());
+        await m_Proxy.ImportPaths([Path.Combine(m_Source.FullName, "Import")], m_Proxy.FindImportFolder());
 
-        var files = m_Proxy.TestTask();
+        var files = m_Proxy.CaseFiles();
         Assert.Equal([@"\Evidence", @"\Evidence\Import", @"\Evidence\Import\a.txt", @"\Evidence\Import\sub", @"\Evidence\Import\sub\b.rim", @"\Evidence\Import\sub\c.bcbxf"],
             files.Select(x => x.RelativePath));
         Assert.Equal([null, null, 3L, null, 5L, 6L], files.Select(x => x.FileSize));
@@ -101,20 +101,20 @@ public class ProxyIteratorImportTests : IDisposable
     {
         await OpenCase();
         Directory.CreateDirectory(Path.Combine(m_Source.FullName, "Evidence"));
-        await m_Proxy.CreateTask([Path.Combine(m_Source.FullName, "Evidence")], null);
-        var folder = m_Proxy.FlushTask();
+        await m_Proxy.ImportPaths([Path.Combine(m_Source.FullName, "Evidence")], null);
+        var folder = m_Proxy.FindImportFolder();
 
-        await m_Proxy.CreateTask([Make("c.txt", 7)], folder);
-        await m_Proxy.NewTask(m_Proxy.TestTask(), folder);
+        await m_Proxy.ImportPaths([Make("c.txt", 7)], folder);
+        await m_Proxy.MapIntoFolder(m_Proxy.CaseFiles(), folder);
 
-        Assert.Equal([@"\Evidence", @"\Evidence\c.txt"], m_Proxy.TestTask().Select(x => x.RelativePath));
-        Assert.Equal(@"\Evidence", m_Proxy.VerifyTask().RelativePath);
+        Assert.Equal([@"\Evidence", @"\Evidence\c.txt"], m_Proxy.CaseFiles().Select(x => x.RelativePath));
+        Assert.Equal(@"\Evidence", m_Proxy.LastImportedFile().RelativePath);
         // The case's folder holds the file; on disk it stays where it was.
-        Assert.Equal([Path.Combine(m_Source.FullName, "Evidence"), Path.Combine(m_Source.FullName, "c.txt")], m_Proxy.TestTask().Select(x => x.ComparedPath));
+        Assert.Equal([Path.Combine(m_Source.FullName, "Evidence"), Path.Combine(m_Source.FullName, "c.txt")], m_Proxy.CaseFiles().Select(x => x.ComparedPath));
 
         // A step of the mapping that fails (here the case list's refresh) reaches the caller.
         m_Account.Failure = new IOException("refresh");
-        await Assert.ThrowsAsync<IOException>(() => m_Proxy.NewTask(m_Proxy.TestTask(), folder));
+        await Assert.ThrowsAsync<IOException>(() => m_Proxy.MapIntoFolder(m_Proxy.CaseFiles(), folder));
     }
 
     [Fact]
@@ -122,9 +122,9 @@ public class ProxyIteratorImportTests : IDisposable
     {
         await OpenCase();
         var e = Make(Path.Combine("Evidence", "e.txt"), 4);
-        await m_Proxy.CreateTask([Path.Combine(m_Source.FullName, "Evidence")], null);
+        await m_Proxy.ImportPaths([Path.Combine(m_Source.FullName, "Evidence")], null);
         var c = Make("c.txt", 7);
-        await m_Proxy.CreateTask([c], m_Proxy.FlushTask());
+        await m_Proxy.ImportPaths([c], m_Proxy.FindImportFolder());
 
         using (var caseDb = CaseListDbOps.Open(m_CaseId.ToString()).GetReader())
         using (var db = CaseListDbOps.Open(CaseListDbOps.DataDirectory).GetReader())
@@ -136,7 +136,7 @@ public class ProxyIteratorImportTests : IDisposable
         }
 
         var submitted = Path.Combine(m_Source.FullName, "submitted");
-        SubmitCaseFiles.CopyAll(m_Proxy.TestTask(), submitted, new SimpleTwoStepProgress(), CancellationToken.None);
+        SubmitCaseFiles.CopyAll(m_Proxy.CaseFiles(), submitted, new SimpleTwoStepProgress(), CancellationToken.None);
         Assert.Equal([File.ReadAllBytes(c), File.ReadAllBytes(e)], [File.ReadAllBytes(Path.Combine(submitted, "Evidence", "c.txt")), File.ReadAllBytes(Path.Combine(submitted, "Evidence", "e.txt"))]);
 
         var pack = Path.Combine(m_Source.FullName, "case.cpak");
