@@ -13,6 +13,6 @@ namespace RalneVex
         /// The name of the case with this Uuid, read from the data folder's database: the Name
         /// detail of the case's latest CreateCase or RenameCase action.
         /// </summary>
-        internal static string? GetCaseName(Guid uuid) => ProccesorMappingPool.FindProperty.VisitProperty(ProccesorMappingPool.FindProperty.AddProperty, db => CaseListDbOps.ReadCaseName(db, uuid));
+        internal static string? GetCaseName(Guid uuid) => ProccesorMappingPool.Instance.WithReadTran(ProccesorMappingPool.Instance.NoReadOps, db => CaseListDbOps.ReadCaseName(db, uuid));
     }
 }

@@ -136,8 +136,8 @@ namespace VelreLio
         private async void NewCase_Click(object sender, RoutedEventArgs e)
         {
             long caseId = 0;
-            if (TextInputWindow.IncludeSpecification(new States.UtilsAlgoState { ActionName = "Create" }, this,
-                    (text, _, _) => IssuerRule.Attempt(x => caseId = CaseListDbOps.CreateCase(CasePackCreator.ProgramDatabase, ProccesorMappingPool.FindProperty.InitProperty, x), text, "Create")).IsValid)
+            if (TextInputWindow.AskText(new States.UtilsAlgoState { ActionName = "Create" }, this,
+                    (text, _, _) => IssuerRule.Attempt(x => caseId = CaseListDbOps.CreateCase(CasePackCreator.ProgramDatabase, ProccesorMappingPool.Instance.GlobalSequences, x), text, "Create")).IsValid)
                 await RefreshAllCasesAsync(caseId);
         }
 
@@ -192,7 +192,7 @@ namespace VelreLio
         {
             var files = CommandFiles();
             var comp = CurrentCaseComp();
-            if (TextInputWindow.IncludeSpecification(new States.UtilsAlgoState { ActionName = "Change" }, this, (text, _, _) => IssuerRule.Attempt(x => CaseListDbOps.ChangePriority(comp, files, x), text, "Change")).IsValid)
+            if (TextInputWindow.AskText(new States.UtilsAlgoState { ActionName = "Change" }, this, (text, _, _) => IssuerRule.Attempt(x => CaseListDbOps.ChangePriority(comp, files, x), text, "Change")).IsValid)
                 m_Browser.TreeControl.Fill(m_ProxyIterator.CaseFiles());
         }
 

@@ -103,7 +103,7 @@ namespace RalneVex.Composer
             // Reading those fields during their construction gives the defaults, not paramID and
             // ord.
             _StateModel = ComparatorMerchantWatcher.RunProperty(this);
-            _InfoModel = MockModel.InterruptProperty(this);
+            _InfoModel = MockModel.NewMapping(this);
             m_StatusModel = StaticConnInfoAndLockPool.SeekProperty(paramID.ToString(), "CasePack View Data Directory");
             _ExporterModel = StructMerchantDic.PopProperty(paramID, m_StatusModel.GetReader);
 
@@ -136,7 +136,7 @@ namespace RalneVex.Composer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ProcessMerchantWatcher StartAnnotation(MerchantSpecificationDef asset)
         {
-            return asset.StopService();
+            return asset.BeginWriteTran();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -148,13 +148,13 @@ namespace RalneVex.Composer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public T PopAnnotation<T>(MerchantSpecificationDef instance, Func<ProcessMerchantWatcher, T> second)
         {
-            return instance.WriteService(second);
+            return instance.InWriteTran(second);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void OrderAnnotation(MerchantSpecificationDef init, Action<ProcessMerchantWatcher> counter)
         {
-            init.MoveService(counter);
+            init.DoInWriteTran(counter);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

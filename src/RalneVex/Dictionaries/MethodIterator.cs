@@ -95,7 +95,7 @@ namespace RalneVex.Dictionaries
             lock (_MergerProperty)
             {
                 HashSet<long> queued = _MergerProperty.Select(static x => x.Id).ToHashSet();
-                List<AssetPipelineDbModel> added = due.Where(x => !queued.Contains(x.Id) && !_EvaluatorProperty.Contains(x.ExcludeMapping)).ToList();
+                List<AssetPipelineDbModel> added = due.Where(x => !queued.Contains(x.Id) && !_EvaluatorProperty.Contains(x.CaseAndFile)).ToList();
                 added.ForEach(_MergerProperty.Enqueue);
                 return added.Count > 0;
             }
@@ -132,7 +132,7 @@ namespace RalneVex.Dictionaries
                 _InterpreterTask.WaitHandle.WaitOne(TimeSpan.FromMilliseconds(200));
             }
             // On stopping, the files still in work are given their minute each to pass.
-            StopDecorator(new KeyedList<RalneVex.Polices.Context, AssetPipelineDbModel>(static x => x.ExcludeMapping, running.Where(static x => !x.Key.IsCompleted).Select(static x => x.Value)));
+            StopDecorator(new KeyedList<RalneVex.Polices.Context, AssetPipelineDbModel>(static x => x.CaseAndFile, running.Where(static x => !x.Key.IsCompleted).Select(static x => x.Value)));
         }
 
         /// <summary>
@@ -197,8 +197,8 @@ namespace RalneVex.Dictionaries
             {
                 while (_MergerProperty.TryDequeue(out AssetPipelineDbModel? pipeline))
                 {
-                    pipeline.ExcludeMapping.CustomerPackConfig = _IteratorProperty.Config;
-                    if (_EvaluatorProperty.Add(pipeline.ExcludeMapping))
+                    pipeline.CaseAndFile.CustomerPackConfig = _IteratorProperty.Config;
+                    if (_EvaluatorProperty.Add(pipeline.CaseAndFile))
                         return pipeline;
                 }
                 return null;
@@ -231,11 +231,11 @@ namespace RalneVex.Dictionaries
                 pipeline.FirstFailureTime ??= now;
                 pipeline.LatestFailureMsg = ivk2.Message;
                 pipeline.LatestFailureTime = now;
-                pipeline.NextAttempt = now + (pipeline.MapMapping() ?? TimeSpan.FromMinutes(1));
+                pipeline.NextAttempt = now + (pipeline.Interval() ?? TimeSpan.FromMinutes(1));
             }
             _IteratorProperty.Update(pipeline);
             lock (_MergerProperty)
-                _EvaluatorProperty.Remove(pipeline.ExcludeMapping);
+                _EvaluatorProperty.Remove(pipeline.CaseAndFile);
             ResolveDecorator(visitor, proc.ToString());
         }
 
@@ -243,8 +243,8 @@ namespace RalneVex.Dictionaries
         private async Task CloneDecorator(long pipelineId)
         {
             AssetPipelineDbModel pipeline = _IteratorProperty.Pipeline(pipelineId)!;
-            CaseFileDbModel? file = _InterpreterProperty.CaseFile(pipeline.ExcludeMapping);
-            ImportedFileModel visitor = _InterpreterProperty.Imported(pipeline.ExcludeMapping, file);
+            CaseFileDbModel? file = _InterpreterProperty.CaseFile(pipeline.CaseAndFile);
+            ImportedFileModel visitor = _InterpreterProperty.Imported(pipeline.CaseAndFile, file);
             if (file is null)
             {
                 ManageDecorator(pipeline, visitor, PipelineStatus.Missing, null);

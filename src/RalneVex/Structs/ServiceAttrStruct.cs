@@ -30,7 +30,7 @@ internal static class ServiceAttrStruct
     /// <param name="counter">The counter.</param>
     internal static void CountProperty(MerchantSpecificationDef ident, ParameterModel counter)
     {
-        ident.MoveService(tran => tran.Execute(new DbSqlText("INSERT INTO FileHashes (Id, FileId, FileHash) VALUES (@Id, @FileId, @FileHash)", new { counter.Id, counter.FileId, FileHash = counter.CountMerchant().ToString() })));
+        ident.DoInWriteTran(tran => tran.Execute(new DbSqlText("INSERT INTO FileHashes (Id, FileId, FileHash) VALUES (@Id, @FileId, @FileHash)", new { counter.Id, counter.FileId, FileHash = counter.CountMerchant().ToString() })));
     }
 
     private static readonly string _ContainerModel;

@@ -42,7 +42,7 @@ internal class CollectionManagerTask
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal void Refresh()
     {
-        var tags = _resolver.Info.SortManager();
+        var tags = _resolver.Info.Tags();
         // One mapping per template, with the case's tag of the same Uuid when it has one.
         _mappings.Clear();
         foreach (var template in Templates.Items)

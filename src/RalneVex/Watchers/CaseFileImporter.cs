@@ -54,8 +54,8 @@ internal class CaseFileImporter
         var now = DateTimeOffset.UtcNow.ToString("O");
         var folderIds = new Dictionary<string, long>();
         var result = new List<ImportedFileModel>();
-        var pool = ProccesorMappingPool.FindProperty;
-        var actionId = pool.PatchProperty.CollectAnnotation(pool.ForgotProperty, ActionTypeId.DragFilesIn, null, m_CaseId).Id;
+        var pool = ProccesorMappingPool.Instance;
+        var actionId = pool.ParserRule.CollectAnnotation(pool.NoWriteOps, ActionTypeId.DragFilesIn, null, m_CaseId).Id;
         using var tran = DbWriteTranOps.FirstLevelTran(m_CaseDb);
         var sequences = new DbIdSequencers<DbCaseSequenceTable>(tran, [new DbIdSequencerInfo<DbCaseSequenceTable>(DbCaseSequenceTable.CaseFiles, "CaseFiles", "Id")]);
         foreach (var entry in entries)

@@ -13,20 +13,20 @@ internal static class IteratorDecoratorConsumer
     /// Package creation reports progress in two stages: the first callback for scanning, the second
     /// while packing. The finally block cleans up whether packing succeeds or throws.
     /// </summary>
-    internal static Composer LogoutIterator(IEnumerable<string> info, SimpleProgress pol, out FileInfo cpakFile)
+    internal static Composer CreateCasePack(IEnumerable<string> files, SimpleProgress progress, out FileInfo cpakFile)
     {
         var sequence = new FileInfo(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), ComposerDecorators.DatabaseName));
-        var mask = sequence.RemoveDecorator(info, repo => pol.Update(new IterationData((int)repo.I, (int)repo.N, repo.File.Name, repo.File.Extension, 0, Versionizer.PassIterator, false)));
+        var mask = sequence.RemoveDecorator(files, repo => progress.Update(new IterationData((int)repo.I, (int)repo.N, repo.File.Name, repo.File.Extension, 0, Versionizer.PassIterator, false)));
         (FileInfo CpakFile, bool Created) dir = (sequence, false);
         try
         {
-            var casePak = mask.MapDecorator(true, (repo, ptr) => pol.Update(new IterationData(repo.I, repo.N, repo.File.Name, repo.File.Extension, ptr, Versionizer.ExecuteIterator, false)), "", out cpakFile);
+            var casePak = mask.MapDecorator(true, (repo, ptr) => progress.Update(new IterationData(repo.I, repo.N, repo.File.Name, repo.File.Extension, ptr, Versionizer.ExecuteIterator, false)), "", out cpakFile);
             dir = (cpakFile, true);
             return casePak;
         }
         finally
         {
-            RevertIterator(sequence, mask, ref dir);
+            CleanUp(sequence, mask, ref dir);
         }
     }
 
@@ -34,9 +34,9 @@ internal static class IteratorDecoratorConsumer
     /// The working file is deleted first, without retries. The directory is removed only when a
     /// package exists and was created here.
     /// </summary>
-    private static void RevertIterator(FileInfo instance, Composer filter, ref (FileInfo CpakFile, bool Created) dir)
+    private static void CleanUp(FileInfo workingFile, Composer composer, ref (FileInfo CpakFile, bool Created) dir)
     {
-        instance.Delete();
+        workingFile.Delete();
         for (var validation = 0; validation < 10; validation++)
         {
             try
@@ -45,7 +45,7 @@ internal static class IteratorDecoratorConsumer
                 {
                     break;
                 }
-                Directory.Delete(filter.StopReponse());
+                Directory.Delete(composer.StopReponse());
                 break;
             }
             catch when (validation < 9)

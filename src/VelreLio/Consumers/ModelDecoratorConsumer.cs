@@ -13,13 +13,13 @@ namespace VelreLio.Consumers
         /// Throws InvalidCastException when the host is not a MetroWindow, and returns null when
         /// the control is in no window.
         /// </summary>
-        internal static MetroWindow AssetReponse(this UserControl setup) => (MetroWindow)Window.GetWindow(setup);
+        internal static MetroWindow GetMetroWindow(this UserControl control) => (MetroWindow)Window.GetWindow(control);
         /// <summary>
         /// Returns null instead of throwing when the host is not a MetroWindow.
         /// </summary>
-        internal static MetroWindow LogoutReponse(this UserControl setup) => Window.GetWindow(setup) as MetroWindow;
+        internal static MetroWindow GetMetroWindowOrNull(this UserControl control) => Window.GetWindow(control) as MetroWindow;
 
-        internal static MetroWindow RevertReponse(this Window setup) => (MetroWindow)setup.Owner;
-        internal static MetroWindow SelectModel(this Window window) => window as MetroWindow;
+        internal static MetroWindow OwnerMetroWindow(this Window window) => (MetroWindow)window.Owner;
+        internal static MetroWindow AsMetroWindow(this Window window) => window as MetroWindow;
     }
 }

@@ -57,7 +57,7 @@ internal static class CaseListDbOps
             {
                 Id = row.AsInt64("Id"),
                 Uuid = row.AsGuid("Uuid"),
-                Info = row.AsStringOrNull("Info") is { } info ? StrategyAlgoState.PublishMapping(JsonDocument.Parse(info).RootElement) : new([]),
+                Info = row.AsStringOrNull("Info") is { } info ? StrategyAlgoState.FromJson(JsonDocument.Parse(info).RootElement) : new([]),
                 CreationActionId = row.AsInt64("CreationActionId"),
                 ArchivedActionId = row.AsInt64N("ArchivedActionId"),
             })
@@ -137,8 +137,8 @@ internal static class CaseListDbOps
     /// </summary>
     internal static void DeleteFiles(WatcherAttrComp caseComp, IEnumerable<ImportedFileModel> files)
     {
-        var pool = ProccesorMappingPool.FindProperty;
-        var action = pool.PatchProperty.CollectAnnotation(pool.ForgotProperty, ActionTypeId.RemoveFiles, null, caseComp.CaseId);
+        var pool = ProccesorMappingPool.Instance;
+        var action = pool.ParserRule.CollectAnnotation(pool.NoWriteOps, ActionTypeId.RemoveFiles, null, caseComp.CaseId);
         var caseFiles = new CaseFileImporter(caseComp.ReadAnnotation(), caseComp.CaseId).Files();
         var ids = files.Select(static x => x.Id).ToHashSet();
         var folders = caseFiles.Where(x => x.FileSize == null && ids.Contains(x.Id)).Select(static x => x.RelativePath + "\\").ToList();

@@ -13,20 +13,20 @@ namespace VelreLio.Definitions;
 /// </summary>
 internal class ManagerSpecificationDef
 {
-    private static ManagerSpecificationDef clientModel;
-    private readonly DbConnInfoAndLock _ObjectModel;
-    private readonly DbPipelinesSequences _ConsumerModel;
-    private readonly InternalSettingDbOps<InternalPrimitiveTypeE> m_ClassModel;
+    private static ManagerSpecificationDef m_Instance;
+    private readonly DbConnInfoAndLock m_ConnInfo;
+    private readonly DbPipelinesSequences m_PipelinesSequences;
+    private readonly InternalSettingDbOps<InternalPrimitiveTypeE> m_InternalSettings;
 
-    internal IDbReadOps ValidateProperty => DbReadTranOps.None;
+    internal IDbReadOps NoReadOps => DbReadTranOps.None;
 
-    internal IDbWriteOps CreateProperty => DbWriteTranOps.None;
+    internal IDbWriteOps NoWriteOps => DbWriteTranOps.None;
 
-    internal DbPipelinesSequences CalculateProperty => this._ConsumerModel;
+    internal DbPipelinesSequences PipelinesSequences => this.m_PipelinesSequences;
 
-    internal InternalSettingDbOps<InternalPrimitiveTypeE> InternalSettings => this.m_ClassModel;
+    internal InternalSettingDbOps<InternalPrimitiveTypeE> InternalSettings => this.m_InternalSettings;
 
-    internal ErrorMerchantWatcher PrepareProperty => new ErrorMerchantWatcher(this);
+    internal ErrorMerchantWatcher ErrorMerchantWatcher => new ErrorMerchantWatcher(this);
 
     static ManagerSpecificationDef()
     {
@@ -36,62 +36,62 @@ internal class ManagerSpecificationDef
 
     private ManagerSpecificationDef()
     {
-        this._ObjectModel = StaticConnInfoAndLockPool.SeekProperty("CasePack View Data Directory", "CasePack View Data Directory");
+        this.m_ConnInfo = StaticConnInfoAndLockPool.SeekProperty("CasePack View Data Directory", "CasePack View Data Directory");
         // The sequences and settings get this reader only while they are built. It is disposed at
         // the end of the block.
-        using (IDbReadTranOps dbReadTranOps = DbWriteTranOps.FirstLevelTran(this._ObjectModel))
+        using (IDbReadTranOps dbReadTranOps = DbWriteTranOps.FirstLevelTran(this.m_ConnInfo))
         {
-            this._ConsumerModel = new DbPipelinesSequences(dbReadTranOps);
-            this.m_ClassModel = new InternalSettingDbOps<InternalPrimitiveTypeE>(this._ObjectModel);
+            this.m_PipelinesSequences = new DbPipelinesSequences(dbReadTranOps);
+            this.m_InternalSettings = new InternalSettingDbOps<InternalPrimitiveTypeE>(this.m_ConnInfo);
         }
     }
 
     /// <summary>
     /// Replaces the cached instance every time it is called, even if one already exists.
     /// </summary>
-    internal static void SearchProperty() => ManagerSpecificationDef.clientModel = new ManagerSpecificationDef();
+    internal static void RenewInstance() => ManagerSpecificationDef.m_Instance = new ManagerSpecificationDef();
 
     /// <summary>
     /// Creates the instance on the first read. After that it returns the cached one until
-    /// SearchProperty runs again.
+    /// RenewInstance runs again.
     /// </summary>
-    internal static ManagerSpecificationDef StartProperty
+    internal static ManagerSpecificationDef Instance
     {
         get
         {
-            if (ManagerSpecificationDef.clientModel == null)
-                ManagerSpecificationDef.SearchProperty();
-            return ManagerSpecificationDef.clientModel;
+            if (ManagerSpecificationDef.m_Instance == null)
+                ManagerSpecificationDef.RenewInstance();
+            return ManagerSpecificationDef.m_Instance;
         }
     }
 
-    internal long CancelProperty(DbPipelinesSequenceTable reference) => this._ConsumerModel.GetNextId(reference);
+    internal long NextId(DbPipelinesSequenceTable table) => this.m_PipelinesSequences.GetNextId(table);
 
     /// <summary>
-    /// Gets a retriever for previous_vis IDs from the given pipelines table in one call.
+    /// Gets a retriever for count IDs from the given pipelines table in one call.
     /// </summary>
-    internal DbIdSequenceRangeIdRetriever ConnectProperty(
-      DbPipelinesSequenceTable setup,
-      int previous_vis)
+    internal DbIdSequenceRangeIdRetriever NextIds(
+      DbPipelinesSequenceTable table,
+      int count)
     {
-      return this._ConsumerModel.GetNextIds(setup, previous_vis);
+      return this.m_PipelinesSequences.GetNextIds(table, count);
     }
 
-    internal IDbWriteTranOps VerifyProperty(IDbWriteOps info) => info.IsNone ? DbWriteTranOps.FirstLevelTran(this._ObjectModel) : info.AddWriteTran();
+    internal IDbWriteTranOps BeginWriteTran(IDbWriteOps ops) => ops.IsNone ? DbWriteTranOps.FirstLevelTran(this.m_ConnInfo) : ops.AddWriteTran();
 
-    internal IDbReadTranOps FlushProperty(IDbReadOps ident) => ident.IsNone ? DbWriteTranOps.FirstLevelTran(this._ObjectModel) : ident.AddReadTran();
+    internal IDbReadTranOps BeginReadTran(IDbReadOps ops) => ops.IsNone ? DbWriteTranOps.FirstLevelTran(this.m_ConnInfo) : ops.AddReadTran();
 
     /// <summary>
     /// Complete is called only after the callback returns. If it throws, the transaction is
     /// disposed uncompleted and the exception goes to the caller.
     /// </summary>
-    internal T TestProperty<T>(IDbWriteOps reference, Func<IDbWriteTranOps, T> ivk)
+    internal T WithWriteTran<T>(IDbWriteOps ops, Func<IDbWriteTranOps, T> work)
     {
-      using (IDbWriteTranOps tranOps = this.VerifyProperty(reference))
+      using (IDbWriteTranOps tranOps = this.BeginWriteTran(ops))
       {
         try
         {
-          T obj = ivk(tranOps);
+          T obj = work(tranOps);
           tranOps.Complete();
           return obj;
         }
@@ -103,36 +103,36 @@ internal class ManagerSpecificationDef
     }
 
     /// <summary>
-    /// The returned 0 only fits the action into TestProperty.
+    /// The returned 0 only fits the action into WithWriteTran.
     /// </summary>
-    internal void DestroyProperty(IDbWriteOps config, Action<IDbWriteTranOps> map)
+    internal void DoInWriteTran(IDbWriteOps ops, Action<IDbWriteTranOps> work)
     {
-        this.TestProperty<int>(config, x =>
+        this.WithWriteTran<int>(ops, x =>
         {
-            map(x);
+            work(x);
             return 0;
         });
     }
 
-    internal T InsertProperty<T>(IDbReadOps info, Func<IDbReadTranOps, T> pol)
+    internal T WithReadTran<T>(IDbReadOps ops, Func<IDbReadTranOps, T> work)
     {
-      using (IDbReadTranOps dbReadTranOps = this.FlushProperty(info))
-        return pol(dbReadTranOps);
+      using (IDbReadTranOps dbReadTranOps = this.BeginReadTran(ops))
+        return work(dbReadTranOps);
     }
 
     /// <summary>
     /// The transaction is disposed when the task finishes, whether it succeeds or fails. A failure
     /// comes back through Result as an AggregateException.
     /// </summary>
-    internal Task<T> QueryProperty<T>(
-      IDbReadOps task,
-      Func<IDbReadTranOps, Task<T>> vis)
+    internal Task<T> WithReadTranAsync<T>(
+      IDbReadOps ops,
+      Func<IDbReadTranOps, Task<T>> work)
     {
-        IDbReadTranOps tranOps = this.FlushProperty(task);
+        IDbReadTranOps tranOps = this.BeginReadTran(ops);
         Task<T> run;
         try
         {
-            run = vis(tranOps);
+            run = work(tranOps);
         }
         catch
         {

@@ -13,12 +13,12 @@ namespace VelreLio.Definitions
     internal interface MerchantSpecificationDef : IDbWriteOps, IDbReadOps, IDisposable, RoleAnnotationMapping,
         ImporterPropertyAuth
     {
-        ProcessMerchantWatcher StopService();
+        ProcessMerchantWatcher BeginWriteTran();
         /// <summary>
-        /// The callback's result type T becomes the return type. MoveService takes an Action and so
+        /// The callback's result type T becomes the return type. DoInWriteTran takes an Action and so
         /// returns nothing.
         /// </summary>
-        T WriteService<T>(Func<ProcessMerchantWatcher, T> param);
-        void MoveService(Action<ProcessMerchantWatcher> key);
+        T InWriteTran<T>(Func<ProcessMerchantWatcher, T> work);
+        void DoInWriteTran(Action<ProcessMerchantWatcher> work);
     }
 }

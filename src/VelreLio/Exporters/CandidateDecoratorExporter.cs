@@ -12,32 +12,32 @@ internal record CandidateDecoratorExporter
 
     /// <summary>
     /// Record equality compares every instance field, so _state counts too; swapping it through
-    /// StartIterator changes Equals and GetHashCode.
+    /// SetState changes Equals and GetHashCode.
     /// </summary>
     public CandidateDecoratorExporter(Initializer NewCase, (WatcherAttrComp Dir, long Ser)? ExistingCase, Func<RoleAnnotationMapping, string, long, Exception> state)
     {
-        CalculateIterator = NewCase;
-        PrepareIterator = ExistingCase;
+        NewCaseInfo = NewCase;
+        ExistingCaseInfo = ExistingCase;
         _state = state;
     }
 
-    public Initializer CalculateIterator { get; init; }
+    public Initializer NewCaseInfo { get; init; }
 
-    public (WatcherAttrComp Dir, long Ser)? PrepareIterator { get; init; }
+    public (WatcherAttrComp Dir, long Ser)? ExistingCaseInfo { get; init; }
 
-    public Func<RoleAnnotationMapping, string, long, Exception> ComputeIterator() => _state;
+    public Func<RoleAnnotationMapping, string, long, Exception> GetState() => _state;
 
-    public void StartIterator(Func<RoleAnnotationMapping, string, long, Exception> state) => _state = state;
+    public void SetState(Func<RoleAnnotationMapping, string, long, Exception> state) => _state = state;
 
     /// <summary>
     /// Hands back all three values in constructor order, including the current _state rather than
     /// the one passed in.
     /// </summary>
-    public void MapIterator(out Initializer NewCase, out (WatcherAttrComp Dir, long Ser)? ExistingCase, out Func<RoleAnnotationMapping, string, long, Exception> state)
+    public void Deconstruct(out Initializer NewCase, out (WatcherAttrComp Dir, long Ser)? ExistingCase, out Func<RoleAnnotationMapping, string, long, Exception> state)
     {
-        NewCase = CalculateIterator;
+        NewCase = NewCaseInfo;
 
-        ExistingCase = PrepareIterator;
+        ExistingCase = ExistingCaseInfo;
 
         state = _state;
     }

@@ -76,14 +76,14 @@ internal class Printer
         long caseId, actionId;
         // The case and its ImportCasePack action are committed only once the files are in.
         using var programTran = DbWriteTranOps.FirstLevelTran(m_ProgramDb);
-        if (target.CalculateIterator is { } newCase)
+        if (target.NewCaseInfo is { } newCase)
         {
             caseId = CaseListDbOps.InsertCase(programTran, m_GlobalIds, newCase.Value, notes, now);
             Msg("Created case {0} '{1}'", caseId, newCase.Value);
         }
         else
         {
-            caseId = target.PrepareIterator!.Value.Ser;
+            caseId = target.ExistingCaseInfo!.Value.Ser;
             if (notes is not null)
             {
                 programTran.Execute(new DbSqlText("UPDATE Cases SET Info = @notes WHERE Id = @caseId", new { notes, caseId }));
@@ -95,7 +95,7 @@ internal class Printer
             new { actionId, caseId, type = (int)ActionTypeId.ImportCasePack, now }));
 
         var caseDb = m_CaseDb(caseId);
-        Func<DbCaseSequenceTable, long> nextId = target.PrepareIterator is { } existing
+        Func<DbCaseSequenceTable, long> nextId = target.ExistingCaseInfo is { } existing
             ? existing.Dir.CalcAnnotation
             : StructMerchantDic.PopProperty(caseId, caseDb.GetReader).OrderProperty;
 
@@ -115,8 +115,8 @@ internal class Printer
                     new { id = nextId(DbCaseSequenceTable.ImportedCasePacks), packId, embedded.Uuid, embedded.Info, actionId }));
             }
 
-            var state = target.ComputeIterator();
-            var mapping = target.PrepareIterator?.Dir.IncludeAnnotation();
+            var state = target.GetState();
+            var mapping = target.ExistingCaseInfo?.Dir.IncludeAnnotation();
             // The folders keep the tree under their new ids.
             var ids = files.ToDictionary(x => x.Id, _ => nextId(DbCaseSequenceTable.CaseFiles));
             for (var i = 0; i < files.Count; i++)

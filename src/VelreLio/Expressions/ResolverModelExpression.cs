@@ -76,7 +76,7 @@ namespace VelreLio.Expressions
         internal static void DeleteFile(MerchantSpecificationDef parentTran, CaseFileDbModel model, long deleteFilesActionId)
         {
             // The record stays; the action that removed it marks it deleted.
-            parentTran.MoveService(tran => tran.Execute(new DbSqlText("UPDATE CaseFiles SET DeletionActionId = @deleteFilesActionId WHERE Id = @Id", new { deleteFilesActionId, model.Id })));
+            parentTran.DoInWriteTran(tran => tran.Execute(new DbSqlText("UPDATE CaseFiles SET DeletionActionId = @deleteFilesActionId WHERE Id = @Id", new { deleteFilesActionId, model.Id })));
             model.DeletionActionId = deleteFilesActionId;
         }
 
@@ -96,10 +96,10 @@ namespace VelreLio.Expressions
                 return;
             var now = DateTimeOffset.UtcNow;
             var pipeline = new AssetPipelineDbModel(new RalneVex.Polices.Context(setup.ResolveService().CaseId, pol.Id)) { StageNum = default, AddedAt = now, LatestUpdate = now, NextAttempt = now };
-            var store = ManagerSpecificationDef.StartProperty;
-            pipeline.Id = store.CancelProperty(DbPipelinesSequenceTable.AssetPipelines);
-            store.DestroyProperty(store.CreateProperty, tran => tran.Execute(new DbSqlText(
-                "INSERT INTO AssetPipelines (Id, " + pipeline.CustomizeMapping() + ") VALUES (:Id, " + pipeline.ListMapping() + ")",
+            var store = ManagerSpecificationDef.Instance;
+            pipeline.Id = store.NextId(DbPipelinesSequenceTable.AssetPipelines);
+            store.DoInWriteTran(store.NoWriteOps, tran => tran.Execute(new DbSqlText(
+                "INSERT INTO AssetPipelines (Id, " + pipeline.InsertColumns() + ") VALUES (:Id, " + pipeline.InsertValues() + ")",
                 new { pipeline.Id, pipeline.CaseId, pipeline.FileId, StageNum = pipeline.StageNum.ToString(), pipeline.AddedAt, pipeline.LatestUpdate, pipeline.NextAttempt,
                     ExpectedAttempts = (long?)null, pipeline.FirstFailureMsg, pipeline.FirstFailureTime, pipeline.LatestFailureMsg, pipeline.LatestFailureTime })));
             visPipeline = pipeline;
@@ -112,7 +112,7 @@ namespace VelreLio.Expressions
         {
             // Inserts the record under the next CaseFiles id of the case.
             map.Id = info.ResolveService().CalcAnnotation(DbCaseSequenceTable.CaseFiles);
-            info.MoveService(tran => tran.Execute(new DbSqlText(
+            info.DoInWriteTran(tran => tran.Execute(new DbSqlText(
                 "INSERT INTO CaseFiles (Id, LatestPackId, OriginalPackUuid, OriginalUuid, OriginalCustAbbrev, ParentFolderId, ParentFileId, Priority, FsoType, FileOrigin, FileExtension, FileSize, LocalPath, CreationTime, CreationActionId, DeletionActionId, Info) " +
                 "VALUES (@Id, @LatestPackId, @OriginalPackUuid, @OriginalUuid, @OriginalCustAbbrev, @ParentFolderId, @ParentFileId, @Priority, @FsoType, @FileOrigin, @FileExtension, @FileSize, @LocalPath, @CreationTime, @CreationActionId, @DeletionActionId, @Info)",
                 new { map.Id, map.LatestPackId, OriginalPackUuid = map.OriginalPackUuid?.ToString(), OriginalUuid = map.OriginalUuid.ToString(), map.OriginalCustAbbrev, map.ParentFolderId, map.ParentFileId, map.Priority,
@@ -129,7 +129,7 @@ namespace VelreLio.Expressions
             foreach (var field in fields)
             {
                 var sql = field == ThreadAccess.Priority ? "UPDATE CaseFiles SET Priority = @Priority WHERE Id = @Id" : "UPDATE CaseFiles SET LocalPath = @LocalPath WHERE Id = @Id";
-                parentTran.MoveService(tran => tran.Execute(new DbSqlText(sql, new { model.Priority, model.LocalPath, model.Id })));
+                parentTran.DoInWriteTran(tran => tran.Execute(new DbSqlText(sql, new { model.Priority, model.LocalPath, model.Id })));
             }
         }
 

@@ -8,7 +8,7 @@ public class AssetPipelineDbModel : VelreLio.Resolver.MapSpecificationResolver {
     public long Id { get; set; }
 
     private readonly Context caseAndFile;
-    internal Context ExcludeMapping => caseAndFile;
+    internal Context CaseAndFile => caseAndFile;
     /// <summary>
     /// CaseId and FileId are read through the context passed to the constructor on every access, so
     /// neither has a setter.
@@ -38,12 +38,12 @@ public class AssetPipelineDbModel : VelreLio.Resolver.MapSpecificationResolver {
     internal long FailedAttempts { get; set; }
 
     private TimeSpan? interval;
-    internal TimeSpan? MapMapping() {
+    internal TimeSpan? Interval() {
         return interval;
     }
 
-    internal void CreateMapping(TimeSpan? config) {
-        interval = config;
+    internal void SetInterval(TimeSpan? value) {
+        interval = value;
     }
 
     internal string? FirstFailureMsg { get; set; }
@@ -60,16 +60,16 @@ public class AssetPipelineDbModel : VelreLio.Resolver.MapSpecificationResolver {
     /// </summary>
     internal AssetPipelineDbModel() { }
 
-    internal string CustomizeMapping() {
+    internal string InsertColumns() {
         return "CaseId, FileId, StageNum, StageStatus, AddedAt, LatestUpdate, NextAttempt, ExpectedAttempts, FailedAttempts, FirstFailureMsg, FirstFailureTime, LatestFailureMsg, LatestFailureTime";
     }
 
     /// <summary>
-    /// Each placeholder must stay in the same position as its column in CustomizeMapping. A new row
+    /// Each placeholder must stay in the same position as its column in InsertColumns. A new row
     /// always starts as Handling with zero failed attempts, whatever StageStatus and FailedAttempts
     /// hold.
     /// </summary>
-    internal string ListMapping() {
+    internal string InsertValues() {
         return ":CaseId, :FileId, :StageNum, '" + nameof(PipelineStatus.Handling) + "', :AddedAt, :LatestUpdate, :NextAttempt, :ExpectedAttempts, 0, :FirstFailureMsg, :FirstFailureTime, :LatestFailureMsg, :LatestFailureTime";
     }
 }

@@ -22,26 +22,26 @@ internal record DicMappingPool
 
     public long CaseId { get; init; }
 
-    public bool ReflectIterator() => _isToken;
+    public bool IsToken() => _isToken;
 
-    public void RemoveIterator(bool value) => _isToken = value;
+    public void SetIsToken(bool value) => _isToken = value;
 
-    public int RestartIterator() => _version;
+    public int Version() => _version;
 
-    public void RunIterator(int value) => _version = value;
+    public void SetVersion(int value) => _version = value;
 
-    public int ReadIterator() => _counter;
+    public int Counter() => _counter;
 
-    public void InterruptIterator(int value) => _counter = value;
+    public void SetCounter(int value) => _counter = value;
 
-    public bool CountIterator() => _readKey;
+    public bool ReadKey() => _readKey;
 
-    public void PublishIterator(bool value) => _readKey = value;
+    public void SetReadKey(bool value) => _readKey = value;
 
     /// <summary>
     /// Copies the five values out in constructor order.
     /// </summary>
-    public void PopIterator(out long caseId, out bool isToken, out int version, out int counter, out bool readKey)
+    public void Deconstruct(out long caseId, out bool isToken, out int version, out int counter, out bool readKey)
     {
         caseId = CaseId;
 

@@ -98,7 +98,7 @@ internal  void
          IDbWriteOps            last         ,string newValue) {
     // The case's tags: a cleared value (null or empty) takes the tag out, any other value is set
     // on the tag, which is added when the case has none for this template yet.
-    var tags = m_PropertyReponse.Resolver.Info.SortManager();
+    var tags = m_PropertyReponse.Resolver.Info.Tags();
     var tag = merchantReponse ?? new VelreLio.Resolver.ConfigurationReponse(managerReponse.Uuid, null, managerReponse.Name, managerReponse.Display, managerReponse.EntryType, null, null, null, null);
     if (string.IsNullOrEmpty(newValue))
     {

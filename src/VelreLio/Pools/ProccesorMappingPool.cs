@@ -15,22 +15,22 @@ namespace VelreLio.Pools;
 /// </summary>
 internal class ProccesorMappingPool
 {
-    private static ProccesorMappingPool m_ProxyModel;
-    private readonly DbConnInfoAndLock _InterceptorModel;
-    private readonly DbGlobalSequences _SetterModel;
-    private readonly InternalSettingDbOps<InternalPrimitiveTypeE> roleModel;
+    private static ProccesorMappingPool m_Instance;
+    private readonly DbConnInfoAndLock m_ConnInfo;
+    private readonly DbGlobalSequences m_GlobalSequences;
+    private readonly InternalSettingDbOps<InternalPrimitiveTypeE> m_InternalSettings;
 
-    internal IDbReadOps AddProperty => DbReadTranOps.None;
+    internal IDbReadOps NoReadOps => DbReadTranOps.None;
 
-    internal IDbWriteOps ForgotProperty => DbWriteTranOps.None;
+    internal IDbWriteOps NoWriteOps => DbWriteTranOps.None;
 
-    internal DbGlobalSequences InitProperty => this._SetterModel;
+    internal DbGlobalSequences GlobalSequences => this.m_GlobalSequences;
 
-    internal InternalSettingDbOps<InternalPrimitiveTypeE> InternalSettings => this.roleModel;
+    internal InternalSettingDbOps<InternalPrimitiveTypeE> InternalSettings => this.m_InternalSettings;
 
-    internal RulesAlgoState CompareProperty => new RulesAlgoState(this);
+    internal RulesAlgoState RulesAlgoState => new RulesAlgoState(this);
 
-    internal ParserRule PatchProperty => new ParserRule(this);
+    internal ParserRule ParserRule => new ParserRule(this);
 
     static ProccesorMappingPool()
     {
@@ -40,13 +40,13 @@ internal class ProccesorMappingPool
 
     private ProccesorMappingPool()
     {
-        this._InterceptorModel = StaticConnInfoAndLockPool.SeekProperty("CasePack View Data Directory", "CasePack View Data Directory");
+        this.m_ConnInfo = StaticConnInfoAndLockPool.SeekProperty("CasePack View Data Directory", "CasePack View Data Directory");
         // The sequences and settings get this reader only during construction. It is disposed
         // right after.
-        using (var db = DbWriteTranOps.FirstLevelTran(this._InterceptorModel))
+        using (var db = DbWriteTranOps.FirstLevelTran(this.m_ConnInfo))
         {
-            this._SetterModel = new DbGlobalSequences(db);
-            this.roleModel = new InternalSettingDbOps<InternalPrimitiveTypeE>(this._InterceptorModel);
+            this.m_GlobalSequences = new DbGlobalSequences(db);
+            this.m_InternalSettings = new InternalSettingDbOps<InternalPrimitiveTypeE>(this.m_ConnInfo);
         }
     }
 
@@ -54,53 +54,53 @@ internal class ProccesorMappingPool
     /// Always builds a new instance and replaces the cached one. Callers that already hold the old
     /// instance keep using it.
     /// </summary>
-    internal static ProccesorMappingPool ChangeProperty()
+    internal static ProccesorMappingPool CreateInstance()
     {
-      return ProccesorMappingPool.m_ProxyModel = new ProccesorMappingPool();
+      return ProccesorMappingPool.m_Instance = new ProccesorMappingPool();
     }
 
     /// <summary>
     /// Forces a fresh instance and ignores the return value.
     /// </summary>
-    internal static void EnableProperty()
+    internal static void RenewInstance()
     {
-      ProccesorMappingPool.ChangeProperty();
+      ProccesorMappingPool.CreateInstance();
     }
 
     /// <summary>
     /// The first access creates the instance. Later accesses return the cached one until
-    /// ChangeProperty replaces it.
+    /// CreateInstance replaces it.
     /// </summary>
-    internal static ProccesorMappingPool FindProperty => ProccesorMappingPool.m_ProxyModel ?? ProccesorMappingPool.ChangeProperty();
+    internal static ProccesorMappingPool Instance => ProccesorMappingPool.m_Instance ?? ProccesorMappingPool.CreateInstance();
 
-    internal long InstantiateProperty(DbGlobalSequenceTable item) => this._SetterModel.GetNextId(item);
+    internal long NextId(DbGlobalSequenceTable table) => this.m_GlobalSequences.GetNextId(table);
 
     /// <summary>
-    /// Gets a retriever over offset_pol IDs in one call, instead of calling InstantiateProperty
+    /// Gets a retriever over count IDs in one call, instead of calling NextId
     /// once per ID.
     /// </summary>
-    internal DbIdSequenceRangeIdRetriever PostProperty(
-      DbGlobalSequenceTable reference,
-      int offset_pol)
+    internal DbIdSequenceRangeIdRetriever NextIds(
+      DbGlobalSequenceTable table,
+      int count)
     {
-      return this._SetterModel.GetNextIds(reference, offset_pol);
+      return this.m_GlobalSequences.GetNextIds(table, count);
     }
 
-    internal IDbWriteTranOps RegisterProperty(IDbWriteOps res) => res.IsNone ? DbWriteTranOps.FirstLevelTran(this._InterceptorModel) : res.AddWriteTran();
+    internal IDbWriteTranOps BeginWriteTran(IDbWriteOps ops) => ops.IsNone ? DbWriteTranOps.FirstLevelTran(this.m_ConnInfo) : ops.AddWriteTran();
 
-    internal IDbReadTranOps UpdateProperty(IDbReadOps res) => res.IsNone ? DbWriteTranOps.FirstLevelTran(this._InterceptorModel) : res.AddReadTran();
+    internal IDbReadTranOps BeginReadTran(IDbReadOps ops) => ops.IsNone ? DbWriteTranOps.FirstLevelTran(this.m_ConnInfo) : ops.AddReadTran();
 
     /// <summary>
     /// Complete runs only if the callback returns normally. On an exception the transaction is
     /// disposed uncompleted and the exception is rethrown.
     /// </summary>
-    internal T CollectProperty<T>(IDbWriteOps ident, Func<IDbWriteTranOps, T> result)
+    internal T WithWriteTran<T>(IDbWriteOps ops, Func<IDbWriteTranOps, T> work)
     {
-      using (IDbWriteTranOps tranOps = this.RegisterProperty(ident))
+      using (IDbWriteTranOps tranOps = this.BeginWriteTran(ops))
       {
         try
         {
-          T obj = result(tranOps);
+          T obj = work(tranOps);
           tranOps.Complete();
           return obj;
         }
@@ -112,36 +112,36 @@ internal class ProccesorMappingPool
     }
 
     /// <summary>
-    /// The 0 only adapts the action to CollectProperty and is discarded.
+    /// The 0 only adapts the action to WithWriteTran and is discarded.
     /// </summary>
-    internal void RateProperty(IDbWriteOps asset, Action<IDbWriteTranOps> cfg)
+    internal void DoInWriteTran(IDbWriteOps ops, Action<IDbWriteTranOps> work)
     {
-      this.CollectProperty<int>(asset, x =>
+      this.WithWriteTran<int>(ops, x =>
       {
-        cfg(x);
+        work(x);
         return 0;
       });
     }
 
-    internal T VisitProperty<T>(IDbReadOps v, Func<IDbReadTranOps, T> pred)
+    internal T WithReadTran<T>(IDbReadOps ops, Func<IDbReadTranOps, T> work)
     {
-      using (IDbReadTranOps dbReadTranOps = this.UpdateProperty(v))
-        return pred(dbReadTranOps);
+      using (IDbReadTranOps dbReadTranOps = this.BeginReadTran(ops))
+        return work(dbReadTranOps);
     }
 
     /// <summary>
     /// The transaction is disposed only when the task finishes. Faults reach the caller as an
     /// AggregateException from Result.
     /// </summary>
-    internal Task<T> FillProperty<T>(
-      IDbReadOps task,
-      Func<IDbReadTranOps, Task<T>> ivk)
+    internal Task<T> WithReadTranAsync<T>(
+      IDbReadOps ops,
+      Func<IDbReadTranOps, Task<T>> work)
     {
-      IDbReadTranOps tranOps = this.UpdateProperty(task);
+      IDbReadTranOps tranOps = this.BeginReadTran(ops);
       Task<T> run;
       try
       {
-        run = ivk(tranOps);
+        run = work(tranOps);
       }
       catch
       {

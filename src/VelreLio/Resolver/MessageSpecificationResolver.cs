@@ -17,11 +17,11 @@ internal class MessageSpecificationResolver : MapSpecificationResolver {
     internal string CaseName => RalneVex.Constants.GetCaseName(Uuid)!;
 
     private Initializer? initializer;
-    internal Initializer? RemoveMapping() {
+    internal Initializer? GetInitializer() {
         return initializer;
     }
 
-    internal void IncludeMapping(Initializer value) {
+    internal void SetInitializer(Initializer value) {
         initializer = value;
     }
 

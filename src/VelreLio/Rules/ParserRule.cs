@@ -18,7 +18,7 @@ internal class ParserRule : AdapterModelExpression<ProccesorMappingPool>
 
 	internal void RegisterAnnotation(IDbWriteOps db, MappingSpecificationDef mapping, bool output)
 	{
-		IncludeProperty.RateProperty(db, tran =>
+		IncludeProperty.DoInWriteTran(db, tran =>
 		{
 			InsertAnnotation(tran, mapping);
 			// With a null Desc1 the transaction still runs but nothing is printed.
@@ -31,7 +31,7 @@ internal class ParserRule : AdapterModelExpression<ProccesorMappingPool>
 
 	internal void UpdateAnnotation(IDbWriteTranOps parentTran, MappingSpecificationDef mapping)
 	{
-		IncludeProperty.RateProperty(parentTran, tran =>
+		IncludeProperty.DoInWriteTran(parentTran, tran =>
 		{
 			InsertAnnotation(tran, mapping);
 			if (mapping.Desc1 != null)
@@ -54,11 +54,11 @@ internal class ParserRule : AdapterModelExpression<ProccesorMappingPool>
 
 	private void InsertAnnotation(IDbWriteTranOps tran, MappingSpecificationDef mapping)
 	{
-		mapping.Id = IncludeProperty.InstantiateProperty(DbGlobalSequenceTable.Actions);
+		mapping.Id = IncludeProperty.NextId(DbGlobalSequenceTable.Actions);
 		tran.ExecuteInsert("Actions", ProperColumnsPairList.Create(DbPair.Pair("Id", mapping.Id), DbPair.Pair("ParentId", new DbPairValue(mapping.ParentId)),
 			DbPair.Pair("CaseId", new DbPairValue(mapping.CaseId)), DbPair.Pair("ActionType", (int)mapping.ActionType), DbPair.Pair("When", new DbPairValue(mapping.When))));
 		foreach (var field in mapping.FillMapping())
-			tran.ExecuteInsert("ActionDetails", ProperColumnsPairList.Create(DbPair.Pair("Id", IncludeProperty.InstantiateProperty(DbGlobalSequenceTable.ActionDetails)),
+			tran.ExecuteInsert("ActionDetails", ProperColumnsPairList.Create(DbPair.Pair("Id", IncludeProperty.NextId(DbGlobalSequenceTable.ActionDetails)),
 				DbPair.Pair("ActionId", mapping.Id), DbPair.Pair("FieldType", (int)field.FieldType), DbPair.Pair("Info", field.Info?.ToJsonString())));
 	}
 }

@@ -21,7 +21,7 @@ using GeneralDatabaseShared;
 /// </summary>
 internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpecificationDef, ImporterPropertyAuth, RoleAnnotationMapping
 {
-    private readonly WatcherAttrComp _PoolModel;
+    private readonly WatcherAttrComp m_Case;
 
     /// <summary>
     /// Nested mock that adds NoWriteOps to the same three interfaces. Its lookups return null and
@@ -29,54 +29,54 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// </summary>
     private class MockDecoratorExporter : NoWriteOps, MerchantSpecificationDef, ImporterPropertyAuth, RoleAnnotationMapping
     {
-        private readonly WatcherAttrComp m_InterpreterSpecification;
+        private readonly WatcherAttrComp m_Case;
 
         /// <summary>
         /// Resolves the service.
         /// </summary>
         /// <returns></returns>
-        public WatcherAttrComp ResolveService() => m_InterpreterSpecification;
+        public WatcherAttrComp ResolveService() => m_Case;
 
         /// <summary>
-        /// Stops the service.
+        /// Opens a write transaction on the case.
         /// </summary>
         /// <returns></returns>
-        public ProcessMerchantWatcher StopService()
+        public ProcessMerchantWatcher BeginWriteTran()
         {
             // Each call opens a new write transaction on the case; the caller disposes it.
-            return MockModel.DisableProperty(m_InterpreterSpecification);
+            return MockModel.OpenWriteTran(m_Case);
         }
 
         /// <summary>
-        /// Writes the service.
+        /// Runs the callback in a write transaction.
         /// </summary>
         /// <typeparam name="T"></typeparam>
         /// <param name="value">The value.</param>
         /// <returns></returns>
-        public T WriteService<T>(Func<ProcessMerchantWatcher, T> value)
+        public T InWriteTran<T>(Func<ProcessMerchantWatcher, T> value)
         {
             // The callback runs at once on the caller's thread in a new write transaction, which
             // commits when it returns. Its exception passes straight through and rolls back.
-            using var tran = MockModel.DisableProperty(m_InterpreterSpecification);
+            using var tran = MockModel.OpenWriteTran(m_Case);
             var result = value(tran);
             tran.Complete();
             return result;
         }
 
         /// <summary>
-        /// Moves the service.
+        /// Runs the action in a write transaction.
         /// </summary>
         /// <param name="config">The configuration.</param>
-        public void MoveService(Action<ProcessMerchantWatcher> config)
+        public void DoInWriteTran(Action<ProcessMerchantWatcher> config)
         {
-            WriteService(x => { config(x); return 0; });
+            InWriteTran(x => { config(x); return 0; });
         }
 
         /// <summary>
         /// Pushes the service.
         /// </summary>
         /// <returns></returns>
-        public PublisherModel PushService() => MockModel.DisableProperty(m_InterpreterSpecification);
+        public PublisherModel PushService() => MockModel.OpenWriteTran(m_Case);
 
         /// <summary>
         /// Logins the service.
@@ -104,7 +104,7 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
 
         public MockDecoratorExporter(WatcherAttrComp v)
         {
-            m_InterpreterSpecification = v;
+            m_Case = v;
         }
 
         /// <summary>
@@ -122,25 +122,25 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// <summary>
     /// Resolves the service.
     /// </summary>
-    public WatcherAttrComp ResolveService() => _PoolModel;
+    public WatcherAttrComp ResolveService() => m_Case;
 
     /// <summary>
-    /// Stops the service.
+    /// Opens a write transaction on the case.
     /// </summary>
     /// <returns></returns>
-    public ProcessMerchantWatcher StopService()
+    public ProcessMerchantWatcher BeginWriteTran()
     {
         // The mock is itself the write side of its transaction.
         return this;
     }
 
     /// <summary>
-    /// Writes the service.
+    /// Runs the callback in a write transaction.
     /// </summary>
     /// <typeparam name="T"></typeparam>
     /// <param name="v">The value.</param>
     /// <returns></returns>
-    public T WriteService<T>(Func<ProcessMerchantWatcher, T> v)
+    public T InWriteTran<T>(Func<ProcessMerchantWatcher, T> v)
     {
         // The callback receives this mock and runs synchronously. Its return value is handed back
         // unchanged.
@@ -148,10 +148,10 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     }
 
     /// <summary>
-    /// Moves the service.
+    /// Runs the action in a write transaction.
     /// </summary>
     /// <param name="info">The information.</param>
-    public void MoveService(Action<ProcessMerchantWatcher> info)
+    public void DoInWriteTran(Action<ProcessMerchantWatcher> info)
     {
         info(this);
     }
@@ -182,7 +182,7 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// A top-level write transaction on the case's connection; disposing the mock ends it.
     /// </summary>
     private MockModel(WatcherAttrComp poolModel, DbWriteTranOps tran)
-        : base(tran.DirectTran, tran.DirectConn, tran.ConnectionInitiator, false, tran.LockToken) => _PoolModel = poolModel;
+        : base(tran.DirectTran, tran.DirectConn, tran.ConnectionInitiator, false, tran.LockToken) => m_Case = poolModel;
 
     /// <summary>
     /// Same one-time factory setup as the nested class, done before the first access to MockModel.
@@ -195,9 +195,9 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
 
 
     /// <summary>
-    /// NoInlining keeps each of these as its own call frame. DisableProperty opens a write
-    /// transaction on the case; InterruptProperty's mapping opens one per write.
+    /// NoInlining keeps each of these as its own call frame. OpenWriteTran opens a write
+    /// transaction on the case; NewMapping's mapping opens one per write.
     /// </summary>
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MockModel DisableProperty(WatcherAttrComp init) => new MockModel(init, DbWriteTranOps.FirstLevelTran(init.ReadAnnotation()));
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MerchantSpecificationDef InterruptProperty(WatcherAttrComp i) => new MockDecoratorExporter(i);
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MockModel OpenWriteTran(WatcherAttrComp init) => new MockModel(init, DbWriteTranOps.FirstLevelTran(init.ReadAnnotation()));
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MerchantSpecificationDef NewMapping(WatcherAttrComp i) => new MockDecoratorExporter(i);
 }

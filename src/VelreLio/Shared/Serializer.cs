@@ -9,84 +9,84 @@ namespace VelreLio.Shared;
 /// Writes to the collection always run on the dispatcher's thread. Reads and enumeration go
 /// straight to the collection on the caller's thread.
 /// </summary>
-internal class Serializer(Dispatcher factory) : IEnumerable<Models.ImportedFileModel>
+internal class Serializer(Dispatcher dispatcher) : IEnumerable<Models.ImportedFileModel>
 {
-    private readonly ObservableCollectionCore<Models.ImportedFileModel> m_Base = [];
+    private readonly ObservableCollectionCore<Models.ImportedFileModel> m_Items = [];
 
-    public ObservableCollectionCore<Models.ImportedFileModel> GetReponse() => m_Base;
+    public ObservableCollectionCore<Models.ImportedFileModel> Items() => m_Items;
 
-    internal Models.ImportedFileModel PostReponse(long indexOfitem) => m_Base.FirstOrDefault(m => m.IndexOfItem == indexOfitem);
+    internal Models.ImportedFileModel ByIndexOfItem(long indexOfitem) => m_Items.FirstOrDefault(m => m.IndexOfItem == indexOfitem);
 
-    internal Models.ImportedFileModel RegisterReponse(long itemIndex) => m_Base.FirstOrDefault(m => m.ItemIndex == itemIndex);
+    internal Models.ImportedFileModel ByItemIndex(long itemIndex) => m_Items.FirstOrDefault(m => m.ItemIndex == itemIndex);
 
     /// <summary>
     /// Both path and size must match. A null size matches only entries whose size is also null.
     /// </summary>
-    internal Models.ImportedFileModel UpdateReponse(string reference, long? visitor) => m_Base.FirstOrDefault(m => m.RelativePath == reference && m.FileSize == visitor);
+    internal Models.ImportedFileModel Find(string relativePath, long? fileSize) => m_Items.FirstOrDefault(m => m.RelativePath == relativePath && m.FileSize == fileSize);
 
-    internal bool CollectReponse(string v, long? attr) => m_Base.Any(m => m.RelativePath == v && m.FileSize == attr);
+    internal bool Contains(string relativePath, long? fileSize) => m_Items.Any(m => m.RelativePath == relativePath && m.FileSize == fileSize);
 
-    internal void RateReponse(Models.ImportedFileModel def)
+    internal void Add(Models.ImportedFileModel model)
     {
-        if (factory.CheckAccess())
+        if (dispatcher.CheckAccess())
         {
-            InvalidateReponse();
+            Change();
             return;
         }
 
         // Invoke is synchronous, so a background caller blocks until the UI thread finishes the
         // change.
-        factory.Invoke(InvalidateReponse);
+        dispatcher.Invoke(Change);
         return;
 
-        void InvalidateReponse() => m_Base.Add(def);
+        void Change() => m_Items.Add(model);
     }
 
-    internal void VisitReponse(Models.ImportedFileModel model)
+    internal void Remove(Models.ImportedFileModel model)
     {
-        if (factory.CheckAccess())
+        if (dispatcher.CheckAccess())
         {
-            InvalidateReponse();
+            Change();
             return;
         }
 
-        factory.Invoke(InvalidateReponse);
+        dispatcher.Invoke(Change);
         return;
 
-        void InvalidateReponse() => m_Base.Remove(model);
+        void Change() => m_Items.Remove(model);
     }
 
-    internal void FillReponse(IEnumerable<Models.ImportedFileModel> asset)
+    internal void RemoveRange(IEnumerable<Models.ImportedFileModel> models)
     {
-        if (factory.CheckAccess())
+        if (dispatcher.CheckAccess())
         {
-            InvalidateReponse();
+            Change();
             return;
         }
 
-        factory.Invoke(InvalidateReponse);
+        dispatcher.Invoke(Change);
         return;
 
         // Removes the given models from the collection on the dispatcher's thread, inline when
         // already on it.
-        void InvalidateReponse() => m_Base.RemoveRange(asset);
+        void Change() => m_Items.RemoveRange(models);
     }
 
-    internal void AddReponse(IEnumerable<Models.ImportedFileModel> def)
+    internal void AddRange(IEnumerable<Models.ImportedFileModel> models)
     {
-        if (factory.CheckAccess())
+        if (dispatcher.CheckAccess())
         {
-            ValidateReponse();
+            Change();
             return;
         }
 
-        factory.Invoke(ValidateReponse);
+        dispatcher.Invoke(Change);
         return;
 
-        void ValidateReponse() => m_Base.AddRange(def);
+        void Change() => m_Items.AddRange(models);
     }
 
-    public IEnumerator<Models.ImportedFileModel> GetEnumerator() => m_Base.GetEnumerator();
+    public IEnumerator<Models.ImportedFileModel> GetEnumerator() => m_Items.GetEnumerator();
 
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 }

@@ -6,14 +6,14 @@ namespace VelreLio.Shared
 {
     internal class Test
     {
-        readonly Producer m_Global;
+        readonly Producer m_Producer;
         readonly int? watcher;
         readonly int? _Issuer;
-        readonly string m_Thread;
-        readonly string _Parser;
-        readonly CancellationTokenSource _Indexer;
+        readonly string m_InitialMessage;
+        readonly string m_Title;
+        readonly CancellationTokenSource m_Canceler;
 
-        internal Producer InvokeReponse() => m_Global;
+        internal Producer GetProducer() => m_Producer;
 
         internal int? OrderReponse() => watcher;
 
@@ -23,20 +23,20 @@ namespace VelreLio.Shared
 
         internal void IncludeReponse(int? info) { }
 
-        internal string RunReponse() => m_Thread;
+        internal string InitialMessage() => m_InitialMessage;
 
         internal void ViewReponse(string first) { }
 
-        internal string Title { get => _Parser; init => _Parser = value; }
+        internal string Title { get => m_Title; init => m_Title = value; }
 
-        internal CancellationTokenSource CountReponse() => _Indexer;
+        internal CancellationTokenSource Canceler() => m_Canceler;
 
         internal Test(Producer init)
         {
-            m_Global = init;
+            m_Producer = init;
             // Title defaults to the machine name. An init assignment runs after the constructor
-            // and replaces it, while RunReponse keeps the machine name.
-            m_Thread = _Parser = Environment.MachineName;
+            // and replaces it, while InitialMessage keeps the machine name.
+            m_InitialMessage = m_Title = Environment.MachineName;
         }
     }
 }

@@ -16,12 +16,12 @@ using static Constants;
 /// </summary>
 internal class StrategyAlgoState {
     private readonly IList<ConfigurationReponse> tagList;
-    internal IList<ConfigurationReponse> SortManager()
+    internal IList<ConfigurationReponse> Tags()
         => tagList;
 
     /// <summary>
     /// ToList copies the sequence, so later changes to the source don't reach this instance.
-    /// SortManager still hands out this same list.
+    /// Tags still hands out this same list.
     /// </summary>
     internal StrategyAlgoState(IEnumerable<ConfigurationReponse> tags)
         => tagList = tags.ToList();
@@ -30,8 +30,8 @@ internal class StrategyAlgoState {
     /// Returns null when the element is absent or not a JSON array. An empty array gives an empty
     /// collection.
     /// </summary>
-    internal static StrategyAlgoState? PublishMapping(JsonElement? reference) {
-        if (reference is {ValueKind: JsonValueKind.Array} x) {
+    internal static StrategyAlgoState? FromJson(JsonElement? element) {
+        if (element is {ValueKind: JsonValueKind.Array} x) {
             var tags = from tag in x.EnumerateArray()
                        select ConfigurationReponse.LoginManager(tag);
             return new(tags);
@@ -40,31 +40,31 @@ internal class StrategyAlgoState {
     }
 
     /// <summary>
-    /// With updatelast true, each tag is replaced by a copy without its linked Uuid. Otherwise the
+    /// With withoutLinkedUuid true, each tag is replaced by a copy without its linked Uuid. Otherwise the
     /// same tag instances go into the new list.
     /// </summary>
-    internal StrategyAlgoState AssetMapping(bool updatelast) {
+    internal StrategyAlgoState Copy(bool withoutLinkedUuid) {
         var result = new List<ConfigurationReponse>();
         foreach (var tag in tagList) {
-            result.Add(updatelast ? tag.PushManager(CasePackInternalInfo.m_ContainerReponse) : tag);
+            result.Add(withoutLinkedUuid ? tag.PushManager(CasePackInternalInfo.m_ContainerReponse) : tag);
         }
         return new(result);
     }
 
-    public JsonObject LogoutMapping()
-       => this.SortManager().PublishMapping();
+    public JsonObject ToJson()
+       => this.Tags().PublishMapping();
     
-    internal bool RevertMapping()
+    internal bool HasTags()
         => tagList is {Count: > 0};
 
     /// <summary>
     /// Only the incoming tags are trimmed for caller before comparing. ToDictionary throws if
     /// either side holds two tags with the same Uuid.
     /// </summary>
-    internal bool SelectManager(StrategyAlgoState task, CasePackInternalInfo caller) {
+    internal bool HasChanges(StrategyAlgoState other, CasePackInternalInfo caller) {
 
-        var previous = this.SortManager().ToDictionary(static x => x.Uuid);
-        var current = task.SortManager().Select(x => x.PushManager(caller)).ToDictionary(static x => x.Uuid);
+        var previous = this.Tags().ToDictionary(static x => x.Uuid);
+        var current = other.Tags().Select(x => x.PushManager(caller)).ToDictionary(static x => x.Uuid);
 
         // A Uuid found on only one side counts as a change, and Any stops at the first change.
         return previous.Keys.Union(current.Keys).Any(x => {
@@ -74,7 +74,7 @@ internal class StrategyAlgoState {
                 (null, null) => false,
                 (null, _) => true, // added
                 (_, null) => true, // deleted
-                _ => CallManager(prev, curr)
+                _ => ValueChanged(prev, curr)
             };
         });
     }
@@ -82,13 +82,13 @@ internal class StrategyAlgoState {
     /// <summary>
     /// Only name/value pairs are written. Uuids, display text and the other fields are not kept.
     /// </summary>
-    public string SetupManager()
-        => this.SortManager().Select(static x => (x.Name, x.Value)).Serialize();
+    public string SerializeNameValues()
+        => this.Tags().Select(static x => (x.Name, x.Value)).Serialize();
 
     /// <summary>
     /// True when the two sides of one tag hold different values: the tag was changed.
     /// </summary>
-    internal static bool CallManager(ConfigurationReponse left, ConfigurationReponse right)
+    internal static bool ValueChanged(ConfigurationReponse left, ConfigurationReponse right)
         => left is { Value: var v1 } 
             && v1 != right.Value;
 }

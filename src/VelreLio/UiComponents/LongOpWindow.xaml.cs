@@ -63,8 +63,8 @@ private LongOpWindow(Test longOpOptions,
     m_PostOp = postOp;
     Title = longOpOptions.Title;
     // The caller's canceller, when the options carry one, is the one the Cancel button signals.
-    m_Canceler = longOpOptions.CountReponse() ?? new CancellationTokenSource();
-    m_Progress = new SimpleProgress(longOpOptions.RunReponse(), SimplePercent.Unknown, m_Canceler.Token);
+    m_Canceler = longOpOptions.Canceler() ?? new CancellationTokenSource();
+    m_Progress = new SimpleProgress(longOpOptions.InitialMessage(), SimplePercent.Unknown, m_Canceler.Token);
     ShowProgress(m_Progress.Latest);
     m_Thread = new Thread(RunOperation) { IsBackground = true, Name = nameof(LongOpWindow) };
     m_ProgressTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(250) };

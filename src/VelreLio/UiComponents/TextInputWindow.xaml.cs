@@ -58,9 +58,9 @@ namespace VelreLio.UiComponents
 			TxtValue.Visibility = isPassword ? Visibility.Collapsed : Visibility.Visible;
 		}
 
-		internal bool LogoutSpecification() => IsPassword;
+		internal bool IsPasswordInput() => IsPassword;
 
-		internal UtilsAlgoState SelectMapping() => _options;
+		internal UtilsAlgoState Options() => _options;
 
 		/// <summary>
 		/// Gets the inputted text.
@@ -93,7 +93,7 @@ namespace VelreLio.UiComponents
 		}
 
 		[Obsolete("Use BestInputDialog instead.")]
-		internal static IssuerRule IncludeSpecification(UtilsAlgoState options, Window owner, Func<string, TextInputWindow, CancellationToken?, IssuerRule> validateInput, CancellationTokenSource customCanceler = null)
+		internal static IssuerRule AskText(UtilsAlgoState options, Window owner, Func<string, TextInputWindow, CancellationToken?, IssuerRule> validateInput, CancellationTokenSource customCanceler = null)
 		{
 			// Blocks until the window closes. It returns the accepted result, or the initial
 			// invalid one if the user cancelled or gave up.
@@ -103,7 +103,7 @@ namespace VelreLio.UiComponents
 		}
 
 		[Obsolete("Use BestInputDialog instead.")]
-		internal static IssuerRule RemoveSpecification(UtilsAlgoState options, Window owner, Func<string, TextInputWindow, CancellationToken?, IssuerRule> validateInput, CancellationTokenSource customCanceler = null)
+		internal static IssuerRule AskPassword(UtilsAlgoState options, Window owner, Func<string, TextInputWindow, CancellationToken?, IssuerRule> validateInput, CancellationTokenSource customCanceler = null)
 		{
 			var win = new TextInputWindow(true, options, owner, validateInput, customCanceler);
 			win.ShowDialog();
@@ -111,7 +111,7 @@ namespace VelreLio.UiComponents
 		}
 
 		[Obsolete("Use BestInputDialog instead.")]
-		internal static bool RunSpecification(UtilsAlgoState options, Window owner, Action<string> action, CancellationTokenSource customCanceler = null)
+		internal static bool AskPasswordAndRun(UtilsAlgoState options, Window owner, Action<string> action, CancellationTokenSource customCanceler = null)
 		{
 			// Wraps the action so any exception becomes an invalid result carrying its message,
 			// and the dialog can offer a retry. With ActionName "Delete", success reads

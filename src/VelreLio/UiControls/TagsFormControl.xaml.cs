@@ -194,7 +194,7 @@ public partial class TagsFormControl
     /// Writes the value (null clears it) to the case in the database, off the UI thread.
     /// </summary>
     private static Task CommitAsync(GetterMappingPool mapping, string? value)
-        => Task.Run(() => ProccesorMappingPool.FindProperty.RateProperty(DbWriteTranOps.None, tran => mapping.InstantiateSpecification(tran, value)));
+        => Task.Run(() => ProccesorMappingPool.Instance.DoInWriteTran(DbWriteTranOps.None, tran => mapping.InstantiateSpecification(tran, value)));
 
     /// <summary>
     /// Pairs a built UI element with the getter mapping it was created for.

@@ -140,7 +140,7 @@ namespace VelreLio.UiWindows
             // The password is checked against the pack in the dialog, which offers another try
             // when it is wrong. Cancelling the dialog creates no window.
             Func<CasePackReader> readerCreator = null;
-            var password = TextInputWindow.RemoveSpecification(new UtilsAlgoState(), parentWindow, (text, window, token) =>
+            var password = TextInputWindow.AskPassword(new UtilsAlgoState(), parentWindow, (text, window, token) =>
             {
                 try
                 {
@@ -315,7 +315,7 @@ namespace VelreLio.UiWindows
             var destination = TxtDestinationDir.Text;
             var includeCaseInfo = ChkIncludeCaseInfo.IsChecked == true;
             var includeNotes = ChkIncludeNotes.IsChecked == true;
-            m_Printer = new Printer(CasePackCreator.ProgramDatabase, ProccesorMappingPool.FindProperty.InitProperty, CasePackCreator.CaseDatabase);
+            m_Printer = new Printer(CasePackCreator.ProgramDatabase, ProccesorMappingPool.Instance.GlobalSequences, CasePackCreator.CaseDatabase);
             try
             {
                 var caseId = await Task.Run(() =>
@@ -323,7 +323,7 @@ namespace VelreLio.UiWindows
                     using var reader = m_ReaderCreator();
                     return m_Printer.Import(reader, exporter, destination, includeCaseInfo, includeNotes, m_Progress);
                 });
-                ApplyMappingPool(new DicMappingPool(caseId, exporter.CalculateIterator is not null, 0, 0, includeNotes));
+                ApplyMappingPool(new DicMappingPool(caseId, exporter.NewCaseInfo is not null, 0, 0, includeNotes));
             }
             catch (System.Exception exception)
             {

@@ -108,8 +108,8 @@ namespace VelreLio.UiWindows
             m_DispatcherTimer.Start();
 
             await Task.Run(() => SubmitCaseFiles.CopyAll(m_Files, destination, m_TwoStepProgress, m_CancellationTokenSource.Token));
-            var pool = ProccesorMappingPool.FindProperty;
-            pool.RateProperty(DbWriteTranOps.None, tran => SubmitCaseFiles.Record(tran, pool.InstantiateProperty(DbGlobalSequenceTable.Actions), m_Model));
+            var pool = ProccesorMappingPool.Instance;
+            pool.DoInWriteTran(DbWriteTranOps.None, tran => SubmitCaseFiles.Record(tran, pool.NextId(DbGlobalSequenceTable.Actions), m_Model));
 
             m_StatusFlag = false;
             m_DispatcherTimer.Stop();

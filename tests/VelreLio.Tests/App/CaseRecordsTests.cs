@@ -105,11 +105,11 @@ public sealed class CaseRecordsTests : IDisposable
     [Fact]
     public void Actions_and_asset_pipelines_are_recorded_with_ids_from_the_sequences()
     {
-        var pool = ProccesorMappingPool.FindProperty;
-        var rule = pool.PatchProperty;
-        var first = rule.CollectAnnotation(pool.ForgotProperty, ActionTypeId.CreateCase, null, 5,
+        var pool = ProccesorMappingPool.Instance;
+        var rule = pool.ParserRule;
+        var first = rule.CollectAnnotation(pool.NoWriteOps, ActionTypeId.CreateCase, null, 5,
             new[] { new global::RalneVex.Structs.PrototypeAttrStruct { FieldType = ActionFieldType.Name, Info = System.Text.Json.Nodes.JsonValue.Create("Case A") } });
-        var second = rule.CollectAnnotation(pool.ForgotProperty, ActionTypeId.RenameCase, first.Id, 5);
+        var second = rule.CollectAnnotation(pool.NoWriteOps, ActionTypeId.RenameCase, first.Id, 5);
         Assert.Equal(first.Id + 1, second.Id);
 
         var watcher = NewCase(106);
@@ -120,7 +120,7 @@ public sealed class CaseRecordsTests : IDisposable
 
         Assert.Null(none);
         Assert.Equal(pipeline.Id + 1, next.Id);
-        using var db = pool.UpdateProperty(pool.AddProperty);
+        using var db = pool.BeginReadTran(pool.NoReadOps);
         Assert.Equal((5L, (long)ActionTypeId.RenameCase, first.Id), db.QuerySingle<(long, long, long)>(new DbSqlText("SELECT CaseId, ActionType, ParentId FROM Actions WHERE Id = @Id", new { second.Id })));
         Assert.Equal("\"Case A\"", db.QuerySingle<string>(new DbSqlText("SELECT Info FROM ActionDetails WHERE ActionId = @Id", new { first.Id })));
         Assert.Equal((106L, file.Id, "Handling", 0L), db.QuerySingle<(long, long, string, long)>(new DbSqlText("SELECT CaseId, FileId, StageStatus, FailedAttempts FROM AssetPipelines WHERE Id = @Id", new { pipeline.Id })));

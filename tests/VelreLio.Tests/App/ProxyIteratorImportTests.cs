@@ -143,7 +143,7 @@ public class ProxyIteratorImportTests : IDisposable
         Assert.True(await new CasePackCreator(pack, "pw").Start(m_CaseId, CaseListDbOps.ReadCustomerInfo(AppRuntimeModeInfo.Standalone)!, PacketDataTypes.CaseNotes, PacketCompressions.Regular, false, false, false, true, CancellationToken.None));
         long copyId;
         using (var reader = Printer.OpenPack(new FileInfo(pack), "pw")())
-            copyId = new Printer(CasePackCreator.ProgramDatabase, ProccesorMappingPool.FindProperty.InitProperty, CasePackCreator.CaseDatabase).Import(reader,
+            copyId = new Printer(CasePackCreator.ProgramDatabase, ProccesorMappingPool.Instance.GlobalSequences, CasePackCreator.CaseDatabase).Import(reader,
                 new CandidateDecoratorExporter(new Initializer("Copy"), null, (_, name, id) => new VelreLio.States.Exception(Path.Combine(id.ToString(), name))),
                 Path.Combine(m_Source.FullName, "copy"), false, false, new SimpleTwoStepProgress());
 

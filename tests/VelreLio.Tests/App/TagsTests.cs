@@ -17,8 +17,8 @@ public class TagsTests
     [Fact]
     public void Tags_are_read_from_json_compared_and_written_back()
     {
-        var tags = StrategyAlgoState.PublishMapping(Parse(TwoTags))!;
-        var list = tags.SortManager();
+        var tags = StrategyAlgoState.FromJson(Parse(TwoTags))!;
+        var list = tags.Tags();
 
         Assert.Equal(2, list.Count);
         Assert.Equal("Smith", list[0].Value);
@@ -26,14 +26,14 @@ public class TagsTests
         Assert.Equal("desk", list[0].InstantiateManager());
         Assert.Equal("Unit", list[1].Display);
 
-        var oneTag = StrategyAlgoState.PublishMapping(Parse(TwoTags.Replace("},\n", "}]//").Split("//")[0]))!;
-        Assert.True(tags.SelectManager(oneTag, CasePackInternalInfo.m_ServiceReponse));
-        Assert.True(oneTag.SelectManager(tags, CasePackInternalInfo.m_ServiceReponse));
+        var oneTag = StrategyAlgoState.FromJson(Parse(TwoTags.Replace("},\n", "}]//").Split("//")[0]))!;
+        Assert.True(tags.HasChanges(oneTag, CasePackInternalInfo.m_ServiceReponse));
+        Assert.True(oneTag.HasChanges(tags, CasePackInternalInfo.m_ServiceReponse));
         // A tag on both sides counts as changed only when its value was edited.
-        Assert.False(tags.SelectManager(tags, CasePackInternalInfo.m_ServiceReponse));
-        Assert.True(tags.SelectManager(StrategyAlgoState.PublishMapping(Parse(TwoTags.Replace("Smith", "Jones")))!, CasePackInternalInfo.m_ServiceReponse));
+        Assert.False(tags.HasChanges(tags, CasePackInternalInfo.m_ServiceReponse));
+        Assert.True(tags.HasChanges(StrategyAlgoState.FromJson(Parse(TwoTags.Replace("Smith", "Jones")))!, CasePackInternalInfo.m_ServiceReponse));
 
-        using var written = JsonDocument.Parse(tags.SetupManager());
+        using var written = JsonDocument.Parse(tags.SerializeNameValues());
         Assert.Equal(["Officer", "Unit"], written.RootElement.EnumerateArray().Select(x => x.GetProperty("Name").GetString()));
         Assert.Equal(["Smith", "North"], written.RootElement.EnumerateArray().Select(x => x.GetProperty("Value").GetString()));
 
@@ -44,7 +44,7 @@ public class TagsTests
 
     [Fact]
     public void Json_that_is_not_an_array_gives_no_tags()
-        => Assert.Null(StrategyAlgoState.PublishMapping(Parse("""{"a":1}""")));
+        => Assert.Null(StrategyAlgoState.FromJson(Parse("""{"a":1}""")));
 
     [Theory]
     [InlineData((int)CasePackInternalInfo.m_CacheReponse)]
@@ -52,7 +52,7 @@ public class TagsTests
     public void Trimmed_copies_drop_only_their_field(int field)
     {
         var trim = (CasePackInternalInfo)field;
-        var tag = StrategyAlgoState.PublishMapping(Parse(TwoTags))!.SortManager()[0];
+        var tag = StrategyAlgoState.FromJson(Parse(TwoTags))!.Tags()[0];
         var copy = tag.PushManager(trim);
         Assert.Equal(tag.Uuid, copy.Uuid);
         Assert.Equal(trim == CasePackInternalInfo.m_CacheReponse ? null : "Smith", copy.Value);

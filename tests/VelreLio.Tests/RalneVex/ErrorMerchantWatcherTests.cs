@@ -53,7 +53,7 @@ public sealed class ErrorMerchantWatcherTests : IDisposable
 
         Assert.Equal((1L, 7L, "first", (long?)null, "rules", (PipelineStage?)PipelineStage.Upload, T0.AddHours(2), 3),
             (model.Id, model.Reference, model.Description, model.GLCode, model.RuleSet, model.Stage, model.LastHandled, model.AmountOfAssets));
-        Assert.Equal(new Context(7, 1), model.ExcludeMapping);
+        Assert.Equal(new Context(7, 1), model.CaseAndFile);
         Assert.Null(_watcher.ConcatAnnotation(db, 99));
     }
 

@@ -46,7 +46,7 @@ public class CaseFileCommandsTests
     {
         Directory.CreateDirectory(Path.Combine(AppSpecificGlobal.WRITE_PATH, CaseListDbOps.DataDirectory));
         long caseId = 0;
-        long Create(string name) => caseId = CaseListDbOps.CreateCase(CasePackCreator.ProgramDatabase, ProccesorMappingPool.FindProperty.InitProperty, name);
+        long Create(string name) => caseId = CaseListDbOps.CreateCase(CasePackCreator.ProgramDatabase, ProccesorMappingPool.Instance.GlobalSequences, name);
 
         Assert.False(IssuerRule.Attempt(x => Create(x), "  ", "Create").IsValid);
         Assert.True(IssuerRule.Attempt(x => Create(x), "Harbour theft", "Create").IsValid);

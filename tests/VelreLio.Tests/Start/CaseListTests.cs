@@ -71,7 +71,7 @@ public class CaseListTests : IDisposable
 
         var resolver = Assert.Single(cases);
         Assert.Equal((1L, listed, 10L), (resolver.Id, resolver.Uuid, resolver.CreationActionId));
-        Assert.Empty(resolver.Info.SortManager());
+        Assert.Empty(resolver.Info.Tags());
         var model = CaseListDbOps.ReadCaseModel(reader, resolver, reader);
         Assert.Equal((1L, "Burglary 2", 2), (model.CaseId, model.CaseCustomer, model.EmbeddedCasePakCount));
         Assert.Null(CaseListDbOps.ReadCaseName(reader, Guid.NewGuid()));

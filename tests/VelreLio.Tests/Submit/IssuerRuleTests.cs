@@ -3,7 +3,7 @@ using VelreLio.Rules;
 namespace VelreLio.Tests.Submit;
 
 /// <summary>
-/// The outcome TextInputWindow's action dialogs (RunSpecification, RestartSpecification) give for
+/// The outcome TextInputWindow's action dialogs (AskPasswordAndRun, RestartSpecification) give for
 /// the text typed.
 /// </summary>
 public class IssuerRuleTests

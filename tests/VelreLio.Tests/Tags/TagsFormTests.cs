@@ -52,7 +52,7 @@ public sealed class TagsFormTests : IDisposable
     {
         using var reader = _conn.GetReader();
         var info = reader.QuerySingle<string>(new DbSqlText("SELECT Info FROM Cases WHERE Id = 5"));
-        return StrategyAlgoState.PublishMapping(JsonDocument.Parse(info).RootElement)!.SortManager().ToDictionary(x => x.Name, x => x.Value);
+        return StrategyAlgoState.FromJson(JsonDocument.Parse(info).RootElement)!.Tags().ToDictionary(x => x.Name, x => x.Value);
     }
 
     void Commit(VelreLio.Pools.GetterMappingPool mapping, string? value)
