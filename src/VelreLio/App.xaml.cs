@@ -50,7 +50,7 @@ namespace VelreLio
             // The handled or shutdown decision is made first. The error dialog below is shown in
             // both cases, including when the app is shutting down.
             HandleFatalDispatcherError(sender, e);
-            Iterator.LoginProduct(e.Exception);
+            Iterator.ShowError(e.Exception);
         }
 
         private void HandleFatalDispatcherError(object sender, DispatcherUnhandledExceptionEventArgs e)

@@ -51,7 +51,7 @@ internal class CollectionManagerTask
         Attributes.TryRemoveCollectionByKey(Attributes.Select(static x => x.Id).ToList());
         foreach (var tag in tags.Where(x => Templates.Items.All(t => t.Uuid != x.Uuid)))
         {
-            var id = tag.WriteManager() ?? tag.Uuid;
+            var id = tag.LinkedUuid() ?? tag.Uuid;
             var attribute = Attributes.ByKeyOrAdd(id, () => new GlobalAttrComp(id, tag.Display));
             attribute.Mappings.Add(new GetterMappingPool(tag, tag, attribute, this, Refresh));
         }

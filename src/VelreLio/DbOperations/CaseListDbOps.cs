@@ -143,7 +143,7 @@ internal static class CaseListDbOps
         var ids = files.Select(static x => x.Id).ToHashSet();
         var folders = caseFiles.Where(x => x.FileSize == null && ids.Contains(x.Id)).Select(static x => x.RelativePath + "\\").ToList();
         foreach (var file in caseFiles.Where(x => ids.Contains(x.Id) || folders.Any(f => x.RelativePath.StartsWith(f, StringComparison.Ordinal))))
-            ResolverModelExpression.DeleteFile(caseComp.RunAnnotation(), ResolverModelExpression.FlushAnnotation(caseComp.RunAnnotation(), file.Id, InvocationModel.Existing), action.Id);
+            ResolverModelExpression.DeleteFile(caseComp.RunAnnotation(), ResolverModelExpression.ReadFile(caseComp.RunAnnotation(), file.Id, InvocationModel.Existing), action.Id);
     }
 
     /// <summary>
@@ -153,7 +153,7 @@ internal static class CaseListDbOps
     {
         foreach (var file in files)
         {
-            var model = ResolverModelExpression.FlushAnnotation(caseComp.RunAnnotation(), file.Id, InvocationModel.Existing);
+            var model = ResolverModelExpression.ReadFile(caseComp.RunAnnotation(), file.Id, InvocationModel.Existing);
             model.Priority = priority;
             ResolverModelExpression.Update(caseComp.RunAnnotation(), model, new[] { ThreadAccess.Priority }, UserLoginOptionType.None);
         }

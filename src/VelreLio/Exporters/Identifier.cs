@@ -18,19 +18,19 @@ namespace VelreLio.Exporters
         /// With the state flag set, the stored PatchProduct value is validated without a prompt.
         /// With a token already held, success comes back without any dialog.
         /// </summary>
-        internal static async Task<IssuerRule> CustomizeProduct(UtilsAlgoState value, MahApps.Metro.Controls.MetroWindow cfg, Func<string, IssuerRule> validateInput)
+        internal static async Task<IssuerRule> OracleLogin(UtilsAlgoState state, MahApps.Metro.Controls.MetroWindow window, Func<string, IssuerRule> validateInput)
         {
-            if (value.QueryProduct())
+            if (state.QueryProduct())
             {
-                var _QueueModel = value.PatchProduct();
+                var _QueueModel = state.PatchProduct();
 
                 return validateInput(_QueueModel);
             }
-            else if (value.ConnectProduct() == null)
+            else if (state.Token() == null)
             {
                 // Reached only while no token is stored, so the dialog shows until a password has
                 // been kept. The color scheme is copied so the dialog matches the window.
-                var result = await cfg.ShowLoginAsync("Oracle", "Do you want to login to oracle ? This is will prompt the username and password with editor configured", new LoginDialogSettings
+                var result = await window.ShowLoginAsync("Oracle", "Do you want to login to oracle ? This is will prompt the username and password with editor configured", new LoginDialogSettings
                 {
                     UsernamePlaceholder = "Username",
                     NegativeButtonVisibility = System.Windows.Visibility.Visible,
@@ -39,7 +39,7 @@ namespace VelreLio.Exporters
                     AnimateShow = true,
                     AnimateHide = true,
                     EnablePasswordPreview = true,
-                    ColorScheme = cfg.MetroDialogOptions.ColorScheme
+                    ColorScheme = window.MetroDialogOptions.ColorScheme
                 });
 
                 // Cancel or an empty username returns null rather than an IssuerRule, so callers
@@ -48,29 +48,29 @@ namespace VelreLio.Exporters
 
                 // The password is stored as the token first, so later calls skip the dialog even
                 // when validation fails.
-                value.VerifyProduct(result.Password);
+                state.SetToken(result.Password);
 
                 // Validation reads the value set through DestroyProduct, not the password just
                 // stored.
-                return validateInput(value.TestProduct());
+                return validateInput(state.TestProduct());
             }
 
             return IssuerRule.Success(() => { });
         }
 
         /// <summary>
-        /// Same flow as CustomizeProduct with another dialog title. Null again means the user
+        /// Same flow as OracleLogin with another dialog title. Null again means the user
         /// backed out.
         /// </summary>
-        internal static async Task<IssuerRule> ListProduct(UtilsAlgoState key, MahApps.Metro.Controls.MetroWindow cfg, Func<string, IssuerRule> validateInput)
+        internal static async Task<IssuerRule> OracleUserDetailsLogin(UtilsAlgoState state, MahApps.Metro.Controls.MetroWindow window, Func<string, IssuerRule> validateInput)
         {
-            if (key.QueryProduct())
+            if (state.QueryProduct())
             {
-                return validateInput(key.PatchProduct());
+                return validateInput(state.PatchProduct());
             }
-            else if (key.ConnectProduct() == null)
+            else if (state.Token() == null)
             {
-                var result = await cfg.ShowLoginAsync("Oracle User Detailes", "Do you want to login to oracle ? This is will prompt the username and password with editor configured", new LoginDialogSettings
+                var result = await window.ShowLoginAsync("Oracle User Detailes", "Do you want to login to oracle ? This is will prompt the username and password with editor configured", new LoginDialogSettings
                 {
                     UsernamePlaceholder = "Username",
                     NegativeButtonVisibility = System.Windows.Visibility.Visible,
@@ -79,24 +79,24 @@ namespace VelreLio.Exporters
                     AnimateShow = true,
                     AnimateHide = true,
                     EnablePasswordPreview = true,
-                    ColorScheme = cfg.MetroDialogOptions.ColorScheme
+                    ColorScheme = window.MetroDialogOptions.ColorScheme
                 }) ;
 
                 if (string.IsNullOrEmpty(result?.Username)) return null;
 
-                key.VerifyProduct(result.Password);
+                state.SetToken(result.Password);
 
-                return validateInput(key.TestProduct());
+                return validateInput(state.TestProduct());
             }
             return IssuerRule.Success(() => { });
         }
 
-        internal static async Task<bool> CompareProduct(UtilsAlgoState task, MahApps.Metro.Controls.MetroWindow cfg, Action<string> tag)
+        internal static async Task<bool> OracleLoginOneAttempt(UtilsAlgoState state, MahApps.Metro.Controls.MetroWindow window, Action<string> onPassword)
         {
             // The body runs once, so only one attempt is offered, as the dialog text says.
             do
             {
-                var result = await cfg.ShowLoginAsync("Oracle", $"Do you want to login to oracle? This is will prompt the username and password; you have one more attempt only", new LoginDialogSettings
+                var result = await window.ShowLoginAsync("Oracle", $"Do you want to login to oracle? This is will prompt the username and password; you have one more attempt only", new LoginDialogSettings
                 {
                     UsernamePlaceholder = "Username",
                     NegativeButtonVisibility = System.Windows.Visibility.Visible,
@@ -105,7 +105,7 @@ namespace VelreLio.Exporters
                     AnimateShow = true,
                     AnimateHide = true,
                     EnablePasswordPreview = true,
-                    ColorScheme = cfg.MetroDialogOptions.ColorScheme
+                    ColorScheme = window.MetroDialogOptions.ColorScheme
                 });
 
                 if (string.IsNullOrEmpty(result?.Username))
@@ -113,18 +113,18 @@ namespace VelreLio.Exporters
 
                 // The callback receives the password before it is stored, and it gets it even when
                 // the check below fails.
-                tag(result.Password);
-                task.VerifyProduct(result.Password);
+                onPassword(result.Password);
+                state.SetToken(result.Password);
 
                 // A null TestProduct value counts as success. Storing the password does not change
                 // that value.
-                if (task.TestProduct() == null)
+                if (state.TestProduct() == null)
                     return true;
                 else
                 {
                     // The error dialog is awaited, so the caller resumes only after the user
                     // closes it.
-                    await cfg.ShowMessageAsync($"Oracle", $"Invalid username/password.");
+                    await window.ShowMessageAsync($"Oracle", $"Invalid username/password.");
                     return false;
                 }
 
@@ -132,11 +132,11 @@ namespace VelreLio.Exporters
             while (false);
         }
 
-        internal static async Task<bool> ExcludeProduct(UtilsAlgoState info, MahApps.Metro.Controls.MetroWindow cfg, Action<string> temp)
+        internal static async Task<bool> RepliconLoginOneAttempt(UtilsAlgoState state, MahApps.Metro.Controls.MetroWindow window, Action<string> onPassword)
         {
             do
             {
-                var result = await cfg.ShowLoginAsync("Replicon", $"Do you want to login to replicon? This is will prompt the username and password from the replicon rovider credentials to be used; you have one more attempt only", new LoginDialogSettings
+                var result = await window.ShowLoginAsync("Replicon", $"Do you want to login to replicon? This is will prompt the username and password from the replicon rovider credentials to be used; you have one more attempt only", new LoginDialogSettings
                 {
                     UsernamePlaceholder = "Username",
                     InitialUsername = "user@company.example",
@@ -146,7 +146,7 @@ namespace VelreLio.Exporters
                     AnimateShow = true,
                     AnimateHide = true,
                     EnablePasswordPreview = true,
-                    ColorScheme = cfg.MetroDialogOptions.ColorScheme
+                    ColorScheme = window.MetroDialogOptions.ColorScheme
                 });
 
                 // Only a null result ends here. An entry with an empty username still goes on to
@@ -154,16 +154,16 @@ namespace VelreLio.Exporters
                 if (result == null)
                     return false; // user cancelled login
 
-                temp(result.Password);
-                info.VerifyProduct(result.Password);
+                onPassword(result.Password);
+                state.SetToken(result.Password);
 
-                // As in CompareProduct, success means no value has been set through
+                // As in OracleLoginOneAttempt, success means no value has been set through
                 // DestroyProduct.
-                if (info.TestProduct() == null)
+                if (state.TestProduct() == null)
                     return true;
                 else
                 {
-                    await cfg.ShowMessageAsync($"Replicon", $"Invalid internal credentials.");
+                    await window.ShowMessageAsync($"Replicon", $"Invalid internal credentials.");
                     return false;
                 }
 

@@ -81,21 +81,21 @@ namespace VelreLio.Expressions
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void DefineAnnotation(MerchantSpecificationDef setup,
-                                                  CaseFileDbModel pol,
-                                                  CollectionReponse serv,
-                                                  UserLoginOptionType cfg2,
+        internal static void InsertFile(MerchantSpecificationDef parentTran,
+                                                  CaseFileDbModel model,
+                                                  CollectionReponse action,
+                                                  UserLoginOptionType options,
                                                   out AssetPipelineDbModel visPipeline)
         {
             // The file is recorded under the action that brought it in. With QueuePipelines it is
             // also queued at the first stage of the asset pipelines; else visPipeline is null.
-            pol.CreationActionId = serv.Id;
-            SearchAnnotation(setup, pol, cfg2);
+            model.CreationActionId = action.Id;
+            InsertRecord(parentTran, model, options);
             visPipeline = null;
-            if (cfg2 != UserLoginOptionType.QueuePipelines)
+            if (options != UserLoginOptionType.QueuePipelines)
                 return;
             var now = DateTimeOffset.UtcNow;
-            var pipeline = new AssetPipelineDbModel(new RalneVex.Polices.Context(setup.ResolveService().CaseId, pol.Id)) { StageNum = default, AddedAt = now, LatestUpdate = now, NextAttempt = now };
+            var pipeline = new AssetPipelineDbModel(new RalneVex.Polices.Context(parentTran.ResolveService().CaseId, model.Id)) { StageNum = default, AddedAt = now, LatestUpdate = now, NextAttempt = now };
             var store = ManagerSpecificationDef.Instance;
             pipeline.Id = store.NextId(DbPipelinesSequenceTable.AssetPipelines);
             store.DoInWriteTran(store.NoWriteOps, tran => tran.Execute(new DbSqlText(
@@ -106,18 +106,18 @@ namespace VelreLio.Expressions
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SearchAnnotation(MerchantSpecificationDef info,
-                                            CaseFileDbModel map,
-                                            UserLoginOptionType control)
+        internal static void InsertRecord(MerchantSpecificationDef parentTran,
+                                            CaseFileDbModel model,
+                                            UserLoginOptionType options)
         {
             // Inserts the record under the next CaseFiles id of the case.
-            map.Id = info.ResolveService().CalcAnnotation(DbCaseSequenceTable.CaseFiles);
-            info.DoInWriteTran(tran => tran.Execute(new DbSqlText(
+            model.Id = parentTran.ResolveService().CalcAnnotation(DbCaseSequenceTable.CaseFiles);
+            parentTran.DoInWriteTran(tran => tran.Execute(new DbSqlText(
                 "INSERT INTO CaseFiles (Id, LatestPackId, OriginalPackUuid, OriginalUuid, OriginalCustAbbrev, ParentFolderId, ParentFileId, Priority, FsoType, FileOrigin, FileExtension, FileSize, LocalPath, CreationTime, CreationActionId, DeletionActionId, Info) " +
                 "VALUES (@Id, @LatestPackId, @OriginalPackUuid, @OriginalUuid, @OriginalCustAbbrev, @ParentFolderId, @ParentFileId, @Priority, @FsoType, @FileOrigin, @FileExtension, @FileSize, @LocalPath, @CreationTime, @CreationActionId, @DeletionActionId, @Info)",
-                new { map.Id, map.LatestPackId, OriginalPackUuid = map.OriginalPackUuid?.ToString(), OriginalUuid = map.OriginalUuid.ToString(), map.OriginalCustAbbrev, map.ParentFolderId, map.ParentFileId, map.Priority,
-                    FsoType = (int)map.FsoType, FileOrigin = (int)map.FileOrigin, map.FileExtension, map.FileSize, map.LocalPath, map.CreationTime, map.CreationActionId, map.DeletionActionId,
-                    Info = map.Info == null ? null : System.Text.Json.JsonSerializer.Serialize(map.Info) })));
+                new { model.Id, model.LatestPackId, OriginalPackUuid = model.OriginalPackUuid?.ToString(), OriginalUuid = model.OriginalUuid.ToString(), model.OriginalCustAbbrev, model.ParentFolderId, model.ParentFileId, model.Priority,
+                    FsoType = (int)model.FsoType, FileOrigin = (int)model.FileOrigin, model.FileExtension, model.FileSize, model.LocalPath, model.CreationTime, model.CreationActionId, model.DeletionActionId,
+                    Info = model.Info == null ? null : System.Text.Json.JsonSerializer.Serialize(model.Info) })));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -134,59 +134,59 @@ namespace VelreLio.Expressions
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static DbSqlText CancelAnnotation(InvocationModel reference)
+        private static DbSqlText SelectFilesSql(InvocationModel filter)
         {
-            return new DbSqlText("SELECT * FROM CaseFiles WHERE " + FactoryModel.RemoveProperty(reference) + " 1 ORDER BY Id");
+            return new DbSqlText("SELECT * FROM CaseFiles WHERE " + FactoryModel.RemoveProperty(filter) + " 1 ORDER BY Id");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static IReadOnlyList<CaseFileDbModel> ConnectAnnotation(RoleAnnotationMapping instance,
-                                                                                InvocationModel pred)
+        internal static IReadOnlyList<CaseFileDbModel> ReadFiles(RoleAnnotationMapping files,
+                                                                                InvocationModel filter)
         {
-            return instance.LoginService(tran => tran.Query(CancelAnnotation(pred)).Select(ToModel).ToList());
+            return files.LoginService(tran => tran.Query(SelectFilesSql(filter)).Select(ToModel).ToList());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static async Task<IReadOnlyList<CaseFileDbModel>> VerifyAnnotation(RoleAnnotationMapping mapping,
-                                                                                                      InvocationModel second)
+        internal static async Task<IReadOnlyList<CaseFileDbModel>> ReadFilesAsync(RoleAnnotationMapping files,
+                                                                                                      InvocationModel filter)
         {
-            return await mapping.DeleteService(async tran => (IReadOnlyList<CaseFileDbModel>)(await tran.QueryAsync(CancelAnnotation(second))).Select(ToModel).ToList());
+            return await files.DeleteService(async tran => (IReadOnlyList<CaseFileDbModel>)(await tran.QueryAsync(SelectFilesSql(filter))).Select(ToModel).ToList());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static CaseFileDbModel FlushAnnotation(RoleAnnotationMapping setup,
+        internal static CaseFileDbModel ReadFile(RoleAnnotationMapping files,
                                                           long pred_High,
-                                                          InvocationModel c)
+                                                          InvocationModel filter)
         {
-            var row = setup.LoginService(tran => tran.QueryFirstOrDefault(new DbSqlText("SELECT * FROM CaseFiles WHERE " + FactoryModel.RemoveProperty(c) + " Id = @pred_High", new { pred_High })));
+            var row = files.LoginService(tran => tran.QueryFirstOrDefault(new DbSqlText("SELECT * FROM CaseFiles WHERE " + FactoryModel.RemoveProperty(filter) + " Id = @pred_High", new { pred_High })));
             return row == null ? null : ToModel(row);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static IReadOnlyList<string> TestAnnotation(RoleAnnotationMapping reference,
+        internal static IReadOnlyList<string> ReadPathsInFolder(RoleAnnotationMapping files,
                                                               long previouscounter,
-                                                              InvocationModel third)
+                                                              InvocationModel filter)
         {
             // The paths of the records in the folder given.
-            return reference.LoginService(tran => tran.Query<string>(new DbSqlText("SELECT LocalPath FROM CaseFiles WHERE " + FactoryModel.RemoveProperty(third) + " ParentFolderId = @previouscounter ORDER BY Id", new { previouscounter })));
+            return files.LoginService(tran => tran.Query<string>(new DbSqlText("SELECT LocalPath FROM CaseFiles WHERE " + FactoryModel.RemoveProperty(filter) + " ParentFolderId = @previouscounter ORDER BY Id", new { previouscounter })));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static long? DestroyAnnotation(RoleAnnotationMapping first,
+        internal static long? FindFileId(RoleAnnotationMapping files,
                                                  string col,
                                                  long? helper)
         {
             // The id of the record at path col in folder helper (null: at the top), or null.
-            return first.LoginService(tran => tran.QueryFirstOrDefault<long?>(new DbSqlText("SELECT Id FROM CaseFiles WHERE DeletionActionId IS NULL AND LocalPath = @col AND ParentFolderId IS @helper", new { col, helper })));
+            return files.LoginService(tran => tran.QueryFirstOrDefault<long?>(new DbSqlText("SELECT Id FROM CaseFiles WHERE DeletionActionId IS NULL AND LocalPath = @col AND ParentFolderId IS @helper", new { col, helper })));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool InsertAnnotation(RoleAnnotationMapping ident,
+        internal static bool IsPathFree(RoleAnnotationMapping files,
                                                string attr,
                                                long? util)
         {
             // True when no record takes path attr in folder util yet.
-            return DestroyAnnotation(ident, attr, util) == null;
+            return FindFileId(files, attr, util) == null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

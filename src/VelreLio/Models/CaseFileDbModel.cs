@@ -18,7 +18,7 @@ namespace VelreLio.Models;
 
 public class CaseFileDbModel : MapSpecificationResolver {
     /// <summary>
-    /// None of the factories set Id, so a new record holds 0 until it is assigned; CollectManager
+    /// None of the factories set Id, so a new record holds 0 until it is assigned; FromSourceFile
     /// reads its parent's Id, so the parent needs its Id first.
     /// </summary>
     public long Id { get; set; }
@@ -27,8 +27,8 @@ public class CaseFileDbModel : MapSpecificationResolver {
     internal Guid OriginalUuid { get; init; }
     internal string? OriginalCustAbbrev { get; init; }
     /// <summary>
-    /// The factories never set both parent ids: directories get neither, UpdateManager sets only
-    /// the folder and CollectManager only the parent file.
+    /// The factories never set both parent ids: directories get neither, FromFile sets only
+    /// the folder and FromSourceFile only the parent file.
     /// </summary>
     internal long? ParentFolderId { get; set; }
     internal long? ParentFileId { get; set; }
@@ -68,7 +68,7 @@ public class CaseFileDbModel : MapSpecificationResolver {
     /// <summary>
     /// Creates a CaseFile from a directory.
     /// </summary>
-    internal static CaseFileDbModel RegisterManager(DirectoryInfo directory, long directorySize, WatcherAttrComp watcherAttributes) {
+    internal static CaseFileDbModel FromDirectory(DirectoryInfo directory, long directorySize, WatcherAttrComp watcherAttributes) {
         // DateTime.UtcNow converts to a DateTimeOffset with a zero offset.
         var now = DateTime.UtcNow;
         var overriddenDirName = directory.GetOverriddenDirName(watcherAttributes.OverriddenDirName);
@@ -102,8 +102,8 @@ public class CaseFileDbModel : MapSpecificationResolver {
     /// <summary>
     /// Creates a CaseFile from a file.
     /// </summary>
-    internal static CaseFileDbModel UpdateManager(DirectoryInfo directory, string overriddenDirName, long? latestPackId, long? parentFolderId, WatcherAttrComp watcherAttributes, string priority) => directory.FilePathOperationTemplate<string, CaseFileDbModel>(overriddenDirName, (fileInfo, overriddenFilename) => {
-        // The full path, as in RegisterManager.
+    internal static CaseFileDbModel FromFile(DirectoryInfo directory, string overriddenDirName, long? latestPackId, long? parentFolderId, WatcherAttrComp watcherAttributes, string priority) => directory.FilePathOperationTemplate<string, CaseFileDbModel>(overriddenDirName, (fileInfo, overriddenFilename) => {
+        // The full path, as in FromDirectory.
         var trimmedPath = fileInfo.FullName;
         // Arms are tried in order, so a .gz file inside the overridden directory still takes the
         // overridden name; the .gz test ignores case.
@@ -141,9 +141,9 @@ public class CaseFileDbModel : MapSpecificationResolver {
     /// <summary>
     /// Makes a CaseFileDbModel and copies tags to it.
     /// </summary>
-    internal static CaseFileDbModel CollectManager(FileInfo file, string overriddenFilename, CaseFileDbModel sourceFile, CaseFileDbModel parentFile, WatcherAttrComp watcherAttributes, string priority) {
+    internal static CaseFileDbModel FromSourceFile(FileInfo file, string overriddenFilename, CaseFileDbModel sourceFile, CaseFileDbModel parentFile, WatcherAttrComp watcherAttributes, string priority) {
         var trimmedPath = file.FullName;
-        // Same precedence as UpdateManager: overridden directory first, then .gz, then the plain
+        // Same precedence as FromFile: overridden directory first, then .gz, then the plain
         // extension.
         overriddenFilename = file switch {
             var f when f.DirectoryName == watcherAttributes.OverriddenDirPath => watcherAttributes.OverriddenDirName!,

@@ -17,7 +17,7 @@ internal class ConfigurationReponse : ITagTemplateProperties {
     public Guid Uuid => _uuid;
 
     private readonly Guid? _linkedUuid;
-    public Guid? WriteManager()
+    public Guid? LinkedUuid()
         => _linkedUuid;
 
     private readonly string _name;
@@ -41,16 +41,16 @@ internal class ConfigurationReponse : ITagTemplateProperties {
     }
 
     private readonly Guid? _sourceUuid;
-    public Guid? CloneManager() {
+    public Guid? SourceUuid() {
         return _sourceUuid;
     }
     
     private readonly string? _detail;
-    public string? ChangeManager()
+    public string? Detail()
         => _detail;
 
     private readonly string? _origin;
-    public string? InstantiateManager()
+    public string? Origin()
         => _origin;
 
     /// <summary>
@@ -79,8 +79,8 @@ internal class ConfigurationReponse : ITagTemplateProperties {
     /// Uuid and m_CacheReponse the value. m_ServiceReponse returns this same instance. Any other
     /// key throws, since the switch has no default arm.
     /// </summary>
-    internal ConfigurationReponse PushManager(CasePackInternalInfo key)
-        => key switch {
+    internal ConfigurationReponse Trimmed(CasePackInternalInfo what)
+        => what switch {
             CasePackInternalInfo.m_ServiceReponse => this,
             CasePackInternalInfo.m_ContainerReponse => new(_uuid, default, _name, _display, _entryType, _value, _sourceUuid, _detail, _origin),
             CasePackInternalInfo.m_ClientReponse => new(_uuid, _linkedUuid, _name, _display, _entryType, _value, default, _detail, _origin),
@@ -91,19 +91,19 @@ internal class ConfigurationReponse : ITagTemplateProperties {
     /// Uuid, name, display and entry type must be present or GetProperty throws. The other
     /// properties may be missing.
     /// </summary>
-    internal static ConfigurationReponse LoginManager(JsonElement res) {
-        var uuid = res.GetProperty(nameof(Message.m_CustomerReponse)).GetGuid();
-        var linkedUuid = res.GetPropertyNullable(nameof(Message.m_PolicyReponse))?.GetGuid();
-        var name = res.GetProperty(nameof(Message.m_ExportReponse)).GetString()!;
-        var display = res.GetProperty(nameof(Message.m_HubReponse)).GetString();
+    internal static ConfigurationReponse FromJson(JsonElement element) {
+        var uuid = element.GetProperty(nameof(Message.m_CustomerReponse)).GetGuid();
+        var linkedUuid = element.GetPropertyNullable(nameof(Message.m_PolicyReponse))?.GetGuid();
+        var name = element.GetProperty(nameof(Message.m_ExportReponse)).GetString()!;
+        var display = element.GetProperty(nameof(Message.m_HubReponse)).GetString();
         // An unrecognised entry type is ignored and leaves the enum at its default value.
-        _ = Enum.TryParse(res.GetProperty(OrchestrateTemplate.m_UserReponse).GetString(), out CallType entryType);
-        var value = res.GetPropertyValue(nameof(Message.m_AccountReponse), default(string?)!);
-        var sourceUuid = res.GetPropertyNullable(nameof(Message.m_UserReponse))?.GetGuid();
-        var detail = res.GetPropertyNullable(nameof(Message.m_RateReponse))?.GetString();
+        _ = Enum.TryParse(element.GetProperty(OrchestrateTemplate.m_UserReponse).GetString(), out CallType entryType);
+        var value = element.GetPropertyValue(nameof(Message.m_AccountReponse), default(string?)!);
+        var sourceUuid = element.GetPropertyNullable(nameof(Message.m_UserReponse))?.GetGuid();
+        var detail = element.GetPropertyNullable(nameof(Message.m_RateReponse))?.GetString();
         // Without an origin in the JSON, a fallback is used. While a debugger is attached, origin
         // stays null instead.
-        var origin = res.GetPropertyNullable(nameof(Message.m_CheckReponse))?.GetString() 
+        var origin = element.GetPropertyNullable(nameof(Message.m_CheckReponse))?.GetString() 
             ?? (Debugger.IsAttached ? null : IYearMonthDayHour.m_FileReponse ?? (CValueToCurrency.m_CacheReponse)?.Key);
         return new(uuid, linkedUuid, name, display, entryType, value, sourceUuid, detail, origin);
     }
@@ -112,7 +112,7 @@ internal class ConfigurationReponse : ITagTemplateProperties {
     /// Some keys are renamed, and the m_UserReponse value becomes "OTag" without a source Uuid,
     /// otherwise "RTag". Linked, detail and origin values of null become an empty string.
     /// </summary>
-    public JsonObject DeleteManager()
+    public JsonObject ToJson()
         => Command.m_TagReponse(this)
             .PublishMapping((Name, Value) => (Name switch {
                 nameof(Message.m_TestsReponse) or nameof(Message.m_PolicyReponse) or nameof(Message.m_RateReponse) or nameof(Message.m_CheckReponse) => Name.ToCamelCase(),
@@ -124,5 +124,5 @@ internal class ConfigurationReponse : ITagTemplateProperties {
                 _ => Value
             }));
 
-    public string StopManager() => $"Name: {Name}; Value: {Value}";
+    public string Describe() => $"Name: {Name}; Value: {Value}";
 }

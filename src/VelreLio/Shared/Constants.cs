@@ -66,14 +66,14 @@ internal static class Constants
         internal static IEnumerable<(string Name, string? Value)> m_TagReponse(ConfigurationReponse tag) => new (string, string?)[]
         {
             (nameof(Message.m_CustomerReponse), tag.Uuid.ToString()),
-            (nameof(Message.m_PolicyReponse), tag.WriteManager()?.ToString()),
+            (nameof(Message.m_PolicyReponse), tag.LinkedUuid()?.ToString()),
             (nameof(Message.m_ExportReponse), tag.Name),
             (nameof(Message.m_HubReponse), tag.Display),
             (OrchestrateTemplate.m_UserReponse, tag.EntryType.ToString()),
             (nameof(Message.m_AccountReponse), tag.Value),
-            (nameof(Message.m_UserReponse), tag.CloneManager()?.ToString()),
-            (nameof(Message.m_RateReponse), tag.ChangeManager()),
-            (nameof(Message.m_CheckReponse), tag.InstantiateManager())
+            (nameof(Message.m_UserReponse), tag.SourceUuid()?.ToString()),
+            (nameof(Message.m_RateReponse), tag.Detail()),
+            (nameof(Message.m_CheckReponse), tag.Origin())
         };
     }
 
@@ -106,7 +106,7 @@ internal static class Constants
     {
         var result = new JsonObject();
         foreach (var tag in tags)
-            result[tag.Uuid.ToString()] = tag.DeleteManager();
+            result[tag.Uuid.ToString()] = tag.ToJson();
         return result;
     }
 

@@ -19,20 +19,20 @@ internal static class Iterator
 {
     private static readonly CancellationTokenSource _cancellationSource = new();
 
-    internal static CancellationToken CheckProduct() => _cancellationSource.Token;
+    internal static CancellationToken SharedToken() => _cancellationSource.Token;
     internal static bool CloneProduct() => true;
 
     /// <summary>
-    /// Cancels the shared token that CheckProduct hands out.
+    /// Cancels the shared token that SharedToken hands out.
     /// </summary>
-    internal static void PushProduct()
+    internal static void CancelShared()
     {
         _cancellationSource.Cancel();
     }
     /// <summary>
     /// When an owner is given, the box is modal to that window. Otherwise it has no owner.
     /// </summary>
-    internal static void LoginProduct(System.Exception ex, System.Windows.Window owner = null)
+    internal static void ShowError(System.Exception ex, System.Windows.Window owner = null)
     {
         if (owner is not null)
             DXMessageBox.Show(owner, string.Format(VelreLio.Factories.AccountIteratorFactory.InterruptDatabase(0x624A0FC7 ^ 0x7F061DD5), ex.Message), 
@@ -41,7 +41,7 @@ internal static class Iterator
             DXMessageBox.Show(string.Format(VelreLio.Factories.AccountIteratorFactory.InterruptDatabase(0x75E1AFED ^ 0x759E8856), ex.Message), 
                 VelreLio.Factories.AccountIteratorFactory.InterruptDatabase(0x3E2C6AD3 ^ 0x3EA53B3F), MessageBoxButton.OK, MessageBoxImage.Error);
     }
-    internal static void DeleteProduct(System.Exception ex, System.Windows.Controls.UserControl control)
+    internal static void ShowErrorInWindowOf(System.Exception ex, System.Windows.Controls.UserControl control)
     {
         // GetWindow returns null while the control is not in a window. In that case the box is
         // shown without an owner.
@@ -54,7 +54,7 @@ internal static class Iterator
                 VelreLio.Factories.AccountIteratorFactory.InterruptDatabase(0x4BEF16B6 ^ 0x05A62BCD ^ 0x494E6A47), MessageBoxButton.OK, MessageBoxImage.Error);
     }
 
-    internal static async Task StopProduct(System.Exception ex, System.Windows.Window owner)
+    internal static async Task ShowErrorAsync(System.Exception ex, System.Windows.Window owner)
     {
         // Null is checked first because Window.GetWindow throws on a null argument. For a Window,
         // it returns that same window.
@@ -67,7 +67,7 @@ internal static class Iterator
                 VelreLio.Factories.AccountIteratorFactory.InterruptDatabase(unchecked((int)(0x8F8B6029 ^ 0xBE135B45))), MessageBoxButton.OK, MessageBoxImage.Error);
     }
 
-    internal static async Task WriteProduct(System.Exception ex, System.Windows.Controls.UserControl control)
+    internal static async Task ShowErrorInWindowOfAsync(System.Exception ex, System.Windows.Controls.UserControl control)
     {
         var window = Window.GetWindow(control);
         if (window is null)
@@ -94,7 +94,7 @@ internal static class Iterator
     /// context there. The task is returned unchanged, so the caller still sees its fault. The
     /// continuation only shows the dialog.
     /// </summary>
-    internal static Task ResolveProduct(Func<Task> toRun, System.Windows.Controls.UserControl control)
+    internal static Task RunAndShowFault(Func<Task> toRun, System.Windows.Controls.UserControl control)
     {
         var task = InitializerSpecificationResolver.ExecStageAsync(toRun);
         _ = task.ContinueWith(x =>
@@ -103,7 +103,7 @@ internal static class Iterator
             {
                 // Only the first inner exception is shown. The window is looked up when the fault
                 // happens, not when the call is made.
-                Iterator.StopProduct(x.Exception.InnerExceptions[0], Window.GetWindow(control));
+                Iterator.ShowErrorAsync(x.Exception.InnerExceptions[0], Window.GetWindow(control));
                 return x.Exception.InnerExceptions[0];
             }
             return null;
@@ -114,7 +114,7 @@ internal static class Iterator
     /// <summary>
     /// Exceptions are shown and then swallowed, so this task never faults for the caller.
     /// </summary>
-    internal static async Task ManageProduct(Func<Task> toRun, System.Windows.Window owner = null)
+    internal static async Task RunAndShowError(Func<Task> toRun, System.Windows.Window owner = null)
     {
         try
         {

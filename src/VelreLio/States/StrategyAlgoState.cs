@@ -33,7 +33,7 @@ internal class StrategyAlgoState {
     internal static StrategyAlgoState? FromJson(JsonElement? element) {
         if (element is {ValueKind: JsonValueKind.Array} x) {
             var tags = from tag in x.EnumerateArray()
-                       select ConfigurationReponse.LoginManager(tag);
+                       select ConfigurationReponse.FromJson(tag);
             return new(tags);
         }
         return default;
@@ -46,7 +46,7 @@ internal class StrategyAlgoState {
     internal StrategyAlgoState Copy(bool withoutLinkedUuid) {
         var result = new List<ConfigurationReponse>();
         foreach (var tag in tagList) {
-            result.Add(withoutLinkedUuid ? tag.PushManager(CasePackInternalInfo.m_ContainerReponse) : tag);
+            result.Add(withoutLinkedUuid ? tag.Trimmed(CasePackInternalInfo.m_ContainerReponse) : tag);
         }
         return new(result);
     }
@@ -64,7 +64,7 @@ internal class StrategyAlgoState {
     internal bool HasChanges(StrategyAlgoState other, CasePackInternalInfo caller) {
 
         var previous = this.Tags().ToDictionary(static x => x.Uuid);
-        var current = other.Tags().Select(x => x.PushManager(caller)).ToDictionary(static x => x.Uuid);
+        var current = other.Tags().Select(x => x.Trimmed(caller)).ToDictionary(static x => x.Uuid);
 
         // A Uuid found on only one side counts as a change, and Any stops at the first change.
         return previous.Keys.Union(current.Keys).Any(x => {

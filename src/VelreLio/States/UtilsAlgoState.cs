@@ -20,12 +20,12 @@ namespace VelreLio.States
 
         internal void SearchProduct(string res) => m_Parameter = res;
 
-        internal string ConnectProduct() => _Token;
+        internal string Token() => _Token;
 
         /// <summary>
-        /// A token set here makes CustomizeProduct and ListProduct skip their login dialog.
+        /// A token set here makes OracleLogin and OracleUserDetailsLogin skip their login dialog.
         /// </summary>
-        internal void VerifyProduct(string v) => _Token = v;
+        internal void SetToken(string token) => _Token = token;
 
         internal string TestProduct() => _Interpreter;
 

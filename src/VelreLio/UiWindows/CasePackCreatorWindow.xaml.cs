@@ -28,14 +28,14 @@ namespace VelreLio.UiWindows
 {
     public partial class CasePackCreatorWindow
     {
-        private readonly SaveFileDialog utilsIterator = new();
-        private readonly CaseModel _VisitorIterator;
+        private readonly SaveFileDialog m_SaveFileDialog = new();
+        private readonly CaseModel m_Case;
         private readonly DcCustomerBasicInfo m_Customer;
-        private readonly DispatcherTimer _StrategyIterator;
-        private readonly CancellationTokenSource m_RulesIterator = new();
-        private readonly SimpleTwoStepProgress creatorIterator = new();
+        private readonly DispatcherTimer m_Timer;
+        private readonly CancellationTokenSource m_Canceler = new();
+        private readonly SimpleTwoStepProgress m_Progress = new();
 
-        private ThreadRule m_ExpressionIterator;
+        private ThreadRule m_Thread;
         private bool facadeIterator;
 
         static CasePackCreatorWindow()
@@ -49,13 +49,13 @@ namespace VelreLio.UiWindows
         /// </summary>
         internal CasePackCreatorWindow(CaseModel model, DcCustomerBasicInfo customer)
         {
-            _VisitorIterator = model;
+            m_Case = model;
             m_Customer = customer;
 
             InitializeComponent();
 
-            _StrategyIterator = new DispatcherTimer {Interval = TimeSpan.FromSeconds(1)};
-            _StrategyIterator.Tick += InstantiateDecorator;
+            m_Timer = new DispatcherTimer {Interval = TimeSpan.FromSeconds(1)};
+            m_Timer.Tick += Timer_Tick;
 
             Title = $"Created case pack {model.CaseId} of {customer.ShareName ?? customer.AbbreviatedName}";
             ProgressGroupBox.Header = $"Status of case pack '{model.CaseId}'";
@@ -65,58 +65,58 @@ namespace VelreLio.UiWindows
 
             // Embedded packs can be chosen only when the case has at least one; with zero the box
             // is unchecked and disabled.
-            ChkIncludeCasePaks.IsChecked = _VisitorIterator.EmbeddedCasePakCount > 0;
-            ChkIncludeCasePaks.IsEnabled = _VisitorIterator.EmbeddedCasePakCount > 0;
+            ChkIncludeCasePaks.IsChecked = m_Case.EmbeddedCasePakCount > 0;
+            ChkIncludeCasePaks.IsEnabled = m_Case.EmbeddedCasePakCount > 0;
 
             BtnPickDestination.Click += (_, _) =>
             {
-                if (utilsIterator.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                if (m_SaveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    TxtDestinationFile.Text = utilsIterator.FileName;
+                    TxtDestinationFile.Text = m_SaveFileDialog.FileName;
                 }
             };
             // Close closes (RegisterDecorator asks while a run goes on); Cancel stops the run.
             StartCloseCancelUc.Init(null, Close, async () =>
             {
-                PostDecorator(false);
+                EndRun(false);
                 return true;
             }, false);
             StartCloseCancelUc.IsCloseEnabled = true;
         }
 
-        private void InstantiateDecorator(object sender, EventArgs selection)
+        private void Timer_Tick(object sender, EventArgs e)
         {
             // The timer keeps polling once a second while the worker thread runs, and only the
             // first tick after it ends does the rest.
-            if (m_ExpressionIterator?.IsActive == true)
+            if (m_Thread?.IsActive == true)
             {
                 return;
             }
             
-            _StrategyIterator.Stop();
+            m_Timer.Stop();
 
             StartCloseCancelUc.IsStartEnabled = true;
             StartCloseCancelUc.IsCloseEnabled = true;
             StartCloseCancelUc.IsCancelEnabled = false;
             ProgressUc.AllowUpdates = false;
 
-            // SomethingToSay is set only in VisitDecorator, so false here means the thread ended
+            // SomethingToSay is set only in OnThreadEnded, so false here means the thread ended
             // without reporting. Because PreStartGrid is collapsed, closing still shows the
             // running prompt.
-            if (creatorIterator.SomethingToSay)
+            if (m_Progress.SomethingToSay)
             {
                 // On success the window stays open with the final progress shown. Only a failure
                 // shows the errors and closes.
-                if (creatorIterator.Fine)
+                if (m_Progress.Fine)
                 {
-                    PostDecorator(true);
+                    EndRun(true);
                     return;
                 }
 
-                PostDecorator(false);
+                EndRun(false);
 
                 MessageBox.Show(this,
-                    creatorIterator.BadMessage,
+                    m_Progress.BadMessage,
                     "Packaging errors",
                     MessageBoxButton.OK,
                     MessageBoxImage.Error);
@@ -131,11 +131,11 @@ namespace VelreLio.UiWindows
             }
         }
 
-        private void PostDecorator(bool dovar1)
+        private void EndRun(bool finished)
         {
-            if (dovar1)
+            if (finished)
             {
-                m_RulesIterator.Cancel();
+                m_Canceler.Cancel();
                 return;
             }
 
@@ -146,18 +146,18 @@ namespace VelreLio.UiWindows
             }
 
             // The run stops through its token; Start and Close open again once it has ended.
-            m_ExpressionIterator?.Stop();
+            m_Thread?.Stop();
 
             StartCloseCancelUc.IsCancelEnabled = false;
         }
-        private void RegisterDecorator(object param, System.ComponentModel.CancelEventArgs ivk)
+        private void RegisterDecorator(object sender, System.ComponentModel.CancelEventArgs e)
         {
             // A close that is not confirmed polls on as before, so the run's end is still shown.
-            var polling = _StrategyIterator.IsEnabled;
-            _StrategyIterator.Stop();
+            var polling = m_Timer.IsEnabled;
+            m_Timer.Stop();
 
             // A finished run closes without confirmation.
-            if (creatorIterator.SomethingToSay)
+            if (m_Progress.SomethingToSay)
             {
                 return;
             }
@@ -177,7 +177,7 @@ namespace VelreLio.UiWindows
                     return;
                 }
 
-                ivk.Cancel = true;
+                e.Cancel = true;
                 return;
             }
 
@@ -186,7 +186,7 @@ namespace VelreLio.UiWindows
 
             // Fine stays false until a successful result is reported, so the stronger warning is
             // used while the run is in progress.
-            if (creatorIterator.Fine == false && creatorIterator.SomethingToSay == false)
+            if (m_Progress.Fine == false && m_Progress.SomethingToSay == false)
             {
                 caption = "Exit case pack";
                 message = $"{MessageContent.Exclamation}Case pack tool is running, do you really want to close?";
@@ -200,12 +200,12 @@ namespace VelreLio.UiWindows
 
             if (result2 == MessageBoxResult.No)
             {
-                ivk.Cancel = true;
-                _StrategyIterator.IsEnabled = polling;
+                e.Cancel = true;
+                m_Timer.IsEnabled = polling;
             }
         }
 
-        private bool UpdateDecorator()
+        private bool ValidateDestination()
         {
             // Perform validation of destination file...
             try
@@ -252,15 +252,15 @@ namespace VelreLio.UiWindows
             TxtDestinationFile.Background = System.Windows.Media.Brushes.White;
             return true;
         }
-        private async void CollectDecorator(object key, RoutedEventArgs connection)
+        private async void CollectDecorator(object sender, RoutedEventArgs e)
         {
-            if (UpdateDecorator() == false)
+            if (ValidateDestination() == false)
             {
                 return;
             }
 
             // Not all customer's will require a password...
-            var include = ChkIncludeCasePaks.IsChecked == true && _VisitorIterator.EmbeddedCasePakCount > 0;
+            var include = ChkIncludeCasePaks.IsChecked == true && m_Case.EmbeddedCasePakCount > 0;
 
             // The warning applies only when embedded packs will really be included and the
             // password box is visible. A whitespace-only password counts as empty.
@@ -278,12 +278,12 @@ namespace VelreLio.UiWindows
                 }
             }
 
-            m_ExpressionIterator = new ThreadRule("CollectThread", async id =>
+            m_Thread = new ThreadRule("CollectThread", async id =>
             {
-                // FillDecorator runs on the UI thread because it reads the check boxes, and the
+                // CreatePackAsync runs on the UI thread because it reads the check boxes, and the
                 // task it returns is awaited on the worker thread. A false result is turned into
-                // an exception so VisitDecorator records a failure with that message.
-                if (await Dispatcher.Invoke<Task<bool>>(() => FillDecorator(id)))
+                // an exception so OnThreadEnded records a failure with that message.
+                if (await Dispatcher.Invoke<Task<bool>>(() => CreatePackAsync(id)))
                 {
                     MessageBox.Show("Case pack has been created.");
                 }
@@ -293,17 +293,17 @@ namespace VelreLio.UiWindows
                 }
             });
 
-            m_ExpressionIterator.CallBack += VisitDecorator;
-            m_ExpressionIterator.Start();
+            m_Thread.CallBack += OnThreadEnded;
+            m_Thread.Start();
 
             // Collapsing PreStartGrid uncovers ProgressGroupBox, which sits beneath it in grid row
             // 0.
             PreStartGrid.Visibility = Visibility.Collapsed;
 
-            await RateDecorator();
+            await ShowRunning();
         }
 
-        private async Task RateDecorator()
+        private async Task ShowRunning()
         {
             StartCloseCancelUc.IsCancelEnabled = true;
             StartCloseCancelUc.DisableStart();
@@ -312,30 +312,30 @@ namespace VelreLio.UiWindows
             // The timer starts 100 ms after launch, and its first tick follows one second later.
             await Task.Delay(100);
 
-            _StrategyIterator.Start();
+            m_Timer.Start();
         }
-        private void VisitDecorator(Exception spec)
+        private void OnThreadEnded(Exception error)
         {
-            creatorIterator.SomethingToSay = true;
-            creatorIterator.Saved = true;
+            m_Progress.SomethingToSay = true;
+            m_Progress.Saved = true;
 
             // A null exception is taken as success.
-            if (spec == null)
+            if (error == null)
             {
-                creatorIterator.Fine = true;
+                m_Progress.Fine = true;
             }
             else
             {
-                creatorIterator.Fine = false;
-                creatorIterator.BadMessage = spec.Message;
+                m_Progress.Fine = false;
+                m_Progress.BadMessage = error.Message;
             }
         }
-        private async Task<bool> FillDecorator(CancellationToken cancel)
+        private async Task<bool> CreatePackAsync(CancellationToken cancel)
         {
             CasePackCreator creator = new(TxtDestinationFile.Text.ToLower(), PbPackPassword.Password);
             creator.SubscribeToProgress(ProgressUc.OnProgress);
 
-            var result = await creator.Start(_VisitorIterator.CaseId,
+            var result = await creator.Start(m_Case.CaseId,
                 m_Customer,
                 PacketDataTypes.CaseNotes,
                 PacketCompressions.Regular,

@@ -59,12 +59,12 @@ public sealed class CaseRecordsTests : IDisposable
         var watcher = NewCase(101);
         var files = watcher.RunAnnotation();
 
-        var folder = CaseFileDbModel.RegisterManager(_folder, 9, watcher);
-        ResolverModelExpression.SearchAnnotation(files, folder, UserLoginOptionType.None);
+        var folder = CaseFileDbModel.FromDirectory(_folder, 9, watcher);
+        ResolverModelExpression.InsertRecord(files, folder, UserLoginOptionType.None);
         foreach (var path in _folder.GetFiles().OrderBy(x => x.Name))
-            ResolverModelExpression.SearchAnnotation(files, CaseFileDbModel.UpdateManager(new DirectoryInfo(path.FullName), null, null, folder.Id, watcher, "1"), UserLoginOptionType.None);
+            ResolverModelExpression.InsertRecord(files, CaseFileDbModel.FromFile(new DirectoryInfo(path.FullName), null, null, folder.Id, watcher, "1"), UserLoginOptionType.None);
 
-        var stored = ResolverModelExpression.ConnectAnnotation(files, InvocationModel.Existing);
+        var stored = ResolverModelExpression.ReadFiles(files, InvocationModel.Existing);
         Assert.Equal(
             new (long, FsObjectType, string, long, long?, string?, string)[] {
                 (1, FsObjectType.Folder, ".box", 9, null, "2", _folder.FullName),
@@ -72,13 +72,13 @@ public sealed class CaseRecordsTests : IDisposable
                 (3, FsObjectType.File, ".txt", 3, 1, "1", Path.Combine(_folder.FullName, "Notes.TXT")) },
             stored.Select(x => (x.Id, x.FsoType, x.FileExtension, x.FileSize, x.ParentFolderId, x.Priority, x.LocalPath)));
         Assert.All(stored, x => Assert.Equal(("ACME", 7L), (x.OriginalCustAbbrev, x.CreationActionId)));
-        Assert.Equal(2, ResolverModelExpression.TestAnnotation(files, folder.Id, InvocationModel.Existing).Count);
-        Assert.False(ResolverModelExpression.InsertAnnotation(files, stored[2].LocalPath, folder.Id));
+        Assert.Equal(2, ResolverModelExpression.ReadPathsInFolder(files, folder.Id, InvocationModel.Existing).Count);
+        Assert.False(ResolverModelExpression.IsPathFree(files, stored[2].LocalPath, folder.Id));
 
         ResolverModelExpression.DeleteFile(files, stored[2], 12);
-        Assert.Equal(2, ResolverModelExpression.ConnectAnnotation(files, InvocationModel.Existing).Count);
-        Assert.Equal(12, ResolverModelExpression.FlushAnnotation(files, 3, InvocationModel.Deleted).DeletionActionId);
-        Assert.True(ResolverModelExpression.InsertAnnotation(files, stored[2].LocalPath, folder.Id));
+        Assert.Equal(2, ResolverModelExpression.ReadFiles(files, InvocationModel.Existing).Count);
+        Assert.Equal(12, ResolverModelExpression.ReadFile(files, 3, InvocationModel.Deleted).DeletionActionId);
+        Assert.True(ResolverModelExpression.IsPathFree(files, stored[2].LocalPath, folder.Id));
     }
 
     [Fact]
@@ -87,8 +87,8 @@ public sealed class CaseRecordsTests : IDisposable
         var file = new FileInfo(Path.Combine(_folder.FullName, "x.bin"));
         File.WriteAllText(file.FullName, "z");
         var watcher = NewCase(104, _folder.FullName, "Scan.PDF");
-        var parent = CaseFileDbModel.UpdateManager(new DirectoryInfo(file.FullName), null, 3, null, watcher, "1");
-        var copy = CaseFileDbModel.CollectManager(file, null, parent, parent, watcher, "4");
+        var parent = CaseFileDbModel.FromFile(new DirectoryInfo(file.FullName), null, 3, null, watcher, "1");
+        var copy = CaseFileDbModel.FromSourceFile(file, null, parent, parent, watcher, "4");
 
         Assert.Equal((".pdf", ".pdf"), (parent.FileExtension, copy.FileExtension));
         Assert.Equal((3L, parent.OriginalUuid, parent.Id, (long?)null), (copy.LatestPackId!.Value, copy.OriginalUuid, copy.ParentFileId!.Value, copy.ParentFolderId));
@@ -99,7 +99,7 @@ public sealed class CaseRecordsTests : IDisposable
     {
         // The root alone, shorter than the old fixed trim, still gives a record of where it lies.
         var root = new DirectoryInfo(Path.GetPathRoot(_folder.FullName)!);
-        Assert.Equal(root.FullName, CaseFileDbModel.RegisterManager(root, 0, NewCase(105)).LocalPath);
+        Assert.Equal(root.FullName, CaseFileDbModel.FromDirectory(root, 0, NewCase(105)).LocalPath);
     }
 
     [Fact]
@@ -113,10 +113,10 @@ public sealed class CaseRecordsTests : IDisposable
         Assert.Equal(first.Id + 1, second.Id);
 
         var watcher = NewCase(106);
-        var file = CaseFileDbModel.RegisterManager(_folder, 0, watcher);
-        ResolverModelExpression.DefineAnnotation(watcher.RunAnnotation(), file, new CollectionReponse { Id = second.Id }, UserLoginOptionType.QueuePipelines, out var pipeline);
-        ResolverModelExpression.DefineAnnotation(watcher.RunAnnotation(), CaseFileDbModel.RegisterManager(_folder, 0, watcher), new CollectionReponse { Id = second.Id }, UserLoginOptionType.QueuePipelines, out var next);
-        ResolverModelExpression.DefineAnnotation(watcher.RunAnnotation(), CaseFileDbModel.RegisterManager(_folder, 0, watcher), new CollectionReponse { Id = second.Id }, UserLoginOptionType.None, out var none);
+        var file = CaseFileDbModel.FromDirectory(_folder, 0, watcher);
+        ResolverModelExpression.InsertFile(watcher.RunAnnotation(), file, new CollectionReponse { Id = second.Id }, UserLoginOptionType.QueuePipelines, out var pipeline);
+        ResolverModelExpression.InsertFile(watcher.RunAnnotation(), CaseFileDbModel.FromDirectory(_folder, 0, watcher), new CollectionReponse { Id = second.Id }, UserLoginOptionType.QueuePipelines, out var next);
+        ResolverModelExpression.InsertFile(watcher.RunAnnotation(), CaseFileDbModel.FromDirectory(_folder, 0, watcher), new CollectionReponse { Id = second.Id }, UserLoginOptionType.None, out var none);
 
         Assert.Null(none);
         Assert.Equal(pipeline.Id + 1, next.Id);
@@ -124,16 +124,16 @@ public sealed class CaseRecordsTests : IDisposable
         Assert.Equal((5L, (long)ActionTypeId.RenameCase, first.Id), db.QuerySingle<(long, long, long)>(new DbSqlText("SELECT CaseId, ActionType, ParentId FROM Actions WHERE Id = @Id", new { second.Id })));
         Assert.Equal("\"Case A\"", db.QuerySingle<string>(new DbSqlText("SELECT Info FROM ActionDetails WHERE ActionId = @Id", new { first.Id })));
         Assert.Equal((106L, file.Id, "Handling", 0L), db.QuerySingle<(long, long, string, long)>(new DbSqlText("SELECT CaseId, FileId, StageStatus, FailedAttempts FROM AssetPipelines WHERE Id = @Id", new { pipeline.Id })));
-        Assert.Equal(second.Id, ResolverModelExpression.FlushAnnotation(watcher.RunAnnotation(), file.Id, InvocationModel.Existing).CreationActionId);
+        Assert.Equal(second.Id, ResolverModelExpression.ReadFile(watcher.RunAnnotation(), file.Id, InvocationModel.Existing).CreationActionId);
     }
 
     [Fact]
     public void The_cases_read_mapping_reads_its_files()
     {
         var watcher = NewCase(107);
-        var folder = CaseFileDbModel.RegisterManager(_folder, 0, watcher);
-        ResolverModelExpression.SearchAnnotation(watcher.RunAnnotation(), folder, UserLoginOptionType.None);
+        var folder = CaseFileDbModel.FromDirectory(_folder, 0, watcher);
+        ResolverModelExpression.InsertRecord(watcher.RunAnnotation(), folder, UserLoginOptionType.None);
 
-        Assert.Equal(folder.Id, Assert.Single(ResolverModelExpression.ConnectAnnotation(watcher.IncludeAnnotation(), InvocationModel.Existing)).Id);
+        Assert.Equal(folder.Id, Assert.Single(ResolverModelExpression.ReadFiles(watcher.IncludeAnnotation(), InvocationModel.Existing)).Id);
     }
 }

@@ -23,7 +23,7 @@ public class TagsTests
         Assert.Equal(2, list.Count);
         Assert.Equal("Smith", list[0].Value);
         Assert.Equal(GeneralShared.OrchestrateShared.FormEntryType.LongText, list[0].EntryType);
-        Assert.Equal("desk", list[0].InstantiateManager());
+        Assert.Equal("desk", list[0].Origin());
         Assert.Equal("Unit", list[1].Display);
 
         var oneTag = StrategyAlgoState.FromJson(Parse(TwoTags.Replace("},\n", "}]//").Split("//")[0]))!;
@@ -37,7 +37,7 @@ public class TagsTests
         Assert.Equal(["Officer", "Unit"], written.RootElement.EnumerateArray().Select(x => x.GetProperty("Name").GetString()));
         Assert.Equal(["Smith", "North"], written.RootElement.EnumerateArray().Select(x => x.GetProperty("Value").GetString()));
 
-        var json = list[0].DeleteManager();
+        var json = list[0].ToJson();
         Assert.Equal("Smith", (string?)json[nameof(Message.m_AccountReponse)]);
         Assert.Equal("OTag", (string?)json[nameof(Message.m_UserReponse)]);
     }
@@ -53,7 +53,7 @@ public class TagsTests
     {
         var trim = (CasePackInternalInfo)field;
         var tag = StrategyAlgoState.FromJson(Parse(TwoTags))!.Tags()[0];
-        var copy = tag.PushManager(trim);
+        var copy = tag.Trimmed(trim);
         Assert.Equal(tag.Uuid, copy.Uuid);
         Assert.Equal(trim == CasePackInternalInfo.m_CacheReponse ? null : "Smith", copy.Value);
     }
