@@ -14,7 +14,7 @@ namespace VelreLio
     internal static class DialogHelpers
     {
         internal static Task<MessageBoxResult> ShowMessageAsync(this FrameworkElement element, string title, string message)
-            => Adapter.CalcProduct(Window.GetWindow(element), title, message, SetterAnnotationMapping.Ok);
+            => Adapter.ShowAsync(Window.GetWindow(element), title, message, SetterAnnotationMapping.Ok);
 
         /// <summary>
         /// Yes for the affirmative button, No for the other.

@@ -18,6 +18,6 @@ internal static class FactoryModel
     {
       // For example, with the defaults and a ConsumerModel text of "= 3" this gives
       // "DeletionActionId = 3 and". The connector is left at the end.
-      return $"{helper} {def.ConsumerModel} {cont}";
+      return $"{helper} {def.Condition} {cont}";
     }
 }

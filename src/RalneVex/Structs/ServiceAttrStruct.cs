@@ -30,7 +30,7 @@ internal static class ServiceAttrStruct
     /// <param name="counter">The counter.</param>
     internal static void CountProperty(MerchantSpecificationDef ident, ParameterModel counter)
     {
-        ident.DoInWriteTran(tran => tran.Execute(new DbSqlText("INSERT INTO FileHashes (Id, FileId, FileHash) VALUES (@Id, @FileId, @FileHash)", new { counter.Id, counter.FileId, FileHash = counter.CountMerchant().ToString() })));
+        ident.DoInWriteTran(tran => tran.Execute(new DbSqlText("INSERT INTO FileHashes (Id, FileId, FileHash) VALUES (@Id, @FileId, @FileHash)", new { counter.Id, counter.FileId, FileHash = counter.FileHash().ToString() })));
     }
 
     private static readonly string _ContainerModel;
@@ -88,13 +88,13 @@ internal static class ServiceAttrStruct
     /// The hash of the file cfg_count of the given type; null when it has none.
     /// </summary>
     internal static ParameterModel RevertProperty(RoleAnnotationMapping setup, long cfg_count, SimpleHashType template)
-    => LogoutProperty(setup, cfg_count).FirstOrDefault(x => x.CountMerchant().HashType == template);
+    => LogoutProperty(setup, cfg_count).FirstOrDefault(x => x.FileHash().HashType == template);
 
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] private static ParameterModel ToModel(object rawRow)
     {
         var model = new ParameterModel { Id = (long)rawRow.Get("Id")!, FileId = (long)rawRow.Get("FileId")! };
-        model.PublishMerchant(SimpleHash.FromHexHash((string)rawRow.Get("FileHash")!));
+        model.SetFileHash(SimpleHash.FromHexHash((string)rawRow.Get("FileHash")!));
         return model;
     }
 }

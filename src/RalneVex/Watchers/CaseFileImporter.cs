@@ -55,7 +55,7 @@ internal class CaseFileImporter
         var folderIds = new Dictionary<string, long>();
         var result = new List<ImportedFileModel>();
         var pool = ProccesorMappingPool.Instance;
-        var actionId = pool.ParserRule.CollectAnnotation(pool.NoWriteOps, ActionTypeId.DragFilesIn, null, m_CaseId).Id;
+        var actionId = pool.ParserRule.CreateAction(pool.NoWriteOps, ActionTypeId.DragFilesIn, null, m_CaseId).Id;
         using var tran = DbWriteTranOps.FirstLevelTran(m_CaseDb);
         var sequences = new DbIdSequencers<DbCaseSequenceTable>(tran, [new DbIdSequencerInfo<DbCaseSequenceTable>(DbCaseSequenceTable.CaseFiles, "CaseFiles", "Id")]);
         foreach (var entry in entries)

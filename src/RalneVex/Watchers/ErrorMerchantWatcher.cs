@@ -25,7 +25,7 @@ internal partial class ErrorMerchantWatcher : AdapterModelExpression<ManagerSpec
 
 	internal void RateAnnotation(IDbWriteOps db, AssetPipelineDbModel model)
 	{
-		IncludeProperty.DoInWriteTran(db, tran =>
+		Store.DoInWriteTran(db, tran =>
 		{
 			// Only a model without a stage pulls in the Admission rows. Those rows all carry a
 			// stage, so the recursive call stops after one level.
@@ -67,7 +67,7 @@ internal partial class ErrorMerchantWatcher : AdapterModelExpression<ManagerSpec
 		// "= NULL" never matches in SQL, so a null stage has to be compared with IS.
 		string statementTerm = stage == null ? "IS @Stage" : "= @Stage";
 		DbSqlText qry = new($"SELECT * FROM ManagerTable WHERE Reference = @Reference AND Stage {statementTerm}");
-		IReadOnlyList<object> rows = IncludeProperty.WithReadTran(db, tran => tran.Query(new DbSqlText(qry.SqlText, new { Reference = reference, Stage = stage?.ToString() })));
+		IReadOnlyList<object> rows = Store.WithReadTran(db, tran => tran.Query(new DbSqlText(qry.SqlText, new { Reference = reference, Stage = stage?.ToString() })));
 		return AddAnnotation(rows, Const.Reference);
 	}
 
@@ -75,14 +75,14 @@ internal partial class ErrorMerchantWatcher : AdapterModelExpression<ManagerSpec
 	{
 		string statementTerm = stage == null ? "IS @Stage" : "= @Stage";
 		DbSqlText qry = new($"SELECT * FROM ManagerTable WHERE Reference = @Reference AND Stage {statementTerm}");
-		IReadOnlyList<object> rows = await IncludeProperty.WithReadTranAsync(db, tran => tran.QueryAsync(new DbSqlText(qry.SqlText, new { Reference = reference, Stage = stage?.ToString() })));
+		IReadOnlyList<object> rows = await Store.WithReadTranAsync(db, tran => tran.QueryAsync(new DbSqlText(qry.SqlText, new { Reference = reference, Stage = stage?.ToString() })));
 		return AddAnnotation(rows, Const.Reference);
 	}
 
 	internal AssetPipelineDbModel ConcatAnnotation(IDbReadOps db, long id)
 	{
 		string qry = "SELECT * FROM ManagerTable WHERE Id = @Id";
-		object row = IncludeProperty.WithReadTran(db, tran => tran.QuerySingleOrDefault(new DbSqlText(qry, new { Id = id })));
+		object row = Store.WithReadTran(db, tran => tran.QuerySingleOrDefault(new DbSqlText(qry, new { Id = id })));
 		// An unknown id gives null, not an exception.
 		return row == null ? default : ToModel(row);
 	}
@@ -91,13 +91,13 @@ internal partial class ErrorMerchantWatcher : AdapterModelExpression<ManagerSpec
 	{
 		// Rows come oldest LastHandled first.
 		DbSqlText qry = new("SELECT * FROM ManagerTable WHERE Stage = @Stage ORDER BY LastHandled ASC");
-		IReadOnlyList<object> rows = IncludeProperty.WithReadTran(db, tran => tran.Query(new DbSqlText(qry.SqlText, new { Stage = stage.ToString() })));
+		IReadOnlyList<object> rows = Store.WithReadTran(db, tran => tran.Query(new DbSqlText(qry.SqlText, new { Stage = stage.ToString() })));
 		return FillAnnotation(rows, Const.Reference);
 	}
 
 	internal void CustomizeAnnotation(IDbWriteOps db)
 	{
-		IncludeProperty.DoInWriteTran(db, tran =>
+		Store.DoInWriteTran(db, tran =>
 		{
 			DbSqlText qry = new(m_RefModel[5]);
 			tran.Execute(qry);

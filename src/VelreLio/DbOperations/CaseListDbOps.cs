@@ -138,7 +138,7 @@ internal static class CaseListDbOps
     internal static void DeleteFiles(WatcherAttrComp caseComp, IEnumerable<ImportedFileModel> files)
     {
         var pool = ProccesorMappingPool.Instance;
-        var action = pool.ParserRule.CollectAnnotation(pool.NoWriteOps, ActionTypeId.RemoveFiles, null, caseComp.CaseId);
+        var action = pool.ParserRule.CreateAction(pool.NoWriteOps, ActionTypeId.RemoveFiles, null, caseComp.CaseId);
         var caseFiles = new CaseFileImporter(caseComp.ReadAnnotation(), caseComp.CaseId).Files();
         var ids = files.Select(static x => x.Id).ToHashSet();
         var folders = caseFiles.Where(x => x.FileSize == null && ids.Contains(x.Id)).Select(static x => x.RelativePath + "\\").ToList();

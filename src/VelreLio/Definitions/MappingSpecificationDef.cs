@@ -59,6 +59,6 @@ namespace VelreLio.Definitions
 		/// <summary>
 		/// Returns the backing list itself, so edits through it change this record.
 		/// </summary>
-		internal List<PrototypeAttrStruct> FillMapping() => _fields;
+		internal List<PrototypeAttrStruct> Fields() => _fields;
 	}
 }

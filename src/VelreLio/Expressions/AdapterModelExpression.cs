@@ -6,15 +6,15 @@ namespace VelreLio.Expressions;
 
 /// <summary>
 /// Base for wrappers over one reference-type value. The value is fixed at construction and exposed
-/// read-only through IncludeProperty.
+/// read-only through Store.
 /// </summary>
 internal abstract class AdapterModelExpression<T> where T : class
 {
-    private readonly T baseModel;
+    private readonly T m_Value;
 
-    internal T IncludeProperty => this.baseModel;
+    internal T Store => this.m_Value;
 
-    protected AdapterModelExpression(T key) => this.baseModel = key;
+    protected AdapterModelExpression(T store) => this.m_Value = store;
 
     static AdapterModelExpression()
     {

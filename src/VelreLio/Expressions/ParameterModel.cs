@@ -13,7 +13,7 @@ namespace VelreLio.Expressions
         private readonly long _fileId;
 
         /// <summary>
-        /// Holds its default value until PublishMerchant is called. It can then be replaced at any
+        /// Holds its default value until SetFileHash is called. It can then be replaced at any
         /// time.
         /// </summary>
         private SimpleHash _fileHash;
@@ -25,10 +25,10 @@ namespace VelreLio.Expressions
 
         internal long FileId { get => _fileId; init => _fileId = value; }
 
-        internal SimpleHash CountMerchant()
+        internal SimpleHash FileHash()
         => _fileHash;
 
-        internal void PublishMerchant(SimpleHash config)
-        { _fileHash = config; }
+        internal void SetFileHash(SimpleHash hash)
+        { _fileHash = hash; }
     }
 }

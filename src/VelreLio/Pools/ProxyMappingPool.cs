@@ -15,19 +15,19 @@ using Factories;
 /// </summary>
 internal class ProxyMappingPool : IDatabaseVersionScript
 {
-    private readonly Version _ObserverModel;
-    public Version DbVersion => _ObserverModel;
+    private readonly Version m_DbVersion;
+    public Version DbVersion => m_DbVersion;
 
-    public void Run(IDbWriteTranOps init)
+    public void Run(IDbWriteTranOps tran)
     {
-        init.Execute(new DbSqlText("CREATE TABLE CaseFiles (Id INTEGER PRIMARY KEY, LatestPackId INTEGER, OriginalPackUuid TEXT, OriginalUuid TEXT NOT NULL, OriginalCustAbbrev TEXT, ParentFolderId INTEGER, ParentFileId INTEGER, Priority TEXT, FsoType INTEGER NOT NULL, FileOrigin INTEGER NOT NULL, FileExtension TEXT, FileSize INTEGER NOT NULL, LocalPath TEXT NOT NULL, CreationTime TEXT NOT NULL, CreationActionId INTEGER NOT NULL, DeletionActionId INTEGER, Info TEXT)"));
-        init.Execute(new DbSqlText("CREATE TABLE FileHashes (Id INTEGER PRIMARY KEY, FileId INTEGER NOT NULL, FileHash TEXT NOT NULL)"));
-        init.Execute(new DbSqlText("CREATE TABLE ImportedCasePacks (Id INTEGER PRIMARY KEY, ParentPackId INTEGER, Uuid TEXT NOT NULL, Info TEXT, ImportedActionId INTEGER NOT NULL)"));
+        tran.Execute(new DbSqlText("CREATE TABLE CaseFiles (Id INTEGER PRIMARY KEY, LatestPackId INTEGER, OriginalPackUuid TEXT, OriginalUuid TEXT NOT NULL, OriginalCustAbbrev TEXT, ParentFolderId INTEGER, ParentFileId INTEGER, Priority TEXT, FsoType INTEGER NOT NULL, FileOrigin INTEGER NOT NULL, FileExtension TEXT, FileSize INTEGER NOT NULL, LocalPath TEXT NOT NULL, CreationTime TEXT NOT NULL, CreationActionId INTEGER NOT NULL, DeletionActionId INTEGER, Info TEXT)"));
+        tran.Execute(new DbSqlText("CREATE TABLE FileHashes (Id INTEGER PRIMARY KEY, FileId INTEGER NOT NULL, FileHash TEXT NOT NULL)"));
+        tran.Execute(new DbSqlText("CREATE TABLE ImportedCasePacks (Id INTEGER PRIMARY KEY, ParentPackId INTEGER, Uuid TEXT NOT NULL, Info TEXT, ImportedActionId INTEGER NOT NULL)"));
     }
 
     public ProxyMappingPool()
     {
-        _ObserverModel = new Version(1, 1);
+        m_DbVersion = new Version(1, 1);
     }
 
     static ProxyMappingPool()

@@ -42,21 +42,21 @@ internal static class InfoTaskProperty
             AccountIteratorFactory.InterruptDatabase(-149359429 ^ -149374891), 
             AccountIteratorFactory.InterruptDatabase(865212946 ^ 865226336)
         };
-        // Built from a further key and all five entries. SetupAttr passes it to CallProperty as
+        // Built from a further key and all five entries. ReadImportedPacks passes it to CallProperty as
         // the query.
         _ParamsModel = ProccesorMethod.DisableSetter(AccountIteratorFactory.InterruptDatabase(-1173264767 ^ -1173279303), _TemplateModel, ProccesorMethod.CompareContainer);
     }
 
-    internal static void SelectAttr(MerchantSpecificationDef item, BroadcasterModel visitor)
+    internal static void InsertImportedPack(MerchantSpecificationDef tran, BroadcasterModel pack)
     {
-        item.Execute(new DbSqlText("INSERT INTO ImportedCasePacks (Id, ParentPackId, Uuid, Info, ImportedActionId) VALUES (@Id, @ParentPackId, @Uuid, @Info, @ImportedActionId)",
-            new { visitor.Id, visitor.ParentPackId, Uuid = visitor.Uuid.ToString(), Info = visitor.Info?.ToJsonText(), visitor.ImportedActionId }));
+        tran.Execute(new DbSqlText("INSERT INTO ImportedCasePacks (Id, ParentPackId, Uuid, Info, ImportedActionId) VALUES (@Id, @ParentPackId, @Uuid, @Info, @ImportedActionId)",
+            new { pack.Id, pack.ParentPackId, Uuid = pack.Uuid.ToString(), Info = pack.Info?.ToJsonText(), pack.ImportedActionId }));
     }
 
     /// <summary>
     /// The query runs inside init.EnumerateProperty; the mapped rows are keyed by their Id.
     /// </summary>
-    internal static ClassListenerObject SetupAttr(RoleAnnotationMapping init) => new(init.EnumerateProperty(dbReadOps =>
+    internal static ClassListenerObject ReadImportedPacks(RoleAnnotationMapping init) => new(init.EnumerateProperty(dbReadOps =>
         {
             var startColumn = dbReadOps.CallProperty(_ParamsModel, AccountIteratorFactory.InterruptDatabase(713576391 ^ 713595104));
             // A null result becomes an empty list, so ClassListenerObject never receives null.

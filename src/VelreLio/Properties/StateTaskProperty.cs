@@ -15,7 +15,7 @@ internal class StateTaskProperty : FixedHierarchicallySortedFlatList<CasePackTem
 	/// Builds the sorted hierarchy from the imported packs. Each key i is a pack's Id: it sorts the
 	/// pack and is its temp id, and ParentPackId is the parent's, so Keys and Values must line up.
 	/// </summary>
-	internal static StateTaskProperty RestartMerchant(ClassListenerObject init)
+	internal static StateTaskProperty FromImportedPacks(ClassListenerObject init)
 	{
 		var res = new StateTaskProperty();
 

@@ -6,35 +6,35 @@ namespace VelreLio.Rules
 {
     internal class IssuerRule
     {
-        private string _Definition;
+        private string m_Message;
         /// <summary>
         /// Nullable: the two-argument constructor and IsValid set it, a rule made without either
         /// leaves it null, which reads as not valid.
         /// </summary>
-        private readonly bool? _Resolver;
-        internal string CreateProduct() => _Definition;
-        internal bool? CalculateProduct() => _Resolver;
+        private readonly bool? m_Valid;
+        internal string Message() => m_Message;
+        internal bool? Valid() => m_Valid;
 
         internal bool IsValid
         {
-            get => _Resolver == true;
-            init => _Resolver = value;
+            get => m_Valid == true;
+            init => m_Valid = value;
         }
 
         internal string PopupMessage
         {
-            get => _Definition;
-            set => _Definition = value;
+            get => m_Message;
+            set => m_Message = value;
         }
 
         internal IssuerRule()
         {
         }
 
-        internal IssuerRule(string key, bool bclose)
+        internal IssuerRule(string message, bool valid)
         {
-            _Definition = key;
-            _Resolver = bclose;
+            m_Message = message;
+            m_Valid = valid;
         }
 
         /// <summary>

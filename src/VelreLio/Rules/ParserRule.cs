@@ -14,13 +14,13 @@ using VelreLio.Pools;
 
 internal class ParserRule : AdapterModelExpression<ProccesorMappingPool>
 {
-	internal ParserRule(ProccesorMappingPool key) : base(key) { }
+	internal ParserRule(ProccesorMappingPool pool) : base(pool) { }
 
-	internal void RegisterAnnotation(IDbWriteOps db, MappingSpecificationDef mapping, bool output)
+	internal void InsertAction(IDbWriteOps db, MappingSpecificationDef mapping, bool output)
 	{
-		IncludeProperty.DoInWriteTran(db, tran =>
+		Store.DoInWriteTran(db, tran =>
 		{
-			InsertAnnotation(tran, mapping);
+			InsertActionRows(tran, mapping);
 			// With a null Desc1 the transaction still runs but nothing is printed.
 			if (output && mapping.Desc1 != null)
 			{
@@ -29,11 +29,11 @@ internal class ParserRule : AdapterModelExpression<ProccesorMappingPool>
 		});
 	}
 
-	internal void UpdateAnnotation(IDbWriteTranOps parentTran, MappingSpecificationDef mapping)
+	internal void InsertActionIn(IDbWriteTranOps parentTran, MappingSpecificationDef mapping)
 	{
-		IncludeProperty.DoInWriteTran(parentTran, tran =>
+		Store.DoInWriteTran(parentTran, tran =>
 		{
-			InsertAnnotation(tran, mapping);
+			InsertActionRows(tran, mapping);
 			if (mapping.Desc1 != null)
 			{
 				Printer.Instance.Msg("{0}", mapping.Desc1);
@@ -41,24 +41,24 @@ internal class ParserRule : AdapterModelExpression<ProccesorMappingPool>
 		});
 	}
 
-	internal MappingSpecificationDef CollectAnnotation(IDbWriteOps db, ActionTypeId actionType, long? register, long? href = null, IEnumerable<PrototypeAttrStruct> details = null)
+	internal MappingSpecificationDef CreateAction(IDbWriteOps db, ActionTypeId actionType, long? parentId, long? caseId = null, IEnumerable<PrototypeAttrStruct> details = null)
 	{
 		// Desc1 takes whatever text Printer has captured so far, and the mapping is always marked
 		// Extended. The action and its details are written with ids from the global sequences.
-		var mapping = new MappingSpecificationDef { ParentId = register, CaseId = href, Extended = true, ActionType = actionType, When = DateTimeOffset.UtcNow, Desc1 = Printer.Instance.Capture() };
+		var mapping = new MappingSpecificationDef { ParentId = parentId, CaseId = caseId, Extended = true, ActionType = actionType, When = DateTimeOffset.UtcNow, Desc1 = Printer.Instance.Capture() };
 		if (details != null)
-			mapping.FillMapping().AddRange(details);
-		RegisterAnnotation(db, mapping, false);
+			mapping.Fields().AddRange(details);
+		InsertAction(db, mapping, false);
 		return mapping;
 	}
 
-	private void InsertAnnotation(IDbWriteTranOps tran, MappingSpecificationDef mapping)
+	private void InsertActionRows(IDbWriteTranOps tran, MappingSpecificationDef mapping)
 	{
-		mapping.Id = IncludeProperty.NextId(DbGlobalSequenceTable.Actions);
+		mapping.Id = Store.NextId(DbGlobalSequenceTable.Actions);
 		tran.ExecuteInsert("Actions", ProperColumnsPairList.Create(DbPair.Pair("Id", mapping.Id), DbPair.Pair("ParentId", new DbPairValue(mapping.ParentId)),
 			DbPair.Pair("CaseId", new DbPairValue(mapping.CaseId)), DbPair.Pair("ActionType", (int)mapping.ActionType), DbPair.Pair("When", new DbPairValue(mapping.When))));
-		foreach (var field in mapping.FillMapping())
-			tran.ExecuteInsert("ActionDetails", ProperColumnsPairList.Create(DbPair.Pair("Id", IncludeProperty.NextId(DbGlobalSequenceTable.ActionDetails)),
+		foreach (var field in mapping.Fields())
+			tran.ExecuteInsert("ActionDetails", ProperColumnsPairList.Create(DbPair.Pair("Id", Store.NextId(DbGlobalSequenceTable.ActionDetails)),
 				DbPair.Pair("ActionId", mapping.Id), DbPair.Pair("FieldType", (int)field.FieldType), DbPair.Pair("Info", field.Info?.ToJsonString())));
 	}
 }

@@ -16,7 +16,7 @@ namespace VelreLio.Shared
         /// of its results are OK. Only YesNo supplies settings, to relabel the buttons. The others
         /// pass null and keep the dialog's default labels.
         /// </summary>
-        static readonly FixedKeyedList<SetterAnnotationMapping, IssuerModel> system = new(
+        static readonly FixedKeyedList<SetterAnnotationMapping, IssuerModel> s_Choices = new(
             x => x.Button,
             new[]
             {
@@ -47,14 +47,14 @@ namespace VelreLio.Shared
                     })
             });
 
-        internal static async Task<MessageBoxResult> CalcProduct(
+        internal static async Task<MessageBoxResult> ShowAsync(
             Window win,
             string? title,
             string? message,
             SetterAnnotationMapping buttons,
             MessageBoxImage image = default, bool limitedSize = false)
         {
-            var model = system[buttons];
+            var model = s_Choices[buttons];
             // win must be a MetroWindow, or this cast throws InvalidCastException. Settings are
             // built fresh on each call from the creator.
             var result = await ((MetroWindow)win).ShowMessageAsync(
@@ -69,16 +69,16 @@ namespace VelreLio.Shared
                 : model.NegativeResult;
         }
 
-        internal static Task<MessageBoxResult> PrepareProduct(
-            UserControl last,
-            string? token,
-            string? state,
-            SetterAnnotationMapping init2,
-            MessageBoxImage setup3 = default)
+        internal static Task<MessageBoxResult> ShowInWindowOfAsync(
+            UserControl control,
+            string? title,
+            string? message,
+            SetterAnnotationMapping buttons,
+            MessageBoxImage image = default)
         {
             // The dialog is shown on the window that hosts the control, which must be a
             // MetroWindow.
-            return CalcProduct(Window.GetWindow(last), token, state, init2, setup3);
+            return ShowAsync(Window.GetWindow(control), title, message, buttons, image);
         }
 
         private record IssuerModel(

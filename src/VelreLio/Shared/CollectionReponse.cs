@@ -47,6 +47,6 @@ namespace VelreLio.Shared
 		/// <summary>
 		/// Returns the backing list itself, not a copy. Changes made through it change this record.
 		/// </summary>
-		internal List<StubReponse> StopMapping() => _fields;
+		internal List<StubReponse> Fields() => _fields;
 	}
 }

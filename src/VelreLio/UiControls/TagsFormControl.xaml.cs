@@ -35,7 +35,7 @@ public partial class TagsFormControl
 
         foreach (var mapping in vm.Mappings.ToList())
         {
-            var entry = CreateTemplateEntry(mapping.UpdateSpecification(), mapping.FillSpecification, vm);
+            var entry = CreateTemplateEntry(mapping.Template(), mapping.Tag, vm);
             if (entry is not null)
                 EntriesPanel.Children.Add(entry.Element);
         }
@@ -46,7 +46,7 @@ public partial class TagsFormControl
             var expander = new TagExpanderControl();
             expander.TbExpanderHeader.Text = attribute.Name;
             foreach (var mapping in attribute.Mappings.ToList())
-                AddEntries(mapping.FillSpecification, vm, expander.ItemsPanel.Children, vm.Mappings);
+                AddEntries(mapping.Tag, vm, expander.ItemsPanel.Children, vm.Mappings);
             EntriesPanel.Children.Add(expander);
         }
 
@@ -57,7 +57,7 @@ public partial class TagsFormControl
     private static void AddEntries(ConfigurationReponse tag, CollectionManagerTask viewModel,
         UIElementCollection children, ICollection<GetterMappingPool> mappings)
     {
-        var attribute = viewModel.Attributes.FirstOrDefault(x => x.Mappings.Any(m => m.FillSpecification == tag));
+        var attribute = viewModel.Attributes.FirstOrDefault(x => x.Mappings.Any(m => m.Tag == tag));
         var entry = attribute is null ? null : CreateAttributeEntry(tag, attribute, viewModel);
         if (entry is null)
             return;
@@ -72,7 +72,7 @@ public partial class TagsFormControl
     private static TagEntry? CreateAttributeEntry(ConfigurationReponse tag,
         GlobalAttrComp attribute, CollectionManagerTask viewModel)
     {
-        var mapping = attribute.Mappings.FirstOrDefault(x => x.FillSpecification == tag);
+        var mapping = attribute.Mappings.FirstOrDefault(x => x.Tag == tag);
         if (mapping is null)
             return null;
         // Its remove button clears the tag through OnEntryCleared.
@@ -84,7 +84,7 @@ public partial class TagsFormControl
     private TagEntry? CreateTemplateEntry(ITagTemplateProperties template, ConfigurationReponse existingTag,
         CollectionManagerTask viewModel)
     {
-        var mapping = viewModel.Mappings.FirstOrDefault(x => x.UpdateSpecification() == template);
+        var mapping = viewModel.Mappings.FirstOrDefault(x => x.Template() == template);
         if (mapping is null)
             return null;
 
@@ -135,7 +135,7 @@ public partial class TagsFormControl
         if (_isInitializing || sender is not TextBox { Tag: GetterMappingPool mapping } box)
             return;
         // Only a changed value is written.
-        if (box.Text == (mapping.FillSpecification?.Value ?? ""))
+        if (box.Text == (mapping.Tag?.Value ?? ""))
             return;
         await CommitAsync(mapping, box.Text);
     }
@@ -173,7 +173,7 @@ public partial class TagsFormControl
         {
             var mapping = (GetterMappingPool)combo.Tag;
             _isInitializing = true;
-            combo.SelectedItem = FindItem(mapping.UpdateSpecification().Choices ?? [], mapping.FillSpecification?.Value, (List<ComboBoxItem>)combo.ItemsSource);
+            combo.SelectedItem = FindItem(mapping.Template().Choices ?? [], mapping.Tag?.Value, (List<ComboBoxItem>)combo.ItemsSource);
             _isInitializing = false;
         });
     }
@@ -185,7 +185,7 @@ public partial class TagsFormControl
         if (_isInitializing || sender is not ComboBox { Tag: GetterMappingPool mapping } combo)
             return;
         var value = (combo.SelectedItem as ComboBoxItem)?.Content as string;
-        if (value != mapping.FillSpecification?.Value)
+        if (value != mapping.Tag?.Value)
             await CommitAsync(mapping, value);
         await RefreshSelectionAsync(combo);
     }
@@ -194,7 +194,7 @@ public partial class TagsFormControl
     /// Writes the value (null clears it) to the case in the database, off the UI thread.
     /// </summary>
     private static Task CommitAsync(GetterMappingPool mapping, string? value)
-        => Task.Run(() => ProccesorMappingPool.Instance.DoInWriteTran(DbWriteTranOps.None, tran => mapping.InstantiateSpecification(tran, value)));
+        => Task.Run(() => ProccesorMappingPool.Instance.DoInWriteTran(DbWriteTranOps.None, tran => mapping.SetValue(tran, value)));
 
     /// <summary>
     /// Pairs a built UI element with the getter mapping it was created for.

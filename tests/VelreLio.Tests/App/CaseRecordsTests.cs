@@ -107,9 +107,9 @@ public sealed class CaseRecordsTests : IDisposable
     {
         var pool = ProccesorMappingPool.Instance;
         var rule = pool.ParserRule;
-        var first = rule.CollectAnnotation(pool.NoWriteOps, ActionTypeId.CreateCase, null, 5,
+        var first = rule.CreateAction(pool.NoWriteOps, ActionTypeId.CreateCase, null, 5,
             new[] { new global::RalneVex.Structs.PrototypeAttrStruct { FieldType = ActionFieldType.Name, Info = System.Text.Json.Nodes.JsonValue.Create("Case A") } });
-        var second = rule.CollectAnnotation(pool.NoWriteOps, ActionTypeId.RenameCase, first.Id, 5);
+        var second = rule.CreateAction(pool.NoWriteOps, ActionTypeId.RenameCase, first.Id, 5);
         Assert.Equal(first.Id + 1, second.Id);
 
         var watcher = NewCase(106);

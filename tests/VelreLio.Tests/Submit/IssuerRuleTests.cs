@@ -16,7 +16,7 @@ public class IssuerRuleTests
         var rule = IssuerRule.Attempt(x => seen = x, "secret", "Delete");
 
         Assert.Equal("secret", seen);
-        Assert.Equal((true, true, "Successfully deleted."), (rule.IsValid, rule.CalculateProduct(), rule.CreateProduct()));
+        Assert.Equal((true, true, "Successfully deleted."), (rule.IsValid, rule.Valid(), rule.Message()));
     }
 
     [Fact]

@@ -58,18 +58,18 @@ public sealed class TagsFormTests : IDisposable
     void Commit(VelreLio.Pools.GetterMappingPool mapping, string? value)
     {
         using var db = DbWriteTranOps.FirstLevelTran(_conn);
-        mapping.InstantiateSpecification(db, value);
+        mapping.SetValue(db, value);
         db.Complete();
     }
 
     [Fact]
     public void Each_template_gets_a_mapping_with_the_cases_tag_and_the_other_tags_become_attributes()
     {
-        Assert.Equal([null, "North"], _task.Mappings.Select(x => x.FillSpecification?.Value));
-        Assert.Equal(["Officer", "Unit"], _task.Mappings.Select(x => x.UpdateSpecification().Name));
+        Assert.Equal([null, "North"], _task.Mappings.Select(x => x.Tag?.Value));
+        Assert.Equal(["Officer", "Unit"], _task.Mappings.Select(x => x.Template().Name));
         var attribute = Assert.Single(_task.Attributes);
         Assert.Equal((Group, "Desk"), (attribute.Id, attribute.Name));
-        Assert.Equal("7", Assert.Single(attribute.Mappings).FillSpecification.Value);
+        Assert.Equal("7", Assert.Single(attribute.Mappings).Tag.Value);
     }
 
     [Fact]
@@ -79,7 +79,7 @@ public sealed class TagsFormTests : IDisposable
         Commit(_task.Mappings[1], "South");
 
         Assert.Equal(new Dictionary<string, string?> { ["Unit"] = "South", ["Desk"] = "7", ["Officer"] = "Jones" }, StoredTags());
-        Assert.Equal(["Jones", "South"], _task.Mappings.Select(x => x.FillSpecification?.Value));
+        Assert.Equal(["Jones", "South"], _task.Mappings.Select(x => x.Tag?.Value));
     }
 
     [Fact]
@@ -102,7 +102,7 @@ public sealed class TagsFormTests : IDisposable
         using var reader = _conn.GetReader();
         var task = new CollectionManagerTask(_task.Templates, Assert.Single(VelreLio.DbOperations.CaseListDbOps.ReadCases(reader)));
 
-        Assert.Equal([null, null], task.Mappings.Select(x => x.FillSpecification?.Value));
+        Assert.Equal([null, null], task.Mappings.Select(x => x.Tag?.Value));
         Assert.Empty(task.Attributes);
     }
 }

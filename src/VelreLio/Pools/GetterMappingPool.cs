@@ -13,32 +13,32 @@ internal  class
 GetterMappingPool
  {
  private readonly
-  string mappingReponse
+  string m_StartValue
 ;
 private readonly
   GeneralShared.OrchestrateShared.
   ITagTemplateProperties
-  managerReponse;
+  m_Template;
 /// <summary>
 /// This field is the only one of these not marked readonly, so it can be replaced after
-/// construction, in line with FillSpecification having a setter.
+/// construction, in line with Tag having a setter.
 /// </summary>
 private   VelreLio.
   Resolver.ConfigurationReponse
-  merchantReponse;
+  m_Tag;
 private readonly RalneVex.Composer.
-  GlobalAttrComp m_AnnotationReponse;
+  GlobalAttrComp m_Parent;
 private readonly RalneVex.Tasks.
-  CollectionManagerTask m_PropertyReponse;
+  CollectionManagerTask m_TagsTask;
 private readonly Action
-             _AttrReponse;
-public  string   PostSpecification()     {return mappingReponse;}
+             m_OnChanged;
+public  string   StartValue()     {return m_StartValue;}
 internal GeneralShared.
   OrchestrateShared.ITagTemplateProperties
- UpdateSpecification() {return managerReponse;}
+ Template() {return m_Template;}
 internal VelreLio.Resolver.
 ConfigurationReponse
-FillSpecification
+Tag
  {
  // NoInlining stops the JIT from folding this accessor into its callers, so it keeps its own frame
  // in stack traces.
@@ -46,44 +46,44 @@ FillSpecification
 CompilerServices.MethodImpl(   System.Runtime.CompilerServices.MethodImplOptions
                             .NoInlining
                                )]
-             get          {return merchantReponse;}
+             get          {return m_Tag;}
  [System.Runtime.
 CompilerServices.MethodImpl(   System.Runtime.CompilerServices.MethodImplOptions
                             .NoInlining
                                )]
-            set{merchantReponse = value;}
+            set{m_Tag = value;}
 }
                internal RalneVex.Composer.
-GlobalAttrComp GetSpecification
+GlobalAttrComp Parent
  {
 
 [System.Runtime.
 CompilerServices.MethodImpl(   System.Runtime.CompilerServices.MethodImplOptions
                             .NoInlining
-                               )] get{return m_AnnotationReponse;}
+                               )] get{return m_Parent;}
            }
 
-internal Action ForgotSpecification() {
-  return _AttrReponse; }
+internal Action OnChanged() {
+  return m_OnChanged; }
 /// <summary>
 /// The parameters appear in the same order as the readonly fields of the same types.
 /// </summary>
 [System.Runtime.CompilerServices.MethodImpl(
   System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 internal GetterMappingPool   (GeneralShared.OrchestrateShared.
-ITagTemplateProperties      first,
+ITagTemplateProperties      template,
 VelreLio.Resolver.ConfigurationReponse existingTag
                             ,RalneVex.
     Composer.GlobalAttrComp parent                   , RalneVex
   .Tasks.CollectionManagerTask
-                            vis2  , Action            setup3)    {
-    managerReponse = first;
-    merchantReponse = existingTag;
-    m_AnnotationReponse = parent;
-    m_PropertyReponse = vis2;
-    _AttrReponse = setup3;
+                            tagsTask  , Action            onChanged)    {
+    m_Template = template;
+    m_Tag = existingTag;
+    m_Parent = parent;
+    m_TagsTask = tagsTask;
+    m_OnChanged = onChanged;
     // The value the entry started from, so an unchanged entry is not written again.
-    mappingReponse = existingTag?.Value;
+    m_StartValue = existingTag?.Value;
 }
 
 
@@ -94,27 +94,27 @@ VelreLio.Resolver.ConfigurationReponse existingTag
 MethodImpl(System.Runtime.CompilerServices.
           MethodImplOptions.NoInlining)]
 internal  void
-  InstantiateSpecification (GeneralDatabaseShared.
-         IDbWriteOps            last         ,string newValue) {
+  SetValue (GeneralDatabaseShared.
+         IDbWriteOps            db         ,string newValue) {
     // The case's tags: a cleared value (null or empty) takes the tag out, any other value is set
     // on the tag, which is added when the case has none for this template yet.
-    var tags = m_PropertyReponse.Resolver.Info.Tags();
-    var tag = merchantReponse ?? new VelreLio.Resolver.ConfigurationReponse(managerReponse.Uuid, null, managerReponse.Name, managerReponse.Display, managerReponse.EntryType, null, null, null, null);
+    var tags = m_TagsTask.Resolver.Info.Tags();
+    var tag = m_Tag ?? new VelreLio.Resolver.ConfigurationReponse(m_Template.Uuid, null, m_Template.Name, m_Template.Display, m_Template.EntryType, null, null, null, null);
     if (string.IsNullOrEmpty(newValue))
     {
         tags.Remove(tag);
-        merchantReponse = null;
+        m_Tag = null;
     }
     else
     {
         tag.Value = newValue;
         if (!tags.Contains(tag))
             tags.Add(tag);
-        merchantReponse = tag;
+        m_Tag = tag;
     }
     var info = new System.Text.Json.Nodes.JsonArray(tags.Select(static x => (System.Text.Json.Nodes.JsonNode)Constants.Command.m_TagReponse(x).PublishMapping(static (name, value) => (name, value))).ToArray());
-    last.Execute(new GeneralDatabaseShared.DbSqlText("UPDATE Cases SET Info = @Info WHERE Id = @Id", new { Info = info.ToJsonString(), m_PropertyReponse.Resolver.Id }));
-    _AttrReponse?.Invoke();
+    db.Execute(new GeneralDatabaseShared.DbSqlText("UPDATE Cases SET Info = @Info WHERE Id = @Id", new { Info = info.ToJsonString(), m_TagsTask.Resolver.Id }));
+    m_OnChanged?.Invoke();
 }
  }
 }
