@@ -102,32 +102,32 @@ namespace VelreLio
         public Task PlayFileAsync(ImportedFileModel file)
         {
             var viewer = new ImageViewerControl();
-            viewer.EnableAlgo(new Uri(file.ComparedPath));
+            viewer.SetImage(new Uri(file.ComparedPath));
             ViewerHost.Content = viewer;
             return Task.CompletedTask;
         }
 
-        public Task PlayFileExternally(ImportedFileModel reference)
+        public Task PlayFileExternally(ImportedFileModel file)
         {
             var viewModel = new ExternalLauncherViewModel();
-            viewModel.WriteAlgo(new BaseIterator(Path.GetDirectoryName(reference.ComparedPath), Path.GetFileName(reference.ComparedPath)));
+            viewModel.SetFile(new BaseIterator(Path.GetDirectoryName(file.ComparedPath), Path.GetFileName(file.ComparedPath)));
             ViewerHost.Content = new ExternalLauncherControl(viewModel);
             return Task.CompletedTask;
         }
 
         public void SubmitCase(CaseModel item) => new SubmitCaseWindow(item, m_ProxyIterator.FileMapping()) { Owner = this }.ShowDialog();
 
-        public void ShareCase(CaseModel spec) => new CasePackCreatorWindow(spec, m_CustomerInfo) { Owner = this }.ShowDialog();
+        public void ShareCase(CaseModel model) => new CasePackCreatorWindow(model, m_CustomerInfo) { Owner = this }.ShowDialog();
 
         /// <summary>
         /// Lists the cases again and selects the case with the id given, if any.
         /// </summary>
-        public Task RefreshAllCasesAsync(long? res)
+        public Task RefreshAllCasesAsync(long? caseId)
         {
             using (var db = CaseListDbOps.Open(CaseListDbOps.DataDirectory).GetReader())
                 m_Cases = CaseListDbOps.ReadCases(db);
             LstCases.ItemsSource = m_Cases.Select(x => new ListBoxItem { Content = x.CaseName, Tag = x }).ToList();
-            LstCases.SelectedItem = LstCases.Items.Cast<ListBoxItem>().FirstOrDefault(x => ((MessageSpecificationResolver)x.Tag).Id == res);
+            LstCases.SelectedItem = LstCases.Items.Cast<ListBoxItem>().FirstOrDefault(x => ((MessageSpecificationResolver)x.Tag).Id == caseId);
             return Task.CompletedTask;
         }
 

@@ -10,7 +10,7 @@ namespace VelreLio.DbOperations;
 /// </summary>
 public class DbGlobalSequences
 {
-    private readonly DbIdSequencers<DbGlobalSequenceTable> m_ServerModel;
+    private readonly DbIdSequencers<DbGlobalSequenceTable> m_Sequencers;
 
     static DbGlobalSequences()
     {
@@ -20,16 +20,16 @@ public class DbGlobalSequences
 
     public DbGlobalSequences(GeneralDatabaseShared.IDbReadTranOps dbOps)
     {
-        this.m_ServerModel = new DbIdSequencers<DbGlobalSequenceTable>(dbOps, Enum.GetValues<DbGlobalSequenceTable>().Select(static x => new DbIdSequencerInfo<DbGlobalSequenceTable>(x, x.ToString(), "Id")));
+        this.m_Sequencers = new DbIdSequencers<DbGlobalSequenceTable>(dbOps, Enum.GetValues<DbGlobalSequenceTable>().Select(static x => new DbIdSequencerInfo<DbGlobalSequenceTable>(x, x.ToString(), "Id")));
     }
 
-    public long GetNextId(DbGlobalSequenceTable table) => this.m_ServerModel.GetNextId(table);
+    public long GetNextId(DbGlobalSequenceTable table) => this.m_Sequencers.GetNextId(table);
 
     /// <summary>
     /// Gets a retriever for count IDs from the table in one call.
     /// </summary>
     public DbIdSequenceRangeIdRetriever GetNextIds(DbGlobalSequenceTable table, int count)
     {
-      return this.m_ServerModel.GetNextIds(table, count);
+      return this.m_Sequencers.GetNextIds(table, count);
     }
 }

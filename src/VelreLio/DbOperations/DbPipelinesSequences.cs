@@ -10,7 +10,7 @@ namespace VelreLio.DbOperations;
 /// </summary>
 public class DbPipelinesSequences
 {
-    private readonly DbIdSequencers<DbPipelinesSequenceTable> _AccountModel;
+    private readonly DbIdSequencers<DbPipelinesSequenceTable> m_Sequencers;
 
     static DbPipelinesSequences()
     {
@@ -18,15 +18,15 @@ public class DbPipelinesSequences
         AccountIteratorFactory.SetDatabase();
     }
 
-    public DbPipelinesSequences(IDbReadTranOps dbOps) => this._AccountModel = new DbIdSequencers<DbPipelinesSequenceTable>(dbOps, Enum.GetValues<DbPipelinesSequenceTable>().Select(static x => new DbIdSequencerInfo<DbPipelinesSequenceTable>(x, x.ToString(), "Id")));
+    public DbPipelinesSequences(IDbReadTranOps dbOps) => this.m_Sequencers = new DbIdSequencers<DbPipelinesSequenceTable>(dbOps, Enum.GetValues<DbPipelinesSequenceTable>().Select(static x => new DbIdSequencerInfo<DbPipelinesSequenceTable>(x, x.ToString(), "Id")));
 
-    public long GetNextId(DbPipelinesSequenceTable table) => this._AccountModel.GetNextId(table);
+    public long GetNextId(DbPipelinesSequenceTable table) => this.m_Sequencers.GetNextId(table);
 
     /// <summary>
     /// Gets a retriever for count IDs from the table in one call.
     /// </summary>
     public DbIdSequenceRangeIdRetriever GetNextIds(DbPipelinesSequenceTable table, int count)
     {
-      return this._AccountModel.GetNextIds(table, count);
+      return this.m_Sequencers.GetNextIds(table, count);
     }
 }

@@ -15,15 +15,15 @@ namespace VelreLio.Pools
         /// This method returns a Task even without the Async suffix, so callers still need to await
         /// it.
         /// </summary>
-        Task PlayFileExternally(ImportedFileModel reference);
+        Task PlayFileExternally(ImportedFileModel file);
 
         void SubmitCase(CaseModel item);
 
-        void ShareCase(CaseModel spec);
+        void ShareCase(CaseModel model);
 
         /// <summary>
         /// The parameter is a nullable long, so callers may pass null as well as a value.
         /// </summary>
-        Task RefreshAllCasesAsync(long? res);
+        Task RefreshAllCasesAsync(long? caseId);
     }
 }

@@ -112,7 +112,7 @@ internal  void
             tags.Add(tag);
         m_Tag = tag;
     }
-    var info = new System.Text.Json.Nodes.JsonArray(tags.Select(static x => (System.Text.Json.Nodes.JsonNode)Constants.Command.m_TagReponse(x).PublishMapping(static (name, value) => (name, value))).ToArray());
+    var info = new System.Text.Json.Nodes.JsonArray(tags.Select(static x => (System.Text.Json.Nodes.JsonNode)Constants.Command.Fields(x).ToJsonObject(static (name, value) => (name, value))).ToArray());
     db.Execute(new GeneralDatabaseShared.DbSqlText("UPDATE Cases SET Info = @Info WHERE Id = @Id", new { Info = info.ToJsonString(), m_TagsTask.Resolver.Id }));
     m_OnChanged?.Invoke();
 }

@@ -54,9 +54,9 @@ internal static class InfoTaskProperty
     }
 
     /// <summary>
-    /// The query runs inside init.EnumerateProperty; the mapped rows are keyed by their Id.
+    /// The query runs inside files.EnumerateProperty; the mapped rows are keyed by their Id.
     /// </summary>
-    internal static ClassListenerObject ReadImportedPacks(RoleAnnotationMapping init) => new(init.EnumerateProperty(dbReadOps =>
+    internal static ClassListenerObject ReadImportedPacks(RoleAnnotationMapping files) => new(files.EnumerateProperty(dbReadOps =>
         {
             var startColumn = dbReadOps.CallProperty(_ParamsModel, AccountIteratorFactory.InterruptDatabase(713576391 ^ 713595104));
             // A null result becomes an empty list, so ClassListenerObject never receives null.

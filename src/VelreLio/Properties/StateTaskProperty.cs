@@ -15,16 +15,16 @@ internal class StateTaskProperty : FixedHierarchicallySortedFlatList<CasePackTem
 	/// Builds the sorted hierarchy from the imported packs. Each key i is a pack's Id: it sorts the
 	/// pack and is its temp id, and ParentPackId is the parent's, so Keys and Values must line up.
 	/// </summary>
-	internal static StateTaskProperty FromImportedPacks(ClassListenerObject init)
+	internal static StateTaskProperty FromImportedPacks(ClassListenerObject packs)
 	{
 		var res = new StateTaskProperty();
 
 		IEnumerable<KeyValuePair<long, CasePackTempId>> collectOptions()
 		{
-			return init.Keys.Select(i => KeyValuePair.Create(i, new CasePackTempId(i)));
+			return packs.Keys.Select(i => KeyValuePair.Create(i, new CasePackTempId(i)));
 		}
 
-		res.Stock(collectOptions(), init.Values.Select(x => new AuthenticationModel(new(x.Id), CasePackTempId.MakeN(x.ParentPackId), x.Info)));
+		res.Stock(collectOptions(), packs.Values.Select(x => new AuthenticationModel(new(x.Id), CasePackTempId.MakeN(x.ParentPackId), x.Info)));
 		return res;
 	}
 }

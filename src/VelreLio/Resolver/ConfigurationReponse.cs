@@ -104,7 +104,7 @@ internal class ConfigurationReponse : ITagTemplateProperties {
         // Without an origin in the JSON, a fallback is used. While a debugger is attached, origin
         // stays null instead.
         var origin = element.GetPropertyNullable(nameof(Message.m_CheckReponse))?.GetString() 
-            ?? (Debugger.IsAttached ? null : IYearMonthDayHour.m_FileReponse ?? (CValueToCurrency.m_CacheReponse)?.Key);
+            ?? (Debugger.IsAttached ? null : IYearMonthDayHour.Origin ?? (CValueToCurrency.UserAndDomain)?.Key);
         return new(uuid, linkedUuid, name, display, entryType, value, sourceUuid, detail, origin);
     }
 
@@ -113,8 +113,8 @@ internal class ConfigurationReponse : ITagTemplateProperties {
     /// otherwise "RTag". Linked, detail and origin values of null become an empty string.
     /// </summary>
     public JsonObject ToJson()
-        => Command.m_TagReponse(this)
-            .PublishMapping((Name, Value) => (Name switch {
+        => Command.Fields(this)
+            .ToJsonObject((Name, Value) => (Name switch {
                 nameof(Message.m_TestsReponse) or nameof(Message.m_PolicyReponse) or nameof(Message.m_RateReponse) or nameof(Message.m_CheckReponse) => Name.ToCamelCase(),
                 nameof(Message.m_CustomerReponse) => nameof(ISubjectDefinition.m_ScheduleReponse),
                 _ => Name

@@ -25,7 +25,7 @@ internal static class Constants
     }
 
     /// <summary>
-    /// What ConfigurationReponse.PushManager drops from a tag copy.
+    /// What ConfigurationReponse.Trimmed drops from a tag copy.
     /// </summary>
     internal enum CasePackInternalInfo
     {
@@ -50,12 +50,12 @@ internal static class Constants
     /// </summary>
     internal static class IYearMonthDayHour
     {
-        internal static readonly string? m_FileReponse = Environment.MachineName;
+        internal static readonly string? Origin = Environment.MachineName;
     }
 
     internal static class CValueToCurrency
     {
-        internal static readonly KeyValuePair<string, string>? m_CacheReponse = new(Environment.UserName, Environment.UserDomainName);
+        internal static readonly KeyValuePair<string, string>? UserAndDomain = new(Environment.UserName, Environment.UserDomainName);
     }
 
     internal static class Command
@@ -63,7 +63,7 @@ internal static class Constants
         /// <summary>
         /// A tag's fields as name/value pairs, under the Message names.
         /// </summary>
-        internal static IEnumerable<(string Name, string? Value)> m_TagReponse(ConfigurationReponse tag) => new (string, string?)[]
+        internal static IEnumerable<(string Name, string? Value)> Fields(ConfigurationReponse tag) => new (string, string?)[]
         {
             (nameof(Message.m_CustomerReponse), tag.Uuid.ToString()),
             (nameof(Message.m_PolicyReponse), tag.LinkedUuid()?.ToString()),
@@ -88,7 +88,7 @@ internal static class Constants
     /// <summary>
     /// Each pair becomes one property, named and valued as map returns.
     /// </summary>
-    internal static JsonObject PublishMapping(this IEnumerable<(string Name, string? Value)> pairs, Func<string, string?, (string Name, string? Value)> map)
+    internal static JsonObject ToJsonObject(this IEnumerable<(string Name, string? Value)> pairs, Func<string, string?, (string Name, string? Value)> map)
     {
         var result = new JsonObject();
         foreach (var (name, value) in pairs)
@@ -102,7 +102,7 @@ internal static class Constants
     /// <summary>
     /// One property per tag, under its Uuid.
     /// </summary>
-    internal static JsonObject PublishMapping(this IEnumerable<ConfigurationReponse> tags)
+    internal static JsonObject ToJsonObject(this IEnumerable<ConfigurationReponse> tags)
     {
         var result = new JsonObject();
         foreach (var tag in tags)

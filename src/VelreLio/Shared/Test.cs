@@ -31,9 +31,9 @@ namespace VelreLio.Shared
 
         internal CancellationTokenSource Canceler() => m_Canceler;
 
-        internal Test(Producer init)
+        internal Test(Producer producer)
         {
-            m_Producer = init;
+            m_Producer = producer;
             // Title defaults to the machine name. An init assignment runs after the constructor
             // and replaces it, while InitialMessage keeps the machine name.
             m_InitialMessage = m_Title = Environment.MachineName;

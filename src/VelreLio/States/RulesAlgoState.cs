@@ -8,5 +8,5 @@ namespace VelreLio.States;
 /// </summary>
 internal class RulesAlgoState : AdapterModelExpression<ProccesorMappingPool>
 {
-    internal RulesAlgoState(ProccesorMappingPool key) : base(key) { }
+    internal RulesAlgoState(ProccesorMappingPool pool) : base(pool) { }
 }

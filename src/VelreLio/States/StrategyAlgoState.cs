@@ -52,7 +52,7 @@ internal class StrategyAlgoState {
     }
 
     public JsonObject ToJson()
-       => this.Tags().PublishMapping();
+       => this.Tags().ToJsonObject();
     
     internal bool HasTags()
         => tagList is {Count: > 0};

@@ -38,9 +38,9 @@ namespace VelreLio.UiControls
 
         private void ShowSubmitCaseWindow(RalneVex.Authentication.BridgePropertyAuth model)
         {	
-			var @m = new SubmitCaseWindow(m_ProxyIterator.CurrentCase(), model);
+			var window = new SubmitCaseWindow(m_ProxyIterator.CurrentCase(), model);
             // Modal: the calling handler waits here until the submission window closes.
-            @m.ShowDialog();
+            window.ShowDialog();
         }
 
         /// <summary>
@@ -48,11 +48,11 @@ namespace VelreLio.UiControls
         /// file. No returns without opening anything. Errors are shown with the missing-file text
         /// as the caption.
         /// </summary>
-        private async Task ConfirmMissingFileAndSubmit(string spec)
+        private async Task ConfirmMissingFileAndSubmit(string missingInfo)
         {
             try
             {
-                var confirmationResult = await this.ShowConfirmMessage("Missing Case Information", $"Case is currently missing '{spec}. Do you want to continue?", "Yes", "No");
+                var confirmationResult = await this.ShowConfirmMessage("Missing Case Information", $"Case is currently missing '{missingInfo}. Do you want to continue?", "Yes", "No");
 				
                 if (confirmationResult == MessageBoxResult.No)
                 {
@@ -63,7 +63,7 @@ namespace VelreLio.UiControls
             }
             catch (Exception ex)
             {
-                await this.ShowMessageAsync(spec, ex.Message);
+                await this.ShowMessageAsync(missingInfo, ex.Message);
             }
         }
 

@@ -110,11 +110,11 @@ namespace VelreLio.UiControls
             return true;
         }
 
-        internal void WriteAlgo(BaseIterator reference)
+        internal void SetFile(BaseIterator file)
         {
-            FilePath = reference.FilePath;
+            FilePath = file.FilePath;
             // For a path ending in "case1\scan.pdf" the shown name is "scan.pdf".
-            Filename = Path.GetFileName(reference.FilePath);
+            Filename = Path.GetFileName(file.FilePath);
         }
     }
 

@@ -16,9 +16,9 @@ namespace VelreLio.UiControls
 
         public ImageViewerControl() => InitializeComponent();
 
-        internal void EnableAlgo(Uri asset)
+        internal void SetImage(Uri imageUri)
         {
-            _imageUri = asset;
+            _imageUri = imageUri;
             ApplyRotation(Rotation.Rotate0);
         }
 
