@@ -15,18 +15,18 @@ internal static class IteratorDecoratorConsumer
     /// </summary>
     internal static Composer CreateCasePack(IEnumerable<string> files, SimpleProgress progress, out FileInfo cpakFile)
     {
-        var sequence = new FileInfo(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), ComposerDecorators.DatabaseName));
-        var mask = sequence.RemoveDecorator(files, repo => progress.Update(new IterationData((int)repo.I, (int)repo.N, repo.File.Name, repo.File.Extension, 0, Versionizer.PassIterator, false)));
-        (FileInfo CpakFile, bool Created) dir = (sequence, false);
+        var workingFile = new FileInfo(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), ComposerDecorators.DatabaseName));
+        var composer = workingFile.RemoveDecorator(files, repo => progress.Update(new IterationData((int)repo.I, (int)repo.N, repo.File.Name, repo.File.Extension, 0, Versionizer.PassIterator, false)));
+        (FileInfo CpakFile, bool Created) pack = (workingFile, false);
         try
         {
-            var casePak = mask.MapDecorator(true, (repo, ptr) => progress.Update(new IterationData(repo.I, repo.N, repo.File.Name, repo.File.Extension, ptr, Versionizer.ExecuteIterator, false)), "", out cpakFile);
-            dir = (cpakFile, true);
+            var casePak = composer.MapDecorator(true, (repo, ptr) => progress.Update(new IterationData(repo.I, repo.N, repo.File.Name, repo.File.Extension, ptr, Versionizer.ExecuteIterator, false)), "", out cpakFile);
+            pack = (cpakFile, true);
             return casePak;
         }
         finally
         {
-            CleanUp(sequence, mask, ref dir);
+            CleanUp(workingFile, composer, ref pack);
         }
     }
 
@@ -34,25 +34,25 @@ internal static class IteratorDecoratorConsumer
     /// The working file is deleted first, without retries. The directory is removed only when a
     /// package exists and was created here.
     /// </summary>
-    private static void CleanUp(FileInfo workingFile, Composer composer, ref (FileInfo CpakFile, bool Created) dir)
+    private static void CleanUp(FileInfo workingFile, Composer composer, ref (FileInfo CpakFile, bool Created) pack)
     {
         workingFile.Delete();
-        for (var validation = 0; validation < 10; validation++)
+        for (var attempt = 0; attempt < 10; attempt++)
         {
             try
             {
-                if (dir.CpakFile is not { Exists: true } || !dir.Created)
+                if (pack.CpakFile is not { Exists: true } || !pack.Created)
                 {
                     break;
                 }
                 Directory.Delete(composer.StopReponse());
                 break;
             }
-            catch when (validation < 9)
+            catch when (attempt < 9)
             {
                 // Backoff grows 50, 100 … 450 ms, about 2.25 s over nine waits. The tenth failure
                 // is not caught and propagates.
-                Thread.Sleep(50 * (validation + 1));
+                Thread.Sleep(50 * (attempt + 1));
             }
         }
     }

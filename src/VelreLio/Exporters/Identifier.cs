@@ -22,9 +22,9 @@ namespace VelreLio.Exporters
         {
             if (state.QueryProduct())
             {
-                var _QueueModel = state.PatchProduct();
+                var storedValue = state.PatchProduct();
 
-                return validateInput(_QueueModel);
+                return validateInput(storedValue);
             }
             else if (state.Token() == null)
             {

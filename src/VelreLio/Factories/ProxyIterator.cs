@@ -296,7 +296,7 @@ namespace VelreLio.Factories
                 // warning and without being recorded in postCreation.
                 if (fileInfo.Length != caseFile.FileSize)
                 {
-                    await ImportWithoutChecksum("" +
+                    await ImportWithoutChecksum(
                         $"The file {caseFile.RelativePath} could not be imported, because its size is different in the Const-Engineering App." +
                         "Please contact your administrator.");
                     return;
@@ -407,7 +407,7 @@ namespace VelreLio.Factories
                     // Runs even when building the message failed, so the user is always asked.
                     var askResult = await m_UiDispatcher.InvokeAsync(() =>
                             WindowHelpers.ShowMessageAsync("Import past case ",
-                                "" + selectedFilesMessage,
+                                selectedFilesMessage,
                                 $"{Environment.NewLine}{Environment.NewLine}Do you want to import the case now?",
                                 dialog =>
                                 {

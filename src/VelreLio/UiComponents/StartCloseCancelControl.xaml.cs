@@ -94,7 +94,7 @@ Init      (Func<Task> startTask  ,Action closeAction,
                          bool isStarted )
     {
 
-(( UIElement)BtnStart )   .
+BtnStart   .
             IsEnabled = !isStarted;
 
                   BtnClose.IsEnabled                 =isStarted;
