@@ -158,7 +158,7 @@ namespace VelreLio.Factories
 
         internal async Task ShowDropMessage(ImportedFileModel file)
         {
-            await Dispatcher.CurrentDispatcher.InvokeAsync(() => WindowHelpers.ShowMessageAsync("src", "drop", "ok"));
+            await Dispatcher.CurrentDispatcher.InvokeAsync(() => WindowHelpers.AskYesNo("src", "drop", "ok"));
         }
 
         internal async Task LogLastImportedFile()
@@ -406,7 +406,7 @@ namespace VelreLio.Factories
                 {
                     // Runs even when building the message failed, so the user is always asked.
                     var askResult = await m_UiDispatcher.InvokeAsync(() =>
-                            WindowHelpers.ShowMessageAsync("Import past case ",
+                            WindowHelpers.AskYesNo("Import past case ",
                                 selectedFilesMessage,
                                 $"{Environment.NewLine}{Environment.NewLine}Do you want to import the case now?",
                                 dialog =>
@@ -417,7 +417,7 @@ namespace VelreLio.Factories
                                         return;
                                     findVisualChild.Content = "<--- Press Upload for import";
                                     findVisualChild.Foreground = (Brush)dialog.FindResource("Bleuet");
-                                }, number: 250));
+                                }, width: 250));
 
                     if (askResult == MessageBoxResult.Yes)
                     {
@@ -462,7 +462,7 @@ namespace VelreLio.Factories
                 
                 if (localDifferences.Any())
                 {
-                    if (await m_UiDispatcher.InvokeAsync(() => WindowHelpers.ShowMessageAsync(caption: "UI task Error",
+                    if (await m_UiDispatcher.InvokeAsync(() => WindowHelpers.AskYesNo(caption: "UI task Error",
                             message: $"Some local files we want to import could not be resolved in the system.{Environment.NewLine}" +
                                      $"Please contact your system administrator for assistance."
                     ))== MessageBoxResult.Yes)
@@ -472,21 +472,21 @@ namespace VelreLio.Factories
                 {                    
                     view.Logger.SearchTask(differences);
                     
-                    if (await m_UiDispatcher.InvokeAsync(() => WindowHelpers.ShowMessageAsync(caption: "Merge conflict",
+                    if (await m_UiDispatcher.InvokeAsync(() => WindowHelpers.AskYesNo(caption: "Merge conflict",
                             message: $"The SPs and SPF files of the case package do not match to the import file of the customer.{Environment.NewLine}" +
                                      $"Should I take the new values from the app for the app import?",
-                            contentFurther: () =>
+                            onNo: () =>
                             {
                                 view.Logger.ReverseTask($"No files have been imported yet.", Actions.InvokeTask.IntegratorTask);
                             },
-                            number: 450))== MessageBoxResult.Yes)
+                            width: 450))== MessageBoxResult.Yes)
                         await ImportFiles("Complete import has been executed.");
                 }
                 else if (selected.Any() && m_CaseFiles.Contains(selected))
                 {
                     view.Logger.ReverseTask($"SP and SPF files already present in app with equivalent values.", Actions.InvokeTask.IntegratorTask);
                 }
-                else if (await m_UiDispatcher.InvokeAsync(() => WindowHelpers.ShowMessageAsync("Import", "Do you want to import the selected files?")) != MessageBoxResult.Yes)
+                else if (await m_UiDispatcher.InvokeAsync(() => WindowHelpers.AskYesNo("Import", "Do you want to import the selected files?")) != MessageBoxResult.Yes)
                     view.Logger.ReverseTask("You canceled the import.", Actions.InvokeTask.IntegratorTask);
                 else if (selected.Any())
                 {
