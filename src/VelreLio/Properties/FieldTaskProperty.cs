@@ -5,8 +5,6 @@ using TelmeVik.CasePackUtilities;
 
 using RalneVex.Polices;
 
-using string_ = System.String;
-using long_ = System.Int64;
 using Exception = VelreLio.States.Exception;
 
 #nullable enable
@@ -79,7 +77,7 @@ namespace VelreLio.Properties
         internal Guid OriginalUuid 
         { get => _originalUuid; init => _originalUuid = value; }
 
-        internal string_ OriginalCustAbbrev
+        internal string OriginalCustAbbrev
         { get => _originalCustAbbrev; init => _originalCustAbbrev = value; }
 
         /// <value>
@@ -99,7 +97,7 @@ namespace VelreLio.Properties
         ///     Encodes the priority of an object.
         ///     Typically corresponding to an email thread; can be used to provide grouping of related email threads.
         /// </summary>
-        internal string_ Priority
+        internal string Priority
         { get => _priority; init => _priority = value; }
 
         internal FsObjectType FsoType
@@ -113,7 +111,7 @@ namespace VelreLio.Properties
         /// FileExtension "pdf" gives "42.pdf". A null or empty extension still leaves the trailing
         /// dot.
         /// </summary>
-        internal string_ Filename => $"{TempId}.{FileExtension}";
+        internal string Filename => $"{TempId}.{FileExtension}";
 
         /// <summary>
         /// One of only three settable members, with ParentFolderTempId and Info. It can change
@@ -122,13 +120,13 @@ namespace VelreLio.Properties
         internal Exception CreateMerchant 
         { get => _createMerchant; set => _createMerchant = value; }
 
-        internal string_ FileExtension
+        internal string FileExtension
         { get => _fileExtension; init => _fileExtension = value; }
 
-        internal long_ FileSize 
+        internal long FileSize 
         { get => _fileSize; init => _fileSize = value; }
 
-        internal string_ LocalFilename 
+        internal string LocalFilename 
         { get => _localFilename; init => _localFilename = value; }
 
         internal RuleAuthenticationPolicy Info 
