@@ -51,14 +51,14 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
         /// Runs the callback in a write transaction.
         /// </summary>
         /// <typeparam name="T"></typeparam>
-        /// <param name="value">The value.</param>
+        /// <param name="work">The callback.</param>
         /// <returns></returns>
-        public T InWriteTran<T>(Func<ProcessMerchantWatcher, T> value)
+        public T InWriteTran<T>(Func<ProcessMerchantWatcher, T> work)
         {
             // The callback runs at once on the caller's thread in a new write transaction, which
             // commits when it returns. Its exception passes straight through and rolls back.
             using var tran = MockModel.OpenWriteTran(m_Case);
-            var result = value(tran);
+            var result = work(tran);
             tran.Complete();
             return result;
         }
@@ -102,9 +102,9 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
             return await task(tran);
         }
 
-        public MockDecoratorExporter(WatcherAttrComp v)
+        public MockDecoratorExporter(WatcherAttrComp caseComp)
         {
-            m_Case = v;
+            m_Case = caseComp;
         }
 
         /// <summary>
@@ -138,22 +138,22 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// Runs the callback in a write transaction.
     /// </summary>
     /// <typeparam name="T"></typeparam>
-    /// <param name="v">The value.</param>
+    /// <param name="work">The callback.</param>
     /// <returns></returns>
-    public T InWriteTran<T>(Func<ProcessMerchantWatcher, T> v)
+    public T InWriteTran<T>(Func<ProcessMerchantWatcher, T> work)
     {
         // The callback receives this mock and runs synchronously. Its return value is handed back
         // unchanged.
-        return v(this);
+        return work(this);
     }
 
     /// <summary>
     /// Runs the action in a write transaction.
     /// </summary>
-    /// <param name="info">The information.</param>
-    public void DoInWriteTran(Action<ProcessMerchantWatcher> info)
+    /// <param name="work">The callback.</param>
+    public void DoInWriteTran(Action<ProcessMerchantWatcher> work)
     {
-        info(this);
+        work(this);
     }
 
     /// <summary>
@@ -166,17 +166,17 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// Logins the service.
     /// </summary>
     /// <typeparam name="T"></typeparam>
-    /// <param name="last">The last.</param>
+    /// <param name="work">The callback.</param>
     /// <returns></returns>
-    public T LoginService<T>(Func<PublisherModel, T> last) => last(this);
+    public T LoginService<T>(Func<PublisherModel, T> work) => work(this);
 
     /// <summary>
     /// Deletes the service.
     /// </summary>
     /// <typeparam name="T"></typeparam>
-    /// <param name="v">The value.</param>
+    /// <param name="work">The callback.</param>
     /// <returns></returns>
-    public Task<T> DeleteService<T>(Func<PublisherModel, Task<T>> v) => v(this);
+    public Task<T> DeleteService<T>(Func<PublisherModel, Task<T>> work) => work(this);
 
     /// <summary>
     /// A top-level write transaction on the case's connection; disposing the mock ends it.
@@ -198,6 +198,6 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// NoInlining keeps each of these as its own call frame. OpenWriteTran opens a write
     /// transaction on the case; NewMapping's mapping opens one per write.
     /// </summary>
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MockModel OpenWriteTran(WatcherAttrComp init) => new MockModel(init, DbWriteTranOps.FirstLevelTran(init.ReadAnnotation()));
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MerchantSpecificationDef NewMapping(WatcherAttrComp i) => new MockDecoratorExporter(i);
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MockModel OpenWriteTran(WatcherAttrComp caseComp) => new MockModel(caseComp, DbWriteTranOps.FirstLevelTran(caseComp.ReadAnnotation()));
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MerchantSpecificationDef NewMapping(WatcherAttrComp caseComp) => new MockDecoratorExporter(caseComp);
 }

@@ -31,7 +31,7 @@ namespace VelreLio.UiWindows
         private readonly DispatcherTimer m_DispatcherTimer;
 		private readonly SimpleTwoStepProgress m_TwoStepProgress;
 
-		private volatile bool m_StatusFlag;
+		private volatile bool m_IsRunning;
 
         /// <summary>
         /// files are the case's files as the case file browser holds them.
@@ -101,7 +101,7 @@ namespace VelreLio.UiWindows
             if (destination.Length == 0)
                 return;
 
-            m_StatusFlag = true;
+            m_IsRunning = true;
             StartCloseCancelUc.DisableStart();
             StartCloseCancelUc.IsCloseEnabled = false;
             StartCloseCancelUc.IsCancelEnabled = true;
@@ -111,7 +111,7 @@ namespace VelreLio.UiWindows
             var pool = ProccesorMappingPool.Instance;
             pool.DoInWriteTran(DbWriteTranOps.None, tran => SubmitCaseFiles.Record(tran, pool.NextId(DbGlobalSequenceTable.Actions), m_Model));
 
-            m_StatusFlag = false;
+            m_IsRunning = false;
             m_DispatcherTimer.Stop();
             this.Handle_DispatcherTimerTick(this, EventArgs.Empty);
         }
@@ -119,21 +119,21 @@ namespace VelreLio.UiWindows
 		private async void Handle_StopPipelineBeforeExit(object sender, CancelEventArgs e)
 		{
 			m_CancellationTokenSource.Cancel();
-			m_StatusFlag = false;
+			m_IsRunning = false;
 		}
 
 		private async Task<bool> ConfirmPipelineCancellation()
 		{
 			var task = this.ShowConfirmMessage("Pipeline cancellation confirmation", "Are you sure you want to cancel the pipeline?");
-			var res = await task;
+			var answer = await task;
 
 			// True once the pipeline has stopped or cancellation was already requested; the user's
 			// answer is then ignored.
-			var canceled = m_StatusFlag == false ||
+			var canceled = m_IsRunning == false ||
 						   m_CancellationTokenSource.IsCancellationRequested;
 
 			// True only while the pipeline is still live and the user answered No.
-			return (canceled == false && res == MessageBoxResult.No);
+			return (canceled == false && answer == MessageBoxResult.No);
         }
 
 		private async void Handle_ButtonStartClick(object sender, RoutedEventArgs e)
