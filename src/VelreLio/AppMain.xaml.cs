@@ -53,18 +53,18 @@ namespace VelreLio
 
             // The data folder's database gets its schema before the pools open it.
             CaseListDbOps.Open(CaseListDbOps.DataDirectory);
-            m_ProxyIterator.SearchTask(new CustomerMappingPool(() => this, model => m_CurrentCase = model, SetCaseAsync, null, () => m_ProxyIterator.TestTask()) { MachineFolderPath = m_CustomerInfo.Cfg.StorageDirUnescaped }, Dispatcher);
-            m_ProxyIterator.CancelTask(this);
+            m_ProxyIterator.SetCustomerPool(new CustomerMappingPool(() => this, model => m_CurrentCase = model, SetCaseAsync, null, () => m_ProxyIterator.CaseFiles()) { MachineFolderPath = m_CustomerInfo.Cfg.StorageDirUnescaped }, Dispatcher);
+            m_ProxyIterator.SetAccount(this);
             m_ProxyIterator.ExtensionToFileType = m_CustomerInfo.Cfg.ExtensionToFileType;
             m_Browser = new CaseFileBrowserControl(m_ProxyIterator);
             BrowserHost.Content = m_Browser;
             Loaded += async (_, _) => await RefreshAllCasesAsync(null);
             WatcherComposer.ImportButton.Click += async (_, _) =>
             {
-                await m_ProxyIterator.CalcTask(() => WatcherComposer.ImportsListView.SelectedItems.Cast<ImportedFileModel>());
+                await m_ProxyIterator.ImportSelected(() => WatcherComposer.ImportsListView.SelectedItems.Cast<ImportedFileModel>());
                 // Without an open case the import only logs its failure.
                 if (m_CurrentCase != null)
-                    WatcherComposer.RemoveImported(m_ProxyIterator.TestTask());
+                    WatcherComposer.RemoveImported(m_ProxyIterator.CaseFiles());
             };
         }
 
@@ -74,8 +74,8 @@ namespace VelreLio
         private async Task SetCaseAsync(CaseModel model)
         {
             m_CurrentCase = model;
-            await m_ProxyIterator.ConnectTask(model);
-            m_Browser.TreeControl.Fill(m_ProxyIterator.TestTask());
+            await m_ProxyIterator.OpenCase(model);
+            m_Browser.TreeControl.Fill(m_ProxyIterator.CaseFiles());
         }
 
         private async void LstCases_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -102,32 +102,32 @@ namespace VelreLio
         public Task PlayFileAsync(ImportedFileModel file)
         {
             var viewer = new ImageViewerControl();
-            viewer.EnableAlgo(new Uri(file.ComparedPath));
+            viewer.SetImage(new Uri(file.ComparedPath));
             ViewerHost.Content = viewer;
             return Task.CompletedTask;
         }
 
-        public Task PlayFileExternally(ImportedFileModel reference)
+        public Task PlayFileExternally(ImportedFileModel file)
         {
             var viewModel = new ExternalLauncherViewModel();
-            viewModel.WriteAlgo(new BaseIterator(Path.GetDirectoryName(reference.ComparedPath), Path.GetFileName(reference.ComparedPath)));
+            viewModel.SetFile(new BaseIterator(Path.GetDirectoryName(file.ComparedPath), Path.GetFileName(file.ComparedPath)));
             ViewerHost.Content = new ExternalLauncherControl(viewModel);
             return Task.CompletedTask;
         }
 
-        public void SubmitCase(CaseModel item) => new SubmitCaseWindow(item, m_ProxyIterator.MapTask()) { Owner = this }.ShowDialog();
+        public void SubmitCase(CaseModel item) => new SubmitCaseWindow(item, m_ProxyIterator.FileMapping()) { Owner = this }.ShowDialog();
 
-        public void ShareCase(CaseModel spec) => new CasePackCreatorWindow(spec, m_CustomerInfo) { Owner = this }.ShowDialog();
+        public void ShareCase(CaseModel model) => new CasePackCreatorWindow(model, m_CustomerInfo) { Owner = this }.ShowDialog();
 
         /// <summary>
         /// Lists the cases again and selects the case with the id given, if any.
         /// </summary>
-        public Task RefreshAllCasesAsync(long? res)
+        public Task RefreshAllCasesAsync(long? caseId)
         {
             using (var db = CaseListDbOps.Open(CaseListDbOps.DataDirectory).GetReader())
                 m_Cases = CaseListDbOps.ReadCases(db);
             LstCases.ItemsSource = m_Cases.Select(x => new ListBoxItem { Content = x.CaseName, Tag = x }).ToList();
-            LstCases.SelectedItem = LstCases.Items.Cast<ListBoxItem>().FirstOrDefault(x => ((MessageSpecificationResolver)x.Tag).Id == res);
+            LstCases.SelectedItem = LstCases.Items.Cast<ListBoxItem>().FirstOrDefault(x => ((MessageSpecificationResolver)x.Tag).Id == caseId);
             return Task.CompletedTask;
         }
 
@@ -136,8 +136,8 @@ namespace VelreLio
         private async void NewCase_Click(object sender, RoutedEventArgs e)
         {
             long caseId = 0;
-            if (TextInputWindow.IncludeSpecification(new States.UtilsAlgoState { ActionName = "Create" }, this,
-                    (text, _, _) => IssuerRule.Attempt(x => caseId = CaseListDbOps.CreateCase(CasePackCreator.ProgramDatabase, ProccesorMappingPool.FindProperty.InitProperty, x), text, "Create")).IsValid)
+            if (TextInputWindow.AskText(new States.UtilsAlgoState { ActionName = "Create" }, this,
+                    (text, _, _) => IssuerRule.Attempt(x => caseId = CaseListDbOps.CreateCase(CasePackCreator.ProgramDatabase, ProccesorMappingPool.Instance.GlobalSequences, x), text, "Create")).IsValid)
                 await RefreshAllCasesAsync(caseId);
         }
 
@@ -166,8 +166,8 @@ namespace VelreLio
 
         private async void CreateFolder_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            await m_ProxyIterator.CreateFolder(_ => m_Browser.TreeControl.Fill(m_ProxyIterator.TestTask()));
-            WatcherComposer.RemoveImported(m_ProxyIterator.TestTask());
+            await m_ProxyIterator.CreateFolder(_ => m_Browser.TreeControl.Fill(m_ProxyIterator.CaseFiles()));
+            WatcherComposer.RemoveImported(m_ProxyIterator.CaseFiles());
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace VelreLio
             if (files.Count == 0 || await this.ShowConfirmMessage("Delete", $"Delete {files.Count} file(s) from the case?") != MessageBoxResult.Yes)
                 return;
             CaseListDbOps.DeleteFiles(CurrentCaseComp(), files);
-            m_Browser.TreeControl.Fill(m_ProxyIterator.TestTask());
+            m_Browser.TreeControl.Fill(m_ProxyIterator.CaseFiles());
         }
 
         private async void AddNotes_Executed(object sender, ExecutedRoutedEventArgs e) => await m_ProxyIterator.AddNotes();
@@ -192,8 +192,8 @@ namespace VelreLio
         {
             var files = CommandFiles();
             var comp = CurrentCaseComp();
-            if (TextInputWindow.IncludeSpecification(new States.UtilsAlgoState { ActionName = "Change" }, this, (text, _, _) => IssuerRule.Attempt(x => CaseListDbOps.ChangePriority(comp, files, x), text, "Change")).IsValid)
-                m_Browser.TreeControl.Fill(m_ProxyIterator.TestTask());
+            if (TextInputWindow.AskText(new States.UtilsAlgoState { ActionName = "Change" }, this, (text, _, _) => IssuerRule.Attempt(x => CaseListDbOps.ChangePriority(comp, files, x), text, "Change")).IsValid)
+                m_Browser.TreeControl.Fill(m_ProxyIterator.CaseFiles());
         }
 
         private async void ViewFileInternally_Executed(object sender, ExecutedRoutedEventArgs e) => await PlayFileAsync(m_Browser.TreeControl.SelectedFile);

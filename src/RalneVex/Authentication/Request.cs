@@ -97,9 +97,9 @@ namespace RalneVex.Authentication
                     {
                         ProgressWindow = new(m_Test, _Progress, m_Cancellation) { Owner = m_Owner };
 
-                        ProgressWindow.ListSpecification();
+                        ProgressWindow.Run();
                     }) :
-                    ProgressWindow.CompareSpecification);
+                    ProgressWindow.Finish);
             });
         }
 

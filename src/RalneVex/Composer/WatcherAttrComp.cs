@@ -103,7 +103,7 @@ namespace RalneVex.Composer
             // Reading those fields during their construction gives the defaults, not caseId and
             // sessionId.
             _ReadMapping = ComparatorMerchantWatcher.CreateReadMapping(this);
-            _WriteMapping = MockModel.InterruptProperty(this);
+            _WriteMapping = MockModel.NewMapping(this);
             m_CaseDb = StaticConnInfoAndLockPool.Get(caseId.ToString(), "CasePack View Data Directory");
             _Sequences = StructMerchantDic.Load(caseId, m_CaseDb.GetReader);
 
@@ -136,7 +136,7 @@ namespace RalneVex.Composer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ProcessMerchantWatcher OpenWrite(MerchantSpecificationDef mapping)
         {
-            return mapping.StopService();
+            return mapping.BeginWriteTran();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -148,13 +148,13 @@ namespace RalneVex.Composer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public T Write<T>(MerchantSpecificationDef mapping, Func<ProcessMerchantWatcher, T> write)
         {
-            return mapping.WriteService(write);
+            return mapping.InWriteTran(write);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Execute(MerchantSpecificationDef mapping, Action<ProcessMerchantWatcher> write)
         {
-            mapping.MoveService(write);
+            mapping.DoInWriteTran(write);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -95,7 +95,7 @@ namespace RalneVex.Dictionaries
             lock (_Queue)
             {
                 HashSet<long> queued = _Queue.Select(static x => x.Id).ToHashSet();
-                List<AssetPipelineDbModel> added = due.Where(x => !queued.Contains(x.Id) && !_InWork.Contains(x.ExcludeMapping)).ToList();
+                List<AssetPipelineDbModel> added = due.Where(x => !queued.Contains(x.Id) && !_InWork.Contains(x.CaseAndFile)).ToList();
                 added.ForEach(_Queue.Enqueue);
                 return added.Count > 0;
             }
@@ -132,7 +132,7 @@ namespace RalneVex.Dictionaries
                 _Token.WaitHandle.WaitOne(TimeSpan.FromMilliseconds(200));
             }
             // On stopping, the files still in work are given their minute each to pass.
-            WaitForInWork(new KeyedList<RalneVex.Polices.Context, AssetPipelineDbModel>(static x => x.ExcludeMapping, running.Where(static x => !x.Key.IsCompleted).Select(static x => x.Value)));
+            WaitForInWork(new KeyedList<RalneVex.Polices.Context, AssetPipelineDbModel>(static x => x.CaseAndFile, running.Where(static x => !x.Key.IsCompleted).Select(static x => x.Value)));
         }
 
         /// <summary>
@@ -197,8 +197,8 @@ namespace RalneVex.Dictionaries
             {
                 while (_Queue.TryDequeue(out AssetPipelineDbModel? pipeline))
                 {
-                    pipeline.ExcludeMapping.CustomerPackConfig = _Pipelines.Config;
-                    if (_InWork.Add(pipeline.ExcludeMapping))
+                    pipeline.CaseAndFile.CustomerPackConfig = _Pipelines.Config;
+                    if (_InWork.Add(pipeline.CaseAndFile))
                         return pipeline;
                 }
                 return null;
@@ -231,11 +231,11 @@ namespace RalneVex.Dictionaries
                 pipeline.FirstFailureTime ??= now;
                 pipeline.LatestFailureMsg = error.Message;
                 pipeline.LatestFailureTime = now;
-                pipeline.NextAttempt = now + (pipeline.MapMapping() ?? TimeSpan.FromMinutes(1));
+                pipeline.NextAttempt = now + (pipeline.Interval() ?? TimeSpan.FromMinutes(1));
             }
             _Pipelines.Update(pipeline);
             lock (_Queue)
-                _InWork.Remove(pipeline.ExcludeMapping);
+                _InWork.Remove(pipeline.CaseAndFile);
             Log(imported, status.ToString());
         }
 
@@ -243,8 +243,8 @@ namespace RalneVex.Dictionaries
         private async Task ProcessPipeline(long pipelineId)
         {
             AssetPipelineDbModel pipeline = _Pipelines.Pipeline(pipelineId)!;
-            CaseFileDbModel? file = _CaseFiles.CaseFile(pipeline.ExcludeMapping);
-            ImportedFileModel imported = _CaseFiles.Imported(pipeline.ExcludeMapping, file);
+            CaseFileDbModel? file = _CaseFiles.CaseFile(pipeline.CaseAndFile);
+            ImportedFileModel imported = _CaseFiles.Imported(pipeline.CaseAndFile, file);
             if (file is null)
             {
                 Finish(pipeline, imported, PipelineStatus.Missing, null);

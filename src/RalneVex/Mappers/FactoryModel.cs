@@ -18,6 +18,6 @@ internal static class FactoryModel
     {
       // For example, with the defaults and a ConsumerModel text of "= 3" this gives
       // "DeletionActionId = 3 and". The connector is left at the end.
-      return $"{column} {filter.ConsumerModel} {connector}";
+      return $"{column} {filter.Condition} {connector}";
     }
 }

@@ -30,7 +30,7 @@ internal static class ServiceAttrStruct
     /// <param name="hash">The hash.</param>
     internal static void Insert(MerchantSpecificationDef mapping, ParameterModel hash)
     {
-        mapping.MoveService(tran => tran.Execute(new DbSqlText("INSERT INTO FileHashes (Id, FileId, FileHash) VALUES (@Id, @FileId, @FileHash)", new { hash.Id, hash.FileId, FileHash = hash.CountMerchant().ToString() })));
+        mapping.DoInWriteTran(tran => tran.Execute(new DbSqlText("INSERT INTO FileHashes (Id, FileId, FileHash) VALUES (@Id, @FileId, @FileHash)", new { hash.Id, hash.FileId, FileHash = hash.FileHash().ToString() })));
     }
 
     private static readonly string _ContainerModel;
@@ -88,13 +88,13 @@ internal static class ServiceAttrStruct
     /// The hash of the file fileId of the given type; null when it has none.
     /// </summary>
     internal static ParameterModel ForFileOfType(RoleAnnotationMapping mapping, long fileId, SimpleHashType hashType)
-    => ForFile(mapping, fileId).FirstOrDefault(x => x.CountMerchant().HashType == hashType);
+    => ForFile(mapping, fileId).FirstOrDefault(x => x.FileHash().HashType == hashType);
 
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] private static ParameterModel ToModel(object rawRow)
     {
         var model = new ParameterModel { Id = (long)rawRow.Get("Id")!, FileId = (long)rawRow.Get("FileId")! };
-        model.PublishMerchant(SimpleHash.FromHexHash((string)rawRow.Get("FileHash")!));
+        model.SetFileHash(SimpleHash.FromHexHash((string)rawRow.Get("FileHash")!));
         return model;
     }
 }

@@ -13,20 +13,20 @@ internal static class IteratorDecoratorConsumer
     /// Package creation reports progress in two stages: the first callback for scanning, the second
     /// while packing. The finally block cleans up whether packing succeeds or throws.
     /// </summary>
-    internal static Composer LogoutIterator(IEnumerable<string> info, SimpleProgress pol, out FileInfo cpakFile)
+    internal static Composer CreateCasePack(IEnumerable<string> files, SimpleProgress progress, out FileInfo cpakFile)
     {
-        var sequence = new FileInfo(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), ComposerDecorators.DatabaseName));
-        var mask = sequence.Build(info, repo => pol.Update(new IterationData((int)repo.I, (int)repo.N, repo.File.Name, repo.File.Extension, 0, Versionizer.PassIterator, false)));
-        (FileInfo CpakFile, bool Created) dir = (sequence, false);
+        var workingFile = new FileInfo(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), ComposerDecorators.DatabaseName));
+        var composer = workingFile.Build(files, repo => progress.Update(new IterationData((int)repo.I, (int)repo.N, repo.File.Name, repo.File.Extension, 0, Versionizer.PassIterator, false)));
+        (FileInfo CpakFile, bool Created) pack = (workingFile, false);
         try
         {
-            var casePak = mask.Pack(true, (repo, ptr) => pol.Update(new IterationData(repo.I, repo.N, repo.File.Name, repo.File.Extension, ptr, Versionizer.ExecuteIterator, false)), "", out cpakFile);
-            dir = (cpakFile, true);
+            var casePak = composer.Pack(true, (repo, ptr) => progress.Update(new IterationData(repo.I, repo.N, repo.File.Name, repo.File.Extension, ptr, Versionizer.ExecuteIterator, false)), "", out cpakFile);
+            pack = (cpakFile, true);
             return casePak;
         }
         finally
         {
-            RevertIterator(sequence, mask, ref dir);
+            CleanUp(workingFile, composer, ref pack);
         }
     }
 
@@ -34,25 +34,25 @@ internal static class IteratorDecoratorConsumer
     /// The working file is deleted first, without retries. The directory is removed only when a
     /// package exists and was created here.
     /// </summary>
-    private static void RevertIterator(FileInfo instance, Composer filter, ref (FileInfo CpakFile, bool Created) dir)
+    private static void CleanUp(FileInfo workingFile, Composer composer, ref (FileInfo CpakFile, bool Created) pack)
     {
-        instance.Delete();
-        for (var validation = 0; validation < 10; validation++)
+        workingFile.Delete();
+        for (var attempt = 0; attempt < 10; attempt++)
         {
             try
             {
-                if (dir.CpakFile is not { Exists: true } || !dir.Created)
+                if (pack.CpakFile is not { Exists: true } || !pack.Created)
                 {
                     break;
                 }
-                Directory.Delete(filter.DirectoryName());
+                Directory.Delete(composer.DirectoryName());
                 break;
             }
-            catch when (validation < 9)
+            catch when (attempt < 9)
             {
                 // Backoff grows 50, 100 … 450 ms, about 2.25 s over nine waits. The tenth failure
                 // is not caught and propagates.
-                Thread.Sleep(50 * (validation + 1));
+                Thread.Sleep(50 * (attempt + 1));
             }
         }
     }

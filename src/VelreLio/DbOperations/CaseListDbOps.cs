@@ -57,7 +57,7 @@ internal static class CaseListDbOps
             {
                 Id = row.AsInt64("Id"),
                 Uuid = row.AsGuid("Uuid"),
-                Info = row.AsStringOrNull("Info") is { } info ? StrategyAlgoState.PublishMapping(JsonDocument.Parse(info).RootElement) : new([]),
+                Info = row.AsStringOrNull("Info") is { } info ? StrategyAlgoState.FromJson(JsonDocument.Parse(info).RootElement) : new([]),
                 CreationActionId = row.AsInt64("CreationActionId"),
                 ArchivedActionId = row.AsInt64N("ArchivedActionId"),
             })
@@ -137,13 +137,13 @@ internal static class CaseListDbOps
     /// </summary>
     internal static void DeleteFiles(WatcherAttrComp caseComp, IEnumerable<ImportedFileModel> files)
     {
-        var pool = ProccesorMappingPool.FindProperty;
-        var action = pool.PatchProperty.CollectAnnotation(pool.ForgotProperty, ActionTypeId.RemoveFiles, null, caseComp.CaseId);
+        var pool = ProccesorMappingPool.Instance;
+        var action = pool.ParserRule.CreateAction(pool.NoWriteOps, ActionTypeId.RemoveFiles, null, caseComp.CaseId);
         var caseFiles = new CaseFileImporter(caseComp.CaseDb(), caseComp.CaseId).Files();
         var ids = files.Select(static x => x.Id).ToHashSet();
         var folders = caseFiles.Where(x => x.FileSize == null && ids.Contains(x.Id)).Select(static x => x.RelativePath + "\\").ToList();
         foreach (var file in caseFiles.Where(x => ids.Contains(x.Id) || folders.Any(f => x.RelativePath.StartsWith(f, StringComparison.Ordinal))))
-            ResolverModelExpression.DeleteFile(caseComp.WriteMapping(), ResolverModelExpression.FlushAnnotation(caseComp.WriteMapping(), file.Id, InvocationModel.Existing), action.Id);
+            ResolverModelExpression.DeleteFile(caseComp.WriteMapping(), ResolverModelExpression.ReadFile(caseComp.WriteMapping(), file.Id, InvocationModel.Existing), action.Id);
     }
 
     /// <summary>
@@ -153,7 +153,7 @@ internal static class CaseListDbOps
     {
         foreach (var file in files)
         {
-            var model = ResolverModelExpression.FlushAnnotation(caseComp.WriteMapping(), file.Id, InvocationModel.Existing);
+            var model = ResolverModelExpression.ReadFile(caseComp.WriteMapping(), file.Id, InvocationModel.Existing);
             model.Priority = priority;
             ResolverModelExpression.Update(caseComp.WriteMapping(), model, new[] { ThreadAccess.Priority }, UserLoginOptionType.None);
         }

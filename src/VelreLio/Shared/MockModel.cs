@@ -21,7 +21,7 @@ using GeneralDatabaseShared;
 /// </summary>
 internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpecificationDef, ImporterPropertyAuth, RoleAnnotationMapping
 {
-    private readonly WatcherAttrComp _PoolModel;
+    private readonly WatcherAttrComp m_Case;
 
     /// <summary>
     /// Nested mock that adds NoWriteOps to the same three interfaces. Its lookups return null and
@@ -29,54 +29,54 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// </summary>
     private class MockDecoratorExporter : NoWriteOps, MerchantSpecificationDef, ImporterPropertyAuth, RoleAnnotationMapping
     {
-        private readonly WatcherAttrComp m_InterpreterSpecification;
+        private readonly WatcherAttrComp m_Case;
 
         /// <summary>
         /// Resolves the service.
         /// </summary>
         /// <returns></returns>
-        public WatcherAttrComp GetComposition() => m_InterpreterSpecification;
+        public WatcherAttrComp GetComposition() => m_Case;
 
         /// <summary>
-        /// Stops the service.
+        /// Opens a write transaction on the case.
         /// </summary>
         /// <returns></returns>
-        public ProcessMerchantWatcher StopService()
+        public ProcessMerchantWatcher BeginWriteTran()
         {
             // Each call opens a new write transaction on the case; the caller disposes it.
-            return MockModel.DisableProperty(m_InterpreterSpecification);
+            return MockModel.OpenWriteTran(m_Case);
         }
 
         /// <summary>
-        /// Writes the service.
+        /// Runs the callback in a write transaction.
         /// </summary>
         /// <typeparam name="T"></typeparam>
-        /// <param name="value">The value.</param>
+        /// <param name="work">The callback.</param>
         /// <returns></returns>
-        public T WriteService<T>(Func<ProcessMerchantWatcher, T> value)
+        public T InWriteTran<T>(Func<ProcessMerchantWatcher, T> work)
         {
             // The callback runs at once on the caller's thread in a new write transaction, which
             // commits when it returns. Its exception passes straight through and rolls back.
-            using var tran = MockModel.DisableProperty(m_InterpreterSpecification);
-            var result = value(tran);
+            using var tran = MockModel.OpenWriteTran(m_Case);
+            var result = work(tran);
             tran.Complete();
             return result;
         }
 
         /// <summary>
-        /// Moves the service.
+        /// Runs the action in a write transaction.
         /// </summary>
         /// <param name="config">The configuration.</param>
-        public void MoveService(Action<ProcessMerchantWatcher> config)
+        public void DoInWriteTran(Action<ProcessMerchantWatcher> config)
         {
-            WriteService(x => { config(x); return 0; });
+            InWriteTran(x => { config(x); return 0; });
         }
 
         /// <summary>
         /// Pushes the service.
         /// </summary>
         /// <returns></returns>
-        public PublisherModel OpenRead() => MockModel.DisableProperty(m_InterpreterSpecification);
+        public PublisherModel OpenRead() => MockModel.OpenWriteTran(m_Case);
 
         /// <summary>
         /// Logins the service.
@@ -102,9 +102,9 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
             return await task(tran);
         }
 
-        public MockDecoratorExporter(WatcherAttrComp v)
+        public MockDecoratorExporter(WatcherAttrComp caseComp)
         {
-            m_InterpreterSpecification = v;
+            m_Case = caseComp;
         }
 
         /// <summary>
@@ -122,38 +122,38 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// <summary>
     /// Resolves the service.
     /// </summary>
-    public WatcherAttrComp GetComposition() => _PoolModel;
+    public WatcherAttrComp GetComposition() => m_Case;
 
     /// <summary>
-    /// Stops the service.
+    /// Opens a write transaction on the case.
     /// </summary>
     /// <returns></returns>
-    public ProcessMerchantWatcher StopService()
+    public ProcessMerchantWatcher BeginWriteTran()
     {
         // The mock is itself the write side of its transaction.
         return this;
     }
 
     /// <summary>
-    /// Writes the service.
+    /// Runs the callback in a write transaction.
     /// </summary>
     /// <typeparam name="T"></typeparam>
-    /// <param name="v">The value.</param>
+    /// <param name="work">The callback.</param>
     /// <returns></returns>
-    public T WriteService<T>(Func<ProcessMerchantWatcher, T> v)
+    public T InWriteTran<T>(Func<ProcessMerchantWatcher, T> work)
     {
         // The callback receives this mock and runs synchronously. Its return value is handed back
         // unchanged.
-        return v(this);
+        return work(this);
     }
 
     /// <summary>
-    /// Moves the service.
+    /// Runs the action in a write transaction.
     /// </summary>
-    /// <param name="info">The information.</param>
-    public void MoveService(Action<ProcessMerchantWatcher> info)
+    /// <param name="work">The callback.</param>
+    public void DoInWriteTran(Action<ProcessMerchantWatcher> work)
     {
-        info(this);
+        work(this);
     }
 
     /// <summary>
@@ -166,23 +166,23 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     /// Logins the service.
     /// </summary>
     /// <typeparam name="T"></typeparam>
-    /// <param name="last">The last.</param>
+    /// <param name="work">The callback.</param>
     /// <returns></returns>
-    public T Read<T>(Func<PublisherModel, T> last) => last(this);
+    public T Read<T>(Func<PublisherModel, T> work) => work(this);
 
     /// <summary>
     /// Deletes the service.
     /// </summary>
     /// <typeparam name="T"></typeparam>
-    /// <param name="v">The value.</param>
+    /// <param name="work">The callback.</param>
     /// <returns></returns>
-    public Task<T> ReadAsync<T>(Func<PublisherModel, Task<T>> v) => v(this);
+    public Task<T> ReadAsync<T>(Func<PublisherModel, Task<T>> work) => work(this);
 
     /// <summary>
     /// A top-level write transaction on the case's connection; disposing the mock ends it.
     /// </summary>
     private MockModel(WatcherAttrComp poolModel, DbWriteTranOps tran)
-        : base(tran.DirectTran, tran.DirectConn, tran.InfoAndLock, false, tran.LockToken) => _PoolModel = poolModel;
+        : base(tran.DirectTran, tran.DirectConn, tran.InfoAndLock, false, tran.LockToken) => m_Case = poolModel;
 
     /// <summary>
     /// Same one-time factory setup as the nested class, done before the first access to MockModel.
@@ -195,9 +195,9 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
 
 
     /// <summary>
-    /// NoInlining keeps each of these as its own call frame. DisableProperty opens a write
-    /// transaction on the case; InterruptProperty's mapping opens one per write.
+    /// NoInlining keeps each of these as its own call frame. OpenWriteTran opens a write
+    /// transaction on the case; NewMapping's mapping opens one per write.
     /// </summary>
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MockModel DisableProperty(WatcherAttrComp init) => new MockModel(init, DbWriteTranOps.FirstLevelTran(init.CaseDb()));
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MerchantSpecificationDef InterruptProperty(WatcherAttrComp i) => new MockDecoratorExporter(i);
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MockModel OpenWriteTran(WatcherAttrComp caseComp) => new MockModel(caseComp, DbWriteTranOps.FirstLevelTran(caseComp.CaseDb()));
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static MerchantSpecificationDef NewMapping(WatcherAttrComp caseComp) => new MockDecoratorExporter(caseComp);
 }

@@ -31,7 +31,7 @@ namespace VelreLio.UiWindows
         private readonly DispatcherTimer m_DispatcherTimer;
 		private readonly SimpleTwoStepProgress m_TwoStepProgress;
 
-		private volatile bool m_StatusFlag;
+		private volatile bool m_IsRunning;
 
         /// <summary>
         /// files are the case's files as the case file browser holds them.
@@ -64,7 +64,7 @@ namespace VelreLio.UiWindows
             BtnPickDestination.Click += this.Handle_ButtonPickDestinationClick;
             StartCloseCancelUc.StartClick += this.Handle_ButtonStartClick;
             // Cancel stops the copy only once the user confirms it.
-            StartCloseCancelUc.CreateSpecification(null, this.Close, async () =>
+            StartCloseCancelUc.Init(null, this.Close, async () =>
             {
                 if (await ConfirmPipelineCancellation())
                     return false;
@@ -101,17 +101,17 @@ namespace VelreLio.UiWindows
             if (destination.Length == 0)
                 return;
 
-            m_StatusFlag = true;
+            m_IsRunning = true;
             StartCloseCancelUc.DisableStart();
             StartCloseCancelUc.IsCloseEnabled = false;
             StartCloseCancelUc.IsCancelEnabled = true;
             m_DispatcherTimer.Start();
 
             await Task.Run(() => SubmitCaseFiles.CopyAll(m_Files, destination, m_TwoStepProgress, m_CancellationTokenSource.Token));
-            var pool = ProccesorMappingPool.FindProperty;
-            pool.RateProperty(DbWriteTranOps.None, tran => SubmitCaseFiles.Record(tran, pool.InstantiateProperty(DbGlobalSequenceTable.Actions), m_Model));
+            var pool = ProccesorMappingPool.Instance;
+            pool.DoInWriteTran(DbWriteTranOps.None, tran => SubmitCaseFiles.Record(tran, pool.NextId(DbGlobalSequenceTable.Actions), m_Model));
 
-            m_StatusFlag = false;
+            m_IsRunning = false;
             m_DispatcherTimer.Stop();
             this.Handle_DispatcherTimerTick(this, EventArgs.Empty);
         }
@@ -119,21 +119,21 @@ namespace VelreLio.UiWindows
 		private async void Handle_StopPipelineBeforeExit(object sender, CancelEventArgs e)
 		{
 			m_CancellationTokenSource.Cancel();
-			m_StatusFlag = false;
+			m_IsRunning = false;
 		}
 
 		private async Task<bool> ConfirmPipelineCancellation()
 		{
 			var task = this.ShowConfirmMessage("Pipeline cancellation confirmation", "Are you sure you want to cancel the pipeline?");
-			var res = await task;
+			var answer = await task;
 
 			// True once the pipeline has stopped or cancellation was already requested; the user's
 			// answer is then ignored.
-			var canceled = m_StatusFlag == false ||
+			var canceled = m_IsRunning == false ||
 						   m_CancellationTokenSource.IsCancellationRequested;
 
 			// True only while the pipeline is still live and the user answered No.
-			return (canceled == false && res == MessageBoxResult.No);
+			return (canceled == false && answer == MessageBoxResult.No);
         }
 
 		private async void Handle_ButtonStartClick(object sender, RoutedEventArgs e)

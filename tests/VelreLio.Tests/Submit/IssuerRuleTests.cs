@@ -3,7 +3,7 @@ using VelreLio.Rules;
 namespace VelreLio.Tests.Submit;
 
 /// <summary>
-/// The outcome TextInputWindow's action dialogs (RunSpecification, RestartSpecification) give for
+/// The outcome TextInputWindow's action dialogs (AskPasswordAndRun, RestartSpecification) give for
 /// the text typed.
 /// </summary>
 public class IssuerRuleTests
@@ -16,7 +16,7 @@ public class IssuerRuleTests
         var rule = IssuerRule.Attempt(x => seen = x, "secret", "Delete");
 
         Assert.Equal("secret", seen);
-        Assert.Equal((true, true, "Successfully deleted."), (rule.IsValid, rule.CalculateProduct(), rule.CreateProduct()));
+        Assert.Equal((true, true, "Successfully deleted."), (rule.IsValid, rule.Valid(), rule.Message()));
     }
 
     [Fact]
