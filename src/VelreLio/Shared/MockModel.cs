@@ -32,7 +32,7 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
         private readonly WatcherAttrComp m_Case;
 
         /// <summary>
-        /// Resolves the service.
+        /// The case composition this mapping works on.
         /// </summary>
         /// <returns></returns>
         public WatcherAttrComp GetComposition() => m_Case;
@@ -66,23 +66,23 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
         /// <summary>
         /// Runs the action in a write transaction.
         /// </summary>
-        /// <param name="config">The configuration.</param>
-        public void DoInWriteTran(Action<ProcessMerchantWatcher> config)
+        /// <param name="work">The callback.</param>
+        public void DoInWriteTran(Action<ProcessMerchantWatcher> work)
         {
-            InWriteTran(x => { config(x); return 0; });
+            InWriteTran(x => { work(x); return 0; });
         }
 
         /// <summary>
-        /// Pushes the service.
+        /// A transaction to read the case through.
         /// </summary>
         /// <returns></returns>
         public PublisherModel OpenRead() => MockModel.OpenWriteTran(m_Case);
 
         /// <summary>
-        /// Logins the service.
+        /// Runs the callback on a read transaction.
         /// </summary>
         /// <typeparam name="T"></typeparam>
-        /// <param name="task">The task.</param>
+        /// <param name="task">The callback.</param>
         /// <returns></returns>
         public T Read<T>(Func<PublisherModel, T> task)
         {
@@ -91,10 +91,10 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
         }
 
         /// <summary>
-        /// Deletes the service.
+        /// Runs the asynchronous callback on a read transaction.
         /// </summary>
         /// <typeparam name="T"></typeparam>
-        /// <param name="task">The task.</param>
+        /// <param name="task">The callback.</param>
         /// <returns></returns>
         public async Task<T> ReadAsync<T>(Func<PublisherModel, Task<T>> task)
         {
@@ -120,7 +120,7 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     }
 
     /// <summary>
-    /// Resolves the service.
+    /// The case composition this mapping works on.
     /// </summary>
     public WatcherAttrComp GetComposition() => m_Case;
 
@@ -157,13 +157,13 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     }
 
     /// <summary>
-    /// Pushes the service.
+    /// A transaction to read the case through.
     /// </summary>
     /// <returns></returns>
     public PublisherModel OpenRead() => this;
 
     /// <summary>
-    /// Logins the service.
+    /// Runs the callback on a read transaction.
     /// </summary>
     /// <typeparam name="T"></typeparam>
     /// <param name="work">The callback.</param>
@@ -171,7 +171,7 @@ internal class MockModel : DbWriteTranOps, ProcessMerchantWatcher, MerchantSpeci
     public T Read<T>(Func<PublisherModel, T> work) => work(this);
 
     /// <summary>
-    /// Deletes the service.
+    /// Runs the asynchronous callback on a read transaction.
     /// </summary>
     /// <typeparam name="T"></typeparam>
     /// <param name="work">The callback.</param>

@@ -223,20 +223,20 @@ namespace VelreLio.UiWindows
                 }
             };
 
-            HandleSkipTask(true);
+            SetIdle(true);
         }
 
         /// <summary>
-        /// With skipTask the choices and Start are open; without it an import runs and only its
+        /// When idle, the choices and Start are open; otherwise an import runs and only its
         /// progress and Cancel are.
         /// </summary>
-        private void HandleSkipTask(bool skipTask)
+        private void SetIdle(bool idle)
         {
-            PreStartGrid.IsEnabled = skipTask;
-            OptionsGrid.IsEnabled = skipTask;
-            StartCloseCancelUc.IsStartEnabled = skipTask;
-            StartCloseCancelUc.IsCloseEnabled = skipTask;
-            StartCloseCancelUc.IsCancelEnabled = skipTask == false;
+            PreStartGrid.IsEnabled = idle;
+            OptionsGrid.IsEnabled = idle;
+            StartCloseCancelUc.IsStartEnabled = idle;
+            StartCloseCancelUc.IsCloseEnabled = idle;
+            StartCloseCancelUc.IsCancelEnabled = idle == false;
         }
 
         /// <summary>
@@ -307,7 +307,7 @@ namespace VelreLio.UiWindows
         private async Task ImportAsync()
         {
             m_IsRunning = true;
-            HandleSkipTask(false);
+            SetIdle(false);
             m_ProgressTimer.Start();
 
             var exporter = CreateExporter(ToggleNewCase.IsOn ? new Initializer(TxtNewCaseName.Text.Trim()) : null,
@@ -362,7 +362,7 @@ namespace VelreLio.UiWindows
         /// </summary>
         private void HandleException(System.Exception exception)
         {
-            HandleSkipTask(true);
+            SetIdle(true);
             if (exception is OperationCanceledException)
             {
                 StartCloseCancelUc.IsStartEnabled = false;
@@ -380,7 +380,7 @@ namespace VelreLio.UiWindows
         /// </summary>
         private void ApplyMappingPool(DicMappingPool pool)
         {
-            HandleSkipTask(true);
+            SetIdle(true);
             StartCloseCancelUc.IsStartEnabled = false;
             _ = m_RefreshCases?.Invoke(pool.CaseId);
         }
