@@ -42,7 +42,7 @@ internal partial class ErrorMerchantWatcher : AdapterModelExpression<ManagerSpec
 		// The stage statement goes to the journal together with the update query, so the logged
 		// message covers both.
 		string msg = parentTran.LogModelChanges(model, fields, now, new[] { (RefDatabaseTypes.EventJournalStageChange, qry, st) });
-		parentTran.UpdateStruct(qry, model, wtran =>
+		parentTran.UpdateModel(qry, model, wtran =>
 				{
 					wtran.Write(msg);
 					wtran.Execute(st);

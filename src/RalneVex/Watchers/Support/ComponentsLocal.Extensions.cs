@@ -32,7 +32,7 @@ internal static class AssetPipelineDbExtensions
     /// <summary>
     /// Runs the update with the model's values, then then, in one write transaction joined to tran.
     /// </summary>
-    internal static void UpdateStruct(this IDbWriteOps tran, string qry, AssetPipelineDbModel model, Action<IDbWriteTranOps> then)
+    internal static void UpdateModel(this IDbWriteOps tran, string qry, AssetPipelineDbModel model, Action<IDbWriteTranOps> then)
     {
         using IDbWriteTranOps wtran = tran.AddWriteTran();
         wtran.Execute(new DbSqlText(qry, ToArgs(model)));
